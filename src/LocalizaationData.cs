@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Serializable so Unity can store these key and value pairs.
+/// </summary>
+[System.Serializable]
+public class LocalizationData
+{
+    public LocalizationItem[] items;
+}
+
+[System.Serializable]
+public class LocalizationItem
+{
+    public string key;
+    public string value;
+}
