@@ -173,7 +173,7 @@ public class AI_CalculateTrampRoute : AI_Behaviour
 			CellId from = bridge.CurrentCell.Id;
 			CellId toCell = GetEndCell();
 
-			Router.StartCalculateRouteAsync(from, toCell, bridge.CellsCoordinate, bridge);
+			Router.StartCalculateRouteAsync(from, toCell, bridge.CellsCoordinate, bridge, true);
 
 			StartCoroutine(WaitForRoute());
 		}

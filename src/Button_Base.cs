@@ -12,6 +12,7 @@ public class Button_Base : MonoBehaviour
 		Active = 1,
 		Disabled = 2,
 		Reload = 3,
+		OnCooldown = 4,
 	}
 	
 	public ButtonState currentState;

@@ -6,7 +6,7 @@ public class ConsoleCommand_StartMood : ConsoleCommandBase
     public override void StartCommand(string String)
     {
 
-        MoodCommands.ExecuteMoodCommands(String);
+        MoodCommands.ExecuteMoodCommands(String, 0);
         m_resultText += " " + String; 
 
         DebugConsole.Instance.Action_Console(this);

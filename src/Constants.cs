@@ -154,7 +154,7 @@ public enum ItemType
 }
 public enum LineStatus : byte
 {
-    Undiscovered, Discovered, Available
+    Undiscovered, Discovered, Available, None
 }
     /// <summary>
     ///     Load types
@@ -178,7 +178,7 @@ public enum LoadMode : byte
 }
 public enum MapObstacleType
 {
-    indestructible, destroyable, underway
+    indestructible, destroyable, underway, gift
 }
 public enum PlayerUpgradeType
 {

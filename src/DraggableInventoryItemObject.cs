@@ -325,7 +325,7 @@ public class DraggableInventoryItemObject : MonoBehaviour,
 				_image.raycastTarget = true;
 			}
 
-			if (_overCell != null && _overCell.ItemType == ItemType.Empty)
+			if (_overCell != null && _overCell.ItemType == ItemType.none)
 			{
 
 				int costItem2 = InventoryDataController.GetItemCost(item.ItemName);

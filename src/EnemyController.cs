@@ -12,6 +12,8 @@ public class EnemyController : MonoBehaviour
 
     public int quadSteps;
 
+    public virtual void ChangeState(AIState state) { }
+
     protected virtual void Start()
     {
         Init();

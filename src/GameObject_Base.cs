@@ -214,7 +214,7 @@ public class GameObject_Base : MonoBehaviour {
     /// Applies a hit. Each booster sum is subtracted from its damage and clamped at 0, so boosters
     /// reduce damage and never turn it into healing.
     /// </summary>
-    public virtual void SetDamage(int hpDamage, int shieldDamage, int crewDamage, bool onlyShield)
+    public virtual void SetDamage(int hpDamage, int shieldDamage, int crewDamage, bool onlyShield = false)
     {
         shieldDamage = Mathf.Clamp(shieldDamage - ShieldDamageBoosters.Sum(), 0, shieldDamage);
         crewDamage = Mathf.Clamp(crewDamage - CrewDamgeBooster.Sum(), 0, crewDamage);

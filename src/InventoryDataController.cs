@@ -123,7 +123,7 @@ public class InventoryDataController : MonoBehaviour {
 					break;
 				}
 			}
-			if (isfree && (cell.ItemType == itemObject.Item.Type || cell.ItemType == ItemType.empty)) {
+			if (isfree && (cell.ItemType == itemObject.Item.Type || cell.ItemType == ItemType.none)) {
 
 				// Taking an item out of the market charges for it first; if the money is short,
 				// the loop stops and the item does not move.
@@ -137,12 +137,12 @@ public class InventoryDataController : MonoBehaviour {
 					}
 					// Typed slots belong to the current ship; untyped (empty) cells such as cargo
 					// take owner -1.
-					int character = (cell.ItemType == ItemType.empty) ? -1 : CurrentCharacterIndex;
+					int character = (cell.ItemType == ItemType.none) ? -1 : CurrentCharacterIndex;
 					MoveItem(itemObject, cell, character, CurrentCharacterIndex);
 					break;
 				}
 				
-				int ch = (cell.ItemType == ItemType.empty) ? -1 : CurrentCharacterIndex;
+				int ch = (cell.ItemType == ItemType.none) ? -1 : CurrentCharacterIndex;
 				MoveItem(itemObject, cell, ch, CurrentCharacterIndex);
 				break;
 			}
@@ -156,13 +156,13 @@ public class InventoryDataController : MonoBehaviour {
 	public static void MoveItemToCell(DraggableInventoryItemObject item, InventoryCell cell, int character) {
 
 		// Buying from the market
-		if (item.CurrentCell.type == CellType.market && cell.type == CellType.empty)
+		if (item.CurrentCell.type == CellType.market && cell.type == CellType.main)
 		{
 			item.PlaySound(SoundType.click);
 			if (CheckMarketItem(item))
 			{
 				int ch = -1;
-				// This branch is reached only when cell.type is CellType.empty, so this test never
+				// This branch is reached only when cell.type is CellType.main, so this test never
 				// holds and ch stays -1.
 				if (cell.type == CellType.ship) ch = character;
 				MoveItem(item, cell, ch, character);
@@ -192,7 +192,7 @@ public class InventoryDataController : MonoBehaviour {
 		// Moving between the player's own cells
 		if (cell.type != CellType.market && item.CurrentCell.type != CellType.market)
 		{
-			if (item.Item.Type == cell.ItemType || cell.ItemType == ItemType.empty)
+			if (item.Item.Type == cell.ItemType || cell.ItemType == ItemType.none)
 			{
 				int ch = -1;
 				if (cell.type == CellType.ship)
@@ -283,7 +283,7 @@ public class InventoryDataController : MonoBehaviour {
 			for(int j = 0; j < cells.Length; j++) {
 				if (item == null) continue;
 				if (!cells[j]) continue;
-				if (cells[j].ItemType != item.Type && cells[j].ItemType != ItemType.empty) continue;
+				if (cells[j].ItemType != item.Type && cells[j].ItemType != ItemType.none) continue;
 				if (cells[j].Items.Count > 0) continue; 
 				
 				DraggableInventoryItemObject newItem = CreateNewItem(cells[j], item, BaseItem, id);
@@ -338,7 +338,7 @@ public class InventoryDataController : MonoBehaviour {
 		return false;
 	}
 	
-	public static int GetItemCost(string itemName, bool isSell)
+	public static int GetItemCost(string itemName, bool isSell = false)
 	{
 		InventoryItem item = GetInventoryItemByName(itemName);
 		// An unknown name gives null here and throws a NullReferenceException.

@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using LightJson.Serialization;
 
 
 /// <summary>
@@ -189,7 +188,7 @@ public class InventoryManager : MonoBehaviour
             {
                 OnShopShowed(true);
             }            
-            SaveController.Instance.SaveGame(SaveType.SAVE_COMMON, currentMarket, false);
+            SaveController.Instance.SaveGame(SaveType.w2, currentMarket, false);
         }
         else
         {
@@ -242,7 +241,7 @@ public class InventoryManager : MonoBehaviour
         string currentMarket = InventoryDataController.CurrentMarket;
         if (!string.IsNullOrEmpty(currentMarket))
         {
-            SaveController.Instance.SaveGame(SaveType.SAVE_COMMON, string.Empty, false);
+            SaveController.Instance.SaveGame(SaveType.w2, string.Empty, false);
         }
 
         InventoryDataController.Action_UpdatePlayerMoney -= updatePlayerMoneyText;
@@ -800,7 +799,7 @@ public class InventoryManager : MonoBehaviour
         Profile.SaveGame();
         if (!string.IsNullOrEmpty(InventoryDataController.CurrentMarket))
         {
-            SaveController.Instance.SaveGame(SaveType.SAVE_COMMON, InventoryDataController.CurrentMarket, false);
+            SaveController.Instance.SaveGame(SaveType.w2, InventoryDataController.CurrentMarket, false);
         }
         InventoryDataController.UnloadMarketScene();
         StarMapController.Action_OnEventEnded();

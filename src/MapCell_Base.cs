@@ -79,7 +79,7 @@ public class MapCell_Base : MonoBehaviour {
         VisualizeCell(false);        
     }
     
-    public MapCell_Base GetCell(Direction dir)
+    public MapCell_Base GetCell(Direction dir = Direction.Current)
     {
         return m_Cells[(int)dir];
     }
@@ -88,7 +88,7 @@ public class MapCell_Base : MonoBehaviour {
         return m_Cells[locationNumber];
     }
 
-    public Vector2 GetCellPosition(Direction dir)
+    public Vector2 GetCellPosition(Direction dir = Direction.Current)
     {
         return m_CellsPositions[(int)dir];
     }

@@ -189,7 +189,7 @@ public class PlayerController_Base : MonoBehaviour
     /// </summary>
     public virtual void SetSelectedFromUI(UIEvents _event, bool isActive, int id)
     {
-        if(_event == UIEvents.selectShip && id == m_ID)
+        if(_event == UIEvents.SelectShip && id == m_ID)
         {
             if (isActive)
                 GameInput.Action_GameAction(InputController.InputGameAction.Select, null, gameObject, false);

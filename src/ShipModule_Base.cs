@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class ShipModule_Base : MonoBehaviour
 {
-    public enum ModuleStatus {activate = 0, charging, ready, inAction, done}
+    public enum ModuleStatus {activate = 0, charging, ready, inAction, done, passive}
     
     protected int m_ShipId;
     protected int m_id;

@@ -96,7 +96,7 @@ public class ShipObject : GameObject_Base
     {
         // Debris is handed to the controller before the ship object is destroyed.
         if (m_Debris.Length > 0)
-            CreateSingletonGameObject<DebrisController>.Instance.SetDebris(bridge.Graphics, m_Debris);
+            CreateSingletonGameObject<DebrisController>.Instance.SetDebris(bridge.Graphics, m_Debris, 0f);
 
         if (gameObject)
         {

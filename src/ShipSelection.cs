@@ -1,5 +1,3 @@
-using Assets.Scripts.Battle.MapLogic;
-using Assets.Scripts.Input.Battle;
 using UnityEngine;
 using UnityEngine.UI;
 

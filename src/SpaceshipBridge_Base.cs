@@ -215,7 +215,7 @@ public class SpaceshipBridge_Base : MonoBehaviour
             // Any-target weapons without target checks skip range, line of sight and the hit roll.
             if (weaponItem.WeaponData.IsAnyTarget && !weaponItem.WeaponData.CheckTarget)
             {
-                weaponItem.Shoot(target);
+                weaponItem.Shoot(target, true);
                 continue;
             }
             else if (!IsTargetIsPossible(target, rangeBonus))

@@ -253,7 +253,7 @@ public class Weapon_Base: MonoBehaviour {
         }
 
         if (!string.IsNullOrEmpty(data.ShootSound)) {
-            SoundObject.SetAudioClips(null, data.ShootSound);
+            SoundObject.SetAudioClips(null, new[] { data.ShootSound });
         }
     }
 

@@ -4,7 +4,6 @@ using UnityEngine;
 using MapEditor.UI;
 using UnityEngine.Assertions;
 using UnityEngine.UI;
-using StarMap;
 using System.IO;
 
 namespace DyingSpace.MapEditor.MapLoader

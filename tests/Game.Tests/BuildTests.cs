@@ -1,0 +1,36 @@
+using System.Linq;
+using Assets.Scripts.Router;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class BuildTests
+    {
+        [Fact]
+        public void LoadSettingsReadsSettingsIniIntoGameConstants()
+        {
+            GameConstants.MaxPlayerCargo = 0;
+            GameConstants.CellSize = 0f;
+            GameConstants.StartFirstShipData = "";
+
+            GameConstants.LoadSettings();
+
+            Assert.Equal(8, GameConstants.MaxPlayerCargo);
+            Assert.Equal(0.92f, GameConstants.CellSize);
+            Assert.Equal("Ship_Unity_lvl1_LightCorvette", GameConstants.StartFirstShipData);
+        }
+
+        [Fact]
+        public void DijkstraRouteGoesAroundAFilledCell()
+        {
+            var builder = new DijkstraBuilder();
+            builder.CreateAlgorithm(new[] { CellId.A2 });
+
+            var route = builder.GetRoute(CellId.A1, CellId.A3);
+
+            Assert.DoesNotContain(CellId.A2, route);
+            Assert.Equal(CellId.A3, route.Last());
+            Assert.Equal(4, route.Count);
+        }
+    }
+}
