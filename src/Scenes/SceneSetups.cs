@@ -9,5 +9,10 @@ public static class SceneSetups
 {
     public static void RegisterAll()
     {
+        MainMenuScene.Register();
+        CampaignScenes.Register();
+        ShopScene.Register();
+        BattleScenes.Register();
+        EditorScenes.Register();
     }
 }

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class MainMenuScene
+{
+    public static void Register()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class ShopScene
+{
+    public static void Register()
+    {
+    }
+}
