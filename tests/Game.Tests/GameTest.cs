@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -22,8 +24,36 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA", SaveFolder);
             Engine.Reset();
             PlayerPrefs.Reload();
+            ResetGameStatics();
+            foreach (string file in new[] { "PlayerSettings.json", "SaveGame.json", "StarSoulsSettings.json", "dataloaderlog.txt" })
+                File.Delete(Path.Combine(Application.dataPath, file));
             SceneSetups.RegisterAll();
         }
+
+        /// <summary>
+        /// Puts the game's static state back as a new process has it: every static field to its
+        /// default, then the type's static initializer again.
+        /// </summary>
+        static void ResetGameStatics()
+        {
+            foreach (Type type in typeof(SceneSetups).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!field.IsLiteral && !field.IsInitOnly) field.SetValue(null, null);
+                type.TypeInitializer?.Invoke(null, null);
+            }
+        }
+
+        /// <summary>Loads a scene (the main menu unless named) and runs its first frame, as the start does.</summary>
+        protected static void Start(string scene = null)
+        {
+            if (scene == null) UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+            else UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
+            Engine.Step();
+        }
+
+        /// <summary>What `show` prints.</summary>
+        protected static string Screen() { Engine.Step(); return Commands.Screen(); }
 
         /// <summary>Does typed commands, one a line, as the start does.</summary>
         protected static void Run(params string[] commands)

@@ -16,7 +16,8 @@ namespace UnityEngine
         public static void Execute(string line)
         {
             line = line?.Trim();
-            if (string.IsNullOrEmpty(line) || line.StartsWith("#")) { Engine.Step(); return; }
+            Engine.Step();
+            if (string.IsNullOrEmpty(line) || line.StartsWith("#")) return;
             string[] parts = line.Split(new[] { ' ' }, 2);
             string verb = parts[0].ToLowerInvariant();
             string rest = parts.Length > 1 ? parts[1].Trim() : "";
@@ -63,6 +64,7 @@ namespace UnityEngine
             if (name.Length == 0) throw new ArgumentException("an object name is needed");
             GameObject go = Find(name);
             if (go == null) throw new ArgumentException("no active object named '" + name + "'");
+            if (!Shown(go)) throw new ArgumentException("'" + name + "' is not shown");
             return go;
         }
 
@@ -162,12 +164,24 @@ namespace UnityEngine
             foreach (GameObject root in Engine.SceneObjects().Where(g => g.transform.parentRef == null && g.activeInHierarchy).ToList())
                 foreach (Component c in root.GetComponentsInChildren<Component>())
                 {
-                    if (c is Text text && text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text))
+                    if (!c.gameObject.activeInHierarchy || !Shown(c.gameObject)) continue;
+                    if (c is Text text && text.enabled && !string.IsNullOrEmpty(text.text) && text.GetComponentInParent<Button>() == null)
                         sb.AppendLine("  [" + text.name + "] " + text.text.Replace("\n", " / "));
-                    else if (c is Button button && button.isActiveAndEnabled && button.IsInteractable())
-                        sb.AppendLine("  <" + button.name + ">");
+                    else if (c is Button button && button.enabled && button.IsInteractable())
+                    {
+                        Text caption = button.GetComponentInChildren<Text>();
+                        sb.AppendLine("  <" + button.name + ">" + (caption != null && caption.enabled ? " " + caption.text : ""));
+                    }
                 }
             return sb.ToString();
+        }
+
+        /// <summary>Whether every canvas above the object is enabled (a disabled canvas shows nothing and takes no click).</summary>
+        public static bool Shown(GameObject go)
+        {
+            foreach (Canvas canvas in go.GetComponentsInParent<Canvas>(true))
+                if (!canvas.enabled) return false;
+            return true;
         }
     }
 }
