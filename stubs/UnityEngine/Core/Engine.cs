@@ -220,8 +220,13 @@ namespace UnityEngine
         /// <summary>Runs frames for that much scaled game time (at least one frame; real frames when paused).</summary>
         public static void Run(float seconds)
         {
-            int frames = Math.Max(1, (int)Math.Round(seconds / FrameTime));
-            for (int i = 0; i < frames && !QuitRequested; i++) Step();
+            float end = Time.time + seconds - FrameTime / 2f;
+            int realFrames = Math.Max(1, (int)Math.Round(seconds / FrameTime));
+            for (int i = 0; !QuitRequested; i++)
+            {
+                if (Time.timeScale > 0f ? Time.time >= end && i > 0 : i >= realFrames) break;
+                Step();
+            }
         }
 
         /// <summary>Builds a prefab or other asset: no message runs and the objects are in no scene.</summary>
