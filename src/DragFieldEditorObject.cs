@@ -246,10 +246,10 @@ public class DragFieldEditorObject : MonoBehaviour
     {
         // When an object with a lower number of the same type is destroyed, higher numbers shift
         // down by one to stay contiguous. Generators are skipped, since several can share one
-        // number.
+        // number, and so are nebulas, whose number is their type.
         if (type == Type && Number > nm)
         {
-            if (Type == FieldEditorObjectType.generator)
+            if (Type == FieldEditorObjectType.generator || Type == FieldEditorObjectType.nebula)
                 return;
 
             Number -= 1;
@@ -259,9 +259,9 @@ public class DragFieldEditorObject : MonoBehaviour
 
     public void DestroyObject()
     {
-        // Objects in the palette are never destroyed. A generator in the palette just steps its
-        // next number back by one.
-        if (Type != FieldEditorObjectType.enemy)
+        // Objects in the palette are never destroyed, nor enemies and the start point markers. A
+        // generator in the palette just steps its next number back by one.
+        if (Type != FieldEditorObjectType.enemy && Type != FieldEditorObjectType.player)
         {
             if (transform.position.y > -1f)
             {

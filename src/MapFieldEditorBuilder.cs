@@ -65,6 +65,10 @@ public class MapFieldEditorBuilder : MonoBehaviour {
 			}
 		}
 
+		// The palette's generator takes the next number, so a new generator is not merged into a
+		// loaded one.
+		dragController.Generator.GetComponent<DragFieldEditorObject>().Number = _data.AsteroidsGenerators.Count;
+
 		for (int i = 0; i < _data.Nebulas.Length; i++) {
 			for (int j = 0; j < _data.Nebulas[i].Cells.Count(); j++) {
 				MapFieldEditorNebulas.Build(MapFieldEditorController.Instance.Nebula, _data.Nebulas[i].Type, GameField.GetCell(_data.Nebulas[i].Cells[j]));
@@ -97,8 +101,9 @@ public class MapFieldEditorBuilder : MonoBehaviour {
 		dragController.FieldObjects = dragController.FieldObjects.Distinct().ToList();
 
 		foreach (DragFieldEditorObject obj in dragController.FieldObjects) {
-			// Skips entries whose objects have been destroyed.
-			if (!obj) continue;
+			// Skips entries whose objects have been destroyed, and palette objects clicked but never
+			// placed.
+			if (!obj || obj.transform.position.y < -1f) continue;
 			switch (obj.Type) {
 				case FieldEditorObjectType.enemy:
 					Enemies.Add(obj);
@@ -144,14 +149,14 @@ public class MapFieldEditorBuilder : MonoBehaviour {
 				_data.AsteroidsGenerators.Add(new MapAsteroidsData());
 			}
 		}
-		// Generators are filled by matching g.Number to the list index i. This assumes the numbers
-		// run 0..n-1. When several objects share a number, the last one sets the name, speeds and
+		// Generator i is filled from the objects with the i-th number found, so deleted generators
+		// leave no gaps. When several objects share a number, the last one sets the name, speeds and
 		// asteroids, while every one of them adds its cell.
 		if (genNumbers.Count > 0) {
 			for (int i = 0; i < genNumbers.Count; i++) {
 				_data.AsteroidsGenerators[i].Cells = new List<CellId>();
 				foreach (DragFieldEditorObject g in Generators) {
-					if (g.Number == i) {
+					if (g.Number == genNumbers[i]) {
 						_data.AsteroidsGenerators[i].Name = g.ObjectName;
 						_data.AsteroidsGenerators[i].Direction = g.Direction;
 						_data.AsteroidsGenerators[i].MinMaxSpeed = g.MinMaxSpeed;

@@ -29,6 +29,8 @@ namespace UnityEngine
                     case "drag": Drag(rest); break;
                     case "hover": Hover(Require(rest)); break;
                     case "key": Key(rest); break;
+                    case "hold": Input.HoldKey(ParseKey(rest), true); Engine.Step(); break;
+                    case "release": Input.HoldKey(ParseKey(rest), false); Engine.Step(); break;
                     case "type": TypeText(rest); break;
                     case "set": SetValue(rest); break;
                     case "wait": Engine.Run(float.Parse(rest, CultureInfo.InvariantCulture)); break;
@@ -100,6 +102,18 @@ namespace UnityEngine
             string[] names = args.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (names.Length != 2) throw new ArgumentException("drag needs FROM and TO");
             GameObject from = Require(names[0]), to = Require(names[1]);
+            if (!IsUi(from))
+            {
+                // a world object: the mouse presses it, moves to TO for a while (longer than a click) and lets go
+                Input.mousePosition = WorldScreenPosition(from);
+                Input.HoldKey(KeyCode.Mouse0, true);
+                Engine.Step();
+                Input.mousePosition = WorldScreenPosition(to);
+                Engine.Run(0.2f);
+                Input.HoldKey(KeyCode.Mouse0, false);
+                Engine.Step();
+                return;
+            }
             PointerInput.Press(from);
             Engine.Step();
             PointerInput.BeginDrag();
@@ -116,9 +130,15 @@ namespace UnityEngine
             Engine.Step();
         }
 
-        static void Key(string name)
+        static KeyCode ParseKey(string name)
         {
             if (!Enum.TryParse(name, true, out KeyCode key) || key == KeyCode.None) throw new ArgumentException("unknown key '" + name + "'");
+            return key;
+        }
+
+        static void Key(string name)
+        {
+            KeyCode key = ParseKey(name);
             Input.PressKey(key);
             Engine.Step();
             Engine.Step();

@@ -11,6 +11,9 @@ namespace UnityEngine
     {
         public const float FrameTime = 0.02f;
 
+        // As in the Unity editor, the working folder is the project's: the one that holds Assets.
+        static Engine() { System.IO.Directory.SetCurrentDirectory(AppContext.BaseDirectory); }
+
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Component> pendingStart = new List<Component>();
         static readonly List<Component> components = new List<Component>();
