@@ -49,5 +49,6 @@ public class GalaxyMapLoader : MonoBehaviour
     public void LoadMap()
     {
         var loadedMap = JsonBuilder.LoadData(new GalaxyMapJson(), CurrentGalaxyMapFileName);
+        GalaxyMapController.Instance.SetAsCurrentPoint(loadedMap.GalaxyMapPositionId);
     }
 }

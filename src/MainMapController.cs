@@ -181,8 +181,9 @@ public class MainMapController : MonoBehaviour
             // is applied.
             _galaxyMap.SetActive(true);
 
-            StarMapPlay.Instance.LoadStoredMap();
+            // The galaxy file is read first, so a loaded save's galaxy position replaces it.
             GalaxyMapLoader.Instance.LoadMap();
+            StarMapPlay.Instance.LoadStoredMap();
 
             // Start map
             ShowStarMap();

@@ -139,8 +139,8 @@ public class PauseUI : MonoBehaviour
     /// </summary>
     private void SetPauseMenu()
     {
-        _exit.GetComponentInChildren<Text>().text = "EXIT";
-        _mainMenu.GetComponentInChildren<Text>().text = "MAIN MENU";
+        _exit.GetComponentInChildren<Text>(true).text = "EXIT";
+        _mainMenu.GetComponentInChildren<Text>(true).text = "MAIN MENU";
 
         HideAndShowAreYouSurePanel(false);
 
@@ -153,8 +153,8 @@ public class PauseUI : MonoBehaviour
         // The "& SAVE" labels appear only when neither a quest nor a battle is active.
         if (QuestCanvas.Instance == null && BattleController.Instance == null)
         {
-            _exit.GetComponentInChildren<Text>().text = "EXIT & SAVE";
-            _mainMenu.GetComponentInChildren<Text>().text = "MAIN MENU & SAVE";
+            _exit.GetComponentInChildren<Text>(true).text = "EXIT & SAVE";
+            _mainMenu.GetComponentInChildren<Text>(true).text = "MAIN MENU & SAVE";
         }
 
         // Each open overlay is closed, one per press, before the pause state is touched:

@@ -162,12 +162,21 @@ namespace UnityEngine
             foreach (GameObject root in Engine.SceneObjects().Where(g => g.transform.parentRef == null && g.activeInHierarchy).ToList())
                 foreach (Component c in root.GetComponentsInChildren<Component>())
                 {
+                    if (UnderDisabledCanvas(c.transform)) continue;
                     if (c is Text text && text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text))
                         sb.AppendLine("  [" + text.name + "] " + text.text.Replace("\n", " / "));
                     else if (c is Button button && button.isActiveAndEnabled && button.IsInteractable())
                         sb.AppendLine("  <" + button.name + ">");
                 }
             return sb.ToString();
+        }
+
+        /// <summary>A disabled Canvas draws nothing under it.</summary>
+        static bool UnderDisabledCanvas(Transform t)
+        {
+            for (; t != null; t = t.parentRef)
+                if (t.GetComponent<Canvas>() is Canvas canvas && !canvas.enabled) return true;
+            return false;
         }
     }
 }

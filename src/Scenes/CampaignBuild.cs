@@ -1,0 +1,63 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+/// <summary>
+/// Small helpers for the campaign scene and prefabs built in code: UI objects, labels, buttons,
+/// world objects, and setting a private serialized field by name as a scene file would.
+/// </summary>
+public static class CampaignBuild
+{
+    public static void Set(object target, string field, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) { f.SetValue(target, value); return; }
+        }
+        throw new ArgumentException(target.GetType().Name + " has no field " + field);
+    }
+
+    public static GameObject Ui(string name, Transform parent, bool active = true)
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        if (parent != null) go.transform.SetParent(parent, false);
+        go.SetActive(active);
+        return go;
+    }
+
+    public static GameObject World(string name, Transform parent, Vector3 position)
+    {
+        var go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent, false);
+        go.transform.localPosition = position;
+        return go;
+    }
+
+    public static Text Label(string name, Transform parent, string text)
+    {
+        var label = Ui(name, parent).AddComponent<Text>();
+        label.text = text;
+        return label;
+    }
+
+    public static Button Btn(string name, Transform parent, string caption, UnityAction action = null)
+    {
+        GameObject go = Ui(name, parent);
+        var image = go.AddComponent<Image>();
+        var button = go.AddComponent<Button>();
+        button.targetGraphic = image;
+        Label("Text", go.transform, caption);
+        if (action != null) button.onClick.AddListener(action);
+        return button;
+    }
+
+    public static SpriteRenderer Sprite(GameObject go, string spriteName)
+    {
+        var renderer = go.AddComponent<SpriteRenderer>();
+        if (spriteName != null) renderer.sprite = Resources.Load<Sprite>(spriteName);
+        return renderer;
+    }
+}

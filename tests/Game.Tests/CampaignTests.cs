@@ -1,0 +1,290 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using SyroLio.Common.JsonModels;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The campaign scene GeneralMap: new game, continue and load, the star and galaxy maps, SOS, pause, music.</summary>
+    public class CampaignTests : GameTest
+    {
+        public CampaignTests()
+        {
+            // The maps and the profile live under Application.dataPath, shared by every test.
+            File.Delete(StarMapLoaderFile);
+            File.Delete(GalaxyMapLoader.CurrentGalaxyMapFileName);
+            SaveController._lastSaveLoaded = null;
+            Profile.SaveGameData = null;
+            StarMapGenerator.SectorNumber = 0;
+            ForgetDeadObjects();
+        }
+
+        static string StarMapLoaderFile { get { return Path.Combine(Application.dataPath, "CurrentStarMap.json"); } }
+
+        /// <summary>
+        /// A new engine forgets its objects without OnDestroy, so the scripts' static lists and
+        /// events would still hold the last test's objects: those are dropped here.
+        /// </summary>
+        static void ForgetDeadObjects()
+        {
+            foreach (Type type in typeof(MainMapController).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+                foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (f.IsLiteral || f.IsInitOnly && !typeof(IList).IsAssignableFrom(f.FieldType)) continue;
+                    object value = f.GetValue(null);
+                    if (value is IList list && f.FieldType.IsGenericType && typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))
+                        for (int i = list.Count - 1; i >= 0; i--) { if (!(UnityEngine.Object)list[i]) list.RemoveAt(i); }
+                    else if (value is Delegate d)
+                        f.SetValue(null, d.GetInvocationList().Where(p => !(p.Target is UnityEngine.Object o) || o).Aggregate((Delegate)null, Delegate.Combine));
+                }
+        }
+
+        /// <summary>What MainMenu.StartNewGame does before it loads GeneralMap.</summary>
+        static void NewGame()
+        {
+            PlayerPrefs.SetInt("0", 2);
+            PlayerPrefs.SetInt("1", 2);
+            PlayerPrefs.SetInt("2", 2);
+            PlayerPrefs.SetInt("3", 2);
+            SceneManager.LoadScene("GeneralMap");
+            Run("wait 0.2");
+        }
+
+        static StarPoint Point(int id) { return StarPoint.GetPointById(id); }
+        static ShipTravelController Travel { get { return ShipTravelController.Instance; } }
+        static StarMapJson SavedMap(string file) { return JsonUtility.FromJson<StarMapJson>(File.ReadAllText(file)); }
+        static string SavePath(string folder, string slot) { return Path.Combine(Application.persistentDataPath, "SavedGames", folder, slot + ".json"); }
+
+        /// <summary>A neighbour of the fleet's point that is neither the start nor a market.</summary>
+        static StarPoint Reachable()
+        {
+            return StarWayLine.GetLinesWithPoint(Travel.CurrentPoint)
+                .Select(l => l.Point1 == Travel.CurrentPoint ? l.Point2 : l.Point1)
+                .First(p => p.TypeStatus == PointType.Normal && !p.Event.StartsWith("StartMarket"));
+        }
+
+        [Fact]
+        public void J2_NewGameBuildsTheProfileTheStarMapAndTheHud()
+        {
+            NewGame();
+
+            string screen = Commands.Screen();
+            Assert.Contains("FUEL 7", screen);
+            Assert.Contains("Cr 80", screen);
+            Assert.Contains("Military Glory 0", screen);
+            Assert.Contains("SECTOR 1", screen);
+            var fleet = Profile.SaveGameData.PlayerShipsData;
+            Assert.Equal("Ship_Unity_lvl10_Dreadnought", fleet.MotherShip.Graphics);
+            Assert.Equal(new[] { "Ship_Unity_lvl1_LightCorvette", "Ship_Unity_lvl5_HeavyFrigate" }, fleet.Ships.Select(s => s.Graphics));
+            Assert.Equal(new[] { GameConstants.FirstShipItem, GameConstants.SecondShipItem }, fleet.ShipItems.Select(i => i.ItemName));
+            Assert.Equal(PointType.Start, Travel.CurrentPoint.TypeStatus);
+            Assert.True(File.Exists(SavePath("", "w3")));
+            Assert.True(File.Exists(StarMapLoaderFile));
+        }
+
+        [Fact]
+        public void J10_TheNewMapHasAStartAFinishWithABossAndEveryEventOfTheSector()
+        {
+            NewGame();
+
+            var points = StarPoint.GetAllPoints();
+            Assert.Equal(12, points.Count);
+            var finish = points.Single(p => p.TypeStatus == PointType.Finish);
+            Assert.Equal("StartQuest Quest_Sector1_Boss", finish.Event);
+            var normal = points.Where(p => p.TypeStatus == PointType.Normal).ToList();
+            Assert.Single(normal, p => p.Event == "StartMarket Market_Sector1_Trader");
+            Assert.Equal(3, normal.Count(p => p.Status == PointStatus.GoodEvent || p.Event.StartsWith("StartMarket")));
+            Assert.Equal(3, normal.Count(p => p.Status == PointStatus.Battle));
+            Assert.Equal(4, normal.Count(p => p.Status == PointStatus.NeutralEvent));
+            Assert.Contains(normal, p => p.Event == "StartQuest Quest_Sector1_Battle1");
+            // Only the start's neighbours are charted.
+            Assert.Equal(2, points.Count(p => !p.IsHidden && p.TypeStatus != PointType.Start));
+        }
+
+        [Fact]
+        public void J10_TheStoredMapIsRestoredWhenGeneralMapLoadsAgain()
+        {
+            NewGame();
+            var before = StarPoint.GetAllPoints().ToDictionary(p => p.Id, p => (p.Event, p.Status, p.IsHidden, p.transform.position));
+
+            SceneManager.LoadScene("GeneralMap");
+            Run("wait 0.2");
+
+            var after = StarPoint.GetAllPoints().ToDictionary(p => p.Id, p => (p.Event, p.Status, p.IsHidden, p.transform.position));
+            Assert.Equal(before, after);
+            Assert.Equal(PointType.Start, Travel.CurrentPoint.TypeStatus);
+        }
+
+        [Fact]
+        public void J11_TravelToAReachablePointSpendsFuelStartsItsEventAndSavesTheMap()
+        {
+            NewGame();
+            var target = Reachable();
+            string evt = target.Event;
+
+            Run("click " + target.name, "wait 1.5");
+
+            Assert.Equal(target, Travel.CurrentPoint);
+            Assert.Equal(6, Profile.SaveGameData.Fuel);
+            Assert.Contains("FUEL 6", Commands.Screen());
+            Assert.Contains("[EventText] " + evt, Commands.Screen());
+            Assert.Equal(target.Id, SavedMap(StarMapLoaderFile).CurrentPointId);
+        }
+
+        [Fact]
+        public void J11_AnUnreachablePointOrNoFuelLeavesTheFleetWhereItIs()
+        {
+            NewGame();
+            var start = Travel.CurrentPoint;
+            var far = StarPoint.GetPointWithStatus(PointType.Finish);
+
+            Run("click " + far.name, "wait 1.5");
+            Assert.Equal(start, Travel.CurrentPoint);
+
+            Profile.SaveGameData.Fuel = 0;
+            Run("click " + Reachable().name, "wait 1.5");
+            Assert.Equal(start, Travel.CurrentPoint);
+            Assert.Equal(0, Profile.SaveGameData.Fuel);
+        }
+
+        [Fact]
+        public void J11_BackOnACompletePointNoEventRunsAndItsNeighboursAreRevealed()
+        {
+            NewGame();
+            var start = Travel.CurrentPoint;
+            var first = Reachable();
+            Run("click " + first.name, "wait 1.5");
+
+            Run("click " + start.name, "wait 1.5", "click " + first.name, "wait 1.5");
+
+            Assert.Equal(first, Travel.CurrentPoint);
+            Assert.Equal(PointStatus.Complete, first.Status);
+            Assert.Equal(4, Profile.SaveGameData.Fuel);
+            var neighbours = StarWayLine.GetLinesWithPoint(first).Select(l => l.Point1 == first ? l.Point2 : l.Point1);
+            Assert.All(neighbours, p => Assert.False(p.IsHidden));
+        }
+
+        /// <summary>Puts the fleet of the saved map on its finish point and loads GeneralMap again, as coming back from a battle does.</summary>
+        void StandOnTheFinish()
+        {
+            var map = SavedMap(StarMapLoaderFile);
+            map.CurrentPointId = map.Points.Single(p => p.TypeStatus == PointType.Finish).Id;
+            File.WriteAllText(StarMapLoaderFile, JsonUtility.ToJson(map));
+            SceneManager.LoadScene("GeneralMap");
+            Run("wait 0.2");
+        }
+
+        [Fact]
+        public void J14_NextSectorThenTheGalaxyMapAndJumpBuildTheNextSector()
+        {
+            NewGame();
+            StandOnTheFinish();
+            Assert.Contains("<NextSector>", Commands.Screen());
+
+            Run("click NextSector", "click GalaxyPoint2", "wait 0.2");
+            string screen = Commands.Screen();
+            Assert.Contains("<Jump>", screen);
+            Assert.Contains("[StoryText] Sector 2:", screen);
+            Assert.Equal(2, GalaxyMapController.Instance.SelectedPoint.Id);
+
+            Run("click Jump", "wait 0.5");
+
+            Assert.Contains("SECTOR 2", Commands.Screen());
+            Assert.Equal(1, Profile.SaveGameData.CurrentSector);
+            Assert.Equal(2, GalaxyMapController.Instance.CurrentPoint.Id);
+            Assert.Contains(StarPoint.GetAllPoints(), p => p.Event == "StartMarket Market_Sector2_Trader");
+            Assert.Equal(2, JsonUtility.FromJson<GalaxyMapJson>(File.ReadAllText(GalaxyMapLoader.CurrentGalaxyMapFileName)).GalaxyMapPositionId);
+            Assert.Equal(1, JsonUtility.FromJson<SaveBlock>(File.ReadAllText(SavePath("", "w3"))).SectorNumber);
+            Assert.Equal("Music_Exploration_Sector2", MusicSource("m_ExplorationMusicSource").clip.name);
+        }
+
+        [Fact]
+        public void J14_TheGalaxyMapKnowsTheFleetsSectorAfterGeneralMapLoadsAgain()
+        {
+            NewGame();
+            SceneManager.LoadScene("GeneralMap");
+            Run("wait 0.2");
+
+            Assert.Equal(1, GalaxyMapController.Instance.CurrentPoint.Id);
+        }
+
+        [Fact]
+        public void J15_AtFuelZeroTheSosPanelOffersARescueEvent()
+        {
+            NewGame();
+            Profile.SaveGameData.Fuel = 1;
+
+            Run("click " + Reachable().name, "wait 1.5");
+            Assert.Contains("<SOS>", Commands.Screen());
+
+            Run("click SOS");
+            Assert.DoesNotContain("<SOS>", Commands.Screen());
+        }
+
+        [Fact]
+        public void J16_EscapeOpensThePauseMenuAndItsButtonsWork()
+        {
+            NewGame();
+
+            Run("key Escape");
+            string screen = Commands.Screen();
+            Assert.True(PauseUI.IsPaused);
+            foreach (string button in new[] { "Continue", "Settings", "Help", "MainMenu", "Exit", "Restart", "LoadGame" })
+                Assert.Contains("<" + button + ">", screen);
+            Assert.Contains("MAIN MENU & SAVE", screen);
+
+            Run("click Help");
+            Assert.Contains("[HelpText]", Commands.Screen());
+            Run("key Escape", "click Continue");
+            Assert.False(PauseUI.IsPaused);
+
+            Run("click Menu", "click LoadGame");
+            Assert.Contains("<Loadw3>", Commands.Screen());
+            Run("key Escape", "key Escape");
+            Assert.False(PauseUI.IsPaused);
+
+            Run("click Menu", "click Restart", "click RestartYes", "wait 0.2");
+            Assert.False(PauseUI.IsPaused);
+            Assert.Equal(7, Profile.SaveGameData.Fuel);
+        }
+
+        static AudioSource MusicSource(string field)
+        {
+            return (AudioSource)typeof(MusicObjectMixer).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(MusicObjectMixer.Instance);
+        }
+
+        [Fact]
+        public void J17_TheMixerCrossfadesBetweenExplorationAndBattleAtTheMusicVolume()
+        {
+            Profile.PlayerSettings.MusicVolume = 0.4f;
+            NewGame();
+            var exploration = MusicSource("m_ExplorationMusicSource");
+            var battle = MusicSource("m_BattleMusicSource");
+            Assert.Equal("Music_Exploration_Sector1", exploration.clip.name);
+            Assert.True(exploration.isPlaying && battle.isPlaying);
+            Assert.Equal(0.4f, exploration.volume, 2);
+            Assert.Equal(0f, battle.volume);
+
+            GlobalEventsController.Action_StartEvent(GlobalEventType.StartBattle);
+            Run("wait 1");
+            Assert.Equal(0.4f, battle.volume, 1);
+            Assert.Equal(0f, exploration.volume);
+
+            GlobalEventsController.Action_StartEvent(GlobalEventType.ExitBattle);
+            Run("wait 1");
+            Assert.Equal(0.4f, exploration.volume, 1);
+            Assert.Equal(0f, battle.volume);
+
+            // The shop (another scene) raises this when it shows.
+            ((Action<bool>)typeof(InventoryManager).GetField("OnShopShowed", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))(true);
+            Run("wait 0.2");
+            Assert.Equal(0f, exploration.volume);
+            Assert.Equal(0.4f, MusicSource("m_shopMusic").volume, 2);
+        }
+    }
+}
