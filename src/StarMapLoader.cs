@@ -150,21 +150,16 @@ public class StarMapLoader : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A random template name is picked even when the mode is not NewMap; this throws if the name
-	/// list is empty.
+	/// For NewMap, fileName names the template in the starmaps bundle; otherwise it is a map file.
 	/// </summary>
 	public void LoadMap(string fileName, LoadMode mode)
 	{
         StarMapJson map = null;
 
-        List<string> maps = DataLoader.GetStarMapsNames();
-        string randomMap = maps[Random.Range(0, maps.Count)];
 		switch(mode)
 		{
 			case LoadMode.NewMap:
-                // For NewMap the template comes from a randomly chosen map, and the fileName
-                // argument is not used for the lookup.
-                var textAsset = DataLoader.LoadDataFile(randomMap, AssetBundleType.starmaps, "Maps/StarMap_Template");
+                var textAsset = DataLoader.LoadDataFile(fileName, AssetBundleType.starmaps, "Maps/StarMap_Template");
                 map = JsonBuilder.LoadData(new StarMapJson(), textAsset);
 				break;
 			case LoadMode.UsedMap:

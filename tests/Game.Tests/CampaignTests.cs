@@ -88,6 +88,45 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J3_ContinueLoadsTheLastSaveWithItsMapProfileAndSector()
+        {
+            NewGame();
+            var target = Reachable();
+            Run("click " + target.name, "wait 1.5", "key Escape", "click MainMenu");
+            Assert.True(File.Exists(SavePath("", "w1")));
+
+            // The main menu's Continue.
+            SaveController.Instance.LoadLast();
+            Run("wait 0.2");
+
+            Assert.Equal(target.Id, Travel.CurrentPoint.Id);
+            Assert.Equal(6, Profile.SaveGameData.Fuel);
+            Assert.Contains("FUEL 6", Commands.Screen());
+            Assert.Contains("SECTOR 1", Commands.Screen());
+            Assert.Equal(1, GalaxyMapController.Instance.CurrentPoint.Id);
+            Assert.Equal(2, PlayerPrefs.GetInt("0"));
+        }
+
+        [Fact]
+        public void J4_TheLoadListShowsTheSlotsAndYesLoadsTheChosenOne()
+        {
+            NewGame();
+            var start = Travel.CurrentPoint.Id;
+            Run("click " + Reachable().name, "wait 1.5", "key Escape", "click LoadGame");
+            string screen = Commands.Screen();
+            Assert.Contains("<Loadw3>", screen);
+            Assert.Contains("[Date] " + DateTime.Now.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture), screen);
+            Assert.Contains("[SectorNumber] 1", screen);
+
+            Run("click Loadw3", "click Yes", "wait 0.2");
+
+            Assert.Equal(start, Travel.CurrentPoint.Id);
+            Assert.Equal(7, Profile.SaveGameData.Fuel);
+            Assert.Contains("FUEL 7", Commands.Screen());
+            Assert.False(PauseUI.IsPaused);
+        }
+
+        [Fact]
         public void J10_TheNewMapHasAStartAFinishWithABossAndEveryEventOfTheSector()
         {
             NewGame();
@@ -102,6 +141,10 @@ namespace Game.Tests
             Assert.Equal(3, normal.Count(p => p.Status == PointStatus.Battle));
             Assert.Equal(4, normal.Count(p => p.Status == PointStatus.NeutralEvent));
             Assert.Contains(normal, p => p.Event == "StartQuest Quest_Sector1_Battle1");
+            // The template is the one StarMapPlay took out of its list.
+            Assert.Equal(2, StarMapPlay.Instance._maps.Count);
+            foreach (string left in StarMapPlay.Instance._maps)
+                Assert.NotEqual(SavedMap(Path.Combine(Application.dataPath, "Data/gamedata/starmaps", left)).Points[1].Position, Point(2).transform.position - new Vector3(0f, 0f, -2f));
             // Only the start's neighbours are charted.
             Assert.Equal(2, points.Count(p => !p.IsHidden && p.TypeStatus != PointType.Start));
         }
