@@ -125,8 +125,8 @@ public class RewardsController : MonoBehaviour
             var itemReward = AfterBattleRewardList[reward.Key];
             Profile.SaveGameData.PlayerMoney += itemReward.MoneyValue;
             TotalAfterBattleMoney += itemReward.MoneyValue;
+            // OnChangeFuel adds the fuel to the profile itself.
             StarMapController.OnChangeFuel(itemReward.FuelValue);
-            Profile.SaveGameData.Fuel += itemReward.FuelValue;
             Profile.SaveGameData.PlayerReputation += itemReward.ReputationValue;
 
             foreach (var itemId in itemReward.ItemsId)

@@ -257,6 +257,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ShipsThatSurrenderedInTheBattleArePaidOnceBackOnTheMap()
+        {
+            NewGame();
+            // What the battle leaves: two ships of the second reward type surrendered.
+            RewardsController.Instance.SurrenderedShips[1] = 2;
+
+            SceneManager.LoadScene("GeneralMap");
+            Run("wait 0.2");
+
+            Assert.Equal(9, Profile.SaveGameData.Fuel);
+            Assert.Equal(160, Profile.SaveGameData.PlayerMoney);
+            Assert.Equal(4, Profile.SaveGameData.PlayerReputation);
+            string screen = Commands.Screen();
+            Assert.Contains("[RewardMoney] 80", screen);
+            Assert.Contains("FUEL 9", screen);
+        }
+
+        [Fact]
         public void J15_AtFuelZeroTheSosPanelOffersARescueEvent()
         {
             NewGame();
