@@ -299,6 +299,11 @@ namespace Game.Tests
                 Assert.Contains("<" + button + ">", screen);
             Assert.Contains("MAIN MENU & SAVE", screen);
 
+            Run("click Settings");
+            Assert.Contains("[SettingsTitle] SETTINGS", Commands.Screen());
+            Run("click Close");
+            Assert.DoesNotContain("[SettingsTitle] SETTINGS", Commands.Screen());
+
             Run("click Help");
             Assert.Contains("[HelpText]", Commands.Screen());
             Run("key Escape", "click Continue");
@@ -330,6 +335,14 @@ namespace Game.Tests
             Assert.True(exploration.isPlaying && battle.isPlaying);
             Assert.Equal(0.4f, exploration.volume, 2);
             Assert.Equal(0f, battle.volume);
+
+            // The pause menu's settings move the exploration track live; Close restores it.
+            Run("key Escape", "click Settings", "set MusicVolume 0.2");
+            Assert.Equal(0.2f, exploration.volume, 2);
+            Assert.Contains("[MusicValue] 20", Commands.Screen());
+            Run("click Close", "key Escape");
+            Assert.Equal(0.4f, exploration.volume, 2);
+            Assert.False(PauseUI.IsPaused);
 
             GlobalEventsController.Action_StartEvent(GlobalEventType.StartBattle);
             Run("wait 1");
