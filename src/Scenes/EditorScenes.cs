@@ -16,7 +16,7 @@ public static class EditorScenes
 {
     /// <summary>The map the map field editor opens (maps bundle).</summary>
     public const string MapFieldEditorMap = "BattleMap_Editor_Sample";
-    /// <summary>The star map the star map editor opens (starmaps bundle), saved under the same name.</summary>
+    /// <summary>The star map the star map editor opens (Resources/Temp, outside the campaign's starmaps bundle), saved under the same name.</summary>
     public const string StarMapEditorMap = "StarMap_Editor_Sample";
 
     // The cells are on the Ignore Raycast layer: only the controller's Mask finds them, and a click
