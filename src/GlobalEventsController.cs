@@ -46,6 +46,8 @@ public class GlobalEventsController
             {
                 GlobalEventsBuilder.StartEvent(Profile.SaveGameData.GlobalEventsData[i]);
                 Profile.SaveGameData.GlobalEventsData.Remove(Profile.SaveGameData.GlobalEventsData[i]);
+                // Steps back so the event that slid into slot i runs too.
+                i--;
             }
         }
         if (type == GlobalEventType.StartSectorMap)

@@ -354,6 +354,9 @@ public class QuestCanvas : MonoBehaviour
 
     public void CloseQuestWindow()
     {
+        // Hidden at once, so a canvas opened in the same frame (the continue mood) is not taken
+        // for a duplicate and destroyed by Update.
+        gameObject.SetActive(false);
         Destroy(gameObject);
     }
 

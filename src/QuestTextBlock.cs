@@ -86,6 +86,8 @@ public class QuestTextBlock : MonoBehaviour
             {
                 GameObject button = Instantiate(m_Button.gameObject, m_Button.transform.position, m_Button.transform.rotation, m_Button.transform.parent);
                 button.transform.localScale = Vector3.one;
+                // A clone of a hidden first answer starts inactive, and its text is not found then.
+                button.SetActive(true);
                 Button btn = button.GetComponent<Button>();
                 
                 btn.gameObject.GetComponentInChildren<Text>().text = (i+1) + ". " +  buttonsText[i];
@@ -185,7 +187,7 @@ public class QuestTextBlock : MonoBehaviour
         {
             if (i == 0)
             {
-                var btnText = m_Button.gameObject.GetComponentInChildren<Text>();
+                var btnText = m_Button.gameObject.GetComponentInChildren<Text>(true);
                 btnText.text = btnTxt;
                 btnText.color = Color.grey;
                 if (m_Button != null)

@@ -119,6 +119,7 @@ public static class MainMenuScene
         var canvas = Canvas("SaveCanvas");
         canvas.gameObject.SetActive(false);
         var saves = canvas.gameObject.AddComponent<SaveController>();
+        saves.collection = new AchievemntsCollection();
         Set(saves, "_continueBtn", continueButton);
         Set(saves, "_loadBtn", loadButton);
         Set(saves, "_lastSave", SaveRow("SaveW1", canvas.transform));

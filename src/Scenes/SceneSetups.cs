@@ -14,5 +14,6 @@ public static class SceneSetups
         ShopScene.Register();
         BattleScenes.Register();
         EditorScenes.Register();
+        QuestPrefabs.Register();
     }
 }

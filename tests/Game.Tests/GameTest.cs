@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -40,8 +41,21 @@ namespace Game.Tests
             {
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (!field.IsLiteral && !field.IsInitOnly) field.SetValue(null, null);
-                type.TypeInitializer?.Invoke(null, null);
+                if (type.TypeInitializer != null) RunTypeInitializer(type.TypeInitializer);
             }
+        }
+
+        /// <summary>
+        /// Runs a static initializer again: invoking it through reflection does nothing once it has
+        /// run, so it is called from a small generated method.
+        /// </summary>
+        static void RunTypeInitializer(ConstructorInfo initializer)
+        {
+            var method = new DynamicMethod("cctor", null, Type.EmptyTypes, initializer.DeclaringType.Module, true);
+            ILGenerator il = method.GetILGenerator();
+            il.Emit(OpCodes.Call, initializer);
+            il.Emit(OpCodes.Ret);
+            ((Action)method.CreateDelegate(typeof(Action)))();
         }
 
         /// <summary>Loads a scene (the main menu unless named) and runs its first frame, as the start does.</summary>

@@ -44,13 +44,20 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The active object named NAME, or at the path Parent/Child.</summary>
+        /// <summary>The active object named NAME, or at the path Parent/Child; NAME[N] is the N-th of several with that name.</summary>
         public static GameObject Find(string name)
         {
             IEnumerable<GameObject> live = Engine.SceneObjects().Where(g => g.activeInHierarchy);
-            if (!name.Contains("/")) return live.FirstOrDefault(g => g.name == name);
+            int nth = 1, open = name.LastIndexOf('[');
+            if (name.EndsWith("]") && open > 0 && int.TryParse(name.Substring(open + 1, name.Length - open - 2), out int n) && n > 0
+                && !live.Any(g => g.name == name))
+            {
+                name = name.Substring(0, open);
+                nth = n;
+            }
+            if (!name.Contains("/")) return live.Where(g => g.name == name).Skip(nth - 1).FirstOrDefault();
             string[] path = name.Split('/');
-            return live.FirstOrDefault(g => Matches(g.transform, path, path.Length - 1));
+            return live.Where(g => Matches(g.transform, path, path.Length - 1)).Skip(nth - 1).FirstOrDefault();
         }
 
         static bool Matches(Transform t, string[] path, int i)
