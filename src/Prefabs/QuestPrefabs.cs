@@ -7,7 +7,7 @@ using static SceneBuilder;
 
 /// <summary>
 /// The quest window prefab (Quests/QuestCanvas), and the video controller that the quest moods
-/// (loadvideo, endgamewithvideo) and the answer buttons use, for the scenes that host quests.
+/// (loadvideo, endgamewithvideo) and the answer buttons use.
 /// </summary>
 public static class QuestPrefabs
 {
@@ -70,8 +70,8 @@ public static class QuestPrefabs
     }
 
     /// <summary>
-    /// The VideoController a scene that hosts quests holds (it keeps itself across scenes), with a
-    /// placeholder of each clip the quests name.
+    /// The VideoController the main menu holds (it keeps itself across scenes, so the quests on the
+    /// map and in battle find it), with a placeholder of each clip the quests name.
     /// </summary>
     public static VideoController VideoController()
     {

@@ -57,6 +57,7 @@ public static class MainMenuScene
     {
         BuildCommon();
         Add<RewardsController>("RewardsController");
+        QuestPrefabs.VideoController();
 
         var canvas = Canvas("MainMenu");
         var menu = canvas.gameObject.AddComponent<MainMenu>();

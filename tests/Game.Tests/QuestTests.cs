@@ -17,8 +17,6 @@ namespace Game.Tests
     {
         public QuestTests()
         {
-            // The scene that hosts quests holds the video controller (the answer buttons read it).
-            QuestPrefabs.VideoController();
             // Stand-in for the campaign map, which a quest's Quit goes back to, until its scene is here.
             SceneManager.Register("GeneralMap", 1, () => { });
         }
@@ -143,6 +141,10 @@ namespace Game.Tests
             Assert.Equal(160, profile.PlayerMoney);
             Assert.Contains("Convoy_Friend", SaveController.Instance.collection._achievemntsNames);
             Assert.Single(Object.FindObjectsOfType<QuestCanvas>());
+
+            // Its last answer leaves the quest for the map.
+            Run("click Answer");
+            Assert.Equal("GeneralMap", SceneManager.GetActiveScene().name);
         }
 
         [Fact]
@@ -160,6 +162,26 @@ namespace Game.Tests
             Run("click Answer");
             Assert.Equal((0, 10), (profile.PlayerMoney, profile.Fuel));
             Assert.Contains("[QuestText] The captain pays and thanks you coldly.", Screen());
+        }
+
+        [Fact]
+        public void TheBriefingAnswerPlaysItsVideoAndTheEndingAnswerLeadsToTheCredits()
+        {
+            var profile = Profile_(OnMenu(GlobalEventKey.StartQuest, "Quest_Sector1_Start"));
+            Start();
+            Run("click Answer");
+            var video = VideoController.Instance._videoPlayer;
+            Assert.True(video.isPlaying);
+            Assert.Equal("Video_Sector1_Briefing", video.clip.name);
+            Assert.Contains("<Answer(Clone)> 3. I know my job. No training.", Screen());
+
+            Run("click Answer(Clone)[2]", "click Quit");
+            Assert.True(Profile.PlayerSettings.isDisableTutorial);
+
+            profile.PlayerMoney = 0;
+            GlobalEventsBuilder.StartEvent(OnMenu(GlobalEventKey.StartQuest, "Quest_Sector1_Nofuel3"));
+            Run("click Answer(Clone)", "key Space", "wait 0.5");
+            Assert.Equal("Credits", SceneManager.GetActiveScene().name);
         }
     }
 }
