@@ -57,6 +57,7 @@ public static class MainMenuScene
     {
         BuildCommon();
         Add<RewardsController>("RewardsController");
+        QuestPrefabs.VideoController();
 
         var canvas = Canvas("MainMenu");
         var menu = canvas.gameObject.AddComponent<MainMenu>();
@@ -119,6 +120,7 @@ public static class MainMenuScene
         var canvas = Canvas("SaveCanvas");
         canvas.gameObject.SetActive(false);
         var saves = canvas.gameObject.AddComponent<SaveController>();
+        saves.collection = new AchievemntsCollection();
         Set(saves, "_continueBtn", continueButton);
         Set(saves, "_loadBtn", loadButton);
         Set(saves, "_lastSave", SaveRow("SaveW1", canvas.transform));
