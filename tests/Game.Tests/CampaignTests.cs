@@ -56,6 +56,13 @@ namespace Game.Tests
         }
 
         static StarPoint Point(int id) { return StarPoint.GetPointById(id); }
+
+        /// <summary>Flies to the point and answers the quest that its event opens until the window closes.</summary>
+        static void Fly(StarPoint point)
+        {
+            Run("click " + point.name, "wait 1.5");
+            for (int i = 0; i < 5 && QuestCanvas.Instance != null; i++) Run("click Answer", "wait 0.2");
+        }
         static ShipTravelController Travel { get { return ShipTravelController.Instance; } }
         static StarMapJson SavedMap(string file) { return JsonUtility.FromJson<StarMapJson>(File.ReadAllText(file)); }
         static string SavePath(string folder, string slot) { return Path.Combine(Application.persistentDataPath, "SavedGames", folder, slot + ".json"); }
@@ -92,7 +99,8 @@ namespace Game.Tests
         {
             NewGame();
             var target = Reachable();
-            Run("click " + target.name, "wait 1.5", "key Escape", "click MainMenu");
+            Fly(target);
+            Run("key Escape", "click MainMenu");
             Assert.True(File.Exists(SavePath("", "w1")));
 
             // The main menu's Continue.
@@ -112,7 +120,8 @@ namespace Game.Tests
         {
             NewGame();
             var start = Travel.CurrentPoint.Id;
-            Run("click " + Reachable().name, "wait 1.5", "key Escape", "click LoadGame");
+            Fly(Reachable());
+            Run("key Escape", "click LoadGame");
             string screen = Commands.Screen();
             Assert.Contains("<Loadw3>", screen);
             Assert.Contains("[Date] " + DateTime.Now.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture), screen);
@@ -201,9 +210,10 @@ namespace Game.Tests
             NewGame();
             var start = Travel.CurrentPoint;
             var first = Reachable();
-            Run("click " + first.name, "wait 1.5");
+            Fly(first);
 
-            Run("click " + start.name, "wait 1.5", "click " + first.name, "wait 1.5");
+            Fly(start);
+            Fly(first);
 
             Assert.Equal(first, Travel.CurrentPoint);
             Assert.Equal(PointStatus.Complete, first.Status);
