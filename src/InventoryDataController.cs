@@ -275,10 +275,10 @@ public class InventoryDataController : MonoBehaviour {
 	public static List<DraggableInventoryItemObject> CreateItemsInCells(string[] itemsNames, InventoryCell[] cells, GameObject BaseItem, int id, int randomCounter = 0) {
 
 		List<DraggableInventoryItemObject> list = new List<DraggableInventoryItemObject>();
-		for (int i = 0; i < itemsNames.Length; i++) {
-			InventoryItem item = GetInventoryItemByName(itemsNames[i]);
-			// With randomCounter above zero each pass picks a random name, so duplicates can
-			// occur; the loop count is still itemsNames.Length, not randomCounter.
+		for (int i = 0; i < (randomCounter > 0 && itemsNames.Length > 0 ? randomCounter : itemsNames.Length); i++) {
+			InventoryItem item = randomCounter > 0 ? null : GetInventoryItemByName(itemsNames[i]);
+			// With randomCounter above zero each of its passes picks a random name, so duplicates
+			// can occur.
 			if( randomCounter > 0 ) item = GetInventoryItemByName(itemsNames[UnityEngine.Random.Range(0, itemsNames.Length)]);
 			for(int j = 0; j < cells.Length; j++) {
 				if (item == null) continue;

@@ -636,10 +636,10 @@ public class InventoryManager : MonoBehaviour
         InventoryDataController.Action_UpdateShipsData();
 
         InventoryDataController.Action_UpdatePlayerMoney(Profile.SaveGameData.PlayerMoney);
-        InventoryDataController.Action_ChangeCharacter(shipNm);
+        InventoryDataController.Action_ChangeCharacter(shipNm + 1);
         PlaySound(0);
                 
-        RefreshUpgrades(shipNm);
+        RefreshUpgrades(shipNm + 1);
     }
 
     public void OnEnable()
@@ -675,6 +675,8 @@ public class InventoryManager : MonoBehaviour
         var modules = FindObjectsOfType<ShipButton>();
         foreach (ShipButton item in modules)
         {
+            // A sold escort's tab is not interactable and its ship is null.
+            if (!item.GetComponent<Button>().interactable) continue;
             item.SetShip();
             CheckActiveModules();
             CheckPassiveModules();
@@ -730,20 +732,16 @@ public class InventoryManager : MonoBehaviour
             }
             else
             {
-                // A market already visited is replaced by name; this branch saves and returns at
-                // once, so the jump beacon flag and the SaveController save below are skipped.
-                for (int i = 0; i < Profile.SaveGameData.SavedMarkets.Count; i++)
+                // A market already visited is replaced by name.
+                int visited = Profile.SaveGameData.SavedMarkets.FindIndex(x => x.MarketName == currentMarket.MarketName);
+                if (visited >= 0)
                 {
-                    if (Profile.SaveGameData.SavedMarkets[i].MarketName == currentMarket.MarketName)
-                    {
-                        Profile.SaveGameData.SavedMarkets[i] = currentMarket;
-                        Profile.SaveGame();
-                        InventoryDataController.UnloadMarketScene();
-                        StarMapController.Action_OnEventEnded();
-                        return;
-                    }
+                    Profile.SaveGameData.SavedMarkets[visited] = currentMarket;
                 }
-                Profile.SaveGameData.SavedMarkets.Add(currentMarket);                
+                else
+                {
+                    Profile.SaveGameData.SavedMarkets.Add(currentMarket);
+                }
             }
         }
 

@@ -40,8 +40,21 @@ namespace Game.Tests
             {
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (!field.IsLiteral && !field.IsInitOnly) field.SetValue(null, null);
-                type.TypeInitializer?.Invoke(null, null);
+                if (type.TypeInitializer != null) RunTypeInitializer(type.TypeInitializer);
             }
+        }
+
+        /// <summary>
+        /// Runs the static initializer's body again (ConstructorInfo.Invoke runs it only the first
+        /// time, as the runtime does): a dynamic method that calls it.
+        /// </summary>
+        static void RunTypeInitializer(ConstructorInfo initializer)
+        {
+            var method = new System.Reflection.Emit.DynamicMethod("cctor", null, Type.EmptyTypes, initializer.Module, true);
+            var il = method.GetILGenerator();
+            il.Emit(System.Reflection.Emit.OpCodes.Call, initializer);
+            il.Emit(System.Reflection.Emit.OpCodes.Ret);
+            method.Invoke(null, null);
         }
 
         /// <summary>Loads a scene (the main menu unless named) and runs its first frame, as the start does.</summary>

@@ -76,15 +76,18 @@ namespace UnityEngine
             return cam == null ? (Vector2)world : (Vector2)cam.WorldToScreenPoint(world);
         }
 
-        static bool IsUi(GameObject go) { return go.GetComponent<Collider2D>() == null && PointerInput.IsUI(go); }
+        static bool IsUi(GameObject go) { return (go.GetComponent<Collider2D>() == null || go.GetComponent<Graphic>() != null) && PointerInput.IsUI(go); }
 
         static void Click(GameObject go, bool right)
         {
             if (IsUi(go))
             {
                 var button = right ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left;
+                KeyCode key = right ? KeyCode.Mouse1 : KeyCode.Mouse0;
+                Input.PointerButton(key, true);
                 PointerInput.Press(go, button);
                 Engine.Step();
+                Input.PointerButton(key, false);
                 PointerInput.Release(go, button);
                 Engine.Step();
                 return;
@@ -101,12 +104,17 @@ namespace UnityEngine
         {
             string[] names = args.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (names.Length != 2) throw new ArgumentException("drag needs FROM and TO");
-            GameObject from = Require(names[0]), to = Require(names[1]);
+            GameObject from = Require(names[0]), to;
+            Input.PointerButton(KeyCode.Mouse0, true);
             PointerInput.Press(from);
             Engine.Step();
             PointerInput.BeginDrag();
+            // TO is looked for once the drag has begun: a drop zone may show only while dragging.
+            try { to = Require(names[1]); }
+            catch (ArgumentException) { Input.PointerButton(KeyCode.Mouse0, false); PointerInput.Release(null); Engine.Step(); throw; }
             PointerInput.DragOver(to);
             Engine.Step();
+            Input.PointerButton(KeyCode.Mouse0, false);
             PointerInput.Release(to);
             Engine.Step();
         }

@@ -63,6 +63,16 @@ namespace UnityEngine
         /// <summary>Holds or releases a key (or mouse button) from the next frame on.</summary>
         public static void HoldKey(KeyCode key, bool pressed) { pending.Enqueue(() => SetKey(key, pressed)); }
         public static void TypeText(string text) { pending.Enqueue(() => inputString = text); }
+        /// <summary>
+        /// A mouse button pressed or let go by a pointer event now: the pointer handlers that run at
+        /// once see it (GetKey, GetKeyDown/Up), and so does the next frame, as in Unity, where the
+        /// event system handles the press in the frame the button goes down.
+        /// </summary>
+        public static void PointerButton(KeyCode key, bool pressed)
+        {
+            SetKey(key, pressed);
+            pending.Enqueue(() => { if (pressed == held.Contains(key)) (pressed ? down : up).Add(key); });
+        }
 
         static void SetKey(KeyCode key, bool pressed)
         {
