@@ -280,7 +280,7 @@ public class DraggableInventoryItemObject : MonoBehaviour,
 				if (_startParent.GetComponent<InventoryCell>().type == CellType.market && (Profile.SaveGameData.PlayerMoney - costItem) < 0)
 				{
 				Debug.Log("111");
-					if(_overCell.type != CellType.market)
+					if(_overCell == null || _overCell.type != CellType.market)
 					{
 						InventoryManager.Instance.m_NoMoneyAnimator.SetTrigger("Start");
 						PlaySound(1);

@@ -24,10 +24,10 @@ public class SellItemPanel : MonoBehaviour
             Hide();
         });
         _cancell.onClick.RemoveAllListeners();
-        // Cancel runs only its action; the panel stays shown.
         _cancell.onClick.AddListener(() =>
         {
             callbackCancell();
+            Hide();
         });
     }
     

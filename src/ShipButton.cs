@@ -68,8 +68,7 @@ public class ShipButton : MonoBehaviour
         {
             Text textObj = m_SelectionObjects[i].GetComponent<Text>();
 
-            // Once the first Text object is found, the loop stops after tinting it, so later
-            // selection objects are not toggled.
+            // A Text is tinted, not hidden; the other selection objects are shown or hidden.
             if(textObj)
             {
                 Color color = m_DisabledColor;
@@ -80,7 +79,7 @@ public class ShipButton : MonoBehaviour
                 }
                 textObj.color = color;
 
-                break;
+                continue;
             }
 
             m_SelectionObjects[i].SetActive(nm == m_characterIndex);

@@ -32,6 +32,8 @@ namespace Game.Tests
             return Enumerable.Range(1, 8).SelectMany(i => Items("MarketCell" + i)).OrderBy(n => n).ToArray();
         }
 
+        static bool Selected(string tab) { return GameObject.Find(tab).transform.Find("Selected").gameObject.activeSelf; }
+
         static int Money { get { return Profile.SaveGameData.PlayerMoney; } }
 
         static bool ShopLoaded { get { return SceneManager.GetSceneByName("Shop").IsValid(); } }
@@ -75,13 +77,18 @@ namespace Game.Tests
             Assert.Equal(new[] { "ItemModule_Stealth" }, Items("CargoCell3"));
 
             // not enough money: the item stays in the market
-            Run("click MarketCell4/ItemModule_Accelerator", "drag MarketCell4/ItemModule_Accelerator CargoCell4");
+            Run("click MarketCell4/ItemModule_Accelerator", "drag MarketCell4/ItemModule_Accelerator CargoCell4",
+                "drag MarketCell4/ItemModule_Accelerator CargoCell3/ItemModule_Stealth");
             Assert.Equal(0, Money);
             Assert.Equal(new[] { "ItemModule_Accelerator" }, Items("MarketCell4"));
 
             Run("drag CargoCell1/ItemWeapon_Gun_lvl1 OverlayPanel", "wait 0.5");
             Assert.Equal(10, Money);
             Assert.Empty(Items("CargoCell1"));
+
+            Run("rclick CargoCell2/ItemWeapon_Laser_lvl1", "click Cancel");
+            Assert.DoesNotContain("<Agree>", Screen());
+            Assert.Equal(10, Money);
 
             Run("rclick CargoCell2/ItemWeapon_Laser_lvl1");
             Assert.Contains("<Agree> Agree", Screen());
@@ -114,6 +121,8 @@ namespace Game.Tests
 
             Run("click ShipTab1", "wait 0.1");
             Assert.Equal(1, InventoryManager.Instance.CurrentSelectedShipIndex);
+            Assert.True(Selected("ShipTab1"));
+            Assert.False(Selected("ShipTab0"));
             Assert.False(GameObject.Find("WeaponSlot3") != null);
             Run("drag CargoCell3/ItemWeapon_Gun_lvl1 WeaponSlot2", "wait 0.1");
             Assert.Equal("Weapon_Gun_lvl1", InventoryManager.Instance.Ships[0].weapons[1].WeaponName);
@@ -149,6 +158,16 @@ namespace Game.Tests
             Assert.Equal(100, Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsHP[0]);
             Assert.Equal(1, InventoryManager.Instance.CurrentSelectedShipIndex);
             Assert.DoesNotContain("<BuyShip>", Screen());
+        }
+
+        [Fact]
+        public void ClosingAfterAnEscortIsSoldSavesTheEmptySlot()
+        {
+            OpenMarket();
+            Run("click SellShip2", "click SellShipYes", "wait 0.2", "click CloseShop", "wait 0.5");
+            Assert.False(ShopLoaded);
+            Assert.Null(Profile.SaveGameData.PlayerShipsData.Ships[1]);
+            Assert.Equal("Ship_Unity_lvl1_LightCorvette", Profile.SaveGameData.PlayerShipsData.Ships[0].ShipName);
         }
 
         [Fact]
@@ -219,6 +238,18 @@ namespace Game.Tests
             Assert.Equal(new[] { "ItemWeapon_Gun_lvl1" }, Items("CargoCell1"));
             Assert.Contains("[Text] Swift", screen);
             Assert.Contains("<Upgrade_engine> Cr 80", screen);
+        }
+
+        [Fact]
+        public void ClosingAMarketSeenBeforeStillNotesTheJumpBeacon()
+        {
+            OpenMarket("Market_Sector1_2");
+            Run("click CloseShop", "wait 0.5", "click Market_Sector1_2", "wait 1");
+            string cell = Enumerable.Range(1, 8).Select(i => "MarketCell" + i).First(c => Items(c).Contains("ItemModule_JumpBeacon"));
+            Run("drag " + cell + "/ItemModule_JumpBeacon PassiveSlot2", "click CloseShop", "wait 0.5");
+            Assert.False(ShopLoaded);
+            Assert.Equal(1, PlayerPrefs.GetInt("jumpBeacon"));
+            Assert.Equal("Module_JumpBeacon", Profile.SaveGameData.PlayerShipsData.MotherShip.PassiveModules[1].ModuleName);
         }
 
         [Fact]
