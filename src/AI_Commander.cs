@@ -56,12 +56,14 @@ public class AI_Commander : CreateSingletonGameObject<AI_Commander>
     /// </summary>
     void Start()
     {
+		// The map's AI type is set before the loop's first step, which runs inside StartCoroutine.
+		if(CreateSingletonGameObject<GlobalGameController>.Instance.CurrentMapData != null)
+			aiType = CreateSingletonGameObject<GlobalGameController>.Instance.CurrentMapData.AI.BaseType;
         StartCoroutine(UpdateCommander());
 		if(CreateSingletonGameObject<GlobalGameController>.Instance.CurrentMapData == null)
 		{
 			return;
 		}
-		aiType = CreateSingletonGameObject<GlobalGameController>.Instance.CurrentMapData.AI.BaseType;
 
 		// A defended object is shared by every enemy and by the defender logic, so all of them
 		// guard the same object.

@@ -88,6 +88,7 @@ namespace UnityEngine
                 return;
             }
             KeyCode mouse = right ? KeyCode.Mouse1 : KeyCode.Mouse0;
+            if (PointerInput.Over != null) PointerInput.Hover(null); // the mouse leaves the UI it was over
             Input.mousePosition = WorldScreenPosition(go);
             Input.HoldKey(mouse, true);
             Engine.Step();
@@ -112,7 +113,11 @@ namespace UnityEngine
         static void Hover(GameObject go)
         {
             if (IsUi(go)) PointerInput.Hover(go);
-            else Input.mousePosition = WorldScreenPosition(go);
+            else
+            {
+                if (PointerInput.Over != null) PointerInput.Hover(null);
+                Input.mousePosition = WorldScreenPosition(go);
+            }
             Engine.Step();
         }
 

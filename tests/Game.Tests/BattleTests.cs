@@ -1,0 +1,278 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The battle (J26, J27, J28, J34, J36): a new profile, then a map handed to MapBuilder as a
+    /// quest's battle mood or the console's loadmap does; LoaderScene loads MapTemplate after a second.
+    /// </summary>
+    public class BattleTests : GameTest, IDisposable
+    {
+        public BattleTests()
+        {
+            Profile.saveGameData = new SaveGameData(Path.Combine(Application.dataPath, "SaveGame.json"));
+        }
+
+        /// <summary>Unloads the battle so its objects leave the static events, then resets.</summary>
+        public new void Dispose()
+        {
+            Time.timeScale = 1f;
+            foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
+                if (go.transform.parent == null) UnityEngine.Object.Destroy(go);
+            Engine.Step();
+            MapBuilder.MapDataToLoad = null;
+            SpawnEnemiesController.DATA = null;
+            Profile.saveGameData = null;
+            base.Dispose();
+        }
+
+        static void StartBattle(string map)
+        {
+            MapBuilder.LoadMap(map);
+            Run("wait 1.2");
+            Assert.Equal("MapTemplate", SceneManager.GetActiveScene().name);
+        }
+
+        /// <summary>Blank stand-ins for scenes of other areas that the battle's end loads.</summary>
+        static void StandInScene(string name, int index)
+        {
+            SceneManager.Register(name, index, () => new GameObject(name + "StandIn"));
+        }
+
+        /// <summary>The escorts' slots lost (0 HP: not built) and the mothership nearly destroyed.</summary>
+        static void LoneMothershipWithLittleHp()
+        {
+            var active = Profile.SaveGameData.PlayerShipsData.ActiveShipsData;
+            active.MotherShipHP = 20;
+            active.ShipsHP[0] = 0;
+            active.ShipsHP[1] = 0;
+        }
+
+        static ShipObject Player(int id)
+        {
+            return BattleController.Instance.GetPlayerGameObject(id).GetComponent<ShipObject>();
+        }
+
+        static ShipObject Enemy(string name)
+        {
+            GameObject go = GameObject.Find(name);
+            return go ? go.GetComponent<ShipObject>() : null;
+        }
+
+        [Fact]
+        public void MapBuildsTheFieldEnemiesObstaclesAndTheFleetWithItsSavedHpAndCrew()
+        {
+            var active = Profile.SaveGameData.PlayerShipsData.ActiveShipsData;
+            active.MotherShipHP = 450;
+            active.ShipsHP[0] = 90;
+            active.ShipsCrew[0] = 7;
+
+            StartBattle("BattleMap_Sector1_1");
+
+            Assert.Equal(200, GameField.Cells.Count);
+            Assert.Equal(GameField.GetCell(CellId.A2), GameField.GetCell(CellId.A1).GetCell(Direction.Right));
+            Assert.Equal(GameField.GetCell(CellId.B1), GameField.GetCell(CellId.A1).GetCell(Direction.Up));
+
+            var enemies = BattleController.Instance.EnemiesShips;
+            Assert.Equal(new[] { "Enemy_0_PirateRaider", "Enemy_1_PirateGunship" }, enemies.Select(e => e.name));
+            Assert.All(enemies, e => Assert.Equal("Enemy", e.tag));
+            Assert.All(enemies, e => Assert.NotNull(e.GetComponent<AI_BaseMachine>()));
+
+            Assert.Equal(2, BattleController.Instance.Obstacles.Count);
+            var asteroid = GameField.GetCell(CellId.F10).CurrentObject;
+            Assert.NotNull(asteroid.GetComponent<MapObstacle>());
+            Assert.Equal(asteroid, GameField.GetCell(CellId.E9).CurrentObject);
+
+            Assert.Equal(450, Player(0).HP);
+            Assert.Equal(90, Player(1).HP);
+            Assert.Equal(7, Player(1).Crew);
+            Assert.Equal(Player(1).gameObject, GameField.GetCell(CellId.H3).CurrentObject);
+            string screen = Commands.Screen();
+            Assert.Contains("[HP_0] 450/600", screen);
+            Assert.Contains("[HP_1] 90/120", screen);
+            Assert.Contains("[Crew_1] 7/12", screen);
+        }
+
+        [Fact]
+        public void SelectedShipMovesCellByCellAroundTheAsteroidAndRotates()
+        {
+            StartBattle("TestMap");
+
+            Run("click ShipButton_1");
+            Assert.Equal(1, GlobalGameController.Instance.CurrentSelectedPlayer);
+
+            Run("rclick F9");
+            var bridge = BattleController.Instance.GetPlayerBridge(1);
+            var asteroidCells = new[] { CellId.G7, CellId.G6, CellId.F7, CellId.F6 };
+            var visited = new List<CellId>();
+            for (int i = 0; i < 30 && bridge.CurrentCell.Id != CellId.F9; i++)
+            {
+                Run("wait 0.25");
+                if (visited.LastOrDefault() != bridge.CurrentCell.Id) visited.Add(bridge.CurrentCell.Id);
+            }
+            Assert.Equal(CellId.F9, bridge.CurrentCell.Id);
+            Assert.Empty(visited.Intersect(asteroidCells));
+            for (int i = 1; i < visited.Count; i++)
+                Assert.Equal(1, Coordinate.GetRelativeDistance(new Coordinate(visited[i - 1]), new Coordinate(visited[i])));
+
+            // a right click on the asteroid itself takes the ship no further than next to it
+            Run("rclick G7", "wait 2");
+            Assert.DoesNotContain(bridge.CurrentCell.Id, asteroidCells);
+            Assert.Equal(Player(1).gameObject, bridge.CurrentCell.CurrentObject);
+
+            // the frigate (2x1 at B4) turns upright: its 2x2 square down from B4 is free
+            Run("click Player_2_HeavyFrigate/Ship_Graphics");
+            Assert.Equal(2, GlobalGameController.Instance.CurrentSelectedPlayer);
+            var frigate = BattleController.Instance.GetPlayerBridge(2);
+            Run("key R", "wait 1");
+            Assert.False(frigate.IsHorizontalRotation);
+        }
+
+        [Fact]
+        public void AForcedTargetTakesShieldThenHullAndCrewAndDiesLeavingDebris()
+        {
+            StartBattle("TestMap");
+            var raider = Enemy("Enemy_0_PirateRaider");
+
+            Run("click ShipButton_1", "click Enemy_0_PirateRaider/Ship_Graphics");
+            var gun = BattleController.Instance.GetPlayerBridge(1).weapon.Weapon[0];
+            Assert.Equal(raider, gun.CurrentTarget);
+
+            Run("wait 2");
+            Assert.Equal(0, raider.Shield);
+            Assert.InRange(raider.HP, 1, 39);
+            Assert.InRange(raider.Crew, 1, 5);
+
+            for (int i = 0; i < 40 && raider; i++) Run("wait 0.25");
+            Assert.False(raider);
+            var debris = UnityEngine.Object.FindObjectsOfType<Debris>();
+            Assert.NotEmpty(debris);
+            Assert.All(debris, d => Assert.Null(d.transform.parent));
+
+            // the raiders fire back at the mothership: its panel shows the loss
+            Assert.True(Player(0).HP < 600);
+            Assert.Contains("[HP_0] " + Player(0).HP + "/600", Commands.Screen());
+        }
+
+        [Fact]
+        public void TheLastEnemyGoneSavesHpAndCrewAndTheQueuedExitLoadsGeneralMap()
+        {
+            StandInScene("GeneralMap", 1);
+            Profile.SaveGameData.GlobalEventsData.Add(new GlobalEvent(GlobalEventType.ExitBattle, GlobalEventKey.LoadScene, "GeneralMap", 0));
+            StartBattle("TestMap");
+
+            Run("click ShipButton_1", "click Enemy_0_PirateRaider/Ship_Graphics",
+                "click ShipButton_2", "click Enemy_1_PirateRaider/Ship_Graphics");
+            int hp = 0, crew = 0;
+            for (int i = 0; i < 80 && SceneManager.GetActiveScene().name == "MapTemplate"; i++)
+            {
+                if (BattleController.Instance) { hp = Player(0).HP; crew = Player(0).Crew; }
+                Run("wait 0.25");
+            }
+
+            Assert.Equal("GeneralMap", SceneManager.GetActiveScene().name);
+            var active = Profile.SaveGameData.PlayerShipsData.ActiveShipsData;
+            Assert.True(hp < 600);
+            Assert.Equal(hp, active.MotherShipHP);
+            Assert.Equal(crew, active.MotherShipCrew);
+            Assert.Null(Profile.SaveGameData.SavedBattleData);
+            Assert.Empty(Profile.SaveGameData.GlobalEventsData);
+            Assert.Equal(1f, Time.timeScale);
+        }
+
+        [Fact]
+        public void TheTimerMapEndsTheBattleWhenItsTimeRunsOut()
+        {
+            StartBattle("BattleMap_Sector1_Timer");
+            Assert.Contains("[TimerText] SURVIVE", Commands.Screen());
+
+            Run("wait 12");
+            Assert.True(BattleController.Instance);
+            int hp = 0;
+            for (int i = 0; i < 30 && BattleController.Instance; i++)
+            {
+                hp = Player(0).HP;
+                Run("wait 0.25");
+            }
+            Assert.False(BattleController.Instance);
+            Assert.DoesNotContain("SURVIVE", Commands.Screen());
+            Assert.Equal(hp, Profile.SaveGameData.PlayerShipsData.ActiveShipsData.MotherShipHP);
+        }
+
+        [Fact]
+        public void LosingTheMothershipShowsTheDeathScreenWhoseButtonsQuitAndGoToTheMainMenu()
+        {
+            StandInScene("MainMenu", 0);
+            LoneMothershipWithLittleHp();
+            StartBattle("TestMap");
+
+            for (int i = 0; i < 60 && !GameObject.Find("DeathCanvas(Clone)"); i++) Run("wait 0.25");
+            string screen = Commands.Screen();
+            Assert.Contains("<TryAgain>", screen);
+            Assert.Contains("<Continue>", screen);
+            Assert.Contains("<MainMenu>", screen);
+            Assert.Contains("<Exit>", screen);
+            Assert.False(GameObject.Find("PlayerMotherShip"));
+
+            Run("click Exit");
+            Assert.True(Engine.QuitRequested);
+            Run("click MainMenu");
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void TryAgainOnTheDeathScreenLoadsTheLastSave()
+        {
+            StandInScene("GeneralMap", 1);
+            string saves = Path.Combine(Application.persistentDataPath, "SavedGames");
+            Directory.CreateDirectory(saves);
+            File.WriteAllText(Path.Combine(saves, "w1.json"),
+                "{\"SectorNumber\":0,\"Date\":\"01/12/2026\",\"Time\":\"10:00:00\",\"Generator_0\":3,\"Generator_1\":2,\"Generator_2\":2,\"Generator_3\":1,\"Type\":1}");
+            LoneMothershipWithLittleHp();
+            StartBattle("TestMap");
+
+            for (int i = 0; i < 60 && !GameObject.Find("DeathCanvas(Clone)"); i++) Run("wait 0.25");
+            Run("click TryAgain");
+
+            Assert.Equal("GeneralMap", SceneManager.GetActiveScene().name);
+            Assert.Equal("01/12/2026", SaveController._lastSaveLoaded.Date);
+        }
+
+        [Fact]
+        public void SpacePausesTheBattleAndTheSpeedButtonsAndKeysSetOneTwoOrThreeTimes()
+        {
+            StartBattle("TestMap");
+
+            Run("key Space");
+            Assert.Equal(0f, Time.timeScale);
+            Assert.Equal(GameState.BattlePause, GlobalGameController.Instance.GameState);
+            Assert.Contains("[PauseText] PAUSE", Commands.Screen());
+            Run("key Space");
+            Assert.Equal(1f, Time.timeScale);
+            Assert.DoesNotContain("PAUSE", Commands.Screen());
+
+            Run("click Speed2x");
+            Assert.Equal(2f, Time.timeScale);
+            Run("click Speed3x");
+            Assert.Equal(3f, Time.timeScale);
+            Run("click PauseButton");
+            Assert.Equal(0f, Time.timeScale);
+            Run("click Speed1x");
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal(GameState.Battle, GlobalGameController.Instance.GameState);
+
+            Run("key LeftBracket");
+            Assert.Equal(2f, Time.timeScale);
+            Run("key RightBracket");
+            Assert.Equal(3f, Time.timeScale);
+            Run("key P");
+            Assert.Equal(1f, Time.timeScale);
+        }
+    }
+}
