@@ -98,7 +98,7 @@ public static class Router
     private static bool CalculateSimpleCoRoutes(CellId startCell, CellId endCell, Vector2 cellsCoordinates, GameObject ship)
     {
         List<CellId> simpleRouteConsideringShipCellsSize = CalculateSimpleRoute(startCell, endCell);
-        List<CellId> unableRoute = GetUnableCells(simpleRouteConsideringShipCellsSize, cellsCoordinates);
+        List<CellId> unableRoute = simpleRouteConsideringShipCellsSize.SelectMany(c => GameField.GetShipCells(c, cellsCoordinates)).ToList();
 
         if (!CheckingMovement.CheckRoute(unableRoute, ship))
         {

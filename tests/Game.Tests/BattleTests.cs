@@ -135,6 +135,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheRouterTakesATwoCellShipAroundAnAsteroidItsBodyWouldCross()
+        {
+            StartBattle("BattleMap_Sector1_1");
+            var frigate = BattleController.Instance.GetPlayerGameObject(2);
+
+            // straight up column 11 the frigate's left cell would pass E10 and F10, the asteroid's
+            var route = Router.GetBestRoute(CellId.B11, CellId.H11, new Vector2(2, 1), frigate);
+
+            Assert.Equal(CellId.H11, route.Last());
+            var body = route.SelectMany(c => GameField.GetShipCells(c, new Vector2(2, 1)));
+            Assert.DoesNotContain(CellId.E10, body);
+            Assert.DoesNotContain(CellId.F10, body);
+        }
+
+        [Fact]
+        public void ShieldDamageBeyondTheShieldSpillsIntoTheHull()
+        {
+            StartBattle("TestMap");
+            var raider = Enemy("Enemy_0_PirateRaider");
+
+            raider.SetDamage(5, 25, 2);
+
+            Assert.Equal(0, raider.Shield);
+            Assert.Equal(40 - 5 - 15, raider.HP);
+            Assert.Equal(4, raider.Crew);
+        }
+
+        [Fact]
         public void AForcedTargetTakesShieldThenHullAndCrewAndDiesLeavingDebris()
         {
             StartBattle("TestMap");
