@@ -212,6 +212,12 @@ namespace Game.Tests
             Assert.Null(Profile.SaveGameData.SavedBattleData);
             Assert.Empty(Profile.SaveGameData.GlobalEventsData);
             Assert.Equal(1f, Time.timeScale);
+
+            // the next battle starts with no saved battle data and is fully set up
+            StartBattle("TestMap");
+            Assert.Equal(hp, Player(0).HP);
+            Run("click ShipButton_1");
+            Assert.Equal(1, GlobalGameController.Instance.CurrentSelectedPlayer);
         }
 
         [Fact]
