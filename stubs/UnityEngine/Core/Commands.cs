@@ -44,6 +44,11 @@ namespace UnityEngine
             {
                 Console.WriteLine("Error: " + e.Message);
             }
+            catch (Exception e)
+            {
+                // what a script throws while handling the input is logged, as the engine does, and the loop goes on
+                Debug.LogException(e);
+            }
         }
 
         /// <summary>The active object named NAME, or at the path Parent/Child; NAME[N] is the N-th of several with that name.</summary>
