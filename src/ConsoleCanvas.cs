@@ -38,10 +38,7 @@ public class ConsoleCanvas : MonoBehaviour
 
     public void EnterCommand()
     {
-        // The console reads this panel before it is destroyed, so the input field must still be
-        // alive during ReadConsole.
         DebugConsole.Instance.ReadConsole(this);
-        Destroy(gameObject);
     }
 
     public void PrintResult(string text)

@@ -99,23 +99,23 @@ public class ConsoleCommand_Statistics : ConsoleCommandBase
                     // bonus list.
                     statistic += "\nEvasionBonus " + (PlayerUpgrade.GetEngineEvasionUpgrade(PlayerGenerator.Instance.GetGeneratorValue(GeneratorType.engine)) + target.EvasionBonus.Sum());
                     statistic += "\nAccuracy " + PlayerUpgrade.GetSensorAccuracyUpgrade(PlayerGenerator.Instance.GetGeneratorValue(GeneratorType.sensor));
-                    statistic += "\nAccuracyPenalty " + target.AccuracyPenalty;
+                    statistic += "\nAccuracyPenalty " + target.AccuracyPenalty.Sum();
 
                 }
                 else
                 {
-                    statistic += "\nEvasionBonus " + target.EvasionBonus;
+                    statistic += "\nEvasionBonus " + target.EvasionBonus.Sum();
                     statistic += "\nAccuracy " + PlayerUpgrade.GetSensorAccuracyUpgrade(PlayerGenerator.Instance.GetGeneratorValue(GeneratorType.sensor));
-                    statistic += "\nAccuracyPenalty " + target.AccuracyPenalty;
+                    statistic += "\nAccuracyPenalty " + target.AccuracyPenalty.Sum();
                 }
 
             }
             else
             {
                 statistic += "\nEvasion " + target.Evasion;
-                statistic += "\nEvasionBonus " + target.EvasionBonus;
+                statistic += "\nEvasionBonus " + target.EvasionBonus.Sum();
                 statistic += "\nAccuracy " + target.Accuracy;
-                statistic += "\nAccuracyPenalty " + target.AccuracyPenalty;
+                statistic += "\nAccuracyPenalty " + target.AccuracyPenalty.Sum();
             }
 
             // isClear true swaps the whole block each tick rather than appending.

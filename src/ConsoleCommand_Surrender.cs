@@ -52,8 +52,7 @@ public class ConsoleCommand_Surrender : ConsoleCommandBase
 
                 //// new bridge
                 var newBridgeResource = Instantiate(Resources.Load("Ships/UI_Surrended") as GameObject);
-                // The surrender marker is parented to this command object, not to the ship.
-                newBridgeResource.transform.parent = transform;
+                newBridgeResource.transform.parent = target.transform;
                 newBridgeResource.transform.localPosition = Vector3.zero;
 
             }

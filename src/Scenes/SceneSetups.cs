@@ -15,5 +15,6 @@ public static class SceneSetups
         BattleScenes.Register();
         EditorScenes.Register();
         QuestPrefabs.Register();
+        ConsolePrefabs.Register();
     }
 }

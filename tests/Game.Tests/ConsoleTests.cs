@@ -1,0 +1,181 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The debug console (J37): opened and closed by its key (InputController), a line typed into its
+    /// field runs the command its first word names. A command closes the console; `?` and a wrong line
+    /// leave it open.
+    /// </summary>
+    public class ConsoleTests : GameTest, System.IDisposable
+    {
+        public ConsoleTests()
+        {
+            Profile.saveGameData = new SaveGameData(Path.Combine(Application.dataPath, "SaveGame.json"));
+        }
+
+        public new void Dispose()
+        {
+            Time.timeScale = 1f;
+            foreach (GameObject go in Object.FindObjectsOfType<GameObject>())
+                if (go.transform.parent == null) Object.Destroy(go);
+            Engine.Step();
+            MapBuilder.MapDataToLoad = null;
+            SpawnEnemiesController.DATA = null;
+            Profile.saveGameData = null;
+            base.Dispose();
+        }
+
+        static void StartBattle()
+        {
+            MapBuilder.LoadMap("TestMap");
+            Run("wait 1.2");
+            Assert.Equal("MapTemplate", SceneManager.GetActiveScene().name);
+        }
+
+        static bool ConsoleOpen
+        {
+            get { return GameObject.Find("ConsoleInputField") != null; }
+        }
+
+        /// <summary>The console's results, newest first, as `show` prints them after the console opens.</summary>
+        static string Results()
+        {
+            return Object.FindObjectOfType<ConsoleCanvas>().transform.Find("ConsoleResultText").GetComponent<Text>().text;
+        }
+
+        static ShipObject Enemy(string name)
+        {
+            GameObject go = GameObject.Find(name);
+            return go ? go.GetComponent<ShipObject>() : null;
+        }
+
+        [Fact]
+        public void J37_TheConsoleKeyOpensItAndItsCommandsRunInTheBattle()
+        {
+            StartBattle();
+
+            Run("key BackQuote");
+            Assert.True(ConsoleOpen);
+            Assert.False(InputController.isActive);
+
+            Run("type ?");
+            foreach (string name in new[] { "addship", "battlesaver", "battlesituation", "damage", "eventtype", "killall", "loadmap",
+                "quitgame", "startmood", "statistics", "surrender", "queststart", "questcontinue", "setaitype", "setaidefencetarget" })
+                Assert.Contains("\n" + name + "\n", Results());
+            Run("type killall, enemies");
+            Assert.StartsWith("Incorrect command. You can't use ','", Results());
+            Run("type setaitype aggressor right now");
+            Assert.StartsWith("Incorrect command!", Results());
+            Assert.True(ConsoleOpen);
+
+            // a command closes the console and gives the keyboard back to the game
+            Run("type loadmap NoSuchMap");
+            Assert.False(ConsoleOpen);
+            Assert.True(InputController.isActive);
+            Assert.Equal("MapTemplate", SceneManager.GetActiveScene().name);
+            Run("key BackQuote");
+            Assert.StartsWith("Map not founded", Results());
+
+            Run("type addship Ship_Pirate_lvl1_Raider 55");
+            Assert.Equal(3, BattleController.Instance.Enemies.Count);
+            Assert.NotNull(GameField.GetCell((CellId)55).CurrentObject.GetComponent<EnemyController>());
+
+            Run("key BackQuote", "type setaitype aggressor");
+            Assert.Equal(AI_BaseBehaviourType.aggressor, AI_Commander.Instance.AItype);
+
+            Run("key BackQuote", "type killall enemies", "wait 1.5");
+            Assert.Empty(BattleController.Instance.Enemies);
+            Assert.NotNull(BattleController.Instance.GetPlayerGameObject(0));
+
+            Run("key BackQuote");
+            Assert.StartsWith("Kill all enemies\nkillall enemies\nAI type aggressor", Results());
+            Run("key BackQuote");
+            Assert.False(ConsoleOpen);
+        }
+
+        [Fact]
+        public void DamageWaitsForTheClickedShipAndHitsOnlyTheNamedValue()
+        {
+            StartBattle();
+            var raider = Enemy("Enemy_0_PirateRaider");
+            int hp = raider.HP, shield = raider.Shield, crew = raider.Crew;
+
+            Run("key BackQuote", "type damage HP 7", "wait 0.5");
+            Assert.Equal(hp, raider.HP);
+            Run("click Enemy_0_PirateRaider/Ship_Graphics");
+            Assert.Equal(hp - 7, raider.HP);
+            Assert.Equal(shield, raider.Shield);
+            Assert.Equal(crew, raider.Crew);
+        }
+
+        [Fact]
+        public void StatisticsShowTheClickedShipsNumbersUntilClosed()
+        {
+            StartBattle();
+            Run("key BackQuote", "type statistics object", "click Enemy_0_PirateRaider/Ship_Graphics");
+            var raider = Enemy("Enemy_0_PirateRaider");
+            raider.EvasionBonus.Add(5);
+            raider.EvasionBonus.Add(10);
+            Run("wait 1.1");
+
+            var statistics = GameObject.Find("ConsoleStatisticText").GetComponent<Text>().text;
+            Assert.StartsWith("??? Enemy_0_PirateRaider\nHP " + raider.HP + "\n", statistics);
+            Assert.Contains("\nEvasionBonus 15\n", statistics);
+            Assert.Contains("\nAccuracyPenalty 0\n", statistics);
+
+            Run("key BackQuote", "type statistics close");
+            Assert.Null(GameObject.Find("ConsoleStatisticText"));
+        }
+
+        [Fact]
+        public void SurrenderLeavesTheClickedShipGrayNoTargetAndMarked()
+        {
+            StartBattle();
+            var raider = Enemy("Enemy_1_PirateRaider");
+
+            Run("key BackQuote", "type surrender", "click Enemy_1_PirateRaider/Ship_Graphics");
+
+            Assert.True(raider.IsNotTarget);
+            Assert.Null(raider.GetComponent<EnemyController>());
+            Assert.Null(raider.GetComponent<SpaceshipBridge_Base>());
+            Assert.Equal(Color.gray, raider.transform.Find("Ship_Graphics").GetComponent<SpriteRenderer>().color);
+            Assert.NotNull(raider.transform.Find("UI_Surrended(Clone)"));
+            Assert.DoesNotContain(raider.GetComponent<EnemyController>(), BattleController.Instance.Enemies);
+        }
+
+        [Fact]
+        public void QuitGameWaitsItsSecondsAndStartMoodRunsEachMood()
+        {
+            StartBattle();
+            int money = Profile.SaveGameData.PlayerMoney;
+
+            Run("key BackQuote", "type startmood #money 100 #money 20");
+            Assert.Equal(money + 120, Profile.SaveGameData.PlayerMoney);
+
+            Run("key BackQuote", "type quitgame 2", "wait 1");
+            Assert.False(Engine.QuitRequested);
+            Run("wait 1.2");
+            Assert.True(Engine.QuitRequested);
+        }
+
+        [Fact]
+        public void EventTypeRunsTheQueuedEventsAndAnUnknownOneShowsADebugMessage()
+        {
+            StartBattle();
+            Profile.SaveGameData.GlobalEventsData.Add(new GlobalEvent(GlobalEventType.ExitBattle, (GlobalEventKey)9, "Broken"));
+
+            Run("key BackQuote", "type eventtype ExitBattle");
+            Assert.Empty(Profile.SaveGameData.GlobalEventsData);
+            Assert.Contains("[DebugMessageText] Unknown game event - ExitBattle 9 Broken", Commands.Screen());
+
+            Run("click Close");
+            Assert.Null(GameObject.Find("DebugMessageCanvas(Clone)"));
+        }
+    }
+}
