@@ -177,5 +177,18 @@ namespace Game.Tests
             Run("click Close");
             Assert.Null(GameObject.Find("DebugMessageCanvas(Clone)"));
         }
+
+        [Fact]
+        public void QuestContinueResumesTheQuestAtItsSuspendedNode()
+        {
+            Start();
+            StartBattle();
+            Profile.AddSuspendedQuest("Quest_Sector1_Point", 7);
+
+            Run("key BackQuote", "type questcontinue Quest_Sector1_Point");
+
+            Assert.StartsWith("Your crews weld their hulls", GameObject.Find("QuestText").GetComponent<Text>().text);
+            Assert.Empty(Profile.SaveGameData.SuspendedQuestsData);
+        }
     }
 }
