@@ -116,7 +116,7 @@ public class BattleController : MonoBehaviour {
             // Rebuilt from a scene search on every read, so entries added to the returned list
             // last only until the next read, and each read costs a full scene scan.
             enemies.Clear();
-            enemies.AddRange(FindObjectsOfType<EnemyController>());
+            enemies.AddRange(FindObjectsOfType<EnemyController>(true));
             return enemies;
         }
     }
@@ -254,7 +254,7 @@ public class BattleController : MonoBehaviour {
 
     public void FinishBattle() {
         if (TutorialShipData.Instance.IsThisTutorial) {
-            SceneManager.LoadScene(0);
+            GlobalEventsController.StartEvent(GlobalEventType.ExitBattle);
             return;
         }
         // Reads the raw field, not the filtering property, so ships destroyed earlier still count;

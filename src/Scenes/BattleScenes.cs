@@ -112,6 +112,7 @@ public static class BattleScenes
         new GameObject("RewardsController").AddComponent<RewardsController>();
 
         var tutorial = new GameObject("TutorialShipData");
+        tutorial.AddComponent<AudioSource>().clip = Resources.Load<AudioClip>("Music_Tutorial");
         var tutorialData = tutorial.AddComponent<TutorialShipData>();
         Set(tutorialData, "_mothership", TutorialShip(GameConstants.StartMothershipData, false, true));
         Set(tutorialData, "_ship_1", TutorialShip(GameConstants.StartFirstShipData, true, false));
