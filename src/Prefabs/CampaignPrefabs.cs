@@ -171,8 +171,19 @@ public static class CampaignPrefabs
     static void BuildOrderCanvas(GameObject root)
     {
         root.AddComponent<Canvas>();
-        root.AddComponent<Quest_StarGameOrder>();
+        var order = root.AddComponent<Quest_StarGameOrder>();
         Label("OrderText", root.transform, "ORDER: lead the fleet through the sectors to the finish point.");
+        // The scene file's two persistent calls: StartQuest("Quest_Sector1_Start"), then the canvas hides.
+        var accept = Btn("AcceptOrder", root.transform, "ACCEPT");
+        var startQuest = accept.gameObject.AddComponent<EditorArgumentCall>();
+        startQuest.Target = order;
+        startQuest.Method = "StartQuest";
+        startQuest.StringArgument = "Quest_Sector1_Start";
+        accept.onClick.AddListener(startQuest.Call);
+        var hide = accept.gameObject.AddComponent<EditorArgumentCall>();
+        hide.Target = root;
+        hide.Method = "SetActive";
+        accept.onClick.AddListener(hide.Call);
     }
 
     static void BuildMarketText(GameObject root)

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Stands for a scene file's persistent call that passes an argument (an object such as a Text, or
-/// a bool), which the engine stand-in's events cannot hold: a Button's onClick (Call) or a
+/// a bool or a string), which the engine stand-in's events cannot hold: a Button's onClick (Call) or a
 /// Dropdown's onValueChanged (CallOnValue) calls Method on Target with the argument. Its fields
 /// are copied by Instantiate, so a cloned button calls with its own Text.
 /// </summary>
@@ -13,6 +13,7 @@ public class EditorArgumentCall : MonoBehaviour
     public string Method;
     public Object Argument;
     public bool BoolArgument;
+    public string StringArgument;
 
     public void Call()
     {
@@ -21,6 +22,7 @@ public class EditorArgumentCall : MonoBehaviour
             ParameterInfo[] p = m.GetParameters();
             if (m.Name != Method || p.Length != 1) continue;
             if (p[0].ParameterType == typeof(bool)) { m.Invoke(Target, new object[] { BoolArgument }); return; }
+            if (p[0].ParameterType == typeof(string)) { m.Invoke(Target, new object[] { StringArgument }); return; }
             if (Argument != null && p[0].ParameterType.IsInstanceOfType(Argument)) { m.Invoke(Target, new object[] { Argument }); return; }
         }
     }

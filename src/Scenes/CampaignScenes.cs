@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityEngine.Video;
 using static CampaignBuild;
 
 /// <summary>
@@ -219,13 +218,10 @@ public static class CampaignScenes
         Set(mixer, "_tutorial", Resources.Load<AudioClip>("Music_Tutorial"));
     }
 
+    /// <summary>The same VideoController as the main menu's, with the clips the quests name (a map started on its own needs one).</summary>
     static void BuildVideo()
     {
-        var go = new GameObject("VideoController");
-        go.AddComponent<VideoPlayer>().playOnAwake = false;
-        go.AddComponent<AudioSource>();
-        var video = go.AddComponent<VideoController>();
-        Set(video, "_clips", new List<VideoClip> { Resources.Load<VideoClip>("Video_Introduction"), Resources.Load<VideoClip>("Video_Ending") });
+        QuestPrefabs.VideoController();
     }
 
     static void BuildRewards()

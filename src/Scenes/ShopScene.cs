@@ -25,7 +25,6 @@ public static class ShopScene
         Resources.RegisterPrefab(ItemPrefab, root => BuildItem(root, false));
         Resources.RegisterPrefab(CrowdedItemPrefab, root => BuildItem(root, true));
         Resources.RegisterPrefab(CrowdedCargoCanvas, BuildCrowdedCargo);
-        ShopBaseScene.Register();
         // The ship model the panels show (MapBuilder.BuildShipForInventory); the battle's full
         // template, registered after this one, replaces it.
         if (!Resources.IsRegistered("Ships/ShipTemplate")) Resources.RegisterPrefab("Ships/ShipTemplate", BuildShipModel);

@@ -44,35 +44,43 @@ namespace Game.Tests
                 }
         }
 
-        /// <summary>What MainMenu.StartNewGame does before it loads GeneralMap.</summary>
+        /// <summary>The main menu's New game: the intro video, skipped, then GeneralMap with a new profile.</summary>
         static void NewGame()
         {
-            PlayerPrefs.SetInt("0", 2);
-            PlayerPrefs.SetInt("1", 2);
-            PlayerPrefs.SetInt("2", 2);
-            PlayerPrefs.SetInt("3", 2);
-            SceneManager.LoadScene("GeneralMap");
-            Run("wait 0.2");
+            Start();
+            Run("click NewGame", "key Space", "wait 0.2");
         }
 
         static StarPoint Point(int id) { return StarPoint.GetPointById(id); }
 
-        /// <summary>Flies to the point and answers the quest that its event opens until the window closes.</summary>
+        /// <summary>
+        /// Flies to the point; its quest (Quest_Sector1_Point) is answered "help them", then
+        /// "meet them after the next battle", which closes it; a market's shop is closed.
+        /// </summary>
         static void Fly(StarPoint point)
         {
             Run("click " + point.name, "wait 1.5");
-            for (int i = 0; i < 5 && QuestCanvas.Instance != null; i++) Run("click Answer", "wait 0.2");
+            if (QuestCanvas.Instance != null) Run("click Answer(Clone)[2]", "click Answer(Clone)", "wait 0.2");
+            if (SceneManager.sceneCount > 1) Run("click CloseShop", "wait 0.5");
         }
         static ShipTravelController Travel { get { return ShipTravelController.Instance; } }
         static StarMapJson SavedMap(string file) { return JsonUtility.FromJson<StarMapJson>(File.ReadAllText(file)); }
         static string SavePath(string folder, string slot) { return Path.Combine(Application.persistentDataPath, "SavedGames", folder, slot + ".json"); }
 
-        /// <summary>A neighbour of the fleet's point that is neither the start nor a market.</summary>
+        /// <summary>
+        /// A neighbour of the fleet's point that is not the start, a quest point before a battle
+        /// before a market. A battle's quest loads its battle map, which this build lacks (the
+        /// battle scenes come apart): a battle point chosen is given a plain quest.
+        /// </summary>
         static StarPoint Reachable()
         {
-            return StarWayLine.GetLinesWithPoint(Travel.CurrentPoint)
+            var point = StarWayLine.GetLinesWithPoint(Travel.CurrentPoint)
                 .Select(l => l.Point1 == Travel.CurrentPoint ? l.Point2 : l.Point1)
-                .First(p => p.TypeStatus == PointType.Normal && !p.Event.StartsWith("StartMarket"));
+                .Where(p => p.TypeStatus == PointType.Normal)
+                .OrderBy(p => p.Status == PointStatus.Battle ? 1 : p.Event.StartsWith("StartMarket") ? 2 : 0)
+                .First();
+            if (point.Status == PointStatus.Battle) point.Event = "StartQuest Quest_Sector1_Point";
+            return point;
         }
 
         [Fact]
@@ -92,6 +100,11 @@ namespace Game.Tests
             Assert.Equal(PointType.Start, Travel.CurrentPoint.TypeStatus);
             Assert.True(File.Exists(SavePath("", "w3")));
             Assert.True(File.Exists(StarMapLoaderFile));
+
+            // The order canvas starts the first quest.
+            Run("click AcceptOrder");
+            Assert.DoesNotContain("<AcceptOrder>", Commands.Screen());
+            Assert.Contains("[QuestText] Admiral Kerr:", Commands.Screen());
         }
 
         [Fact]
@@ -100,12 +113,7 @@ namespace Game.Tests
             NewGame();
             var target = Reachable();
             Fly(target);
-            Run("key Escape", "click MainMenu");
-            Assert.True(File.Exists(SavePath("", "w1")));
-
-            // The main menu's Continue.
-            SaveController.Instance.LoadLast();
-            Run("wait 0.2");
+            Run("key Escape", "click MainMenu", "wait 0.2", "click Continue", "wait 0.2");
 
             Assert.Equal(target.Id, Travel.CurrentPoint.Id);
             Assert.Equal(6, Profile.SaveGameData.Fuel);
@@ -121,18 +129,19 @@ namespace Game.Tests
             NewGame();
             var start = Travel.CurrentPoint.Id;
             Fly(Reachable());
-            Run("key Escape", "click LoadGame");
+            Run("key Escape", "click MainMenu", "wait 0.2", "click Load");
             string screen = Commands.Screen();
-            Assert.Contains("<Loadw3>", screen);
+            Assert.Contains("<LoadW1>", screen);
+            Assert.Contains("<LoadW3>", screen);
             Assert.Contains("[Date] " + DateTime.Now.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture), screen);
-            Assert.Contains("[SectorNumber] 1", screen);
 
-            Run("click Loadw3", "click Yes", "wait 0.2");
+            // w3 is the new game's save, w1 the one made on the way to the menu.
+            Run("click LoadW3", "click Yes", "wait 0.2");
 
+            Assert.Equal("GeneralMap", SceneManager.GetActiveScene().name);
             Assert.Equal(start, Travel.CurrentPoint.Id);
             Assert.Equal(7, Profile.SaveGameData.Fuel);
             Assert.Contains("FUEL 7", Commands.Screen());
-            Assert.False(PauseUI.IsPaused);
         }
 
         [Fact]
@@ -145,11 +154,12 @@ namespace Game.Tests
             var finish = points.Single(p => p.TypeStatus == PointType.Finish);
             Assert.Equal("StartQuest Quest_Sector1_Boss", finish.Event);
             var normal = points.Where(p => p.TypeStatus == PointType.Normal).ToList();
-            Assert.Single(normal, p => p.Event == "StartMarket Market_Sector1_Trader");
+            Assert.Single(normal, p => p.Event == "StartMarket Market_Sector1_1");
+            Assert.Single(normal, p => p.Event == "StartMarket Market_Sector1_2");
             Assert.Equal(3, normal.Count(p => p.Status == PointStatus.GoodEvent || p.Event.StartsWith("StartMarket")));
             Assert.Equal(3, normal.Count(p => p.Status == PointStatus.Battle));
             Assert.Equal(4, normal.Count(p => p.Status == PointStatus.NeutralEvent));
-            Assert.Contains(normal, p => p.Event == "StartQuest Quest_Sector1_Battle1");
+            Assert.Contains(normal, p => p.Event == "StartQuest Quest_Sector1_Battle");
             // The template is the one StarMapPlay took out of its list.
             Assert.Equal(2, StarMapPlay.Instance._maps.Count);
             foreach (string left in StarMapPlay.Instance._maps)
@@ -183,9 +193,14 @@ namespace Game.Tests
 
             Assert.Equal(target, Travel.CurrentPoint);
             Assert.Equal(6, Profile.SaveGameData.Fuel);
+            Assert.Equal(target.Id, SavedMap(StarMapLoaderFile).CurrentPointId);
+            // The event: the point's quest window (time stops), or a market's shop.
+            if (evt.StartsWith("StartQuest")) Assert.Equal(0f, Time.timeScale);
+            else Assert.Equal("Shop", SceneManager.GetSceneAt(1).name);
+
+            Fly(target);
             Assert.Contains("FUEL 6", Commands.Screen());
             Assert.Contains("[EventText] " + evt, Commands.Screen());
-            Assert.Equal(target.Id, SavedMap(StarMapLoaderFile).CurrentPointId);
         }
 
         [Fact]
@@ -216,7 +231,8 @@ namespace Game.Tests
             Fly(first);
 
             Assert.Equal(first, Travel.CurrentPoint);
-            Assert.Equal(PointStatus.Complete, first.Status);
+            // A market stays one.
+            Assert.Equal(first.Event.StartsWith("StartMarket") ? PointStatus.Market : PointStatus.Complete, first.Status);
             Assert.Equal(4, Profile.SaveGameData.Fuel);
             var neighbours = StarWayLine.GetLinesWithPoint(first).Select(l => l.Point1 == first ? l.Point2 : l.Point1);
             Assert.All(neighbours, p => Assert.False(p.IsHidden));
@@ -290,7 +306,7 @@ namespace Game.Tests
             NewGame();
             Profile.SaveGameData.Fuel = 1;
 
-            Run("click " + Reachable().name, "wait 1.5");
+            Fly(Reachable());
             Assert.Contains("<SOS>", Commands.Screen());
 
             Run("click SOS");

@@ -168,8 +168,10 @@ namespace Game.Tests
             Assert.Equal("Video_Sector1_Briefing", video.clip.name);
             Assert.Contains("<Answer(Clone)> 3. I know my job. No training.", Screen());
 
-            Run("click Answer(Clone)[2]", "click Quit");
+            // Quit away from the map leads to the map.
+            Run("click Answer(Clone)[2]", "click Quit", "wait 0.2");
             Assert.True(Profile.PlayerSettings.isDisableTutorial);
+            Assert.Equal("GeneralMap", SceneManager.GetActiveScene().name);
 
             profile.PlayerMoney = 0;
             GlobalEventsBuilder.StartEvent(OnMenu(GlobalEventKey.StartQuest, "Quest_Sector1_Nofuel3"));

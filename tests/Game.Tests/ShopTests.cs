@@ -7,16 +7,36 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The shop (J18..J25), opened as the campaign opens it: a market point
-    /// (InventoryDataController.LoadMarketScene) or the cargo button, over ShopBase, which stands in
-    /// for GeneralMap.
+    /// The shop (J18..J25), opened on GeneralMap: the fleet flies to a market point, or the cargo
+    /// button; the star panel's Market button opens the market of the point again.
     /// </summary>
     public class ShopTests : GameTest
     {
+        /// <summary>The main menu's New game, its intro skipped: GeneralMap with a new profile.</summary>
+        static void NewGame()
+        {
+            Start();
+            Run("click NewGame", "key Space", "wait 0.2");
+        }
+
+        /// <summary>
+        /// A flight from the start to the point whose event names the market (made the start's
+        /// neighbour: it trades its event with one).
+        /// </summary>
+        static void FlyToMarket(string market = "Market_Sector1_1")
+        {
+            var start = ShipTravelController.Instance.CurrentPoint;
+            var neighbour = StarWayLine.GetLinesWithPoint(start).Select(l => l.Point1 == start ? l.Point2 : l.Point1).First();
+            var point = StarPoint.GetAllPoints().Single(p => p.Event == "StartMarket " + market);
+            (neighbour.Event, point.Event) = (point.Event, neighbour.Event);
+            (neighbour.Status, point.Status) = (point.Status, neighbour.Status);
+            Run("click " + neighbour.name, "wait 2.5");
+        }
+
         static void OpenMarket(string market = "Market_Sector1_1")
         {
-            Start("ShopBase");
-            Run("click " + market, "wait 1");
+            NewGame();
+            FlyToMarket(market);
         }
 
         static InventoryCell Cell(string name) { return GameObject.Find(name).GetComponent<InventoryCell>(); }
@@ -44,14 +64,14 @@ namespace Game.Tests
             OpenMarket();
             string screen = Screen();
             Assert.Contains("[PlayerMoney] Cr 80", screen);
-            Assert.Contains("[Fuel] FUEL 7", screen);
+            Assert.Contains("[Fuel] FUEL 6", screen);
             Assert.Contains("[MarketShipPrice] Cr 60", screen);
             string[] stock = MarketStock();
             // the four required items and RandomItemsCount (1) of the random ones
             Assert.Equal(5, stock.Length);
             Assert.Subset(stock.ToHashSet(), new[] { "ItemModule_Accelerator", "ItemModule_Stealth", "ItemWeapon_Gun_lvl1", "ItemWeapon_Laser_lvl1" }.ToHashSet());
 
-            Run("drag MarketCell1/ItemWeapon_Gun_lvl1 CargoCell1", "click CloseShop", "wait 0.5", "click Market_Sector1_1", "wait 1");
+            Run("drag MarketCell1/ItemWeapon_Gun_lvl1 CargoCell1", "click CloseShop", "wait 0.5", "click Market", "wait 1");
             // the stock left, and again RandomItemsCount of the random ones
             string[] again = MarketStock();
             Assert.Equal(5, again.Length);
@@ -173,10 +193,11 @@ namespace Game.Tests
         [Fact]
         public void J22_RepairCrewAndFuel()
         {
+            NewGame();
             var ships = Profile.SaveGameData.PlayerShipsData;
             ships.ActiveShipsData.MotherShipHP = 960;
             ships.ActiveShipsData.ShipsCrew[1] = 35;
-            OpenMarket();
+            FlyToMarket();
 
             Run("click AddHp", "click AddHp");
             Assert.Equal(1000, ships.ActiveShipsData.MotherShipHP);
@@ -189,9 +210,9 @@ namespace Game.Tests
             Assert.Equal(71, Money);
 
             Run("click AddFuel");
-            Assert.Equal(8, Profile.SaveGameData.Fuel);
+            Assert.Equal(7, Profile.SaveGameData.Fuel);
             Assert.Equal(63, Money);
-            Assert.Contains("[Fuel] FUEL 8", Screen());
+            Assert.Contains("[Fuel] FUEL 7", Screen());
         }
 
         [Fact]
@@ -231,10 +252,10 @@ namespace Game.Tests
             string w2 = File.ReadAllText(Path.Combine(Application.persistentDataPath, "SavedGames", "w2.json"));
             Assert.Contains("\"MarketName\":\"Market_Sector1_1\"", w2);
 
-            Run("click OpenCargo", "wait 0.5");
+            Run("click Cargo", "wait 0.5");
             string screen = Screen();
             Assert.True(ShopLoaded);
-            Assert.Null(GameObject.Find("MarketPanel"));
+            Assert.Null(GameObject.Find("MarketCell1"));
             Assert.Equal(new[] { "ItemWeapon_Gun_lvl1" }, Items("CargoCell1"));
             Assert.Contains("[Text] Swift", screen);
             Assert.Contains("<Upgrade_engine> Cr 80", screen);
@@ -244,7 +265,7 @@ namespace Game.Tests
         public void ClosingAMarketSeenBeforeStillNotesTheJumpBeacon()
         {
             OpenMarket("Market_Sector1_2");
-            Run("click CloseShop", "wait 0.5", "click Market_Sector1_2", "wait 1");
+            Run("click CloseShop", "wait 0.5", "click Market", "wait 1");
             string cell = Enumerable.Range(1, 8).Select(i => "MarketCell" + i).First(c => Items(c).Contains("ItemModule_JumpBeacon"));
             Run("drag " + cell + "/ItemModule_JumpBeacon PassiveSlot2", "click CloseShop", "wait 0.5");
             Assert.False(ShopLoaded);
@@ -255,10 +276,10 @@ namespace Game.Tests
         [Fact]
         public void J25_CrowdedCargoKeepsEightAndResumesTime()
         {
+            NewGame();
             var cargo = Profile.SaveGameData.PlayerInventory.Cargo;
             for (int i = 0; i < 10; i++) cargo.Add(new PlayerInventoryItem(i % 2 == 0 ? "ItemWeapon_Gun_lvl1" : "ItemModule_Stealth", 1));
-            Start("ShopBase");
-            Run("click OpenCargo", "wait 0.5");
+            Run("click Cargo", "wait 0.5");
             Assert.Equal(0f, Time.timeScale);
             Assert.Contains("[CargoCount] CARGO 8/8  DROP 2", Screen());
 
