@@ -356,16 +356,7 @@ public class SaveController : MonoBehaviour
 
         if (save != null)
         {
-            // Slot w1 is recorded as the last loaded save whenever it exists, even if a different
-            // slot was picked.
-            if (_w1SaveBlock != null)
-            {
-                _lastSaveLoaded = _w1SaveBlock;
-            }
-            else
-            {
-                _lastSaveLoaded = save;
-            }
+            _lastSaveLoaded = save;
 
             Time.timeScale = 1f;
 

@@ -67,6 +67,14 @@ namespace Game.Tests
         static StarMapJson SavedMap(string file) { return JsonUtility.FromJson<StarMapJson>(File.ReadAllText(file)); }
         static string SavePath(string folder, string slot) { return Path.Combine(Application.persistentDataPath, "SavedGames", folder, slot + ".json"); }
 
+        /// <summary>Dates the slot a day back: saves made within one second are otherwise equally new.</summary>
+        static void SavedYesterday(string slot)
+        {
+            var block = JsonUtility.FromJson<SaveBlock>(File.ReadAllText(SavePath("", slot)));
+            block.Date = DateTime.Now.AddDays(-1).ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+            File.WriteAllText(SavePath("", slot), JsonUtility.ToJson(block));
+        }
+
         /// <summary>
         /// A neighbour of the fleet's point that is not the start, a quest point before a battle
         /// before a market. A battle's quest loads its battle map, which this build lacks (the
@@ -111,6 +119,7 @@ namespace Game.Tests
         public void J3_ContinueLoadsTheLastSaveWithItsMapProfileAndSector()
         {
             NewGame();
+            SavedYesterday("w3");
             var target = Reachable();
             Fly(target);
             Run("key Escape", "click MainMenu", "wait 0.2", "click Continue", "wait 0.2");
@@ -121,6 +130,27 @@ namespace Game.Tests
             Assert.Contains("SECTOR 1", Commands.Screen());
             Assert.Equal(1, GalaxyMapController.Instance.CurrentPoint.Id);
             Assert.Equal(2, PlayerPrefs.GetInt("0"));
+        }
+
+        [Fact]
+        public void ContinueTakesTheNewestSlotThoughW1Exists()
+        {
+            NewGame();
+            Run("key Escape", "click MainMenu", "wait 0.2");
+            SavedYesterday("w1");
+            SavedYesterday("w3");
+            // A market's close writes w2 (a neighbour is given the map's market); the game then starts again.
+            Run("click Continue", "wait 0.2");
+            var market = StarPoint.GetAllPoints().First(p => p.Event.StartsWith("StartMarket"));
+            var next = Reachable();
+            int id = next.Id;
+            (next.Event, next.Status, market.Event) = (market.Event, PointStatus.Market, next.Event);
+            Run("click " + next.name, "wait 2.5", "click ShipTab1", "click ShipName1", "type Swift", "click CloseShop", "wait 0.5");
+            Start();
+            Run("click Continue", "wait 0.2");
+
+            Assert.Equal("Swift", Profile.SaveGameData.PlayerShipsData.Ships[0].ShipName);
+            Assert.Equal(id, Travel.CurrentPoint.Id);
         }
 
         [Fact]
