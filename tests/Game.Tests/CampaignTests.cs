@@ -116,6 +116,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J2_WithASaveNewGameAsksFirstAndTheIntrosEndStartsAFreshGame()
+        {
+            NewGame();
+            Fly(Reachable());
+            Run("key Escape", "click MainMenu", "wait 0.2", "click NewGame");
+            Assert.Contains("<ConfirmNewGame>", Commands.Screen());
+
+            Run("click ConfirmNewGame", "wait 0.5");
+            Assert.False(File.Exists(SavePath("", "w1")));
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+            Run("wait 3");
+
+            Assert.Equal("GeneralMap", SceneManager.GetActiveScene().name);
+            Assert.Equal(7, Profile.SaveGameData.Fuel);
+            Assert.Equal(PointType.Start, Travel.CurrentPoint.TypeStatus);
+        }
+
+        [Fact]
         public void J3_ContinueLoadsTheLastSaveWithItsMapProfileAndSector()
         {
             NewGame();
