@@ -175,7 +175,7 @@ namespace Game.Tests
 
             Run("click BuyShip", "wait 0.2");
             Assert.Equal(50, Money);
-            Assert.Equal(100, Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsHP[0]);
+            Assert.Equal(120, Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsHP[0]);
             Assert.Equal(1, InventoryManager.Instance.CurrentSelectedShipIndex);
             Assert.DoesNotContain("<BuyShip>", Screen());
         }
@@ -187,7 +187,7 @@ namespace Game.Tests
             Run("click SellShip2", "click SellShipYes", "wait 0.2", "click CloseShop", "wait 0.5");
             Assert.False(ShopLoaded);
             Assert.Null(Profile.SaveGameData.PlayerShipsData.Ships[1]);
-            Assert.Equal("Ship_Unity_lvl1_LightCorvette", Profile.SaveGameData.PlayerShipsData.Ships[0].ShipName);
+            Assert.Equal("LightCorvette", Profile.SaveGameData.PlayerShipsData.Ships[0].ShipName);
         }
 
         [Fact]
@@ -195,18 +195,18 @@ namespace Game.Tests
         {
             NewGame();
             var ships = Profile.SaveGameData.PlayerShipsData;
-            ships.ActiveShipsData.MotherShipHP = 960;
-            ships.ActiveShipsData.ShipsCrew[1] = 35;
+            ships.ActiveShipsData.MotherShipHP = 560;
+            ships.ActiveShipsData.ShipsCrew[1] = 19;
             FlyToMarket();
 
             Run("click AddHp", "click AddHp");
-            Assert.Equal(1000, ships.ActiveShipsData.MotherShipHP);
+            Assert.Equal(600, ships.ActiveShipsData.MotherShipHP);
             Assert.Equal(74, Money);
             Run("click AddHp");
             Assert.Equal(74, Money);
 
             Run("click ShipTab2", "click AddCrew");
-            Assert.Equal(40, ships.ActiveShipsData.ShipsCrew[1]);
+            Assert.Equal(24, ships.ActiveShipsData.ShipsCrew[1]);
             Assert.Equal(71, Money);
 
             Run("click AddFuel");
@@ -227,13 +227,13 @@ namespace Game.Tests
             Assert.Equal(80, Money);
 
             Run("click Upgrade_health", "wait 0.1");
-            Assert.Equal(1100, Profile.SaveGameData.PlayerShipsData.MotherShip.HP);
-            Assert.Equal(1100, Profile.SaveGameData.PlayerShipsData.ActiveShipsData.MotherShipHP);
+            Assert.Equal(700, Profile.SaveGameData.PlayerShipsData.MotherShip.HP);
+            Assert.Equal(700, Profile.SaveGameData.PlayerShipsData.ActiveShipsData.MotherShipHP);
 
             // an escort's health: 10 + ShipLevel (5) * 5
             Run("click ShipTab2", "wait 0.1", "click EscortUpgrade_health", "wait 0.1");
             Assert.Equal(1, Profile.SaveGameData.Upgrades.ShipsHpLevel[1]);
-            Assert.Equal(335, Profile.SaveGameData.PlayerShipsData.Ships[1].HP);
+            Assert.Equal(235, Profile.SaveGameData.PlayerShipsData.Ships[1].HP);
         }
 
         [Fact]
