@@ -173,14 +173,13 @@ public class AI_Commander : CreateSingletonGameObject<AI_Commander>
     }
 
     /// <summary>
-    /// Returns the first player ship with shield at most 20 and under 20% HP. If HP and MaxHP are
-    /// integers, the division truncates and only HP 0 passes.
+    /// Returns the first player ship with shield at most 20 and under 20% HP.
     /// </summary>
     SpaceshipBridge_Base FindWhippingBoy()
     {
         foreach (ShipObject ship in BattleController.Instance.PlayersShips)
         {
-			if(ship.Shield <= 20 &&  ship.HP / ship.MaxHP < 0.2f)
+			if(ship.Shield <= 20 &&  (float)ship.HP / ship.MaxHP < 0.2f)
 			{
 				return ship.gameObject.GetComponent<SpaceshipBridge_Base>();
 			}

@@ -96,9 +96,9 @@ public class DamageEffect_Single : MonoBehaviour
                 }
                 break;
             case Target.NebulaDamageShieldAndHP:
-                // The damage coroutine runs until this component is destroyed; the disable call
-                // starts another one, though Destroy follows right away.
-                StartCoroutine(DamageCoroutine());
+                // The damage coroutine runs until this component is destroyed.
+                if (isEnable)
+                    StartCoroutine(DamageCoroutine());
                 break;
             default:
                 break;

@@ -44,7 +44,7 @@ public class NebulasManager : CreateSingletonGameObject<NebulasManager>
     }
 
     /// <summary>
-    /// Returns the first normal nebula cell whose own slot is empty, or null if none.
+    /// Returns the first normal nebula cell where the ship's cells are all empty, or null if none.
     /// </summary>
     public MapCell_Base FindSafeCell(Vector2 shipCoordinate)
     {
@@ -55,14 +55,9 @@ public class NebulasManager : CreateSingletonGameObject<NebulasManager>
                 continue;
             }
             List<MapCell_Base> shipMapCells = GameField.GetShipMapCells(NeedCell.Id, shipCoordinate);
-            // The continue here affects only this inner loop, so occupied ship cells do not reject
-            // the candidate.
-            foreach (MapCell_Base needCell2 in shipMapCells)
+            if (shipMapCells.Any(needCell2 => needCell2.CurrentObject != null))
             {
-                if (needCell2.CurrentObject != null)
-                {
-                    continue;
-                }
+                continue;
             }
             // Is true whenever some nebula cell lies outside the ship footprint.
             if (normalNebulaCells.Except(shipMapCells).Any())

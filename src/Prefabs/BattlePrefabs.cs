@@ -46,6 +46,7 @@ public static class BattlePrefabs
 
         Resources.RegisterPrefab("Temp/MissingObject", Effect);
         Resources.RegisterPrefab("DefaultEffect", go => go.AddComponent<ParticleSystemRenderer>());
+        AiPrefabs.Register();
     }
 
     enum Side { Enemy, Player, MotherShip }
@@ -254,6 +255,11 @@ public static class BattlePrefabs
         MapObstacle obstacle = flying ? go.AddComponent<Asteroid>() : go.AddComponent<MapObstacle>();
         Set(obstacle, "m_type", MapObstacleType.destroyable);
         Set(obstacle, "m_Graphics", graphics);
+        if (flying)
+        {
+            Set(obstacle, "m_GraphicsTransfrom", graphics.transform);
+            Set(obstacle, "m_Debris", new Debris[0]);
+        }
         go.AddComponent<SetAnimatorSpeed>();
     }
 

@@ -109,7 +109,7 @@ public static class BattleScenes
         controllers.AddComponent<SceneEffectsPool>();
         controllers.AddComponent<ModulesIcons>();
 
-        new GameObject("RewardsController").AddComponent<RewardsController>();
+        BattleAi.Rewards(new GameObject("RewardsController").AddComponent<RewardsController>());
 
         var tutorial = new GameObject("TutorialShipData");
         var tutorialData = tutorial.AddComponent<TutorialShipData>();
