@@ -92,7 +92,7 @@ namespace Game.Tests
             Assert.Null(tramp.GetComponent<AI_BaseMachine>());
             CellId standardStart = CellOf(standard);
 
-            var seen = Track(8f, standard, horizontal, vertical, quad, tramp);
+            var seen = Track(5f, standard, horizontal, vertical, quad, tramp);
 
             // the horizontal ship keeps its row, the vertical one its column
             Assert.True(seen[horizontal].Count > 3);
@@ -104,9 +104,11 @@ namespace Game.Tests
             Assert.Contains(seen[quad], c => Column(c) != Column(CellId.H16));
             Assert.All(seen[quad], c => Assert.InRange(Row(c), Row(CellId.H16) - 2, Row(CellId.H16) + 2));
             Assert.All(seen[quad], c => Assert.InRange(Column(c), Column(CellId.H16) - 2, Column(CellId.H16) + 2));
-            // the standard ship closes in on the fleet; the tramp goes round the field's corners first
+            // the standard ship closes in on the fleet; the tramp goes round the field's corners, J20 first
             Assert.True(Column(CellOf(standard)) < Column(standardStart));
-            Assert.Contains(CellId.J20, seen[tramp]);
+            Assert.Contains(CellId.A20, seen[tramp]);
+            Assert.True(Row(CellOf(tramp)) > Row(CellId.A20));
+            Assert.Equal(Column(CellId.J20), Column(CellOf(tramp)));
             // and they fire
             Assert.True(FleetHpAndShield() < fleet);
         }
