@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -240,7 +239,6 @@ namespace Game.Tests
             StartBattle("BattleMap_AI_Hazards");
             var escort = Player(1);
             var frigate = Player(2);
-            var asteroidsHit = new HashSet<string>();
             int most = 0;
             for (int i = 0; i < 24; i++)
             {
