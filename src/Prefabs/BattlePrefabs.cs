@@ -47,6 +47,7 @@ public static class BattlePrefabs
         Resources.RegisterPrefab("Temp/MissingObject", Effect);
         Resources.RegisterPrefab("DefaultEffect", go => go.AddComponent<ParticleSystemRenderer>());
         TutorialPrefabs.Register();
+        AiPrefabs.Register();
     }
 
     enum Side { Enemy, Player, MotherShip }
@@ -255,6 +256,11 @@ public static class BattlePrefabs
         MapObstacle obstacle = flying ? go.AddComponent<Asteroid>() : go.AddComponent<MapObstacle>();
         Set(obstacle, "m_type", MapObstacleType.destroyable);
         Set(obstacle, "m_Graphics", graphics);
+        if (flying)
+        {
+            Set(obstacle, "m_GraphicsTransfrom", graphics.transform);
+            Set(obstacle, "m_Debris", new Debris[0]);
+        }
         go.AddComponent<SetAnimatorSpeed>();
     }
 
