@@ -46,6 +46,7 @@ public static class BattlePrefabs
 
         Resources.RegisterPrefab("Temp/MissingObject", Effect);
         Resources.RegisterPrefab("DefaultEffect", go => go.AddComponent<ParticleSystemRenderer>());
+        ModulePrefabs.Register();
     }
 
     enum Side { Enemy, Player, MotherShip }

@@ -108,6 +108,7 @@ public static class BattleScenes
         controllers.AddComponent<InputController>();
         controllers.AddComponent<SceneEffectsPool>();
         controllers.AddComponent<ModulesIcons>();
+        BattleSystems.Build(controllers);
 
         new GameObject("RewardsController").AddComponent<RewardsController>();
 

@@ -172,7 +172,8 @@ namespace Game.Tests
             var gun = BattleController.Instance.GetPlayerBridge(1).weapon.Weapon[0];
             Assert.Equal(raider, gun.CurrentTarget);
 
-            Run("wait 2");
+            // the panel's guns start with a reload, so the first shots land after it
+            for (int i = 0; i < 20 && raider.Shield > 0; i++) Run("wait 0.25");
             Assert.Equal(0, raider.Shield);
             Assert.InRange(raider.HP, 1, 39);
             Assert.InRange(raider.Crew, 1, 5);
