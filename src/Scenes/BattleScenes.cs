@@ -101,14 +101,13 @@ public static class BattleScenes
 
         BuildCells();
 
+        BattleSystems.Build();
         var controllers = new GameObject("BattleController");
         controllers.AddComponent<BattleController>();
         controllers.AddComponent<PlayerGenerator>();
         controllers.AddComponent<SpawnEnemiesController>();
         controllers.AddComponent<InputController>();
         controllers.AddComponent<SceneEffectsPool>();
-        controllers.AddComponent<ModulesIcons>();
-        BattleSystems.Build(controllers);
 
         new GameObject("RewardsController").AddComponent<RewardsController>();
 

@@ -16,9 +16,11 @@ public static class BattleSystems
         "Module_ProtectFromDamage"
     };
 
-    public static void Build(GameObject controllers)
+    /// <summary>Built before the battle's controllers, so the panels' Start (FreeEnergyText's
+    /// subscription) runs before PlayerGenerator's first values.</summary>
+    public static void Build()
     {
-        var icons = controllers.GetComponent<ModulesIcons>();
+        var icons = new GameObject("ModulesIcons").AddComponent<ModulesIcons>();
         foreach (string module in ModuleNames)
             icons.Icons.Add(new MouduleIconItem { ModuleName = module, ModuleIcon = "Icon_" + module });
 

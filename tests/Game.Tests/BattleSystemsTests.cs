@@ -100,5 +100,94 @@ namespace Game.Tests
             float reload = WeaponButton(0, 0).transform.Find("ReloadSlider").GetComponent<Slider>().value;
             Assert.InRange(reload, 0.2f, 0.8f);
         }
+
+        [Fact]
+        public void J30_EnergyMovesBetweenTheSystemsWithinTheGeneratorAndAnOverheatedSlotIsHeldAtThree()
+        {
+            var upgrades = Profile.SaveGameData.Upgrades;
+            upgrades.EngineLevel = upgrades.SensorLevel = upgrades.ShieldLevel = 8;
+            GameConstants.GeneratorOverheadWaitTime = 2;
+            GameConstants.GeneratorOverheadTime = 3;
+            StartBattle();
+            Run("wait 0.5");
+            var mothership = BattleController.Instance.GetPlayerGameObject(0);
+            var ship = mothership.GetComponent<ShipObject>();
+            var motor = mothership.GetComponent<Motor_Base>();
+            int evasion = ship.Evasion, accuracy = ship.Accuracy;
+            float speed = motor.Speed;
+            Assert.Equal("2", Text("Energy_engine"));
+            Assert.Equal("2", Text("FreeEnergyText"));
+
+            // two more to the engine: faster and harder to hit; no free energy for a third
+            Run("click Button_Energy_engine", "click Button_Energy_engine", "click Button_Energy_engine");
+            Assert.Equal("4", Text("Energy_engine"));
+            Assert.Equal("0", Text("FreeEnergyText"));
+            Assert.True(motor.Speed > speed);
+            Assert.True(ship.Evasion > evasion);
+
+            // the sensor gives its two: less accuracy; it goes no lower than 0
+            Run("rclick Button_Energy_sensor", "rclick Button_Energy_sensor", "rclick Button_Energy_sensor");
+            Assert.Equal("0", Text("Energy_sensor"));
+            Assert.Equal(accuracy - 4, ship.Accuracy);
+
+            // the shield gives one: a smaller shield
+            Run("rclick Button_Energy_shield", "wait 0.1");
+            Assert.EndsWith("/" + GameConstants.ShieldUpgradeHPStep, Text("Shield_0"));
+
+            // the engine at 6 may overheat; with no generator upgrade it does after the wait, and
+            // is held at 3 for the overheat time
+            Run("click Button_Energy_engine", "click Button_Energy_engine");
+            Assert.Equal("6", Text("Energy_engine"));
+            Assert.True(GameObject.Find("OverheatPossible_engine").activeSelf);
+            Run("wait " + GameConstants.GeneratorOverheadWaitTime);
+            Assert.Equal("3", Text("Energy_engine"));
+            Assert.True(PlayerGenerator.Instance.IsOverload(GeneratorType.engine));
+            Assert.Equal(GameConstants.GeneratorOverheadTime + " sec", Text("OverheatTime_engine"));
+            Run("click Button_Energy_engine");
+            Assert.Equal("3", Text("Energy_engine"));
+            Run("wait " + GameConstants.GeneratorOverheadTime);
+            Assert.False(PlayerGenerator.Instance.IsOverload(GeneratorType.engine));
+            Assert.Null(GameObject.Find("OverheatTime_engine"));
+            Run("click Button_Energy_engine");
+            Assert.Equal("4", Text("Energy_engine"));
+        }
+
+        [Fact]
+        public void J35_TheJumpDriveChargesWithItsBeaconAndJumpLeavesForGeneralMapForOneFuel()
+        {
+            GameConstants.EngineUpgradeJumperMaxCount = 12;
+            Profile.SaveGameData.PlayerShipsData.MotherShip.PassiveModules[1].ModuleName = "Module_JumpBeacon";
+            int fuel = Profile.SaveGameData.Fuel;
+            StartBattle();
+            Assert.Equal("FUEL " + fuel, Text("JumpFuel"));
+            Assert.Equal("CHARGING", Text("JumpStatus"));
+            var jump = GameObject.Find("Jump").GetComponent<Button>();
+            Assert.False(jump.interactable);
+
+            // the engine at 2 charges 1 a second and the beacon 2 more
+            var charge = GameObject.Find("JumpCharge").GetComponent<Image>();
+            Run("wait 1");
+            float before = charge.fillAmount;
+            Run("wait 1");
+            Assert.Equal(3f / 12, charge.fillAmount - before, 3);
+            Run("wait 3");
+            Assert.Equal("READY", Text("JumpStatus"));
+            Assert.True(jump.interactable);
+
+            Run("click Jump", "wait 2");
+            Assert.Equal("GeneralMap", SceneManager.GetActiveScene().name);
+            Assert.Equal(fuel - 1, Profile.SaveGameData.Fuel);
+            Assert.Null(Profile.SaveGameData.SavedBattleData);
+        }
+
+        [Fact]
+        public void WithNoFuelTheJumpDriveIsOff()
+        {
+            Profile.SaveGameData.Fuel = 0;
+            StartBattle();
+            Run("wait 2");
+            Assert.Equal("OFF", Text("JumpStatus"));
+            Assert.False(GameObject.Find("Jump").GetComponent<Button>().interactable);
+        }
     }
 }
