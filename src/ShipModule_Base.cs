@@ -138,7 +138,7 @@ public class ShipModule_Base : MonoBehaviour
             UIController.Action_SetModuleStatus(ShipID, ID, CurrentStatus, chargingTimer / chargingTime);
             yield return null;
         }
-        CurrentStatus = ModuleStatus.ready;
+        CurrentStatus = UsesTime > 0 ? ModuleStatus.ready : ModuleStatus.done;
         UIController.Action_SetModuleStatus(ShipID, ID, CurrentStatus, 0f);
     } 
 }

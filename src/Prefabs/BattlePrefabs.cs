@@ -132,6 +132,8 @@ public static class BattlePrefabs
                 ship = go.AddComponent<ShipObject_Mothership>();
                 slots = go.AddComponent<WeaponSlots_Mothership>();
                 go.AddComponent<PlayerController_Mothership>();
+                // the fleet's generator rides on the mothership (ShipModule_Battery looks for it at the ship's root)
+                go.AddComponent<PlayerGenerator>();
                 break;
             case Side.Player:
                 bridge = go.AddComponent<SpaceshipBridge_Player>();

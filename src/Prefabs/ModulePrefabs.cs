@@ -14,8 +14,8 @@ public static class ModulePrefabs
         {
             var m = Module<ShipModuleStealth>(go, "Module_Stealth");
             Set(m, "m_ShieldMaterial", "Material_Stealth");
-            Set(m, "m_StealthTime", 8);
-            Set(m, "m_ChargingTime", 40);
+            Set(m, "m_StealthTime", 3);
+            Set(m, "m_ChargingTime", 5);
             Set(m, "m_StealthColor", new Color(1f, 1f, 1f, 0.3f));
         });
         Resources.RegisterPrefab("Ships/Modules/Module_Regeneration", go =>
@@ -23,17 +23,17 @@ public static class ModulePrefabs
             var m = Module<ShipModule_Regeneration>(go, "Module_Regeneration");
             Set(m, "m_RegenerateTarget", ShipModule_Regeneration.RegenerationTarget.Shield);
             Set(m, "m_Regeneration", 10);
-            Set(m, "m_RegenerationTime", 10);
-            Set(m, "m_ChargingTime", 30);
+            Set(m, "m_RegenerationTime", 3);
+            Set(m, "m_ChargingTime", 5);
             Set(m, "_effect", "Effect_Regeneration");
         });
         Resources.RegisterPrefab("Ships/Modules/Module_Regenerator", go =>
         {
             var m = Module<ShipModule_Regenerator>(go, "Module_Regenerator");
             Set(m, "m_hpRegen", 10);
-            Set(m, "m_crewLoose", 0.5f);
-            Set(m, "m_ChargingTime", 30);
-            Set(m, "m_ReenerationTime", 10);
+            Set(m, "m_crewLoose", 1f);
+            Set(m, "m_ChargingTime", 5);
+            Set(m, "m_ReenerationTime", 3);
             Set(m, "_effect", "Effect_Regenerator");
         });
         Resources.RegisterPrefab("Ships/Modules/Module_BlockLauncher", go =>

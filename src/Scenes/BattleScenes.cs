@@ -104,7 +104,6 @@ public static class BattleScenes
         BattleSystems.Build();
         var controllers = new GameObject("BattleController");
         controllers.AddComponent<BattleController>();
-        controllers.AddComponent<PlayerGenerator>();
         controllers.AddComponent<SpawnEnemiesController>();
         controllers.AddComponent<InputController>();
         controllers.AddComponent<SceneEffectsPool>();

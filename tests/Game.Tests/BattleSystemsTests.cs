@@ -62,19 +62,20 @@ namespace Game.Tests
             Run("wait 0.5");
 
             // both weapons are on, paid with 4 weapon energy; the laser switched off gives 2 back
+            // (the generator: 10, and 1 from the mothership's energy battery)
             Assert.Equal(Button_Base.ButtonState.Ready, WeaponButton(0, 0).currentState);
             Assert.Equal("ON", Text("WeaponState_0_0"));
             Assert.Equal(4, Energy(GeneratorType.weapon));
-            Assert.Equal("0", Text("FreeEnergyText"));
+            Assert.Equal("1", Text("FreeEnergyText"));
             Run("rclick Button_Weapon_0_1");
             Assert.Equal(Button_Base.ButtonState.Disabled, WeaponButton(0, 1).currentState);
             Assert.Equal("OFF", Text("WeaponState_0_1"));
             Assert.Equal(2, Energy(GeneratorType.weapon));
-            Assert.Equal("2", Text("FreeEnergyText"));
+            Assert.Equal("3", Text("FreeEnergyText"));
 
-            // with the free energy given to the shield the laser finds none
+            // with two points given to the shield the laser finds one, not the two it needs
             Run("click Button_Energy_shield", "click Button_Energy_shield", "click Button_Weapon_0_1");
-            Assert.Equal("0", Text("FreeEnergyText"));
+            Assert.Equal("1", Text("FreeEnergyText"));
             Assert.Equal(Button_Base.ButtonState.Disabled, WeaponButton(0, 1).currentState);
 
             // two points back from the shield pay for it again (the click also selects it)
@@ -116,11 +117,11 @@ namespace Game.Tests
             int evasion = ship.Evasion, accuracy = ship.Accuracy;
             float speed = motor.Speed;
             Assert.Equal("2", Text("Energy_engine"));
-            Assert.Equal("2", Text("FreeEnergyText"));
+            Assert.Equal("3", Text("FreeEnergyText"));
 
-            // two more to the engine: faster and harder to hit; no free energy for a third
-            Run("click Button_Energy_engine", "click Button_Energy_engine", "click Button_Energy_engine");
-            Assert.Equal("4", Text("Energy_engine"));
+            // three more to the engine: faster and harder to hit; no free energy for a fourth
+            Run("click Button_Energy_engine", "click Button_Energy_engine", "click Button_Energy_engine", "click Button_Energy_engine");
+            Assert.Equal("5", Text("Energy_engine"));
             Assert.Equal("0", Text("FreeEnergyText"));
             Assert.True(motor.Speed > speed);
             Assert.True(ship.Evasion > evasion);
@@ -136,7 +137,7 @@ namespace Game.Tests
 
             // the engine at 6 may overheat; with no generator upgrade it does after the wait, and
             // is held at 3 for the overheat time
-            Run("click Button_Energy_engine", "click Button_Energy_engine");
+            Run("click Button_Energy_engine");
             Assert.Equal("6", Text("Energy_engine"));
             Assert.True(GameObject.Find("OverheatPossible_engine").activeSelf);
             Run("wait " + GameConstants.GeneratorOverheadWaitTime);
@@ -188,6 +189,70 @@ namespace Game.Tests
             Run("wait 2");
             Assert.Equal("OFF", Text("JumpStatus"));
             Assert.False(GameObject.Find("Jump").GetComponent<Button>().interactable);
+        }
+
+        static bool Shown(string path)
+        {
+            string[] parts = path.Split('/');
+            var go = GameObject.Find(parts[0]);
+            var child = go ? go.transform.Find(parts[1]) : null;
+            return child && child.gameObject.activeInHierarchy;
+        }
+
+        [Fact]
+        public void J31_ActiveModulesWorkForTheirTimeAndRechargeForTwoUsesAndPassiveOnesApplyAtSpawn()
+        {
+            var fleet = Profile.SaveGameData.PlayerShipsData;
+            fleet.MotherShip.ActiveModules[0].ModuleName = "Module_Stealth";
+            fleet.MotherShip.ActiveModules[1].ModuleName = "Module_Regeneration";
+            fleet.MotherShip.ActiveModules[2].ModuleName = "Module_Regenerator";
+            fleet.MotherShip.PassiveModules[1].ModuleName = "Module_ChargeModules";
+            fleet.MotherShip.PassiveModules[2].ModuleName = "Module_WeaponReload";
+            fleet.Ships[0].PassiveModules[0].ModuleName = "Module_ProtectFromDamage";
+            fleet.ActiveShipsData.MotherShipHP = 500;
+            StartBattle();
+            Run("wait 0.5");
+            var mothership = BattleController.Instance.GetPlayerGameObject(0).GetComponent<ShipObject>();
+
+            // passive: the battery's energy, the reload boost, the escorts' damage protection and
+            // the frigate's accelerator; the charged modules start ready
+            Assert.Equal(11, PlayerGenerator.Instance.MaxEnergy);
+            Assert.All(mothership.GetComponentsInChildren<Weapon_MotherShip>(), w => Assert.Contains(10, w.WeaponReloadBoost));
+            Assert.Contains(20, BattleController.Instance.GetPlayerGameObject(1).GetComponent<ShipObject>().HPDamgeBooster);
+            Assert.Contains(10, BattleController.Instance.GetPlayerGameObject(2).GetComponent<Motor_Base>().SpeedBoost);
+            Assert.True(Shown("ModuleUIButton_0_0/Ready"));
+            Assert.Null(GameObject.Find("ModuleUIButton_1_0"));
+
+            // stealth: +100 evasion for its 3 s, then 5 s charging, then the second use; no third
+            int evasion = mothership.Evasion;
+            Run("click ModuleUIButton_0_0", "wait 1");
+            Assert.Equal(evasion + 100, mothership.Evasion);
+            Assert.True(Shown("ModuleUIButton_0_0/ModuleTimer_0_0"));
+            Run("wait 3");
+            Assert.Equal(evasion, mothership.Evasion);
+            Assert.True(Shown("ModuleUIButton_0_0/Charging"));
+            Run("click ModuleUIButton_0_0", "wait 0.5");
+            Assert.Equal(evasion, mothership.Evasion);
+            Run("wait 4.5");
+            Assert.True(Shown("ModuleUIButton_0_0/Ready"));
+            Run("click ModuleUIButton_0_0", "wait 0.5");
+            Assert.Equal(evasion + 100, mothership.Evasion);
+            Run("wait 9");
+            Assert.Equal(evasion, mothership.Evasion);
+            Assert.True(Shown("ModuleUIButton_0_0/Empty"));
+            Assert.False(Shown("ModuleUIButton_0_0/Ready"));
+            Run("click ModuleUIButton_0_0", "wait 0.5");
+            Assert.Equal(evasion, mothership.Evasion);
+
+            // regeneration: a shield charge bonus for its time; the regenerator: hull for crew
+            int hp = mothership.HP, crew = mothership.Crew;
+            Run("click ModuleUIButton_0_1", "click ModuleUIButton_0_2", "wait 0.5");
+            Assert.Contains(10, mothership.ShieldChargeBonus);
+            Assert.True(mothership.HP > hp);
+            Assert.True(mothership.Crew < crew);
+            Run("wait 3");
+            Assert.DoesNotContain(10, mothership.ShieldChargeBonus);
+            Assert.True(Shown("ModuleUIButton_0_1/Charging"));
         }
     }
 }
