@@ -16,6 +16,20 @@ public class BoardingModule : ShipModule_Base
 
     [SerializeField] GameObject m_hitEffect;
 
+    void Start()
+    {
+        // The module is built under its own ship, which a prefab cannot reference, and is used
+        // from its button like the other active modules.
+        m_Ship = transform.root.GetComponent<ShipObject>();
+        UIController.Action_SetModuleStatus += SelectModule;
+    }
+
+    void OnDestroy()
+    {
+        UIController.Action_SetModuleStatus -= SelectModule;
+        GameInput.Action_GameAction -= selectEnemy;
+    }
+
     public override void ActivateModule()
     {
         GameInput.Action_GameAction += selectEnemy;
@@ -71,7 +85,7 @@ public class BoardingModule : ShipModule_Base
 
     private void OnTriggerEnter2D(Collider2D other)
     {
-        if(other.gameObject == target)
+        if(other.transform.root.gameObject == target)
         {
             m_engineEffect.SetActive(false);
             Destroy(GetComponent<Rigidbody2D>());

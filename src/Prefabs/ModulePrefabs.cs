@@ -65,7 +65,9 @@ public static class ModulePrefabs
         Resources.RegisterPrefab("Ships/Modules/Module_Boarding", go =>
         {
             var m = Module<BoardingModule>(go, "Module_Boarding");
-            go.AddComponent<CircleCollider2D>().radius = 0.1f;
+            var pod = go.AddComponent<CircleCollider2D>();
+            pod.radius = 0.1f;
+            pod.isTrigger = true;
             var engine = Child("EngineEffect", go.transform);
             engine.AddComponent<ParticleSystem>();
             engine.SetActive(false);

@@ -254,5 +254,30 @@ namespace Game.Tests
             Assert.DoesNotContain(10, mothership.ShieldChargeBonus);
             Assert.True(Shown("ModuleUIButton_0_1/Charging"));
         }
+
+        [Fact]
+        public void TheBoardingPodFliesToTheUnshieldedEnemyAndItsCrewTakesTheShip()
+        {
+            Profile.SaveGameData.PlayerShipsData.MotherShip.ActiveModules[0].ModuleName = "Module_Boarding";
+            StartBattle();
+            Run("wait 0.5");
+            var mothership = BattleController.Instance.GetPlayerGameObject(0).GetComponent<ShipObject>();
+            var raider = GameObject.Find("Enemy_0_PirateRaider").GetComponent<ShipObject>();
+            int crew = mothership.Crew;
+
+            Run("click ModuleUIButton_0_0");
+            raider.Shield = 0;
+            Run("click Enemy_0_PirateRaider/Ship_Graphics");
+            Assert.Equal(crew - 50, mothership.Crew);
+            var pod = UnityEngine.Object.FindObjectOfType<BoardingModule>();
+            Assert.Null(pod.transform.parent);
+
+            for (int i = 0; i < 60 && raider.Crew > 0; i++) Run("wait 0.25");
+            Run("wait 1");
+            Assert.True(raider.Crew <= 0);
+            Assert.Equal(raider.transform, pod.transform.root);
+            Assert.Null(raider.GetComponent<AI_BaseMachine>());
+            Assert.Null(raider.GetComponent<SpaceshipBridge_Base>());
+        }
     }
 }
