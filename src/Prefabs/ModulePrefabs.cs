@@ -124,10 +124,11 @@ public static class ModulePrefabs
     {
         var weapon = go.AddComponent<Weapon_Base>();
         var shootPoint = Child("ShootPoint", go.transform);
+        shootPoint.AddComponent<SpriteRenderer>();
         Set(weapon, "m_ShootPoint", shootPoint.transform);
         weapon.WeaponData = new ShipWeaponData
         {
-            WeaponName = "Weapon_Rocket_lvl1", type = WeaponType.Rocket, ShotsCount = 1, Radius = 0.5f,
+            WeaponName = "Weapon_Rocket_lvl1", type = WeaponType.Rocket, ShotsCount = 1, ReloadTime = 0.1f, Radius = 0.5f,
             Graphics = "Weapon_Rocket_lvl1", BulletEffect = "Rocket_Small", HitEffect = "Hit_Rocket",
             ShellSpeed = 4f, HpDamage = 25, ShieldDamage = 10, CrewDamage = 3
         };

@@ -279,5 +279,39 @@ namespace Game.Tests
             Assert.Null(raider.GetComponent<AI_BaseMachine>());
             Assert.Null(raider.GetComponent<SpaceshipBridge_Base>());
         }
+
+        [Fact]
+        public void TheShieldChangerTakesTheEnemyShieldAndTheLaunchersFireAVolleyAtTheAimedCells()
+        {
+            var mothershipData = Profile.SaveGameData.PlayerShipsData.MotherShip;
+            mothershipData.ActiveModules[0].ModuleName = "Module_BlockLauncher";
+            mothershipData.ActiveModules[1].ModuleName = "Module_PhotonLauncher";
+            mothershipData.ActiveModules[2].ModuleName = "Module_ShieldChanger";
+            mothershipData.PassiveModules[1].ModuleName = "Module_ChargeModules";
+            StartBattle();
+            Run("wait 0.5");
+            var raider = GameObject.Find("Enemy_0_PirateRaider").GetComponent<ShipObject>();
+
+            Run("click ModuleUIButton_0_2", "click Enemy_0_PirateRaider/Ship_Graphics");
+            Assert.Equal(0, raider.Shield);
+            Assert.True(Shown("ModuleUIButton_0_2/Charging"));
+
+            // each launcher's volley at the block around the asteroid: 9 rockets
+            var asteroid = GameField.GetCell(CellId.F6).CurrentObject.GetComponent<GameObject_Base>();
+            foreach (int module in new[] { 1, 0 })
+            {
+                int hp = asteroid.HP, rockets = 0;
+                Run("click ModuleUIButton_0_" + module, "wait 0.1", "click F6");
+                for (int i = 0; i < 40 && asteroid && asteroid.HP == hp; i++)
+                {
+                    Run("wait 0.25");
+                    rockets = Math.Max(rockets, UnityEngine.Object.FindObjectsOfType<WeaponEffect_Rocket>().Length);
+                }
+                Assert.True(!asteroid || asteroid.HP < hp);
+                Assert.Equal(9, rockets);
+                Assert.True(Shown("ModuleUIButton_0_" + module + "/Charging"));
+                Run("wait 2");
+            }
+        }
     }
 }

@@ -70,6 +70,8 @@ namespace UnityEngine
         /// </summary>
         public static void PointerButton(KeyCode key, bool pressed)
         {
+            // let go in a later frame than it went down: no longer down, as in Unity's release frame
+            if (!pressed) down.Remove(key);
             SetKey(key, pressed);
             pending.Enqueue(() => { if (pressed == held.Contains(key)) (pressed ? down : up).Add(key); });
         }
