@@ -87,8 +87,9 @@ public static class BattleScenes
         return cam;
     }
 
-    /// <summary>The battle field: camera, cells, controllers (BattleController first, so its Start runs
-    /// before PlayerGenerator's), the fleet's panels, pause and speed controls.</summary>
+    /// <summary>The battle field: camera, cells, the systems panels (BattleSystems), controllers
+    /// (BattleController first; PlayerGenerator comes with the mothership it builds), the fleet's
+    /// panels, pause and speed controls.</summary>
     static void BuildBattleField()
     {
         Camera("Main Camera");

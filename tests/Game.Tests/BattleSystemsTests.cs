@@ -114,8 +114,9 @@ namespace Game.Tests
             var mothership = BattleController.Instance.GetPlayerGameObject(0);
             var ship = mothership.GetComponent<ShipObject>();
             var motor = mothership.GetComponent<Motor_Base>();
+            var range = mothership.GetComponent<SpaceshipBridge_Player>().SelectionEffect.transform.Find("Lightning");
             int evasion = ship.Evasion, accuracy = ship.Accuracy;
-            float speed = motor.Speed;
+            float speed = motor.Speed, radius = range.localScale.x;
             Assert.Equal("2", Text("Energy_engine"));
             Assert.Equal("3", Text("FreeEnergyText"));
 
@@ -126,10 +127,11 @@ namespace Game.Tests
             Assert.True(motor.Speed > speed);
             Assert.True(ship.Evasion > evasion);
 
-            // the sensor gives its two: less accuracy; it goes no lower than 0
+            // the sensor gives its two: less accuracy and a shorter range; it goes no lower than 0
             Run("rclick Button_Energy_sensor", "rclick Button_Energy_sensor", "rclick Button_Energy_sensor");
             Assert.Equal("0", Text("Energy_sensor"));
             Assert.Equal(accuracy - 4, ship.Accuracy);
+            Assert.True(range.localScale.x < radius);
 
             // the shield gives one: a smaller shield
             Run("rclick Button_Energy_shield", "wait 0.1");
