@@ -87,8 +87,9 @@ public static class BattleScenes
         return cam;
     }
 
-    /// <summary>The battle field: camera, cells, controllers (BattleController first, so its Start runs
-    /// before PlayerGenerator's), the fleet's panels, pause and speed controls.</summary>
+    /// <summary>The battle field: camera, cells, the systems panels (BattleSystems), controllers
+    /// (BattleController first; PlayerGenerator comes with the mothership it builds), the fleet's
+    /// panels, pause and speed controls.</summary>
     static void BuildBattleField()
     {
         Camera("Main Camera");
@@ -101,13 +102,12 @@ public static class BattleScenes
 
         BuildCells();
 
+        BattleSystems.Build();
         var controllers = new GameObject("BattleController");
         controllers.AddComponent<BattleController>();
-        controllers.AddComponent<PlayerGenerator>();
         controllers.AddComponent<SpawnEnemiesController>();
         controllers.AddComponent<InputController>();
         controllers.AddComponent<SceneEffectsPool>();
-        controllers.AddComponent<ModulesIcons>();
 
         BattleAi.Rewards(new GameObject("RewardsController").AddComponent<RewardsController>());
 

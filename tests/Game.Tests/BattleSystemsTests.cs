@@ -1,0 +1,319 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The battle's systems (J29 weapons panel, J30 energy, J31 modules and boarding, J35 jump
+    /// drive), entered as BattleTests enter a battle.
+    /// </summary>
+    public class BattleSystemsTests : GameTest, IDisposable
+    {
+        public BattleSystemsTests()
+        {
+            Profile.saveGameData = new SaveGameData(Path.Combine(Application.dataPath, "SaveGame.json"));
+        }
+
+        public new void Dispose()
+        {
+            Time.timeScale = 1f;
+            foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
+                if (go.transform.parent == null) UnityEngine.Object.Destroy(go);
+            Engine.Step();
+            MapBuilder.MapDataToLoad = null;
+            SpawnEnemiesController.DATA = null;
+            Profile.saveGameData = null;
+            base.Dispose();
+        }
+
+        static void StartBattle(string map = "TestMap")
+        {
+            MapBuilder.LoadMap(map);
+            Run("wait 1.2");
+            Assert.Equal("MapTemplate", SceneManager.GetActiveScene().name);
+        }
+
+        static Button_Weapon WeaponButton(int ship, int slot)
+        {
+            return GameObject.Find("Button_Weapon_" + ship + "_" + slot).GetComponent<Button_Weapon>();
+        }
+
+        static int Energy(GeneratorType type)
+        {
+            return PlayerGenerator.Instance.GetGeneratorValue(type);
+        }
+
+        static string Text(string name)
+        {
+            return GameObject.Find(name).GetComponent<Text>().text;
+        }
+
+        [Fact]
+        public void J29_WeaponsSwitchOnAndOffWithinTheWeaponBudgetAreSelectedAndShowTheirReload()
+        {
+            Profile.SaveGameData.Upgrades.WeaponLevel = 4;
+            Profile.SaveGameData.Upgrades.ShieldLevel = 4;
+            StartBattle();
+            Run("wait 0.5");
+
+            // both weapons are on, paid with 4 weapon energy; the laser switched off gives 2 back
+            // (the generator: 10, and 1 from the mothership's energy battery)
+            Assert.Equal(Button_Base.ButtonState.Ready, WeaponButton(0, 0).currentState);
+            Assert.Equal("ON", Text("WeaponState_0_0"));
+            Assert.Equal(4, Energy(GeneratorType.weapon));
+            Assert.Equal("1", Text("FreeEnergyText"));
+            Run("rclick Button_Weapon_0_1");
+            Assert.Equal(Button_Base.ButtonState.Disabled, WeaponButton(0, 1).currentState);
+            Assert.Equal("OFF", Text("WeaponState_0_1"));
+            Assert.Equal(2, Energy(GeneratorType.weapon));
+            Assert.Equal("3", Text("FreeEnergyText"));
+
+            // with two points given to the shield the laser finds one, not the two it needs
+            Run("click Button_Energy_shield", "click Button_Energy_shield", "click Button_Weapon_0_1");
+            Assert.Equal("1", Text("FreeEnergyText"));
+            Assert.Equal(Button_Base.ButtonState.Disabled, WeaponButton(0, 1).currentState);
+
+            // two points back from the shield pay for it again (the click also selects it)
+            Run("rclick Button_Energy_shield", "rclick Button_Energy_shield", "click Button_Weapon_0_1");
+            Assert.Equal(Button_Base.ButtonState.Active, WeaponButton(0, 1).currentState);
+            Assert.Equal(4, Energy(GeneratorType.weapon));
+
+            // selecting one weapon drops the selection of another
+            Run("click Button_Weapon_0_0");
+            Assert.Equal(Button_Base.ButtonState.Active, WeaponButton(0, 0).currentState);
+            Run("click Button_Weapon_1_0");
+            Assert.Equal(Button_Base.ButtonState.Active, WeaponButton(1, 0).currentState);
+            Assert.Equal(Button_Base.ButtonState.Ready, WeaponButton(0, 0).currentState);
+
+            // the hotkeys: 1 switches the mothership's gun off and on again; the reload fills
+            Assert.Equal("1", Text("Hotkey_0_0"));
+            Assert.Equal("5", Text("Hotkey_1_0"));
+            Run("key Alpha1");
+            Assert.Equal(Button_Base.ButtonState.Disabled, WeaponButton(0, 0).currentState);
+            Assert.Equal("OFF", Text("WeaponState_0_0"));
+            Run("key Alpha1", "wait 0.75");
+            Assert.Equal(Button_Base.ButtonState.Ready, WeaponButton(0, 0).currentState);
+            float reload = WeaponButton(0, 0).transform.Find("ReloadSlider").GetComponent<Slider>().value;
+            Assert.InRange(reload, 0.2f, 0.8f);
+        }
+
+        [Fact]
+        public void J30_EnergyMovesBetweenTheSystemsWithinTheGeneratorAndAnOverheatedSlotIsHeldAtThree()
+        {
+            var upgrades = Profile.SaveGameData.Upgrades;
+            upgrades.EngineLevel = upgrades.SensorLevel = upgrades.ShieldLevel = 8;
+            GameConstants.GeneratorOverheadWaitTime = 2;
+            GameConstants.GeneratorOverheadTime = 3;
+            StartBattle();
+            Run("wait 0.5");
+            var mothership = BattleController.Instance.GetPlayerGameObject(0);
+            var ship = mothership.GetComponent<ShipObject>();
+            var motor = mothership.GetComponent<Motor_Base>();
+            var range = mothership.GetComponent<SpaceshipBridge_Player>().SelectionEffect.transform.Find("Lightning");
+            int evasion = ship.Evasion, accuracy = ship.Accuracy;
+            float speed = motor.Speed, radius = range.localScale.x;
+            Assert.Equal("2", Text("Energy_engine"));
+            Assert.Equal("3", Text("FreeEnergyText"));
+
+            // three more to the engine: faster and harder to hit; no free energy for a fourth
+            Run("click Button_Energy_engine", "click Button_Energy_engine", "click Button_Energy_engine", "click Button_Energy_engine");
+            Assert.Equal("5", Text("Energy_engine"));
+            Assert.Equal("0", Text("FreeEnergyText"));
+            Assert.True(motor.Speed > speed);
+            Assert.True(ship.Evasion > evasion);
+
+            // the sensor gives its two: less accuracy and a shorter range; it goes no lower than 0
+            Run("rclick Button_Energy_sensor", "rclick Button_Energy_sensor", "rclick Button_Energy_sensor");
+            Assert.Equal("0", Text("Energy_sensor"));
+            Assert.Equal(accuracy - 4, ship.Accuracy);
+            Assert.True(range.localScale.x < radius);
+
+            // the shield gives one: a smaller shield
+            Run("rclick Button_Energy_shield", "wait 0.1");
+            Assert.EndsWith("/" + GameConstants.ShieldUpgradeHPStep, Text("Shield_0"));
+
+            // the engine at 6 may overheat; with no generator upgrade it does after the wait, and
+            // is held at 3 for the overheat time
+            Run("click Button_Energy_engine");
+            Assert.Equal("6", Text("Energy_engine"));
+            Assert.True(GameObject.Find("OverheatPossible_engine").activeSelf);
+            Run("wait " + GameConstants.GeneratorOverheadWaitTime);
+            Assert.Equal("3", Text("Energy_engine"));
+            Assert.True(PlayerGenerator.Instance.IsOverload(GeneratorType.engine));
+            Assert.Equal(GameConstants.GeneratorOverheadTime + " sec", Text("OverheatTime_engine"));
+            Run("click Button_Energy_engine");
+            Assert.Equal("3", Text("Energy_engine"));
+            Run("wait " + GameConstants.GeneratorOverheadTime);
+            Assert.False(PlayerGenerator.Instance.IsOverload(GeneratorType.engine));
+            Assert.Null(GameObject.Find("OverheatTime_engine"));
+            Run("click Button_Energy_engine");
+            Assert.Equal("4", Text("Energy_engine"));
+        }
+
+        [Fact]
+        public void J35_TheJumpDriveChargesWithItsBeaconAndJumpLeavesForGeneralMapForOneFuel()
+        {
+            GameConstants.EngineUpgradeJumperMaxCount = 12;
+            Profile.SaveGameData.PlayerShipsData.MotherShip.PassiveModules[1].ModuleName = "Module_JumpBeacon";
+            int fuel = Profile.SaveGameData.Fuel;
+            StartBattle();
+            Assert.Equal("FUEL " + fuel, Text("JumpFuel"));
+            Assert.Equal("CHARGING", Text("JumpStatus"));
+            var jump = GameObject.Find("Jump").GetComponent<Button>();
+            Assert.False(jump.interactable);
+
+            // the engine at 2 charges 1 a second and the beacon 2 more
+            var charge = GameObject.Find("JumpCharge").GetComponent<Image>();
+            Run("wait 1");
+            float before = charge.fillAmount;
+            Run("wait 1");
+            Assert.Equal(3f / 12, charge.fillAmount - before, 3);
+            Run("wait 3");
+            Assert.Equal("READY", Text("JumpStatus"));
+            Assert.True(jump.interactable);
+
+            Run("click Jump", "wait 2");
+            Assert.Equal("GeneralMap", SceneManager.GetActiveScene().name);
+            Assert.Equal(fuel - 1, Profile.SaveGameData.Fuel);
+            Assert.Null(Profile.SaveGameData.SavedBattleData);
+        }
+
+        [Fact]
+        public void WithNoFuelTheJumpDriveIsOff()
+        {
+            Profile.SaveGameData.Fuel = 0;
+            StartBattle();
+            Run("wait 2");
+            Assert.Equal("OFF", Text("JumpStatus"));
+            Assert.False(GameObject.Find("Jump").GetComponent<Button>().interactable);
+        }
+
+        static bool Shown(string path)
+        {
+            string[] parts = path.Split('/');
+            var go = GameObject.Find(parts[0]);
+            var child = go ? go.transform.Find(parts[1]) : null;
+            return child && child.gameObject.activeInHierarchy;
+        }
+
+        [Fact]
+        public void J31_ActiveModulesWorkForTheirTimeAndRechargeForTwoUsesAndPassiveOnesApplyAtSpawn()
+        {
+            var fleet = Profile.SaveGameData.PlayerShipsData;
+            fleet.MotherShip.ActiveModules[0].ModuleName = "Module_Stealth";
+            fleet.MotherShip.ActiveModules[1].ModuleName = "Module_Regeneration";
+            fleet.MotherShip.ActiveModules[2].ModuleName = "Module_Regenerator";
+            fleet.MotherShip.PassiveModules[1].ModuleName = "Module_ChargeModules";
+            fleet.MotherShip.PassiveModules[2].ModuleName = "Module_WeaponReload";
+            fleet.Ships[0].PassiveModules[0].ModuleName = "Module_ProtectFromDamage";
+            fleet.ActiveShipsData.MotherShipHP = 500;
+            StartBattle();
+            Run("wait 0.5");
+            var mothership = BattleController.Instance.GetPlayerGameObject(0).GetComponent<ShipObject>();
+
+            // passive: the battery's energy, the reload boost, the escorts' damage protection and
+            // the frigate's accelerator; the charged modules start ready
+            Assert.Equal(11, PlayerGenerator.Instance.MaxEnergy);
+            Assert.All(mothership.GetComponentsInChildren<Weapon_MotherShip>(), w => Assert.Contains(10, w.WeaponReloadBoost));
+            Assert.Contains(20, BattleController.Instance.GetPlayerGameObject(1).GetComponent<ShipObject>().HPDamgeBooster);
+            Assert.Contains(10, BattleController.Instance.GetPlayerGameObject(2).GetComponent<Motor_Base>().SpeedBoost);
+            Assert.True(Shown("ModuleUIButton_0_0/Ready"));
+            Assert.Null(GameObject.Find("ModuleUIButton_1_0"));
+
+            // stealth: +100 evasion for its 3 s, then 5 s charging, then the second use; no third
+            int evasion = mothership.Evasion;
+            Run("click ModuleUIButton_0_0", "wait 1");
+            Assert.Equal(evasion + 100, mothership.Evasion);
+            Assert.True(Shown("ModuleUIButton_0_0/ModuleTimer_0_0"));
+            Run("wait 3");
+            Assert.Equal(evasion, mothership.Evasion);
+            Assert.True(Shown("ModuleUIButton_0_0/Charging"));
+            Run("click ModuleUIButton_0_0", "wait 0.5");
+            Assert.Equal(evasion, mothership.Evasion);
+            Run("wait 4.5");
+            Assert.True(Shown("ModuleUIButton_0_0/Ready"));
+            Run("click ModuleUIButton_0_0", "wait 0.5");
+            Assert.Equal(evasion + 100, mothership.Evasion);
+            Run("wait 9");
+            Assert.Equal(evasion, mothership.Evasion);
+            Assert.True(Shown("ModuleUIButton_0_0/Empty"));
+            Assert.False(Shown("ModuleUIButton_0_0/Ready"));
+            Run("click ModuleUIButton_0_0", "wait 0.5");
+            Assert.Equal(evasion, mothership.Evasion);
+
+            // regeneration: a shield charge bonus for its time; the regenerator: hull for crew
+            int hp = mothership.HP, crew = mothership.Crew;
+            Run("click ModuleUIButton_0_1", "click ModuleUIButton_0_2", "wait 0.5");
+            Assert.Contains(10, mothership.ShieldChargeBonus);
+            Assert.True(mothership.HP > hp);
+            Assert.True(mothership.Crew < crew);
+            Run("wait 3");
+            Assert.DoesNotContain(10, mothership.ShieldChargeBonus);
+            Assert.True(Shown("ModuleUIButton_0_1/Charging"));
+        }
+
+        [Fact]
+        public void TheBoardingPodFliesToTheUnshieldedEnemyAndItsCrewTakesTheShip()
+        {
+            Profile.SaveGameData.PlayerShipsData.MotherShip.ActiveModules[0].ModuleName = "Module_Boarding";
+            StartBattle();
+            Run("wait 0.5");
+            var mothership = BattleController.Instance.GetPlayerGameObject(0).GetComponent<ShipObject>();
+            var raider = GameObject.Find("Enemy_0_PirateRaider").GetComponent<ShipObject>();
+            int crew = mothership.Crew;
+
+            Run("click ModuleUIButton_0_0");
+            raider.Shield = 0;
+            Run("click Enemy_0_PirateRaider/Ship_Graphics");
+            Assert.Equal(crew - 50, mothership.Crew);
+            var pod = UnityEngine.Object.FindObjectOfType<BoardingModule>();
+            Assert.Null(pod.transform.parent);
+
+            for (int i = 0; i < 60 && raider.Crew > 0; i++) Run("wait 0.25");
+            Run("wait 1");
+            Assert.True(raider.Crew <= 0);
+            Assert.Equal(raider.transform, pod.transform.root);
+            Assert.Null(raider.GetComponent<AI_BaseMachine>());
+            Assert.Null(raider.GetComponent<SpaceshipBridge_Base>());
+        }
+
+        [Fact]
+        public void TheShieldChangerTakesTheEnemyShieldAndTheLaunchersFireAVolleyAtTheAimedCells()
+        {
+            var mothershipData = Profile.SaveGameData.PlayerShipsData.MotherShip;
+            mothershipData.ActiveModules[0].ModuleName = "Module_BlockLauncher";
+            mothershipData.ActiveModules[1].ModuleName = "Module_PhotonLauncher";
+            mothershipData.ActiveModules[2].ModuleName = "Module_ShieldChanger";
+            mothershipData.PassiveModules[1].ModuleName = "Module_ChargeModules";
+            StartBattle();
+            Run("wait 0.5");
+            var raider = GameObject.Find("Enemy_0_PirateRaider").GetComponent<ShipObject>();
+
+            Run("click ModuleUIButton_0_2", "click Enemy_0_PirateRaider/Ship_Graphics");
+            Assert.Equal(0, raider.Shield);
+            Assert.True(Shown("ModuleUIButton_0_2/Charging"));
+
+            // each launcher's volley at the block around the asteroid: 9 rockets
+            var asteroid = GameField.GetCell(CellId.F6).CurrentObject.GetComponent<GameObject_Base>();
+            foreach (int module in new[] { 1, 0 })
+            {
+                int hp = asteroid.HP, rockets = 0;
+                Run("click ModuleUIButton_0_" + module, "wait 0.1", "click F6");
+                for (int i = 0; i < 40 && asteroid && asteroid.HP == hp; i++)
+                {
+                    Run("wait 0.25");
+                    rockets = Math.Max(rockets, UnityEngine.Object.FindObjectsOfType<WeaponEffect_Rocket>().Length);
+                }
+                Assert.True(!asteroid || asteroid.HP < hp);
+                Assert.Equal(9, rockets);
+                Assert.True(Shown("ModuleUIButton_0_" + module + "/Charging"));
+                Run("wait 2");
+            }
+        }
+    }
+}
