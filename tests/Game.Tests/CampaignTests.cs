@@ -140,6 +140,7 @@ namespace Game.Tests
             SavedYesterday("w3");
             var target = Reachable();
             Fly(target);
+            if (File.Exists(SavePath("", "w2"))) SavedYesterday("w2");
             Run("key Escape", "click MainMenu", "wait 0.2", "click Continue", "wait 0.2");
 
             Assert.Equal(target.Id, Travel.CurrentPoint.Id);
