@@ -12,32 +12,8 @@ namespace Game.Tests
     /// The enemy AI and the field hazards (J32, J33): the main menu first, as the start has it,
     /// then an AI map handed to MapBuilder as the console's loadmap does.
     /// </summary>
-    public class AiTests : GameTest, IDisposable
+    public class AiTests : BattleTest
     {
-        public AiTests()
-        {
-            Profile.saveGameData = new SaveGameData(Path.Combine(Application.dataPath, "SaveGame.json"));
-        }
-
-        public new void Dispose()
-        {
-            Time.timeScale = 1f;
-            foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
-                if (go.transform.parent == null) UnityEngine.Object.Destroy(go);
-            Engine.Step();
-            MapBuilder.MapDataToLoad = null;
-            SpawnEnemiesController.DATA = null;
-            Profile.saveGameData = null;
-            base.Dispose();
-        }
-
-        static void StartBattle(string map)
-        {
-            MapBuilder.LoadMap(map);
-            Run("wait 1.2");
-            Assert.Equal("MapTemplate", SceneManager.GetActiveScene().name);
-        }
-
         static GameObject Enemy(int index, string shipName)
         {
             return GameObject.Find("Enemy_" + index + "_" + shipName);

@@ -12,32 +12,8 @@ namespace Game.Tests
     /// The battle's systems (J29 weapons panel, J30 energy, J31 modules and boarding, J35 jump
     /// drive), entered as BattleTests enter a battle.
     /// </summary>
-    public class BattleSystemsTests : GameTest, IDisposable
+    public class BattleSystemsTests : BattleTest
     {
-        public BattleSystemsTests()
-        {
-            Profile.saveGameData = new SaveGameData(Path.Combine(Application.dataPath, "SaveGame.json"));
-        }
-
-        public new void Dispose()
-        {
-            Time.timeScale = 1f;
-            foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
-                if (go.transform.parent == null) UnityEngine.Object.Destroy(go);
-            Engine.Step();
-            MapBuilder.MapDataToLoad = null;
-            SpawnEnemiesController.DATA = null;
-            Profile.saveGameData = null;
-            base.Dispose();
-        }
-
-        static void StartBattle(string map = "TestMap")
-        {
-            MapBuilder.LoadMap(map);
-            Run("wait 1.2");
-            Assert.Equal("MapTemplate", SceneManager.GetActiveScene().name);
-        }
-
         static Button_Weapon WeaponButton(int ship, int slot)
         {
             return GameObject.Find("Button_Weapon_" + ship + "_" + slot).GetComponent<Button_Weapon>();

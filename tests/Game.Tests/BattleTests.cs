@@ -12,33 +12,8 @@ namespace Game.Tests
     /// The battle (J26, J27, J28, J34, J36): a new profile, then a map handed to MapBuilder as a
     /// quest's battle mood or the console's loadmap does; LoaderScene loads MapTemplate after a second.
     /// </summary>
-    public class BattleTests : GameTest, IDisposable
+    public class BattleTests : BattleTest
     {
-        public BattleTests()
-        {
-            Profile.saveGameData = new SaveGameData(Path.Combine(Application.dataPath, "SaveGame.json"));
-        }
-
-        /// <summary>Unloads the battle so its objects leave the static events, then resets.</summary>
-        public new void Dispose()
-        {
-            Time.timeScale = 1f;
-            foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
-                if (go.transform.parent == null) UnityEngine.Object.Destroy(go);
-            Engine.Step();
-            MapBuilder.MapDataToLoad = null;
-            SpawnEnemiesController.DATA = null;
-            Profile.saveGameData = null;
-            base.Dispose();
-        }
-
-        static void StartBattle(string map)
-        {
-            MapBuilder.LoadMap(map);
-            Run("wait 1.2");
-            Assert.Equal("MapTemplate", SceneManager.GetActiveScene().name);
-        }
-
         /// <summary>Blank stand-ins for scenes of other areas that the battle's end loads.</summary>
         static void StandInScene(string name, int index)
         {

@@ -10,20 +10,9 @@ namespace Game.Tests
     /// The tutorial (J9): the main menu's Tutorial queues the canvas and the way back, and loads the
     /// tutorial battle; its stages (Tutorial/TutorialCanvas) wait for the player's actions.
     /// </summary>
-    public class TutorialTests : GameTest, IDisposable
+    public class TutorialTests : BattleTest
     {
-        /// <summary>Unloads the battle so its objects leave the static events, then resets.</summary>
-        public new void Dispose()
-        {
-            Time.timeScale = 1f;
-            foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
-                if (go.transform.parent == null) UnityEngine.Object.Destroy(go);
-            Engine.Step();
-            MapBuilder.MapDataToLoad = null;
-            SpawnEnemiesController.DATA = null;
-            Profile.saveGameData = null;
-            base.Dispose();
-        }
+        public TutorialTests() : base(false) { }
 
         /// <summary>The active stage's text; Next is shown when the stage is done.</summary>
         static void AssertStage(string text, bool next)
