@@ -109,7 +109,7 @@ public static class BattleScenes
         controllers.AddComponent<InputController>();
         controllers.AddComponent<SceneEffectsPool>();
 
-        BattleAi.Rewards(new GameObject("RewardsController").AddComponent<RewardsController>());
+        SceneBuilder.Rewards(new GameObject("RewardsController").AddComponent<RewardsController>());
 
         var tutorial = new GameObject("TutorialShipData");
         tutorial.AddComponent<AudioSource>().clip = Resources.Load<AudioClip>("Music_Tutorial");

@@ -45,7 +45,7 @@ public static class CampaignScenes
         BuildPauseUi();
         BuildMusic();
         BuildVideo();
-        BuildRewards();
+        SceneBuilder.Rewards(new GameObject("RewardsController").AddComponent<RewardsController>());
     }
 
     /// <summary>
@@ -224,16 +224,4 @@ public static class CampaignScenes
         QuestPrefabs.VideoController();
     }
 
-    static void BuildRewards()
-    {
-        var rewards = new GameObject("RewardsController").AddComponent<RewardsController>();
-        var list = new List<Reward>
-        {
-            new Reward { Id = "SurrenderedCorvette", MoneyValue = 20, FuelValue = 1, ReputationValue = 1, ItemsId = new List<string>(), Chance = 50 },
-            new Reward { Id = "SurrenderedFrigate", MoneyValue = 40, FuelValue = 1, ReputationValue = 2, ItemsId = new List<string>(), Chance = 30 },
-        };
-        rewards.AfterBattleRewardList = list;
-        rewards.RewardList = ScriptableObject.CreateInstance<RewardList>();
-        rewards.RewardList.RewardsList = new List<Reward>(list);
-    }
 }

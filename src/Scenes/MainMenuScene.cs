@@ -56,7 +56,7 @@ public static class MainMenuScene
     static void BuildMainMenu()
     {
         BuildCommon();
-        Add<RewardsController>("RewardsController");
+        Rewards(Add<RewardsController>("RewardsController"));
         QuestPrefabs.VideoController();
 
         var canvas = Canvas("MainMenu");
