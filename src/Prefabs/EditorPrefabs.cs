@@ -45,11 +45,6 @@ public static class EditorPrefabs
     /// <summary>Sets a private serialized field, as a scene or prefab file would.</summary>
     public static void SetField(object target, string name, object value)
     {
-        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new System.MissingFieldException(target.GetType().Name, name);
+        SceneBuilder.Set(target, name, value);
     }
 }

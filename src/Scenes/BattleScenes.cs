@@ -26,42 +26,27 @@ public static class BattleScenes
     /// <summary>Sets a private serialized field (searched up the class chain) as the scene file would.</summary>
     public static void Set(object target, string field, object value)
     {
-        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new System.ArgumentException(target.GetType().Name + " has no field " + field);
+        SceneBuilder.Set(target, field, value);
     }
 
     public static GameObject Ui(string name, Transform parent)
     {
-        var go = new GameObject(name, typeof(RectTransform));
-        if (parent) go.transform.SetParent(parent, false);
-        return go;
+        return SceneBuilder.Make(name, parent, true);
     }
 
     public static GameObject Child(string name, Transform parent)
     {
-        var go = new GameObject(name);
-        if (parent) go.transform.SetParent(parent, false);
-        return go;
+        return SceneBuilder.Make(name, parent);
     }
 
     public static Text Label(string name, Transform parent, string text = "")
     {
-        var t = Ui(name, parent).AddComponent<Text>();
-        t.text = text;
-        return t;
+        return SceneBuilder.Label(name, parent, text);
     }
 
     public static Button Btn(string name, Transform parent, string caption = null)
     {
-        var go = Ui(name, parent);
-        go.AddComponent<Image>();
-        var b = go.AddComponent<Button>();
-        if (caption != null) Label("Text", go.transform, caption);
-        return b;
+        return SceneBuilder.Button(name, parent, caption);
     }
 
     public static Slider Bar(string name, Transform parent)

@@ -12,12 +12,7 @@ public static class CampaignBuild
 {
     public static void Set(object target, string field, object value)
     {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new ArgumentException(target.GetType().Name + " has no field " + field);
+        SceneBuilder.Set(target, field, value);
     }
 
     public static GameObject Ui(string name, Transform parent, bool active = true)
@@ -38,9 +33,7 @@ public static class CampaignBuild
 
     public static Text Label(string name, Transform parent, string text)
     {
-        var label = Ui(name, parent).AddComponent<Text>();
-        label.text = text;
-        return label;
+        return SceneBuilder.Label(name, parent, text);
     }
 
     public static Button Btn(string name, Transform parent, string caption, UnityAction action = null)
