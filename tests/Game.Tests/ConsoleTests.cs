@@ -12,32 +12,8 @@ namespace Game.Tests
     /// field runs the command its first word names. A command closes the console; `?` and a wrong line
     /// leave it open.
     /// </summary>
-    public class ConsoleTests : GameTest, System.IDisposable
+    public class ConsoleTests : BattleTest
     {
-        public ConsoleTests()
-        {
-            Profile.saveGameData = new SaveGameData(Path.Combine(Application.dataPath, "SaveGame.json"));
-        }
-
-        public new void Dispose()
-        {
-            Time.timeScale = 1f;
-            foreach (GameObject go in Object.FindObjectsOfType<GameObject>())
-                if (go.transform.parent == null) Object.Destroy(go);
-            Engine.Step();
-            MapBuilder.MapDataToLoad = null;
-            SpawnEnemiesController.DATA = null;
-            Profile.saveGameData = null;
-            base.Dispose();
-        }
-
-        static void StartBattle()
-        {
-            MapBuilder.LoadMap("TestMap");
-            Run("wait 1.2");
-            Assert.Equal("MapTemplate", SceneManager.GetActiveScene().name);
-        }
-
         static bool ConsoleOpen
         {
             get { return GameObject.Find("ConsoleInputField") != null; }
