@@ -62,6 +62,17 @@ public static class ModulePrefabs
             Set(m, "_selfEffect", "Effect_ShieldChangeSelf");
             Set(m, "m_ChargingTime", 40f);
         });
+        // The shield changer aimed at allies (TargetType.Ally): the enemies' shield restorer.
+        Resources.RegisterPrefab("Ships/Modules/Module_ShieldRestorer", go =>
+        {
+            var m = Module<ShipModule_ShieldChangingTarget>(go, "Module_ShieldRestorer");
+            Set(m, "m_TargetImage", "UI_TargetCell");
+            Set(m, "_targetType", 1);
+            Set(m, "_damage", 50);
+            Set(m, "_effect", "Effect_ShieldChange");
+            Set(m, "_selfEffect", "Effect_ShieldChangeSelf");
+            Set(m, "m_ChargingTime", 40f);
+        });
         Resources.RegisterPrefab("Ships/Modules/Module_Boarding", go =>
         {
             var m = Module<BoardingModule>(go, "Module_Boarding");

@@ -209,6 +209,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J32_AnEnemyShipUsesItsModules()
+        {
+            Start();
+            StartBattle("BattleMap_AI_Modules");
+            var support = Enemy(0, "PirateSupport").GetComponent<ShipObject>();
+            var gunship = Enemy(1, "PirateGunship").GetComponent<ShipObject>();
+
+            // charged at the start (its ChargeModules): it cloaks and both launchers fire their volleys
+            Assert.Equal(new[] { 100 }, support.EvasionBonus);
+            Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<WeaponEffect_Rocket>());
+            Assert.All(support.GetComponentsInChildren<ShipModule_Base>().Where(m => m is ShipModule_BlockLauncher || m is ShipModule_PhotonLauncher),
+                m => Assert.Equal(ShipModule_Base.ModuleStatus.charging, m.CurrentStatus));
+
+            // at half its hull it regenerates, and the ally low on shield gets the restorer's 50
+            support.SetDamage(60, 0, 0);
+            gunship.SetDamage(0, 25, 0);
+            Run("wait 0.5");
+            Assert.True(gunship.Shield > 20);
+            Run("wait 3");
+            Assert.Empty(support.EvasionBonus);
+            Assert.Equal(11, support.Crew);
+            Assert.True(support.HP >= 50);
+        }
+
+        [Fact]
         public void J33_ReinforcementsAsteroidsAndNebulas()
         {
             Start();
