@@ -217,20 +217,24 @@ namespace Game.Tests
             var gunship = Enemy(1, "PirateGunship").GetComponent<ShipObject>();
 
             // charged at the start (its ChargeModules): it cloaks and both launchers fire their volleys
+            // (the two start on the right edge, away from the blasts around the fleet)
             Assert.Equal(new[] { 100 }, support.EvasionBonus);
             Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<WeaponEffect_Rocket>());
             Assert.All(support.GetComponentsInChildren<ShipModule_Base>().Where(m => m is ShipModule_BlockLauncher || m is ShipModule_PhotonLauncher),
                 m => Assert.Equal(ShipModule_Base.ModuleStatus.charging, m.CurrentStatus));
 
-            // at half its hull it regenerates, and the ally low on shield gets the restorer's 50
+            // the fleet's weapons off, so only the modules change the two ships; at half its hull it
+            // regenerates, and the ally low on shield gets the restorer's 50
+            Run("rclick Button_Weapon_0_0", "rclick Button_Weapon_1_0", "rclick Button_Weapon_1_1",
+                "rclick Button_Weapon_2_0", "rclick Button_Weapon_2_1", "rclick Button_Weapon_2_2");
             support.SetDamage(60, 0, 0);
             gunship.SetDamage(0, 25, 0);
             Run("wait 0.5");
-            Assert.True(gunship.Shield > 20);
+            Assert.Equal(30, gunship.Shield);
             Run("wait 3");
             Assert.Empty(support.EvasionBonus);
             Assert.Equal(11, support.Crew);
-            Assert.True(support.HP >= 50);
+            Assert.Equal(60, support.HP);
         }
 
         [Fact]
