@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -278,15 +279,16 @@ namespace Game.Tests
             var asteroid = GameField.GetCell(CellId.F6).CurrentObject.GetComponent<GameObject_Base>();
             foreach (int module in new[] { 1, 0 })
             {
-                int hp = asteroid.HP, rockets = 0;
+                int hp = asteroid.HP;
+                var rockets = new HashSet<WeaponEffect_Rocket>();
                 Run("click ModuleUIButton_0_" + module, "wait 0.1", "click F6");
-                for (int i = 0; i < 40 && asteroid && asteroid.HP == hp; i++)
+                for (int i = 0; i < 150; i++)
                 {
-                    Run("wait 0.25");
-                    rockets = Math.Max(rockets, UnityEngine.Object.FindObjectsOfType<WeaponEffect_Rocket>().Length);
+                    Run("wait 0.02");
+                    rockets.UnionWith(UnityEngine.Object.FindObjectsOfType<WeaponEffect_Rocket>());
                 }
                 Assert.True(!asteroid || asteroid.HP < hp);
-                Assert.Equal(9, rockets);
+                Assert.Equal(9, rockets.Count);
                 Assert.True(Shown("ModuleUIButton_0_" + module + "/Charging"));
                 Run("wait 2");
             }
