@@ -178,5 +178,26 @@ namespace Game.Tests
             Run("click Answer(Clone)", "key Space", "wait 0.5");
             Assert.Equal("Credits", SceneManager.GetActiveScene().name);
         }
+
+        [Fact]
+        public void ABattlePointsQuestResumesAfterTheBattleWithItsRewardAndReturnsToTheMap()
+        {
+            Profile.saveGameData = new SaveGameData(Path.Combine(Application.dataPath, "SaveGame.json"));
+            Profile.SaveGameData.GlobalEventsData.Add(OnMenu(GlobalEventKey.StartQuest, "Quest_Sector1_Battle"));
+            Start();
+
+            Run("click Answer", "wait 1.5");
+            Assert.Equal("MapTemplate", SceneManager.GetActiveScene().name);
+            int money = Profile.SaveGameData.PlayerMoney;
+
+            Run("key BackQuote", "type killall enemies", "wait 4");
+            Assert.Contains("[QuestText] The last raider breaks apart.", Screen());
+            Assert.Equal(money + 60, Profile.SaveGameData.PlayerMoney);
+
+            Run("click Answer", "wait 0.5");
+            Assert.Equal("GeneralMap", SceneManager.GetActiveScene().name);
+            Assert.Empty(Profile.SaveGameData.SuspendedQuestsData);
+            Time.timeScale = 1f;
+        }
     }
 }
