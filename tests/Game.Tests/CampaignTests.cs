@@ -173,6 +173,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ContinueTakesW1WhenAShopsW2WasSavedInTheSameSecond()
+        {
+            NewGame();
+            var w3 = JsonUtility.FromJson<SaveBlock>(File.ReadAllText(SavePath("", "w3")));
+            w3.Time = "00:00:00";
+            File.WriteAllText(SavePath("", "w3"), JsonUtility.ToJson(w3));
+            var target = Reachable();
+            Fly(target);
+            Run("key Escape", "click MainMenu", "wait 0.2");
+            File.Copy(SavePath("", "w1"), SavePath("", "w2"), true);
+            Start();
+            Run("click Continue", "wait 0.2");
+
+            Assert.Equal(target.Id, Travel.CurrentPoint.Id);
+        }
+
+        [Fact]
         public void J4_TheLoadListShowsTheSlotsAndYesLoadsTheChosenOne()
         {
             NewGame();

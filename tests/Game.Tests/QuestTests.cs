@@ -191,7 +191,7 @@ namespace Game.Tests
             int money = Profile.SaveGameData.PlayerMoney;
 
             Run("key BackQuote", "type killall enemies", "wait 4");
-            Assert.Contains("[QuestText] The last raider breaks apart.", Screen());
+            Assert.Contains("[QuestText] The last raider breaks apart. The way is clear. / Credits: <color=yellow>60</color>", Screen());
             Assert.Equal(money + 60, Profile.SaveGameData.PlayerMoney);
 
             Run("click Answer", "wait 0.5");
