@@ -255,6 +255,7 @@ public static class BattleScenes
     {
         var root = Canvas("SaveCanvas");
         var save = root.AddComponent<SaveController>();
+        save.collection = new AchievemntsCollection();
         foreach (string slot in new[] { "_lastSave", "_lastShopVisit", "_beginingOfSector" })
         {
             var item = Ui(slot.TrimStart('_'), root.transform);

@@ -134,6 +134,7 @@ public static class CampaignScenes
         var go = Ui("SaveController", null);
         go.AddComponent<Canvas>();
         var save = go.AddComponent<SaveController>();
+        save.collection = new AchievemntsCollection();
         Set(save, "_lastSave", SaveRow("w1", go.transform));
         Set(save, "_lastShopVisit", SaveRow("w2", go.transform));
         Set(save, "_beginingOfSector", SaveRow("w3", go.transform));

@@ -199,5 +199,20 @@ namespace Game.Tests
             Assert.Empty(Profile.SaveGameData.SuspendedQuestsData);
             Time.timeScale = 1f;
         }
+
+        [Fact]
+        public void AQuestPromisedForAfterTheBattleResumesInTheBattleSceneWithItsAchievement()
+        {
+            Profile.saveGameData = new SaveGameData(Path.Combine(Application.dataPath, "SaveGame.json"));
+            Profile.SaveGameData.GlobalEventsData.Add(new GlobalEvent(GlobalEventType.ExitBattle, GlobalEventKey.ContinueQuest, "Quest_Sector1_Point"));
+            Profile.AddSuspendedQuest("Quest_Sector1_Point", 16);
+            Start();
+            MapBuilder.LoadMap("BattleMap_Sector1_Quest");
+            Run("wait 1.5", "key BackQuote", "type killall enemies", "wait 4");
+
+            Assert.Contains("[QuestText] The convoy catches up with you after the battle.", Screen());
+            Assert.Contains("Convoy_Friend", SaveController.Instance.collection._achievemntsNames);
+            Time.timeScale = 1f;
+        }
     }
 }
