@@ -322,7 +322,7 @@ public class SaveController : MonoBehaviour
 
         // Dates are compared first and times only break ties on the date. This works because a
         // parsed date has midnight as its time, and a parsed time sits on today's date. On a full
-        // tie the fallback is w3; w1 wins a tie with w2.
+        // tie the fallback is w3; w2 wins a tie with w1.
         if (date1 > date2 && date1 > date3)
         {
             save = _w1SaveBlock;
@@ -338,12 +338,12 @@ public class SaveController : MonoBehaviour
             save = _w3SaveBlock;
             Debug.Log("_w3SaveBlock");
         }
-        else if (_w1SaveBlock != null && time1 >= time2 && time1 > time3)
+        else if (_w1SaveBlock != null && time1 > time2 && time1 > time3)
         {
             save = _w1SaveBlock;
             Debug.Log("_w1SaveBlock");
         }
-        else if (_w2SaveBlock != null && time2 > time1 && time2 > time3)
+        else if (_w2SaveBlock != null && time2 >= time1 && time2 > time3)
         {
             save = _w2SaveBlock;
             Debug.Log("_w2SaveBlock");

@@ -173,7 +173,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ContinueTakesW1WhenAShopsW2WasSavedInTheSameSecond()
+        public void ContinueTakesAShopsW2SavedInTheSameSecondAsW1NotTheSectorsW3()
         {
             NewGame();
             var w3 = JsonUtility.FromJson<SaveBlock>(File.ReadAllText(SavePath("", "w3")));
