@@ -178,12 +178,15 @@ namespace Game.Tests
             Run("click Answer(Clone)", "key Space", "wait 0.5");
             Assert.Equal("Credits", SceneManager.GetActiveScene().name);
         }
+    }
 
+    /// <summary>Quests that start a battle and resume after it; the battle base unloads the battle after each.</summary>
+    public class QuestBattleTests : BattleTest
+    {
         [Fact]
         public void ABattlePointsQuestResumesAfterTheBattleWithItsRewardAndReturnsToTheMap()
         {
-            Profile.saveGameData = new SaveGameData(Path.Combine(Application.dataPath, "SaveGame.json"));
-            Profile.SaveGameData.GlobalEventsData.Add(OnMenu(GlobalEventKey.StartQuest, "Quest_Sector1_Battle"));
+            Profile.SaveGameData.GlobalEventsData.Add(new GlobalEvent(GlobalEventType.StartMainMenu, GlobalEventKey.StartQuest, "Quest_Sector1_Battle"));
             Start();
 
             Run("click Answer", "wait 1.5");
@@ -197,13 +200,11 @@ namespace Game.Tests
             Run("click Answer", "wait 0.5");
             Assert.Equal("GeneralMap", SceneManager.GetActiveScene().name);
             Assert.Empty(Profile.SaveGameData.SuspendedQuestsData);
-            Time.timeScale = 1f;
         }
 
         [Fact]
         public void AQuestPromisedForAfterTheBattleResumesInTheBattleSceneWithItsAchievement()
         {
-            Profile.saveGameData = new SaveGameData(Path.Combine(Application.dataPath, "SaveGame.json"));
             Profile.SaveGameData.GlobalEventsData.Add(new GlobalEvent(GlobalEventType.ExitBattle, GlobalEventKey.ContinueQuest, "Quest_Sector1_Point"));
             Profile.AddSuspendedQuest("Quest_Sector1_Point", 16);
             Start();
@@ -212,7 +213,19 @@ namespace Game.Tests
 
             Assert.Contains("[QuestText] The convoy catches up with you after the battle.", Screen());
             Assert.Contains("Convoy_Friend", SaveController.Instance.collection._achievemntsNames);
-            Time.timeScale = 1f;
+        }
+
+        [Fact]
+        public void TakingTheConvoysCargoByForceResumesTheQuestAfterTheBattle()
+        {
+            Profile.SaveGameData.GlobalEventsData.Add(new GlobalEvent(GlobalEventType.StartMainMenu, GlobalEventKey.StartQuest, "Quest_Sector1_Point"));
+            Start();
+
+            Run("click Answer(Clone)[2]", "click Answer(Clone)[2]", "wait 1.5");
+            Assert.Equal("MapTemplate", SceneManager.GetActiveScene().name);
+
+            Run("key BackQuote", "type killall enemies", "wait 4");
+            Assert.Contains("[QuestText] The convoy's escorts are scrap. You take their cargo.", Screen());
         }
     }
 }
