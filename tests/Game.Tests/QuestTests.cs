@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -183,6 +184,13 @@ namespace Game.Tests
     /// <summary>Quests that start a battle and resume after it; the battle base unloads the battle after each.</summary>
     public class QuestBattleTests : BattleTest
     {
+        /// <summary>What the console's killall does.</summary>
+        static void KillEnemies()
+        {
+            foreach (var enemy in BattleController.Instance.Enemies.ToArray())
+                enemy.GetComponent<GameObject_Base>().SetDamage(99999, 99999, 99999);
+        }
+
         [Fact]
         public void ABattlePointsQuestResumesAfterTheBattleWithItsRewardAndReturnsToTheMap()
         {
@@ -193,7 +201,9 @@ namespace Game.Tests
             Assert.Equal("MapTemplate", SceneManager.GetActiveScene().name);
             int money = Profile.SaveGameData.PlayerMoney;
 
-            Run("key BackQuote", "type killall enemies", "wait 4");
+            Run("wait 0.1");
+            KillEnemies();
+            Run("wait 4");
             Assert.Contains("[QuestText] The last raider breaks apart. The way is clear. / Credits: <color=yellow>60</color>", Screen());
             Assert.Equal(money + 60, Profile.SaveGameData.PlayerMoney);
 
@@ -209,7 +219,9 @@ namespace Game.Tests
             Profile.AddSuspendedQuest("Quest_Sector1_Point", 16);
             Start();
             MapBuilder.LoadMap("BattleMap_Sector1_Quest");
-            Run("wait 1.5", "key BackQuote", "type killall enemies", "wait 4");
+            Run("wait 1.5", "wait 0.1");
+            KillEnemies();
+            Run("wait 4");
 
             Assert.Contains("[QuestText] The convoy catches up with you after the battle.", Screen());
             Assert.Contains("Convoy_Friend", SaveController.Instance.collection._achievemntsNames);
@@ -224,7 +236,9 @@ namespace Game.Tests
             Run("click Answer(Clone)[2]", "click Answer(Clone)[2]", "wait 1.5");
             Assert.Equal("MapTemplate", SceneManager.GetActiveScene().name);
 
-            Run("key BackQuote", "type killall enemies", "wait 4");
+            Run("wait 0.1");
+            KillEnemies();
+            Run("wait 4");
             Assert.Contains("[QuestText] The convoy's escorts are scrap. You take their cargo.", Screen());
         }
     }
