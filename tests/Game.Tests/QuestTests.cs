@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -177,6 +178,68 @@ namespace Game.Tests
             GlobalEventsBuilder.StartEvent(OnMenu(GlobalEventKey.StartQuest, "Quest_Sector1_Nofuel3"));
             Run("click Answer(Clone)", "key Space", "wait 0.5");
             Assert.Equal("Credits", SceneManager.GetActiveScene().name);
+        }
+    }
+
+    /// <summary>Quests that start a battle and resume after it; the battle base unloads the battle after each.</summary>
+    public class QuestBattleTests : BattleTest
+    {
+        /// <summary>What the console's killall does.</summary>
+        static void KillEnemies()
+        {
+            foreach (var enemy in BattleController.Instance.Enemies.ToArray())
+                enemy.GetComponent<GameObject_Base>().SetDamage(99999, 99999, 99999);
+        }
+
+        [Fact]
+        public void ABattlePointsQuestResumesAfterTheBattleWithItsRewardAndReturnsToTheMap()
+        {
+            Profile.SaveGameData.GlobalEventsData.Add(new GlobalEvent(GlobalEventType.StartMainMenu, GlobalEventKey.StartQuest, "Quest_Sector1_Battle"));
+            Start();
+
+            Run("click Answer", "wait 1.5");
+            Assert.Equal("MapTemplate", SceneManager.GetActiveScene().name);
+            int money = Profile.SaveGameData.PlayerMoney;
+
+            Run("wait 0.1");
+            KillEnemies();
+            Run("wait 4");
+            Assert.Contains("[QuestText] The last raider breaks apart. The way is clear. / Credits: <color=yellow>60</color>", Screen());
+            Assert.Equal(money + 60, Profile.SaveGameData.PlayerMoney);
+
+            Run("click Answer", "wait 0.5");
+            Assert.Equal("GeneralMap", SceneManager.GetActiveScene().name);
+            Assert.Empty(Profile.SaveGameData.SuspendedQuestsData);
+        }
+
+        [Fact]
+        public void AQuestPromisedForAfterTheBattleResumesInTheBattleSceneWithItsAchievement()
+        {
+            Profile.SaveGameData.GlobalEventsData.Add(new GlobalEvent(GlobalEventType.ExitBattle, GlobalEventKey.ContinueQuest, "Quest_Sector1_Point"));
+            Profile.AddSuspendedQuest("Quest_Sector1_Point", 16);
+            Start();
+            MapBuilder.LoadMap("BattleMap_Sector1_Quest");
+            Run("wait 1.5", "wait 0.1");
+            KillEnemies();
+            Run("wait 4");
+
+            Assert.Contains("[QuestText] The convoy catches up with you after the battle.", Screen());
+            Assert.Contains("Convoy_Friend", SaveController.Instance.collection._achievemntsNames);
+        }
+
+        [Fact]
+        public void TakingTheConvoysCargoByForceResumesTheQuestAfterTheBattle()
+        {
+            Profile.SaveGameData.GlobalEventsData.Add(new GlobalEvent(GlobalEventType.StartMainMenu, GlobalEventKey.StartQuest, "Quest_Sector1_Point"));
+            Start();
+
+            Run("click Answer(Clone)[2]", "click Answer(Clone)[2]", "wait 1.5");
+            Assert.Equal("MapTemplate", SceneManager.GetActiveScene().name);
+
+            Run("wait 0.1");
+            KillEnemies();
+            Run("wait 4");
+            Assert.Contains("[QuestText] The convoy's escorts are scrap. You take their cargo.", Screen());
         }
     }
 }
