@@ -320,9 +320,12 @@ public class SaveController : MonoBehaviour
             date3 = DateTime.ParseExact(_w3SaveBlock.Date, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
         }
 
-        // Dates are compared first and times only break ties on the date. This works because a
-        // parsed date has midnight as its time, and a parsed time sits on today's date. On a full
-        // tie the fallback is w3; w2 wins a tie with w1.
+        // Dates are compared first and times only break ties on the date; a time carries its
+        // slot's date, so a later hour of an older day never wins. On a full tie the fallback is
+        // w3; w2 wins a tie with w1.
+        time1 = date1 + time1.TimeOfDay;
+        time2 = date2 + time2.TimeOfDay;
+        time3 = date3 + time3.TimeOfDay;
         if (date1 > date2 && date1 > date3)
         {
             save = _w1SaveBlock;
