@@ -19,7 +19,6 @@ public static class CampaignPrefabs
         Resources.RegisterPrefab("GeneralMap/SectorMap", BuildSectorMap);
         Resources.RegisterPrefab("GeneralMap/OrderCanvas", BuildOrderCanvas);
         Resources.RegisterPrefab("GeneralMap/MarketText", BuildMarketText);
-        Resources.RegisterPrefab("GeneralMap/SettingsPanel", BuildSettingsPanel);
         Resources.RegisterPrefab("GraphicsFX/SimpleLine", go =>
         {
             var line = go.AddComponent<SimpleLine>();
@@ -190,24 +189,5 @@ public static class CampaignPrefabs
     {
         root.AddComponent<Canvas>();
         Label("Text", root.transform, "MARKET");
-    }
-
-    /// <summary>The settings window the pause menu opens: music and sound volumes, language, apply and close.</summary>
-    static void BuildSettingsPanel(GameObject root)
-    {
-        root.AddComponent<Canvas>();
-        var settings = root.AddComponent<SettingsController>();
-        Label("SettingsTitle", root.transform, "SETTINGS");
-        Set(settings, "_musicScrollBar", Ui("MusicVolume", root.transform).AddComponent<Scrollbar>());
-        Set(settings, "_musicValue", Label("MusicValue", root.transform, ""));
-        Set(settings, "_soundScrollBar", Ui("SoundVolume", root.transform).AddComponent<Scrollbar>());
-        Set(settings, "_soundalue", Label("SoundValue", root.transform, ""));
-        Set(settings, "_closeBtn", Btn("Close", root.transform, "CLOSE"));
-        Set(settings, "_applyBtn", Btn("Apply", root.transform, "APPLY", settings.CloseWindow));
-        settings.ENGBtn = Btn("ENG", root.transform, "ENG", settings.SetLanguageENG);
-        settings.RUSBtn = Btn("RUS", root.transform, "RUS", settings.SetLanguageRU);
-        settings.Disabled = Resources.Load<Sprite>("Settings_ButtonDisabled");
-        settings.Highlighted = Resources.Load<Sprite>("Settings_ButtonHighlighted");
-        settings.Pressed = Resources.Load<Sprite>("Settings_ButtonPressed");
     }
 }

@@ -105,7 +105,7 @@ public static class BattleScenes
 
         BuildBattleUi();
         BuildPause();
-        BuildSaveController();
+        MainMenuScene.BuildSaveController();
     }
 
     static ShipData TutorialShip(string dataName, bool isPlayer, bool isMotherShip)
@@ -249,23 +249,5 @@ public static class BattleScenes
         Set(pause, "_exit", exit);
         Set(pause, "_mainMenu", mainMenu);
         Set(pause, "_areYouSurePanel", sure);
-    }
-
-    static void BuildSaveController()
-    {
-        var root = Canvas("SaveCanvas");
-        var save = root.AddComponent<SaveController>();
-        save.collection = new AchievemntsCollection();
-        foreach (string slot in new[] { "_lastSave", "_lastShopVisit", "_beginingOfSector" })
-        {
-            var item = Ui(slot.TrimStart('_'), root.transform);
-            var saveItem = item.AddComponent<SaveItem>();
-            Set(saveItem, "_date", Label("Date", item.transform));
-            Set(saveItem, "_time", Label("Time", item.transform));
-            Set(saveItem, "_sectorNumber", Label("Sector", item.transform));
-            Set(saveItem, "_btn", Btn("LoadSlot", item.transform));
-            item.SetActive(false);
-            Set(save, slot, saveItem);
-        }
     }
 }

@@ -41,7 +41,7 @@ public static class CampaignScenes
         Set(spriteColor, "marketSprite", Resources.Load<Sprite>("StarMap_Market"));
 
         BuildMapUi();
-        BuildSaveController();
+        MainMenuScene.BuildSaveController();
         BuildPauseUi();
         BuildMusic();
         BuildVideo();
@@ -128,34 +128,6 @@ public static class CampaignScenes
         return text;
     }
 
-    /// <summary>The save slots w1 (last save), w2 (last shop visit), w3 (sector start) and the confirmation.</summary>
-    static void BuildSaveController()
-    {
-        var go = Ui("SaveController", null);
-        go.AddComponent<Canvas>();
-        var save = go.AddComponent<SaveController>();
-        save.collection = new AchievemntsCollection();
-        Set(save, "_lastSave", SaveRow("w1", go.transform));
-        Set(save, "_lastShopVisit", SaveRow("w2", go.transform));
-        Set(save, "_beginingOfSector", SaveRow("w3", go.transform));
-        Btn("CloseLoad", go.transform, "CLOSE", () => save.ControllerVisibility(false));
-
-        var sure = Ui("AreYouSurePanel", go.transform).AddComponent<AreYouSurePanel>();
-        Label("AreYouSureText", sure.transform, "Are you sure?");
-        sure._yes = Btn("Yes", sure.transform, "YES");
-        sure._cancel = Btn("Cancel", sure.transform, "CANCEL");
-    }
-
-    static SaveItem SaveRow(string name, Transform parent)
-    {
-        GameObject row = Ui(name, parent);
-        var item = row.AddComponent<SaveItem>();
-        Set(item, "_date", Label("Date", row.transform, ""));
-        Set(item, "_time", Label("Time", row.transform, ""));
-        Set(item, "_sectorNumber", Label("SectorNumber", row.transform, ""));
-        Set(item, "_btn", Btn("Load" + name, row.transform, "LOAD"));
-        return item;
-    }
 
     /// <summary>The pause menu (Escape or the Menu button) and the battle pause panel.</summary>
     static void BuildPauseUi()
@@ -187,7 +159,7 @@ public static class CampaignScenes
         Label("BattlePauseText", battle.transform, "BATTLE PAUSED");
         Set(pause, "m_PauseBattlePanel", battle);
 
-        Set(pause, "m_SettingsPrefab", Resources.Load<GameObject>("GeneralMap/SettingsPanel"));
+        Set(pause, "m_SettingsPrefab", Resources.Load<GameObject>(MainMenuScene.SettingsWindow));
         var help = Ui("HelpPanel", go.transform, false);
         help.AddComponent<Canvas>();
         Label("HelpText", help.transform, "Click a star point next to the fleet to fly there; each jump costs one fuel. Escape opens the menu.");
@@ -224,5 +196,4 @@ public static class CampaignScenes
     {
         QuestPrefabs.VideoController();
     }
-
 }

@@ -114,11 +114,10 @@ public static class MainMenuScene
         load.onClick.AddListener(() => saves.ControllerVisibility(true));
     }
 
-    /// <summary>The load window: SaveController with its three slots (w1, w2, w3) and the AreYouSure panel.</summary>
-    public static SaveController BuildSaveController(GameObject continueButton, GameObject loadButton)
+    /// <summary>The load window: SaveController with its three slots (w1, w2, w3) and the AreYouSure panel; the menu's Continue and Load buttons where there are some.</summary>
+    public static SaveController BuildSaveController(GameObject continueButton = null, GameObject loadButton = null)
     {
         var canvas = Canvas("SaveCanvas");
-        canvas.gameObject.SetActive(false);
         var saves = canvas.gameObject.AddComponent<SaveController>();
         saves.collection = new AchievemntsCollection();
         Set(saves, "_continueBtn", continueButton);
@@ -134,7 +133,6 @@ public static class MainMenuScene
         Label("AreYouSureText", sure.transform, "Load this game?");
         panel._yes = Button("Yes", sure.transform, "Yes");
         panel._cancel = Button("Cancel", sure.transform, "Cancel");
-        canvas.gameObject.SetActive(true);
         return saves;
     }
 
@@ -156,6 +154,7 @@ public static class MainMenuScene
         root.AddComponent<Canvas>();
         var settings = root.AddComponent<SettingsController>();
         var language = root.AddComponent<SetLocalization>();
+        Label("SettingsTitle", rect, "SETTINGS");
 
         var music = Add<Scrollbar>("MusicScrollbar", rect, true);
         var sound = Add<Scrollbar>("SoundScrollbar", rect, true);

@@ -402,7 +402,7 @@ namespace Game.Tests
             Assert.False(PauseUI.IsPaused);
 
             Run("click Menu", "click LoadGame");
-            Assert.Contains("<Loadw3>", Commands.Screen());
+            Assert.Contains("<LoadW3>", Commands.Screen());
             Run("key Escape", "key Escape");
             Assert.False(PauseUI.IsPaused);
 
@@ -429,7 +429,7 @@ namespace Game.Tests
             Assert.Equal(0f, battle.volume);
 
             // The pause menu's settings move the exploration track live; Close restores it.
-            Run("key Escape", "click Settings", "set MusicVolume 0.2");
+            Run("key Escape", "click Settings", "set MusicScrollbar 0.2");
             Assert.Equal(0.2f, exploration.volume, 2);
             Assert.Contains("[MusicValue] 20", Commands.Screen());
             Run("click Close", "key Escape");
