@@ -17,8 +17,7 @@ public static class CampaignBuild
 
     public static GameObject Ui(string name, Transform parent, bool active = true)
     {
-        var go = new GameObject(name, typeof(RectTransform));
-        if (parent != null) go.transform.SetParent(parent, false);
+        var go = SceneBuilder.Make(name, parent, true);
         go.SetActive(active);
         return go;
     }
@@ -38,12 +37,8 @@ public static class CampaignBuild
 
     public static Button Btn(string name, Transform parent, string caption, UnityAction action = null)
     {
-        GameObject go = Ui(name, parent);
-        var image = go.AddComponent<Image>();
-        var button = go.AddComponent<Button>();
-        button.targetGraphic = image;
-        Label("Text", go.transform, caption);
-        if (action != null) button.onClick.AddListener(action);
+        var button = SceneBuilder.Button(name, parent, caption ?? "", action);
+        button.targetGraphic = button.GetComponent<Image>();
         return button;
     }
 

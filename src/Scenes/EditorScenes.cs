@@ -293,16 +293,12 @@ public static class EditorScenes
 
     static GameObject UI(string name, Transform parent)
     {
-        var go = new GameObject(name, typeof(RectTransform));
-        if (parent != null) go.transform.SetParent(parent, false);
-        return go;
+        return SceneBuilder.Make(name, parent, true);
     }
 
     static Button Button(string name, Transform parent)
     {
-        var go = UI(name, parent);
-        go.AddComponent<Image>();
-        return go.AddComponent<Button>();
+        return SceneBuilder.Button(name, parent);
     }
 
     /// <summary>A button whose child 0 is its label, as the editor's lists clone them.</summary>
