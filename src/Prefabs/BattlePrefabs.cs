@@ -182,31 +182,31 @@ public static class BattlePrefabs
         weapon.WeaponReloadBoost = new List<int>();
     }
 
-    static void BulletEffect(GameObject go)
+    /// <summary>A flying shell: a trigger body with its graphics child.</summary>
+    static SpriteRenderer Shell(GameObject go)
     {
         go.AddComponent<Rigidbody2D>();
         var collider = go.AddComponent<CircleCollider2D>();
         collider.radius = 0.1f;
         collider.isTrigger = true;
-        var graphics = Child("Graphics", go.transform);
-        graphics.AddComponent<SpriteRenderer>();
-        Set(go.AddComponent<WeaponEffect_Gun>(), "m_Graphics", graphics.GetComponent<SpriteRenderer>());
+        return Child("Graphics", go.transform).AddComponent<SpriteRenderer>();
+    }
+
+    static void BulletEffect(GameObject go)
+    {
+        var graphics = Shell(go);
+        Set(go.AddComponent<WeaponEffect_Gun>(), "m_Graphics", graphics);
     }
 
     static void RocketEffect(GameObject go)
     {
-        go.AddComponent<Rigidbody2D>();
-        var collider = go.AddComponent<CircleCollider2D>();
-        collider.radius = 0.1f;
-        collider.isTrigger = true;
-        var graphics = Child("Graphics", go.transform);
-        graphics.AddComponent<SpriteRenderer>();
+        var graphics = Shell(go);
         var explosion = Child("Explosion", go.transform);
         Effect(explosion);
         var trail = Child("Trail", go.transform);
         trail.AddComponent<SpriteRenderer>();
         var rocket = go.AddComponent<WeaponEffect_Rocket>();
-        Set(rocket, "m_Graphics", graphics.GetComponent<SpriteRenderer>());
+        Set(rocket, "m_Graphics", graphics);
         Set(rocket, "m_Explosion", explosion);
         Set(rocket, "m_Trail", trail);
     }
