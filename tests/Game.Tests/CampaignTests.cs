@@ -13,36 +13,7 @@ namespace Game.Tests
     /// <summary>The campaign scene GeneralMap: new game, continue and load, the star and galaxy maps, SOS, pause, music.</summary>
     public class CampaignTests : GameTest
     {
-        public CampaignTests()
-        {
-            // The maps and the profile live under Application.dataPath, shared by every test.
-            File.Delete(StarMapLoaderFile);
-            File.Delete(GalaxyMapLoader.CurrentGalaxyMapFileName);
-            SaveController._lastSaveLoaded = null;
-            Profile.SaveGameData = null;
-            StarMapGenerator.SectorNumber = 0;
-            ForgetDeadObjects();
-        }
-
         static string StarMapLoaderFile { get { return Path.Combine(Application.dataPath, "CurrentStarMap.json"); } }
-
-        /// <summary>
-        /// A new engine forgets its objects without OnDestroy, so the scripts' static lists and
-        /// events would still hold the last test's objects: those are dropped here.
-        /// </summary>
-        static void ForgetDeadObjects()
-        {
-            foreach (Type type in typeof(MainMapController).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
-                foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                {
-                    if (f.IsLiteral || f.IsInitOnly && !typeof(IList).IsAssignableFrom(f.FieldType)) continue;
-                    object value = f.GetValue(null);
-                    if (value is IList list && f.FieldType.IsGenericType && typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))
-                        for (int i = list.Count - 1; i >= 0; i--) { if (!(UnityEngine.Object)list[i]) list.RemoveAt(i); }
-                    else if (value is Delegate d)
-                        f.SetValue(null, d.GetInvocationList().Where(p => !(p.Target is UnityEngine.Object o) || o).Aggregate((Delegate)null, Delegate.Combine));
-                }
-        }
 
         /// <summary>The main menu's New game: the intro video, skipped, then GeneralMap with a new profile.</summary>
         static void NewGame()

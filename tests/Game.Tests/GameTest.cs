@@ -26,7 +26,7 @@ namespace Game.Tests
             Engine.Reset();
             PlayerPrefs.Reload();
             ResetGameStatics();
-            foreach (string file in new[] { "PlayerSettings.json", "SaveGame.json", "StarSoulsSettings.json", "dataloaderlog.txt" })
+            foreach (string file in new[] { "PlayerSettings.json", "SaveGame.json", "StarSoulsSettings.json", "dataloaderlog.txt", "CurrentStarMap.json", "CurrentGalaxyMap.json" })
                 File.Delete(Path.Combine(Application.dataPath, file));
             SceneSetups.RegisterAll();
         }
