@@ -54,6 +54,8 @@ public class ConsoleCanvas : MonoBehaviour
         if (command)
         {
             PrintResult(command.m_resultText);
+            // The command's next result starts again from its opening text.
+            command.m_resultText = command.OpeningText;
         }
         m_InputField.gameObject.SetActive(!m_InputField.gameObject.activeSelf);
         m_ResultText.enabled = !m_ResultText.enabled;

@@ -10,10 +10,12 @@ public class ConsoleCommandBase : MonoBehaviour
     public string m_resultText = "result text";
 
     public string CommandName => m_name;
+    public string OpeningText { get; private set; }
 
     protected void Start()
     {
         // Self-registers in Start, so a command cannot be found before its first frame.
+        OpeningText = m_resultText;
         DebugConsole.Instance.Commands.Add(this);
     }
 

@@ -37,7 +37,6 @@ public class ConsoleCommand_EventType : ConsoleCommandBase
     }
     private void startEvent(GlobalEventType type)
     {
-        // Appends to the previous text, so the result grows with each run.
         m_resultText += " " + type;
         DebugConsole.Instance.Action_Console(this);
     }

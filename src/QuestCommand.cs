@@ -7,7 +7,6 @@ public class ConsoleCommand_QuestStart : ConsoleCommandBase
 {
     public override void StartCommand(string String)
     {
-        // Appends to the previous text, so repeated runs make the message grow.
         m_resultText += " " + String + " started";
         startQuest(String);
         DebugConsole.Instance.Action_Console(this);

@@ -62,15 +62,15 @@ namespace Game.Tests
             Assert.Equal(3, BattleController.Instance.Enemies.Count);
             Assert.NotNull(GameField.GetCell((CellId)55).CurrentObject.GetComponent<EnemyController>());
 
-            Run("key BackQuote", "type setaitype aggressor");
+            Run("key BackQuote", "type setaitype calm", "key BackQuote", "type setaitype aggressor");
             Assert.Equal(AI_BaseBehaviourType.aggressor, AI_Commander.Instance.AItype);
 
-            Run("key BackQuote", "type killall enemies", "wait 1.5");
+            Run("key BackQuote", "type killall monsters", "key BackQuote", "type killall enemies", "wait 1.5");
             Assert.Empty(BattleController.Instance.Enemies);
             Assert.NotNull(BattleController.Instance.GetPlayerGameObject(0));
 
             Run("key BackQuote");
-            Assert.StartsWith("Kill all enemies\nkillall enemies\nAI type aggressor", Results());
+            Assert.StartsWith("Kill all enemies\nkillall enemies\nNot supported command\nkillall monsters\nAI type aggressor\n", Results());
             Run("key BackQuote");
             Assert.False(ConsoleOpen);
         }
