@@ -88,15 +88,15 @@ public class DebugConsole : MonoBehaviour
         {
             if (tempArray[0] == c.CommandName)
             {
-                // Segments that are empty or equal to "startmood" are dropped; the rest get their
-                // '#' prefix back, so "cmd #a #b" gives ["#cmd ", "#a ", "#b"].
+                // Segments that are empty or, spaces aside, equal to "startmood" are dropped; the rest
+                // get their '#' prefix back, so "cmd #a #b" gives ["#cmd ", "#a ", "#b"].
                 if (String.Contains("#"))
                 {
                     var _strSplit = String.Split('#');
                     List<string> _strResult = new List<string>();
                     foreach (var str in _strSplit)
                     {
-                        if (string.IsNullOrEmpty(str) || str == "startmood" || str == " startmood") { continue; }
+                        if (string.IsNullOrEmpty(str) || str.Trim() == "startmood") { continue; }
                         _strResult.Add("#" + str);
                     }
 

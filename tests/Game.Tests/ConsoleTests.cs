@@ -126,13 +126,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void QuitGameWaitsItsSecondsAndStartMoodRunsEachMood()
+        public void QuitGameWaitsItsSecondsAndStartMoodRunsItsMoodOnce()
         {
             StartBattle();
             int money = Profile.SaveGameData.PlayerMoney;
 
-            Run("key BackQuote", "type startmood #money 100 #money 20");
-            Assert.Equal(money + 120, Profile.SaveGameData.PlayerMoney);
+            Run("key BackQuote", "type startmood #money 150");
+            Assert.Equal(money + 150, Profile.SaveGameData.PlayerMoney);
+            Assert.False(ConsoleOpen);
+            Assert.StartsWith("Mood #money 150\nstartmood", Results());
 
             Run("key BackQuote", "type quitgame 2", "wait 1");
             Assert.False(Engine.QuitRequested);
