@@ -35,6 +35,10 @@ public static class EditorScenes
 
     static void BuildMapFieldEditor()
     {
+        // First of the scene, so on the scene's close it takes the level back before the editor's
+        // objects go.
+        new GameObject("MapFieldLoader").AddComponent<EditorMapFieldLoader>().MapName = MapFieldEditorMap;
+
         var camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
         camera.transform.position = new Vector3(0f, 3.5f, -10f);
@@ -127,8 +131,6 @@ public static class EditorScenes
         stop.onClick.AddListener(controller.StopAsteroidsGenerationSimulation);
         controller.StopAsteroidSimulationButton = stop.gameObject;
         stop.gameObject.SetActive(false);
-
-        new GameObject("MapFieldLoader").AddComponent<EditorMapFieldLoader>().MapName = MapFieldEditorMap;
     }
 
     /// <summary>The 200 cells A1..J20: rows A (bottom) to J, columns 1 to 20 from the left, above the palette.</summary>

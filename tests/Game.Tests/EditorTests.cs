@@ -23,6 +23,7 @@ namespace Game.Tests
         [Fact]
         public void MapFieldEditorPlacesSetsAndWritesBackTheLevel()
         {
+            string level = Path.Combine(Application.dataPath, "Data/gamedata/maps/BattleMap_Editor_Sample.json"), original = File.ReadAllText(level);
             MapFieldData data = OpenMapFieldEditor();
             var controller = MapFieldEditorController.Instance;
             Assert.Equal((Vector2)GameField.GetCell(CellId.E18).transform.position, (Vector2)GameObject.Find("Enemy(Clone)").transform.position);
@@ -62,6 +63,11 @@ namespace Game.Tests
             Run("click StopSimulation");
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<AsteroidGenerator>());
             Assert.Contains("<StartSimulation>", Commands.Screen());
+
+            Run("quit");
+            string saved = File.ReadAllText(level);
+            File.WriteAllText(level, original);
+            Assert.Equal(JsonUtility.ToJson(data), saved);
         }
 
         [Fact]
