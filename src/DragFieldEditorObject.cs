@@ -138,8 +138,8 @@ public class DragFieldEditorObject : MonoBehaviour
         else
         {
             // A generator dropped where it can take an edge stays on the field and its copy goes
-            // back to the palette. Otherwise the copy takes this object's number and this object
-            // is destroyed.
+            // back to the palette. Otherwise the copy takes this object's number and place in the
+            // level, and this object is destroyed.
             if (Type != FieldEditorObjectType.generator)
             {
                 currentPosition.z = -1.0f;
@@ -158,6 +158,7 @@ public class DragFieldEditorObject : MonoBehaviour
                 else
                 {
                     SetObjectData(nextObject, Number);
+                    MapFieldEditorController.Instance.FieldObjects.Add(nextObject.GetComponent<DragFieldEditorObject>());
                     Destroy(gameObject);
                 }
             }

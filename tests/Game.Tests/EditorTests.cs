@@ -87,14 +87,14 @@ namespace Game.Tests
         {
             MapFieldData data = OpenMapFieldEditor();
 
-            Run("drag Generator E10");
+            Run("drag Generator E10", "drag Generator(Clone) E11");
             MapFieldEditorBuilder.UpdateData();
 
             var generators = UnityEngine.Object.FindObjectsOfType<DragFieldEditorObject>().Where(o => o.Type == FieldEditorObjectType.generator).ToList();
             Assert.Equal(3, generators.Count);
             DragFieldEditorObject palette = Assert.Single(generators, g => g.transform.position.y < -1f);
             Assert.Equal(1, palette.Number);
-            Assert.Single(data.AsteroidsGenerators);
+            Assert.Equal(2, Assert.Single(data.AsteroidsGenerators).Cells.Count);
         }
 
         [Fact]
