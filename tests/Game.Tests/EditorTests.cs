@@ -142,9 +142,10 @@ namespace Game.Tests
                 Assert.Equal(new Vector3(0f, 1.5f, -2f), map.Points[1].Position);
                 Assert.Equal(new[] { 2, 3 }, map.Lines.Select(l => l.SecondPointId));
             }
-            Run("click ClearWholeMap");
+            Run("click ClearWholeMap", "click SaveMap");
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<EditorStarSector>());
             Assert.DoesNotContain("Sector_", Commands.Screen());
+            Assert.Empty(JsonBuilder.LoadData(new StarMapJson(), saved).Points);
         }
 
         [Fact]

@@ -216,6 +216,8 @@ namespace DyingSpace.MapEditor.MapLoader
             foreach (var el in points) DestroyImmediate(el.gameObject);
             var names = FindObjectsOfType<UISectorName>();
             foreach (var n in names) DestroyImmediate(n.gameObject);
+            _stars.Clear();
+            _names.Clear();
         }
     }
 }
