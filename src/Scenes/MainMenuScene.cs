@@ -95,6 +95,8 @@ public static class MainMenuScene
 
         var achievementPanel = Make("AchievementsPanel", canvas.transform, true);
         Label("AchievementsTitle", achievementPanel.transform, "Achievements");
+        var back = Button("CloseAchievements", achievementPanel.transform, "Back", () => achievementPanel.SetActive(false));
+        back.onClick.AddListener(() => panel.SetActive(true));
         achievementPanel.SetActive(false);
 
         Set(menu, "_videoPlayer", video);

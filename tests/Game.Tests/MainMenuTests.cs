@@ -81,7 +81,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AchievementsPanelOpensWithTheSavedAchievementsAndHidesTheMenu()
+        public void AchievementsPanelOpensWithTheSavedAchievementsInPlaceOfTheMenuUntilClosed()
         {
             string folder = Path.Combine(SaveFolder, "SavedGames", "Achievements");
             Directory.CreateDirectory(folder);
@@ -93,6 +93,10 @@ namespace Game.Tests
             Assert.Contains("[AchievementsTitle] Achievements", Screen());
             Assert.DoesNotContain("<NewGame>", Screen());
             Assert.Contains("FirstBlood", SaveController.Instance.collection._achievemntsNames);
+
+            Run("click CloseAchievements");
+            Assert.DoesNotContain("AchievementsTitle", Screen());
+            Assert.Contains("<NewGame>", Screen());
         }
 
         [Fact]
