@@ -82,9 +82,9 @@ public static class CampaignScenes
         starMapOff.gameObject.SetActive(false);
         Set(starMap, "m_StarMapOffButton", starMapOff.gameObject);
 
-        // The HUD, with a world collider for each tooltip (placed above the map's points).
-        var tooltip = Ui("Tooltip", canvasGo.transform, false);
-        Label("TooltipText", tooltip.transform, "");
+        // The HUD, with a world collider for each tooltip (placed above the map's points); the
+        // tooltip is a prefab that the HUD clones.
+        var tooltip = Engine.BuildAsset("Tooltip", go => Label("TooltipText", go.AddComponent<RectTransform>(), ""));
         var fuel = Hud<VisualizeFuel>("Fuel", starPanel.transform, -6f, tooltip);
         Set(starMap, "m_FuelText", fuel);
         Hud<VisualizeMoney>("Money", starPanel.transform, -3f, tooltip);

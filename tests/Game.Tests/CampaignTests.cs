@@ -72,6 +72,10 @@ namespace Game.Tests
             Assert.Contains("Cr 80", screen);
             Assert.Contains("Military Glory 0", screen);
             Assert.Contains("SECTOR 1", screen);
+            Run("hover Fuel", "wait 0.1");
+            Assert.Contains("[TooltipText] FUEL", Commands.Screen());
+            Run("hover Money", "wait 0.1");
+            Assert.Contains("[TooltipText] Credits", Commands.Screen());
             var fleet = Profile.SaveGameData.PlayerShipsData;
             Assert.Equal("Ship_Unity_lvl10_Dreadnought", fleet.MotherShip.Graphics);
             Assert.Equal(new[] { "Ship_Unity_lvl1_LightCorvette", "Ship_Unity_lvl5_HeavyFrigate" }, fleet.Ships.Select(s => s.Graphics));
