@@ -61,7 +61,13 @@ namespace Game.Tests
         [Fact]
         public void J18_MarketFillsFromItsFileThenFromItsSavedStock()
         {
-            OpenMarket();
+            // The ship models lose their battle components before these start: opening logs no exception.
+            int exceptions = 0;
+            Application.LogCallback hook = (message, stack, type) => exceptions += type == LogType.Exception ? 1 : 0;
+            Application.logMessageReceived += hook;
+            try { OpenMarket(); }
+            finally { Application.logMessageReceived -= hook; }
+            Assert.Equal(0, exceptions);
             string screen = Screen();
             Assert.Contains("[PlayerMoney] Cr 80", screen);
             Assert.Contains("[Fuel] FUEL 6", screen);

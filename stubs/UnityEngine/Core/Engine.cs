@@ -179,7 +179,8 @@ namespace UnityEngine
                 pendingStart.Clear();
                 foreach (Component c in batch)
                 {
-                    if (c.destroyed || started.Contains(c)) continue;
+                    // As in Unity, a component destroyed before its first frame never starts.
+                    if (c.destroyed || started.Contains(c) || destroyQueue.Exists(d => d.obj == (object)c && d.at <= Time.time)) continue;
                     if (!(c is Behaviour b) || !b.isActiveAndEnabled) { continue; }
                     started.Add(c);
                     Messages.Send(c, "Start");
