@@ -347,6 +347,12 @@ namespace Game.Tests
             NewGame();
             Profile.SaveGameData.Fuel = 1;
 
+            // Drifting through a no-fuel quest still leaves fuel to fly on.
+            var drift = Reachable();
+            drift.Event = "StartQuest Quest_Sector1_Nofuel1";
+            Run("click " + drift.name, "wait 1.5", "click Answer(Clone)", "click Quit", "wait 0.2");
+            Assert.Equal(1, Profile.SaveGameData.Fuel);
+
             Fly(Reachable());
             Assert.Contains("<SOS>", Commands.Screen());
 
