@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -187,7 +188,11 @@ public static class CampaignScenes
         }
         Set(mixer, "_exploration", explorationTracks);
         Set(mixer, "_battle", battleTracks);
-        Set(mixer, "_shopTracks", new List<AudioClip> { Resources.Load<AudioClip>("Music_Shop"), Resources.Load<AudioClip>("Music_NoiseOfShop") });
+        // A news item's track (named by its key, 5 s long) opens the shop's music; the noise of the shop follows.
+        var shopTracks = MainMenuScene.LocalizationTable("Localization/LocalizationNews").LocalizationList[0].Values
+            .Select(news => AudioClip.Create(news.Key, 5 * 44100, 2, 44100, false)).ToList();
+        shopTracks.Add(Resources.Load<AudioClip>("Music_NoiseOfShop"));
+        Set(mixer, "_shopTracks", shopTracks);
         Set(mixer, "_tutorial", Resources.Load<AudioClip>("Music_Tutorial"));
     }
 

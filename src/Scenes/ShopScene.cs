@@ -121,6 +121,7 @@ public static class ShopScene
         Set(marketShip, "m_NoMoneyAnimator", Animator("MarketShipNoMoney", marketShip.transform));
         Set(marketShip, "m_ShipTransform", Make("MarketShipModel", marketShip.transform, true).transform);
         var buyShip = Button("BuyShip", marketShip.transform, "Buy ship", manager.BuyShip);
+        Label("News", marketPanel.transform).gameObject.AddComponent<ScrollingText>();
 
         // The fleet: name inputs, ship panels and tabs.
         var fleet = Make("FleetPanel", root, true);

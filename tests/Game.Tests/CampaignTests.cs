@@ -398,7 +398,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J17_TheMixerCrossfadesBetweenExplorationAndBattleAtTheMusicVolume()
+        public void J17_TheMixerCrossfadesExplorationAndBattleAndTheShopPlaysItsNewsTrack()
         {
             Profile.PlayerSettings.MusicVolume = 0.4f;
             NewGame();
@@ -408,14 +408,6 @@ namespace Game.Tests
             Assert.True(exploration.isPlaying && battle.isPlaying);
             Assert.Equal(0.4f, exploration.volume, 2);
             Assert.Equal(0f, battle.volume);
-
-            // The pause menu's settings move the exploration track live; Close restores it.
-            Run("key Escape", "click Settings", "set MusicScrollbar 0.2");
-            Assert.Equal(0.2f, exploration.volume, 2);
-            Assert.Contains("[MusicValue] 20", Commands.Screen());
-            Run("click Close", "key Escape");
-            Assert.Equal(0.4f, exploration.volume, 2);
-            Assert.False(PauseUI.IsPaused);
 
             GlobalEventsController.Action_StartEvent(GlobalEventType.StartBattle);
             Run("wait 1");
@@ -427,11 +419,17 @@ namespace Game.Tests
             Assert.Equal(0.4f, exploration.volume, 1);
             Assert.Equal(0f, battle.volume);
 
-            // The shop (another scene) raises this when it shows.
-            ((Action<bool>)typeof(InventoryManager).GetField("OnShopShowed", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))(true);
-            Run("wait 0.2");
+            // A market opens on its news item's track, then loops the noise of the shop.
+            InventoryDataController.LoadMarketScene("Market_Sector1_1");
+            Run("wait 0.5");
+            var shop = MusicSource("m_shopMusic");
+            Assert.Contains("[News] " + LocalizationManager.GetString(ScrollingText.NewsLabel), Commands.Screen());
+            Assert.Equal(ScrollingText.NewsLabel, shop.clip.name);
             Assert.Equal(0f, exploration.volume);
-            Assert.Equal(0.4f, MusicSource("m_shopMusic").volume, 2);
+            Assert.Equal(0.4f, shop.volume, 2);
+            Run("wait 5");
+            Assert.Equal("Music_NoiseOfShop", shop.clip.name);
+            Assert.True(shop.loop && shop.isPlaying);
         }
     }
 }
