@@ -689,8 +689,8 @@ public class InventoryManager : MonoBehaviour
 
         // Creating our player data
         Profile.SaveGameData.PlayerShipsData.MotherShip = motherShip;
-        // The profile takes this list itself, including any null slots for sold ships.
-        Profile.SaveGameData.PlayerShipsData.Ships = ships;
+        // The profile keeps its own list: the escorts are the same objects, and a sold one stays
+        // there with 0 HP (the shop's list holds null for it).
         // The cargo is rebuilt from scratch; only the first item of each non-empty cell is saved,
         // with its count.
         Profile.SaveGameData.PlayerInventory = new InventoryPlayerData();

@@ -127,6 +127,9 @@ public static class ShopScene
         var fleet = Make("FleetPanel", root, true);
         var names = new InputField[1 + Escorts];
         var panels = new InventoryShipUI[1 + Escorts];
+        // An escort's sell button is on its panel, hidden with it once the escort is sold; like
+        // the market, it is for the shop only.
+        var shopOnly = new List<GameObject> { marketPanel };
         for (int id = 0; id <= Escorts; id++)
         {
             var input = Add<InputField>("ShipName" + id, fleet.transform, true);
@@ -136,9 +139,9 @@ public static class ShopScene
             var panelGo = Make("ShipPanel" + id, fleet.transform, true);
             if (id > 0) panelGo.AddComponent<Image>();
             var panel = panelGo.AddComponent<InventoryShipUI>();
+            int index = id;
             if (id > 0)
             {
-                int index = id;
                 panelGo.AddComponent<Button>().onClick.AddListener(() => manager.ChangeCharacter(index));
             }
             Set(panel, "m_ID", id);
@@ -152,6 +155,7 @@ public static class ShopScene
             Set(panel, "m_SpeedText", Label("Speed" + id, panelGo.transform));
             Set(panel, "m_EvasionText", Label("Evasion" + id, panelGo.transform));
             Set(panel, "m_ShipTransform", Make("ShipModel" + id, panelGo.transform, true).transform);
+            if (id > 0) shopOnly.Add(Button("SellShip" + id, panelGo.transform, "Sell escort " + id, () => manager.SellPlayerShip(index - 1)).gameObject);
             panels[id] = panel;
 
             var tab = Button("ShipTab" + id, fleet.transform);
@@ -164,13 +168,12 @@ public static class ShopScene
             Trigger(tab.gameObject, EventTriggerType.PointerEnter, shipButton.SetShipOnDrag);
         }
 
-        // Repairs, crew and fuel, and the escorts' sale.
+        // Repairs, crew and fuel.
         var services = Make("ServicesPanel", root, true);
+        shopOnly.Add(services);
         Button("AddFuel", services.transform, "Fuel", manager.AddFuel);
         Button("AddHp", services.transform, "Repair", manager.AddHp);
         Button("AddCrew", services.transform, "Crew", manager.AddCrew);
-        Button("SellShip1", services.transform, "Sell escort 1", () => manager.SellPlayerShip(0));
-        Button("SellShip2", services.transform, "Sell escort 2", () => manager.SellPlayerShip(1));
 
         var sellShip = Make("SellShipPanel", root, true);
         var checkbox = sellShip.AddComponent<InventorySellCheckbox>();
@@ -209,7 +212,7 @@ public static class ShopScene
         Set(manager, "m_MarketShipUI", marketShip);
         Set(manager, "m_PlayerMoney", money);
         Set(manager, "m_FuelText", fuel);
-        Set(manager, "m_ShopOnlyObjects", new[] { marketPanel, services });
+        Set(manager, "m_ShopOnlyObjects", shopOnly.ToArray());
         Set(manager, "m_UpgradeButton", upgradeButton);
         Set(manager, "m_SellPanel", checkbox);
         Set(manager, "m_AllShipsAreFull", Animator("AllShipsAreFull", root));

@@ -187,13 +187,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ClosingAfterAnEscortIsSoldSavesTheEmptySlot()
+        public void J21_ASoldEscortsPanelAndSellButtonStayHiddenWhenTheShopOpensAgain()
         {
             OpenMarket();
-            Run("click SellShip2", "click SellShipYes", "wait 0.2", "click CloseShop", "wait 0.5");
-            Assert.False(ShopLoaded);
-            Assert.Null(Profile.SaveGameData.PlayerShipsData.Ships[1]);
-            Assert.Equal("LightCorvette", Profile.SaveGameData.PlayerShipsData.Ships[0].ShipName);
+            Run("click SellShip2", "click SellShipYes", "wait 0.2", "click ShipTab2");
+            Assert.DoesNotContain("<SellShip2>", Screen());
+            Assert.Equal(0, InventoryManager.Instance.CurrentSelectedShipIndex);
+
+            Run("click CloseShop", "wait 0.5", "click Market", "wait 1");
+            string screen = Screen();
+            Assert.True(ShopLoaded);
+            Assert.DoesNotContain("<ShipPanel2>", screen);
+            Assert.DoesNotContain("<SellShip2>", screen);
+            Assert.Contains("<SellShip1>", screen);
+            Assert.Equal(0, Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsHP[1]);
         }
 
         [Fact]

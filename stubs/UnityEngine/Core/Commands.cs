@@ -98,6 +98,7 @@ namespace UnityEngine
             {
                 var button = right ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left;
                 KeyCode key = right ? KeyCode.Mouse1 : KeyCode.Mouse0;
+                if (go != PointerInput.Over) PointerInput.Hover(go); // the pointer comes over it before the button goes down
                 Input.PointerButton(key, true);
                 PointerInput.Press(go, button);
                 Engine.Step();
