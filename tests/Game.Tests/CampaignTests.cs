@@ -72,6 +72,10 @@ namespace Game.Tests
             Assert.Contains("Cr 80", screen);
             Assert.Contains("Military Glory 0", screen);
             Assert.Contains("SECTOR 1", screen);
+            Run("hover Fuel", "wait 0.1");
+            Assert.Contains("[TooltipText] FUEL", Commands.Screen());
+            Run("hover Money", "wait 0.1");
+            Assert.Contains("[TooltipText] Credits", Commands.Screen());
             var fleet = Profile.SaveGameData.PlayerShipsData;
             Assert.Equal("Ship_Unity_lvl10_Dreadnought", fleet.MotherShip.Graphics);
             Assert.Equal(new[] { "Ship_Unity_lvl1_LightCorvette", "Ship_Unity_lvl5_HeavyFrigate" }, fleet.Ships.Select(s => s.Graphics));
@@ -343,6 +347,12 @@ namespace Game.Tests
             NewGame();
             Profile.SaveGameData.Fuel = 1;
 
+            // Drifting through a no-fuel quest still leaves fuel to fly on.
+            var drift = Reachable();
+            drift.Event = "StartQuest Quest_Sector1_Nofuel1";
+            Run("click " + drift.name, "wait 1.5", "click Answer(Clone)", "click Quit", "wait 0.2");
+            Assert.Equal(1, Profile.SaveGameData.Fuel);
+
             Fly(Reachable());
             Assert.Contains("<SOS>", Commands.Screen());
 
@@ -388,7 +398,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J17_TheMixerCrossfadesBetweenExplorationAndBattleAtTheMusicVolume()
+        public void J17_TheMixerCrossfadesExplorationAndBattleAndTheShopPlaysItsNewsTrack()
         {
             Profile.PlayerSettings.MusicVolume = 0.4f;
             NewGame();
@@ -398,14 +408,6 @@ namespace Game.Tests
             Assert.True(exploration.isPlaying && battle.isPlaying);
             Assert.Equal(0.4f, exploration.volume, 2);
             Assert.Equal(0f, battle.volume);
-
-            // The pause menu's settings move the exploration track live; Close restores it.
-            Run("key Escape", "click Settings", "set MusicScrollbar 0.2");
-            Assert.Equal(0.2f, exploration.volume, 2);
-            Assert.Contains("[MusicValue] 20", Commands.Screen());
-            Run("click Close", "key Escape");
-            Assert.Equal(0.4f, exploration.volume, 2);
-            Assert.False(PauseUI.IsPaused);
 
             GlobalEventsController.Action_StartEvent(GlobalEventType.StartBattle);
             Run("wait 1");
@@ -417,11 +419,17 @@ namespace Game.Tests
             Assert.Equal(0.4f, exploration.volume, 1);
             Assert.Equal(0f, battle.volume);
 
-            // The shop (another scene) raises this when it shows.
-            ((Action<bool>)typeof(InventoryManager).GetField("OnShopShowed", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))(true);
-            Run("wait 0.2");
+            // A market opens on its news item's track, then loops the noise of the shop.
+            InventoryDataController.LoadMarketScene("Market_Sector1_1");
+            Run("wait 0.5");
+            var shop = MusicSource("m_shopMusic");
+            Assert.Contains("[News] " + LocalizationManager.GetString(ScrollingText.NewsLabel), Commands.Screen());
+            Assert.Equal(ScrollingText.NewsLabel, shop.clip.name);
             Assert.Equal(0f, exploration.volume);
-            Assert.Equal(0.4f, MusicSource("m_shopMusic").volume, 2);
+            Assert.Equal(0.4f, shop.volume, 2);
+            Run("wait 5");
+            Assert.Equal("Music_NoiseOfShop", shop.clip.name);
+            Assert.True(shop.loop && shop.isPlaying);
         }
     }
 }

@@ -61,7 +61,13 @@ namespace Game.Tests
         [Fact]
         public void J18_MarketFillsFromItsFileThenFromItsSavedStock()
         {
-            OpenMarket();
+            // The ship models lose their battle components before these start: opening logs no exception.
+            int exceptions = 0;
+            Application.LogCallback hook = (message, stack, type) => exceptions += type == LogType.Exception ? 1 : 0;
+            Application.logMessageReceived += hook;
+            try { OpenMarket(); }
+            finally { Application.logMessageReceived -= hook; }
+            Assert.Equal(0, exceptions);
             string screen = Screen();
             Assert.Contains("[PlayerMoney] Cr 80", screen);
             Assert.Contains("[Fuel] FUEL 6", screen);
@@ -181,13 +187,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ClosingAfterAnEscortIsSoldSavesTheEmptySlot()
+        public void J21_ASoldEscortsPanelAndSellButtonStayHiddenWhenTheShopOpensAgain()
         {
             OpenMarket();
-            Run("click SellShip2", "click SellShipYes", "wait 0.2", "click CloseShop", "wait 0.5");
-            Assert.False(ShopLoaded);
-            Assert.Null(Profile.SaveGameData.PlayerShipsData.Ships[1]);
-            Assert.Equal("LightCorvette", Profile.SaveGameData.PlayerShipsData.Ships[0].ShipName);
+            Run("click SellShip2", "click SellShipYes", "wait 0.2", "click ShipTab2");
+            Assert.DoesNotContain("<SellShip2>", Screen());
+            Assert.Equal(0, InventoryManager.Instance.CurrentSelectedShipIndex);
+
+            Run("click CloseShop", "wait 0.5", "click Market", "wait 1");
+            string screen = Screen();
+            Assert.True(ShopLoaded);
+            Assert.DoesNotContain("<ShipPanel2>", screen);
+            Assert.DoesNotContain("<SellShip2>", screen);
+            Assert.Contains("<SellShip1>", screen);
+            Assert.Equal(0, Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsHP[1]);
         }
 
         [Fact]
