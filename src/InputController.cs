@@ -69,11 +69,6 @@ public class InputController : MonoBehaviour
     private KeyCode m_ConsoleKey = KeyCode.BackQuote;
     [SerializeField]
     private KeyCode m_RotateKey = KeyCode.R;
-    /// <summary>
-    /// Fits Camera.main to the screen aspect at start and whenever the screen size changes.
-    /// </summary>
-    [SerializeField]
-    private bool m_FitCameraToScreen = true;
 
     /// <summary>
     /// Hotkeys in slot order: 1-9, 0, '-' and '='. Key k (from 1) is ship (k - 1) / 4, slot
@@ -125,7 +120,7 @@ public class InputController : MonoBehaviour
             return;
         }
 
-        if (m_FitCameraToScreen && (Screen.width != screenWidth || Screen.height != screenHeight))
+        if (Screen.width != screenWidth || Screen.height != screenHeight)
         {
             FitCamera();
         }
@@ -176,13 +171,13 @@ public class InputController : MonoBehaviour
         return Mathf.Lerp(GameConstants.MaxCameraSize, GameConstants.MinCameraSize, t);
     }
 
+    /// <summary>
+    /// Fits Camera.main to the screen aspect at start and whenever the screen size changes.
+    /// </summary>
     private void FitCamera()
     {
         screenWidth = Screen.width;
         screenHeight = Screen.height;
-
-        if (!m_FitCameraToScreen)
-            return;
 
         Camera camera = Camera.main;
         if (camera)
@@ -337,8 +332,8 @@ public class InputController : MonoBehaviour
 
     /// <summary>
     /// The cell and the field object (ship, obstacle, asteroid: anything with GameObject_Base)
-    /// under the point; either may be null. Cells without a collider are found by position,
-    /// each covering CellSize around its centre.
+    /// under the point; either may be null. Cells lie on the Ignore Raycast layer, which the
+    /// ray passes through, so they are found by position, each covering CellSize around its centre.
     /// </summary>
     private void GetUnderMouse(Vector2 point, out MapCell_Base cell, out GameObject obj)
     {
@@ -441,17 +436,6 @@ public class InputController : MonoBehaviour
 
         DebugConsole debugConsole = DebugConsole.Instance;
         console = FindObjectOfType<ConsoleCanvas>();
-
-        if (!console && open)
-        {
-            // The console outlived its panel (a command closes the panel): a new panel is built
-            // for it.
-            GameObject prefab = Resources.Load("ConsoleCanvas", typeof(GameObject)) as GameObject;
-            if (prefab)
-            {
-                console = Instantiate(prefab).GetComponentInChildren<ConsoleCanvas>(true);
-            }
-        }
 
         yield return null;
 
