@@ -33,23 +33,12 @@ public class CrowdedCargoUI : MonoBehaviour
     //Ячейки выброшенных предметов
     [SerializeField]
     private Transform m_DropPanel;
-    //Счетчик трюма
-    [SerializeField]
-    private Text m_CargoCountText;
     //Кнопка закрытия
     [SerializeField]
     private Button m_CloseButton;
 
     private List<InventoryCell> cargoCells = new List<InventoryCell>();
     private List<InventoryCell> dropCells = new List<InventoryCell>();
-
-    /// <summary>
-    /// The profile entry each item object stands for, written back as it is on closing.
-    /// </summary>
-    private Dictionary<DraggableInventoryItemObject, PlayerInventoryItem> entries = new Dictionary<DraggableInventoryItemObject, PlayerInventoryItem>();
-
-    // Set once the cells are built; closing before that would empty the cargo.
-    private bool isBuilt;
 
     #endregion
 
@@ -92,12 +81,6 @@ public class CrowdedCargoUI : MonoBehaviour
     {
         ClearCells();
 
-        if (!m_Cell || !m_CargoPanel || !m_DropPanel)
-        {
-            Debug.LogError("CrowdedCargoUI: cell template or panels are not set");
-            return;
-        }
-
         List<PlayerInventoryItem> cargo = Profile.SaveGameData.PlayerInventory.Cargo;
 
         cargoCells = CreateCells(m_CargoPanel, GameConstants.MaxPlayerCargo, "CargoCell");
@@ -107,15 +90,8 @@ public class CrowdedCargoUI : MonoBehaviour
         for (int i = 0; i < cargo.Count; i++)
         {
             InventoryCell cell = i < cargoCells.Count ? cargoCells[i] : dropCells[dropIndex++];
-            DraggableInventoryItemObject itemObject = CreateItem(cell, cargo[i]);
-            if (itemObject)
-            {
-                entries[itemObject] = cargo[i];
-            }
+            CreateItem(cell, cargo[i]);
         }
-
-        isBuilt = true;
-        UpdateCounter();
     }
 
     private List<InventoryCell> CreateCells(Transform panel, int count, string cellName)
@@ -136,23 +112,13 @@ public class CrowdedCargoUI : MonoBehaviour
     }
 
     /// <summary>
-    /// A name missing from the item library still gets an object, named after the entry, so
-    /// nothing is lost unseen. A count above one is shown on the item.
+    /// A count above one is shown on the item.
     /// </summary>
-    private DraggableInventoryItemObject CreateItem(InventoryCell cell, PlayerInventoryItem entry)
+    private void CreateItem(InventoryCell cell, PlayerInventoryItem entry)
     {
         InventoryItem item = InventoryDataController.GetInventoryItemByName(entry.Name);
-        if (item == null)
-        {
-            item = new InventoryItem(entry.Name, ItemType.none, string.Empty, string.Empty, string.Empty, 0, 0, false);
-        }
-
         DraggableInventoryItemObject itemObject = InventoryDataController.CreateNewItem(cell, item, m_Item, -1);
-        if (itemObject)
-        {
-            itemObject.Count = entry.Count > 1 ? entry.Count : 0;
-        }
-        return itemObject;
+        itemObject.Count = entry.Count > 1 ? entry.Count : 0;
     }
 
     private void ClearCells()
@@ -169,8 +135,6 @@ public class CrowdedCargoUI : MonoBehaviour
         }
         cargoCells = new List<InventoryCell>();
         dropCells = new List<InventoryCell>();
-        isBuilt = false;
-        entries = new Dictionary<DraggableInventoryItemObject, PlayerInventoryItem>();
     }
 
     private DraggableInventoryItemObject GetCellItem(InventoryCell cell)
@@ -291,29 +255,6 @@ public class CrowdedCargoUI : MonoBehaviour
         {
             DraggableInventoryItemObject.OnDragged(false);
         }
-        UpdateCounter();
-    }
-
-    private void UpdateCounter()
-    {
-        if (!m_CargoCountText)
-            return;
-
-        int kept = 0;
-        foreach (InventoryCell cell in cargoCells)
-        {
-            if (GetCellItem(cell))
-                kept++;
-        }
-        int dropped = 0;
-        foreach (InventoryCell cell in dropCells)
-        {
-            if (GetCellItem(cell))
-                dropped++;
-        }
-
-        m_CargoCountText.text = "CARGO " + kept + "/" + GameConstants.MaxPlayerCargo +
-            (dropped > 0 ? "  DROP " + dropped : string.Empty);
     }
 
     #endregion
@@ -326,7 +267,7 @@ public class CrowdedCargoUI : MonoBehaviour
     /// </summary>
     public void CloseCargo()
     {
-        if (Instance != this || !isBuilt)
+        if (Instance != this)
             return;
 
         List<PlayerInventoryItem> cargo = new List<PlayerInventoryItem>();
@@ -336,12 +277,7 @@ public class CrowdedCargoUI : MonoBehaviour
             if (!item)
                 continue;
 
-            PlayerInventoryItem entry;
-            if (!entries.TryGetValue(item, out entry))
-            {
-                entry = new PlayerInventoryItem(item.Item.ItemName, item.Count);
-            }
-            cargo.Add(entry);
+            cargo.Add(new PlayerInventoryItem(item.Item.ItemName, item.Count));
         }
 
         Profile.SaveGameData.PlayerInventory.Cargo = cargo;

@@ -321,7 +321,7 @@ public static class ShopScene
         item.Tooltip = tooltip;
     }
 
-    /// <summary>The crowded cargo window: CrowdedCargoUI with its cell template, panels, counter and close button.</summary>
+    /// <summary>The crowded cargo window: CrowdedCargoUI with its cell template, panels and close button.</summary>
     static void BuildCrowdedCargo(GameObject root)
     {
         root.AddComponent<RectTransform>();
@@ -335,7 +335,6 @@ public static class ShopScene
         Set(ui, "m_Cell", cell);
         Set(ui, "m_CargoPanel", Make("CargoPanel", root.transform, true).transform);
         Set(ui, "m_DropPanel", Make("DropPanel", root.transform, true).transform);
-        Set(ui, "m_CargoCountText", Label("CargoCount", root.transform));
         Set(ui, "m_CloseButton", Button("CloseCargo", root.transform, "Close"));
     }
 }

@@ -281,7 +281,6 @@ namespace Game.Tests
             for (int i = 0; i < 10; i++) cargo.Add(new PlayerInventoryItem(i % 2 == 0 ? "ItemWeapon_Gun_lvl1" : "ItemModule_Stealth", 1));
             Run("click Cargo", "wait 0.5");
             Assert.Equal(0f, Time.timeScale);
-            Assert.Contains("[CargoCount] CARGO 8/8  DROP 2", Screen());
 
             // a click sends a kept item to the drop cells
             Run("click CargoPanel/CargoCell1/ItemModule_Stealth", "click DropPanel/DropCell1/ItemWeapon_Gun_lvl1", "click CloseCargo", "wait 0.2");
