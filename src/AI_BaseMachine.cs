@@ -38,8 +38,6 @@ public class AI_BaseMachine : EnemyController
 
     bool isHandedOver;
 
-    float timer;
-
     ShipObject ship;
 
     /// <summary>
@@ -151,33 +149,6 @@ public class AI_BaseMachine : EnemyController
     }
 
     /// <summary>
-    /// Waits a frame and retries whenever another enemy holds the commander, so only one ship
-    /// at a time talks to the shared Router.
-    /// </summary>
-    protected IEnumerator UpdateRoutine()
-    {
-        while (true)
-        {
-            if (!AI_Commander.Instance.CheckAiMachine(this))
-            {
-                yield return null;
-                continue;
-            }
-
-            yield return new WaitForSeconds(timer);
-
-            if (!bridge || bridge.CurrentCell == null)
-                continue;
-
-            // A surrender destroys this machine, so nothing else runs on this tick.
-            if (CheckSurrender())
-                yield break;
-
-            UpdateState();
-        }
-    }
-
-    /// <summary>
     /// Fires at the target when it can be hit, else at the first ship in range. Stops once the
     /// crew is gone, like the other machines.
     /// </summary>
@@ -204,8 +175,12 @@ public class AI_BaseMachine : EnemyController
         }
     }
 
-    void UpdateState()
+    protected override void UpdateState()
     {
+        // A surrender destroys this machine, so nothing else runs on this tick.
+        if (!bridge || bridge.CurrentCell == null || CheckSurrender())
+            return;
+
         switch (state)
         {
             case AIState.StartSleep:
@@ -440,49 +415,23 @@ public class AI_BaseMachine : EnemyController
     }
 
     /// <summary>
-    /// The ship turns gray, stops and can no longer be targeted; it stays on the field as a
-    /// prize counted in RewardsController, which ShipObject.Die takes back if it is destroyed.
-    /// Removing this machine also removes it from BattleController.Enemies.
+    /// The ship stops and surrenders as the console's surrender command does; it stays on the
+    /// field as a prize counted in RewardsController, which ShipObject.Die takes back if it is
+    /// destroyed. Removing this machine also removes it from BattleController.Enemies.
     /// </summary>
     void Surrender()
     {
         ship.surrended = true;
-        ship.IsNotTarget = true;
 
-        if (RewardsController.Instance && ship.ShipLevel >= 0 &&
-            ship.ShipLevel < RewardsController.Instance.AfterBattleRewardList.Count)
-        {
-            if (RewardsController.Instance.SurrenderedShips.ContainsKey(ship.ShipLevel))
-                RewardsController.Instance.SurrenderedShips[ship.ShipLevel]++;
-            else
-                RewardsController.Instance.SurrenderedShips.Add(ship.ShipLevel, 1);
-        }
+        if (RewardsController.Instance.SurrenderedShips.ContainsKey(ship.ShipLevel))
+            RewardsController.Instance.SurrenderedShips[ship.ShipLevel]++;
+        else
+            RewardsController.Instance.SurrenderedShips.Add(ship.ShipLevel, 1);
 
         Target = null;
         bridge.StopMovement(true);
 
-        var graphics = bridge.Graphics.GetComponent<SpriteRenderer>();
-        if (graphics)
-            graphics.color = Color.gray;
-
-        var weaponSlots = GetComponent<WeaponSlots_Base>();
-        if (weaponSlots)
-        {
-            foreach (var wp in weaponSlots.Weapon)
-            {
-                if (!wp)
-                    continue;
-                var wpSprite = wp.GetComponent<SpriteRenderer>();
-                if (wpSprite)
-                    wpSprite.color = Color.gray;
-            }
-        }
-
-        var surrendedMark = Instantiate(Resources.Load("Ships/UI_Surrended") as GameObject);
-        surrendedMark.transform.parent = transform;
-        surrendedMark.transform.localPosition = Vector3.zero;
-
-        Destroy(this);
+        ConsoleCommand_Surrender.Surrender(bridge);
     }
 
     /// <summary>
@@ -564,9 +513,5 @@ public class AI_BaseMachine : EnemyController
 
         if (modulesController)
             Destroy(modulesController);
-
-        // A finished route nobody will read would keep the Router busy for every other ship.
-        if (bridge && Router.CurrentBridge == bridge && Router.IsCalculateComplite)
-            Router.GetResultRoute();
     }
 }

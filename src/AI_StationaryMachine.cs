@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 public class AI_StationaryMachine : EnemyController
 {
-    float timer;
-
     /// <summary>
     /// Timer is set before the coroutines start, so their first wait uses the map's value.
     /// </summary>

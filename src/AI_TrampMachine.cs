@@ -12,8 +12,6 @@ public class AI_TrampMachine : EnemyController
 
     bool needToLooseControle;
 
-    float timer;
-
 	/// <summary>
 	/// Timer is set after the coroutines start. Each routine reads it only after its first yield,
 	/// which happens later in time.
@@ -74,23 +72,9 @@ public class AI_TrampMachine : EnemyController
         }
     }
 
-	/// <summary>
-	/// Waits a frame and retries whenever another enemy holds the commander.
-	/// </summary>
-	protected IEnumerator UpdateRoutine()
+	protected override void UpdateState()
     {
-        while (true)
-        {
-            if (!AI_Commander.Instance.CheckAiMachine(this))
-			{
-                yield return null;
-				continue;
-			}
-
-			yield return new WaitForSeconds(timer);
-
-            calculateRouteBehaviour.Do();
-        }
+        calculateRouteBehaviour.Do();
     }
 }
 

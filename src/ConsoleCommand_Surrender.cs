@@ -33,31 +33,38 @@ public class ConsoleCommand_Surrender : ConsoleCommandBase
             SpaceshipBridge_Base bridge = target.GetComponent<SpaceshipBridge_Base>();
             if (bridge)
             {
-                // Gray tint marks the ship as surrendered.
-                var graphics = bridge.Graphics.GetComponent<SpriteRenderer>();
-                graphics.color = Color.gray;
-
-                var weaponSlots = bridge.gameObject.GetComponent<WeaponSlots_Base>();
-                foreach (var wp in weaponSlots.Weapon)
-                {
-                    var wpSprite = wp.gameObject.GetComponent<SpriteRenderer>();
-                    wpSprite.color = Color.gray;
-                }
-
-                // Ship is flagged as no longer a target before its bridge is destroyed.
-                bridge.Ship.IsNotTarget = true;
-                Destroy(bridge);
-                // Removes the enemy controller as well as the bridge.
-                Destroy(target.GetComponent<EnemyController>());
-
-                //// new bridge
-                var newBridgeResource = Instantiate(Resources.Load("Ships/UI_Surrended") as GameObject);
-                newBridgeResource.transform.parent = target.transform;
-                newBridgeResource.transform.localPosition = Vector3.zero;
-
+                Surrender(bridge);
             }
 
         }
+    }
+
+    /// <summary>
+    /// The surrender itself, also used by an enemy ship that gives up (AI_BaseMachine).
+    /// </summary>
+    public static void Surrender(SpaceshipBridge_Base bridge)
+    {
+        // Gray tint marks the ship as surrendered.
+        var graphics = bridge.Graphics.GetComponent<SpriteRenderer>();
+        graphics.color = Color.gray;
+
+        var weaponSlots = bridge.gameObject.GetComponent<WeaponSlots_Base>();
+        foreach (var wp in weaponSlots.Weapon)
+        {
+            var wpSprite = wp.gameObject.GetComponent<SpriteRenderer>();
+            wpSprite.color = Color.gray;
+        }
+
+        // Ship is flagged as no longer a target before its bridge is destroyed.
+        bridge.Ship.IsNotTarget = true;
+        Destroy(bridge);
+        // Removes the enemy controller as well as the bridge.
+        Destroy(bridge.GetComponent<EnemyController>());
+
+        //// new bridge
+        var newBridgeResource = Instantiate(Resources.Load("Ships/UI_Surrended") as GameObject);
+        newBridgeResource.transform.parent = bridge.transform;
+        newBridgeResource.transform.localPosition = Vector3.zero;
     }
 
     private GameObject_Base raycastScene()

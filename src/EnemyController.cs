@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -12,7 +13,14 @@ public class EnemyController : MonoBehaviour
 
     public int quadSteps;
 
+    protected float timer;
+
     public virtual void ChangeState(AIState state) { }
+
+    /// <summary>
+    /// One step of the machine, run by UpdateRoutine.
+    /// </summary>
+    protected virtual void UpdateState() { }
 
     protected virtual void Start()
     {
@@ -42,6 +50,25 @@ public class EnemyController : MonoBehaviour
             item.size = new Vector2(selectionRect.sizeDelta.x, selectionRect.sizeDelta.y);
             item.isTrigger = true;
             item.tag = "shipBound";
+        }
+    }
+
+    /// <summary>
+    /// Waits a frame and retries whenever another enemy holds the commander.
+    /// </summary>
+    protected IEnumerator UpdateRoutine()
+    {
+        while (true)
+        {
+            if (!AI_Commander.Instance.CheckAiMachine(this))
+            {
+                yield return null;
+                continue;
+            }
+
+            yield return new WaitForSeconds(timer);
+
+            UpdateState();
         }
     }
 }
