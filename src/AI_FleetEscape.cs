@@ -25,12 +25,6 @@ public class AI_FleetEscape : MonoBehaviour
 
     private void Start()
     {
-        var canvas = GetComponent<Canvas>();
-        if (canvas)
-        {
-            canvas.worldCamera = Camera.main;
-        }
-
         StartCoroutine(EscapeRoutine());
     }
 

@@ -166,7 +166,7 @@ public class BattleController : MonoBehaviour {
         GlobalEventsController.StartEvent(GlobalEventType.StartBattle);
         // An empty map name means this battle has no saved battle data yet, so a battle save is
         // scheduled shortly after start.
-        if (string.IsNullOrEmpty(Profile.SaveGameData.SavedBattleData?.MapData?.MapName)) {
+        if (string.IsNullOrEmpty(Profile.SaveGameData.SavedBattleData?.MapData.MapName)) {
             // The name string must match the SaveBattle method, or Invoke silently does nothing.
             Invoke("SaveBattle", 0.1f);
         }

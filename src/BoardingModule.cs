@@ -24,12 +24,6 @@ public class BoardingModule : ShipModule_Base
         UIController.Action_SetModuleStatus += SelectModule;
     }
 
-    void OnDestroy()
-    {
-        UIController.Action_SetModuleStatus -= SelectModule;
-        GameInput.Action_GameAction -= selectEnemy;
-    }
-
     public override void ActivateModule()
     {
         GameInput.Action_GameAction += selectEnemy;

@@ -27,7 +27,7 @@ public class CreditsController : MonoBehaviour
     private void Update()
     {
         _content.anchoredPosition += Vector2.up * _speed * Time.deltaTime;
-        if (_content.anchoredPosition.y >= _endPosition || Input.GetKeyDown(KeyCode.Escape))
+        if (_content.anchoredPosition.y >= _endPosition)
         {
             enabled = false;
             SceneManager.LoadScene(0);

@@ -70,8 +70,8 @@ public class SaveGameData
         PlayerShipsData.Ships = new List<ShipData> { firstShip, secondShip };
         PlayerShipsData.ShipItems = new List<InventoryItem>
         {
-            LoadShipItem(GameConstants.FirstShipItem, GameConstants.StartFirstShipData),
-            LoadShipItem(GameConstants.SecondShipItem, GameConstants.StartSecondShipData)
+            InventoryDataController.GetInventoryItemByName(GameConstants.FirstShipItem),
+            InventoryDataController.GetInventoryItemByName(GameConstants.SecondShipItem)
         };
 
         PlayerShipsData.ActiveShipsData = new ActiveShips();
@@ -91,10 +91,6 @@ public class SaveGameData
     /// </summary>
     public SaveGameData CreateShallowCopy(SaveGameData source)
     {
-        if (source == null)
-        {
-            return null;
-        }
         return (SaveGameData)source.MemberwiseClone();
     }
 
@@ -105,21 +101,7 @@ public class SaveGameData
     private static ShipData LoadShipData(string shipDataName)
     {
         TextAsset shipText = DataLoader.LoadDataFile(shipDataName, AssetBundleType.ships);
-        ShipData data = JsonBuilder.LoadData(new ShipData(), shipText);
-        return data ?? new ShipData();
-    }
-
-    /// <summary>
-    /// Shop item of a ship, looked up by item name, or failing that by the ship data it refers to.
-    /// </summary>
-    private static InventoryItem LoadShipItem(string itemName, string shipDataName)
-    {
-        InventoryItem item = InventoryDataController.GetInventoryItemByName(itemName);
-        if (item == null)
-        {
-            item = InventoryDataController.GetInventoryItemByData(shipDataName);
-        }
-        return item;
+        return JsonBuilder.LoadData(new ShipData(), shipText);
     }
 
     /// <summary>
