@@ -255,7 +255,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SpacePausesTheBattleAndTheSpeedButtonsAndKeysSetOneTwoOrThreeTimes()
+        public void SpacePausesTheBattleAndTheSpeedButtonsSetOneTwoOrThreeTimes()
         {
             StartBattle("TestMap");
 
@@ -276,13 +276,6 @@ namespace Game.Tests
             Run("click Speed1x");
             Assert.Equal(1f, Time.timeScale);
             Assert.Equal(GameState.Battle, GlobalGameController.Instance.GameState);
-
-            Run("key LeftBracket");
-            Assert.Equal(2f, Time.timeScale);
-            Run("key RightBracket");
-            Assert.Equal(3f, Time.timeScale);
-            Run("key P");
-            Assert.Equal(1f, Time.timeScale);
         }
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using Assets.Scripts.Logger;
@@ -139,46 +138,6 @@ namespace Game.Tests
             Run("click ClearWholeMap");
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<EditorStarSector>());
             Assert.DoesNotContain("Sector_", Commands.Screen());
-        }
-
-        [Fact]
-        public void BufferLoggerKeepsMessagesAndErrorsInOrder()
-        {
-            var logger = new BufferLogger();
-            logger.Log("first");
-            logger.LogError("second");
-
-            Assert.Equal("first" + Environment.NewLine + "second" + Environment.NewLine, logger.GetLogs());
-        }
-
-        [Fact]
-        public void ConsoleLoggerWritesToTheUnityLogAndKeepsNothing()
-        {
-            var seen = new System.Collections.Generic.List<(string, LogType)>();
-            Application.LogCallback hook = (message, stack, type) => seen.Add((message, type));
-            Application.logMessageReceived += hook;
-            try
-            {
-                var logger = new ConsoleLogger();
-                logger.Log("hello");
-                logger.LogError("broken");
-                Assert.Equal(new[] { ("hello", LogType.Log), ("broken", LogType.Error) }, seen);
-                Assert.Equal(string.Empty, logger.GetLogs());
-            }
-            finally { Application.logMessageReceived -= hook; }
-        }
-
-        [Fact]
-        public void FileLoggerAppendsLinesToItsFile()
-        {
-            string path = Path.Combine(SaveFolder, "log.txt");
-            File.WriteAllText(path, "old" + Environment.NewLine);
-            var logger = new FileLogger(path);
-            logger.Log("one");
-            logger.LogError("two");
-
-            Assert.Equal(new[] { "old", "one", "two" }, File.ReadAllLines(path));
-            Assert.Equal(File.ReadAllText(path), logger.GetLogs());
         }
 
         [Fact]

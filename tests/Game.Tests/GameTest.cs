@@ -50,11 +50,6 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>
-        /// Runs a static initializer again: invoking it through reflection does nothing once it has
-        /// run, so it is called from a small generated method.
-        /// </summary>
-
         /// <summary>Loads a scene (the main menu unless named) and runs its first frame, as the start does.</summary>
         protected static void Start(string scene = null)
         {

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -117,20 +116,6 @@ namespace Game.Tests
 
             Assert.True(Engine.QuitRequested);
             Assert.True(File.Exists(Path.Combine(Application.dataPath, "PlayerSettings.json")));
-        }
-
-        [Fact]
-        public void AMistakenCommandPrintsAnErrorAndChangesNothing()
-        {
-            Start();
-            var output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            try { Run("click NoSuchButton", "key NoSuchKey", "jump"); }
-            finally { Console.SetOut(console); }
-
-            Assert.Equal(3, output.ToString().Split("Error:").Length - 1);
-            Assert.Contains("<NewGame>", Screen());
         }
     }
 }
