@@ -275,11 +275,14 @@ public class InventoryDataController : MonoBehaviour {
 	public static List<DraggableInventoryItemObject> CreateItemsInCells(string[] itemsNames, InventoryCell[] cells, GameObject BaseItem, int id, int randomCounter = 0) {
 
 		List<DraggableInventoryItemObject> list = new List<DraggableInventoryItemObject>();
-		for (int i = 0; i < (randomCounter > 0 && itemsNames.Length > 0 ? randomCounter : itemsNames.Length); i++) {
-			InventoryItem item = randomCounter > 0 ? null : GetInventoryItemByName(itemsNames[i]);
-			// With randomCounter above zero each of its passes picks a random name, so duplicates
-			// can occur.
+		// With randomCounter above zero there are randomCounter passes, each picking a random name,
+		// so duplicates can occur.
+		int count = itemsNames.Length;
+		if( randomCounter > 0 && itemsNames.Length > 0 ) count = randomCounter;
+		for (int i = 0; i < count; i++) {
+			InventoryItem item;
 			if( randomCounter > 0 ) item = GetInventoryItemByName(itemsNames[UnityEngine.Random.Range(0, itemsNames.Length)]);
+			else item = GetInventoryItemByName(itemsNames[i]);
 			for(int j = 0; j < cells.Length; j++) {
 				if (item == null) continue;
 				if (!cells[j]) continue;

@@ -20,7 +20,10 @@ public static class LocalizationController
 
     public static void Init()
     {
-        if (_initialized) return;
+        if (_initialized)
+        {
+            return;
+        }
         _initialized = true;
         ChangeLocalization = SetLanguage + ChangeLocalization;
     }
@@ -28,14 +31,19 @@ public static class LocalizationController
     private static void SetLanguage(string lang)
     {
         if (LocalizationManager.Instance != null)
+        {
             LocalizationManager.Instance.MainLanguage = lang;
+        }
     }
 
     private static string CurrentLanguage
     {
         get
         {
-            if (LocalizationManager.Instance == null) return "EN";
+            if (LocalizationManager.Instance == null)
+            {
+                return "EN";
+            }
             return string.IsNullOrEmpty(LocalizationManager.Instance.MainLanguage)
                 ? LocalizationManager.Instance._mainLanguage
                 : LocalizationManager.Instance.MainLanguage;
@@ -44,14 +52,23 @@ public static class LocalizationController
 
     private static Dictionary<string, string> GetTable(string lang)
     {
-        if (_tables.TryGetValue(lang, out var table)) return table;
+        Dictionary<string, string> table;
+        if (_tables.TryGetValue(lang, out table))
+        {
+            return table;
+        }
         table = new Dictionary<string, string>();
         var asset = Resources.Load<TextAsset>("Localization/" + lang);
         if (asset != null)
         {
             var data = JsonUtility.FromJson<LocalizationData>(asset.text);
             if (data != null && data.items != null)
-                foreach (var item in data.items) table[item.key] = item.value;
+            {
+                foreach (var item in data.items)
+                {
+                    table[item.key] = item.value;
+                }
+            }
         }
         _tables[lang] = table;
         return table;
@@ -59,8 +76,12 @@ public static class LocalizationController
 
     public static string GetLocalizedText(string key)
     {
-        if (string.IsNullOrEmpty(key)) return key;
-        return GetTable(CurrentLanguage).TryGetValue(key, out var value) ? value : key;
+        if (string.IsNullOrEmpty(key))
+        {
+            return key;
+        }
+        string value;
+        return GetTable(CurrentLanguage).TryGetValue(key, out value) ? value : key;
     }
 
     /// <summary>
@@ -71,6 +92,9 @@ public static class LocalizationController
         var localized = go.AddComponent<LocalizedText>();
         localized.Text = text;
         localized.Key = key;
-        if (text) text.text = GetLocalizedText(key);
+        if (text)
+        {
+            text.text = GetLocalizedText(key);
+        }
     }
 }

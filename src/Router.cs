@@ -98,7 +98,11 @@ public static class Router
     private static bool CalculateSimpleCoRoutes(CellId startCell, CellId endCell, Vector2 cellsCoordinates, GameObject ship)
     {
         List<CellId> simpleRouteConsideringShipCellsSize = CalculateSimpleRoute(startCell, endCell);
-        List<CellId> unableRoute = simpleRouteConsideringShipCellsSize.SelectMany(c => GameField.GetShipCells(c, cellsCoordinates)).ToList();
+        List<CellId> unableRoute = new List<CellId>();
+        foreach (var cell in simpleRouteConsideringShipCellsSize)
+        {
+            unableRoute.AddRange(GameField.GetShipCells(cell, cellsCoordinates));
+        }
 
         if (!CheckingMovement.CheckRoute(unableRoute, ship))
         {
