@@ -5,13 +5,9 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
-        public Vector2 deltaPosition;
-        public TouchPhase phase;
     }
 
     public static class Input
@@ -24,37 +20,17 @@ namespace UnityEngine
         static GameObject mouseOver, mousePressed;
 
         public static Vector3 mousePosition { get; set; }
-        public static Vector2 mouseScrollDelta { get; set; }
         public static bool anyKey { get { return held.Count > 0; } }
-        public static bool anyKeyDown { get { return down.Count > 0; } }
         public static string inputString { get; private set; } = "";
         public static int touchCount { get { return 0; } }
-        public static bool touchSupported { get { return false; } }
-        public static bool mousePresent { get { return true; } }
         public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException(nameof(index)); }
 
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-        public static bool GetKey(string name) { return GetKey(Parse(name)); }
-        public static bool GetKeyDown(string name) { return GetKeyDown(Parse(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(Parse(name)); }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-        public static float GetAxis(string axisName) { return 0f; }
-        public static float GetAxisRaw(string axisName) { return 0f; }
-        public static bool GetButton(string buttonName) { return false; }
-        public static bool GetButtonDown(string buttonName) { return false; }
-        public static bool GetButtonUp(string buttonName) { return false; }
-
-        static KeyCode Parse(string name)
-        {
-            if (name.Length == 1 && char.IsDigit(name[0])) return KeyCode.Alpha0 + (name[0] - '0');
-            if (name == "space") return KeyCode.Space;
-            if (name == "escape") return KeyCode.Escape;
-            return Enum.TryParse(name, true, out KeyCode k) ? k : KeyCode.None;
-        }
 
         // ---- Stand-in entry points ---------------------------------------------------------------
 
@@ -62,7 +38,6 @@ namespace UnityEngine
         public static void PressKey(KeyCode key) { pending.Enqueue(() => { SetKey(key, true); releaseNext.Add(key); }); }
         /// <summary>Holds or releases a key (or mouse button) from the next frame on.</summary>
         public static void HoldKey(KeyCode key, bool pressed) { pending.Enqueue(() => SetKey(key, pressed)); }
-        public static void TypeText(string text) { pending.Enqueue(() => inputString = text); }
         /// <summary>
         /// A mouse button pressed or let go by a pointer event now: the pointer handlers that run at
         /// once see it (GetKey, GetKeyDown/Up), and so does the next frame, as in Unity, where the

@@ -49,7 +49,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour Owner;
-        internal IEnumerator Root;
         internal string MethodName;
         internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
         internal object Waiting;
@@ -97,9 +96,7 @@ namespace UnityEngine
     {
         internal bool done;
         public bool isDone { get { return done; } }
-        public float progress { get { return done ? 1f : (allowSceneActivation ? 0.5f : 0.9f); } }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal void Complete() { done = true; completed?.Invoke(this); }
     }
@@ -114,7 +111,7 @@ namespace UnityEngine
 
         public static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
-            var co = new Coroutine { Owner = owner, Root = routine, MethodName = methodName };
+            var co = new Coroutine { Owner = owner, MethodName = methodName };
             co.Stack.Push(routine);
             running.Add(co);
             Advance(co);
@@ -199,10 +196,6 @@ namespace UnityEngine
         public static void Cancel(MonoBehaviour owner, string method)
         {
             entries.RemoveAll(e => e.Owner == (object)owner && (method == null || e.Method == method));
-        }
-        public static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return entries.Exists(e => e.Owner == (object)owner && (method == null || e.Method == method));
         }
         public static void Tick()
         {

@@ -12,7 +12,6 @@ namespace UnityEngine.SceneManagement
         public string Name;
         public int BuildIndex = -1;
         public bool Loaded;
-        public int Handle;
     }
 
     public struct Scene : IEquatable<Scene>
@@ -23,8 +22,6 @@ namespace UnityEngine.SceneManagement
         public string name { get { return data?.Name; } }
         public int buildIndex { get { return data?.BuildIndex ?? -1; } }
         public bool isLoaded { get { return data != null && data.Loaded; } }
-        public int handle { get { return data?.Handle ?? 0; } }
-        public string path { get { return data == null ? null : "Assets/Scenes/" + data.Name + ".unity"; } }
         public bool IsValid() { return data != null; }
         public int rootCount { get { return GetRootGameObjects().Length; } }
         public GameObject[] GetRootGameObjects()
@@ -35,8 +32,6 @@ namespace UnityEngine.SceneManagement
         public bool Equals(Scene other) { return data == other.data; }
         public override bool Equals(object obj) { return obj is Scene s && Equals(s); }
         public override int GetHashCode() { return data?.GetHashCode() ?? 0; }
-        public static bool operator ==(Scene a, Scene b) { return a.data == b.data; }
-        public static bool operator !=(Scene a, Scene b) { return a.data != b.data; }
     }
 
     public static class SceneManager
@@ -44,13 +39,11 @@ namespace UnityEngine.SceneManagement
         static readonly Dictionary<string, (int index, Action build)> registered = new Dictionary<string, (int, Action)>();
         static readonly List<SceneData> loaded = new List<SceneData>();
         static readonly List<(string name, LoadSceneMode mode, AsyncOperation op)> requests = new List<(string, LoadSceneMode, AsyncOperation)>();
-        static readonly SceneData dontDestroy = new SceneData { Name = "DontDestroyOnLoad", Loaded = true, Handle = -1 };
+        static readonly SceneData dontDestroy = new SceneData { Name = "DontDestroyOnLoad", Loaded = true };
         static SceneData active;
-        static int nextHandle;
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
 
         /// <summary>Stand-in entry point: registers a scene's setup, which creates its objects in code.</summary>
         public static void Register(string name, int buildIndex, Action build) { registered[name] = (buildIndex, build); }
@@ -64,26 +57,16 @@ namespace UnityEngine.SceneManagement
         {
             if (active == null)
             {
-                active = new SceneData { Name = "Untitled", Loaded = true, Handle = ++nextHandle };
+                active = new SceneData { Name = "Untitled", Loaded = true };
                 loaded.Add(active);
             }
             return new Scene(active);
         }
 
         public static int sceneCount { get { return loaded.Count; } }
-        public static int sceneCountInBuildSettings { get { return registered.Values.Count(r => r.index >= 0); } }
         public static Scene GetActiveScene() { return new Scene(active); }
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded) return false;
-            Scene old = GetActiveScene();
-            active = scene.data;
-            activeSceneChanged?.Invoke(old, scene);
-            return true;
-        }
         public static Scene GetSceneAt(int index) { return new Scene(loaded[index]); }
         public static Scene GetSceneByName(string name) { return new Scene(loaded.FirstOrDefault(s => s.Name == name)); }
-        public static Scene GetSceneByBuildIndex(int index) { return new Scene(loaded.FirstOrDefault(s => s.BuildIndex == index)); }
 
         static string NameOf(int buildIndex)
         {
@@ -100,20 +83,8 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { requests.Add((Checked(sceneName), mode, null)); }
         public static void LoadScene(int sceneBuildIndex) { LoadScene(NameOf(sceneBuildIndex)); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { LoadScene(NameOf(sceneBuildIndex), mode); }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
-        {
-            var op = new AsyncOperation();
-            requests.Add((Checked(sceneName), mode, op));
-            return op;
-        }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(NameOf(sceneBuildIndex)); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return LoadSceneAsync(NameOf(sceneBuildIndex), mode); }
 
         public static AsyncOperation UnloadSceneAsync(string sceneName) { return Unload(loaded.FirstOrDefault(s => s.Name == sceneName)); }
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return Unload(loaded.FirstOrDefault(s => s.BuildIndex == sceneBuildIndex)); }
-        public static AsyncOperation UnloadSceneAsync(Scene scene) { return Unload(scene.data); }
 
         static AsyncOperation Unload(SceneData scene)
         {
@@ -153,7 +124,7 @@ namespace UnityEngine.SceneManagement
             if (mode == LoadSceneMode.Single)
                 foreach (SceneData s in loaded.ToArray()) Unload(s);
             var (index, build) = registered[name];
-            var scene = new SceneData { Name = name, BuildIndex = index, Handle = ++nextHandle };
+            var scene = new SceneData { Name = name, BuildIndex = index };
             loaded.Add(scene);
             if (mode == LoadSceneMode.Single || active == null) active = scene;
             Engine.BuildingScene = scene;
