@@ -43,10 +43,6 @@ namespace UnityEngine
         }
         internal static IEnumerable<GameObject> AllLive() { return objects.Where(o => !o.destroyed); }
 
-        internal static int RootIndex(GameObject go)
-        {
-            return objects.Where(o => !o.destroyed && o.transform.parentRef == null && o.sceneRef == go.sceneRef).ToList().IndexOf(go);
-        }
         internal static void OnRootChanged(GameObject go, bool isRoot) { }
 
         // ---- Lifecycle -------------------------------------------------------------------------
