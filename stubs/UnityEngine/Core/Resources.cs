@@ -13,7 +13,6 @@ namespace UnityEngine
         public TextAsset() : this("") { }
         public TextAsset(string text) { content = text ?? ""; }
         public string text { get { return content; } }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(content); } }
         public override string ToString() { return content; }
     }
 
@@ -95,9 +94,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
-        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
-        public static void UnloadAsset(Object assetToUnload) { }
     }
 
     /// <summary>An asset bundle backed by a folder of files.</summary>
@@ -116,8 +112,6 @@ namespace UnityEngine
             return Directory.GetFiles(folder).OrderBy(f => f, StringComparer.Ordinal)
                 .Select(f => ("assets/data/" + name + "/" + Path.GetFileName(f)).ToLowerInvariant()).ToArray();
         }
-        public bool Contains(string assetName) { return LoadAsset(assetName) != null; }
-        public Object LoadAsset(string assetName) { return LoadAsset(assetName, typeof(Object)); }
         public T LoadAsset<T>(string assetName) where T : Object { return (T)LoadAsset(assetName, typeof(T)); }
         public Object LoadAsset(string assetName, Type type)
         {
@@ -130,7 +124,6 @@ namespace UnityEngine
             return null;
         }
         public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
-        public static void UnloadAllAssetBundles(bool unloadAllObjects) { }
     }
 
     public static class PlayerPrefs
