@@ -1,55 +1,6 @@
-// Stand-in for the Unity engine: UnityEngine.Assertions (Assert, which throws AssertionException on failure
-// as Unity does when Assert.raiseExceptions is set).
-using System;
-using System.Collections.Generic;
-
+// Stand-in for the Unity engine: UnityEngine.Assertions. The game only names the namespace in a using
+// directive, and a namespace exists in an assembly only through a type, so Assert is kept without members.
 namespace UnityEngine.Assertions
 {
-    public class AssertionException : Exception
-    {
-        public AssertionException(string message, string userMessage) : base(userMessage == null ? message : message + "\n" + userMessage) { }
-    }
-
-    public static class Assert
-    {
-        public static bool raiseExceptions = true;
-
-        static void Fail(string message, string userMessage)
-        {
-            if (raiseExceptions) throw new AssertionException(message, userMessage);
-            Debug.LogError(userMessage == null ? message : message + "\n" + userMessage);
-        }
-
-        public static void IsTrue(bool condition) { IsTrue(condition, null); }
-        public static void IsTrue(bool condition, string message) { if (!condition) Fail("Value was False", message); }
-        public static void IsFalse(bool condition) { IsFalse(condition, null); }
-        public static void IsFalse(bool condition, string message) { if (condition) Fail("Value was True", message); }
-        public static void IsNull<T>(T value) where T : class { IsNull(value, null); }
-        public static void IsNull<T>(T value, string message) where T : class
-        {
-            bool isNull = value is Object o ? o == null : value == null;
-            if (!isNull) Fail("Value was not Null", message);
-        }
-        public static void IsNotNull<T>(T value) where T : class { IsNotNull(value, null); }
-        public static void IsNotNull<T>(T value, string message) where T : class
-        {
-            bool isNull = value is Object o ? o == null : value == null;
-            if (isNull) Fail("Value was Null", message);
-        }
-        public static void AreEqual<T>(T expected, T actual) { AreEqual(expected, actual, null); }
-        public static void AreEqual<T>(T expected, T actual, string message)
-        {
-            if (!EqualityComparer<T>.Default.Equals(expected, actual)) Fail("Values are not equal.\nExpected: " + expected + " == " + actual, message);
-        }
-        public static void AreEqual(Object expected, Object actual, string message = null) { if (expected != actual) Fail("Values are not equal.", message); }
-        public static void AreNotEqual<T>(T expected, T actual) { AreNotEqual(expected, actual, null); }
-        public static void AreNotEqual<T>(T expected, T actual, string message)
-        {
-            if (EqualityComparer<T>.Default.Equals(expected, actual)) Fail("Values are equal.\nExpected: " + expected + " != " + actual, message);
-        }
-        public static void AreApproximatelyEqual(float expected, float actual, float tolerance = 0.00001f, string message = null)
-        {
-            if (Math.Abs(expected - actual) > tolerance) Fail("Values are not close enough.\nExpected: " + expected + " == " + actual, message);
-        }
-    }
+    public static class Assert { }
 }

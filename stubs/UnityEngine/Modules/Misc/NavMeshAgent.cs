@@ -1,11 +1,6 @@
-// Stand-in for the Unity engine: UnityEngine.AI.NavMeshAgent (kept as data; there is no navigation mesh).
+// Stand-in for the Unity engine: UnityEngine.AI. The game only names the namespace in a using directive,
+// and a namespace exists in an assembly only through a type, so NavMeshAgent is kept without members.
 namespace UnityEngine.AI
 {
-    public sealed class NavMeshAgent : Behaviour
-    {
-        public Vector3 destination { get; set; }
-        public float speed { get; set; } = 3.5f;
-        public bool isStopped { get; set; }
-        public bool SetDestination(Vector3 target) { destination = target; return true; }
-    }
+    public sealed class NavMeshAgent : Behaviour { }
 }
