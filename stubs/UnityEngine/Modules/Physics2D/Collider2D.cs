@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.Collider2D and its shapes (BoxCollider2D, CircleCollider2D,
 // PolygonCollider2D), placed in the world by their transform. A box or polygon added to an object with a sprite
 // takes the sprite's outline, as in Unity.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -15,13 +14,6 @@ namespace UnityEngine
 
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
-        public float density { get; set; } = 1f;
-        public bool usedByEffector { get; set; }
-        public bool usedByComposite { get; set; }
-        public PhysicsMaterial2D sharedMaterial { get; set; }
-        public float friction { get { return sharedMaterial != null ? sharedMaterial.friction : 0.4f; } }
-        public float bounciness { get { return sharedMaterial != null ? sharedMaterial.bounciness : 0f; } }
-        public int shapeCount { get { return 1; } }
 
         /// <summary>The Rigidbody2D on this object or the nearest parent that has one.</summary>
         public Rigidbody2D attachedRigidbody
@@ -90,27 +82,6 @@ namespace UnityEngine
             foreach (Collider2D c in registry) if (c.Live) list.Add(c);
             return list;
         }
-
-        public bool OverlapPoint(Vector2 point) { return Live && WorldShape().Contains(point); }
-        public bool IsTouching(Collider2D collider)
-        {
-            if (collider == null || collider == this || !Live || !collider.Live) return false;
-            return WorldShape().Overlaps(collider.WorldShape());
-        }
-        public bool IsTouchingLayers() { return IsTouchingLayers(Physics2D.AllLayers); }
-        public bool IsTouchingLayers(int layerMask)
-        {
-            foreach (Collider2D c in LiveColliders())
-                if (c != this && (layerMask & (1 << c.gameObject.layer)) != 0 && IsTouching(c)) return true;
-            return false;
-        }
-        public Vector2 ClosestPoint(Vector2 position)
-        {
-            Shape2D s = WorldShape();
-            if (s.Contains(position)) return position;
-            Rect r = s.Aabb();
-            return new Vector2(Mathf.Clamp(position.x, r.xMin, r.xMax), Mathf.Clamp(position.y, r.yMin, r.yMax));
-        }
     }
 
     public class BoxCollider2D : Collider2D
@@ -127,7 +98,6 @@ namespace UnityEngine
 
         public Vector2 size { get { Fit(); return boxSize; } set { fitted = true; boxSize = value; } }
         public float edgeRadius { get; set; }
-        public bool autoTiling { get; set; }
 
         internal override Shape2D WorldShape()
         {
@@ -174,49 +144,6 @@ namespace UnityEngine
         }
 
         public bool autoTiling { get; set; }
-        public int pathCount
-        {
-            get { Fit(); return paths.Count; }
-            set
-            {
-                Fit();
-                value = Math.Max(0, value);
-                while (paths.Count < value) paths.Add(new Vector2[0]);
-                if (paths.Count > value) paths.RemoveRange(value, paths.Count - value);
-            }
-        }
-        public Vector2[] points
-        {
-            get { Fit(); return paths.Count > 0 ? (Vector2[])paths[0].Clone() : new Vector2[0]; }
-            set { fitted = true; paths = new List<Vector2[]> { value == null ? new Vector2[0] : (Vector2[])value.Clone() }; }
-        }
-        public int GetTotalPointCount() { Fit(); return paths.Sum(p => p.Length); }
-        public Vector2[] GetPath(int index)
-        {
-            Fit();
-            if (index < 0 || index >= paths.Count) throw new ArgumentOutOfRangeException(nameof(index));
-            return (Vector2[])paths[index].Clone();
-        }
-        public void SetPath(int index, Vector2[] points)
-        {
-            Fit();
-            if (index < 0) throw new ArgumentOutOfRangeException(nameof(index));
-            while (paths.Count <= index) paths.Add(new Vector2[0]);
-            paths[index] = points == null ? new Vector2[0] : (Vector2[])points.Clone();
-        }
-        public void SetPath(int index, List<Vector2> points) { SetPath(index, points?.ToArray()); }
-        public void CreatePrimitive(int sides) { CreatePrimitive(sides, Vector2.one, Vector2.zero); }
-        public void CreatePrimitive(int sides, Vector2 scale, Vector2 offset)
-        {
-            var poly = new Vector2[Math.Max(3, sides)];
-            for (int i = 0; i < poly.Length; i++)
-            {
-                float a = (90f + 360f / poly.Length * i) * Mathf.Deg2Rad;
-                poly[i] = offset + Vector2.Scale(new Vector2(Mathf.Cos(a), Mathf.Sin(a)) * 0.5f, scale);
-            }
-            fitted = true;
-            paths = new List<Vector2[]> { poly };
-        }
 
         internal override Shape2D WorldShape()
         {
@@ -229,8 +156,5 @@ namespace UnityEngine
     public class PhysicsMaterial2D : Object
     {
         public PhysicsMaterial2D() { }
-        public PhysicsMaterial2D(string name) { this.name = name; }
-        public float friction { get; set; } = 0.4f;
-        public float bounciness { get; set; }
     }
 }

@@ -16,7 +16,6 @@ namespace UnityEngine
         public float distance { get; set; }
         public float fraction { get; set; }
         public Collider2D collider { get { return m_Collider; } }
-        public Rigidbody2D rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
         /// <summary>The transform of the collider's Rigidbody2D when it has one, else the collider's.</summary>
         public Transform transform
         {
@@ -35,15 +34,9 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
-        public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
         public static bool queriesHitTriggers { get; set; } = true;
         public static bool queriesStartInColliders { get; set; } = true;
-        public static bool callbacksOnDisable { get; set; } = true;
-        public static bool autoSyncTransforms { get; set; }
-        public static bool autoSimulation { get; set; } = true;
-        public static void SyncTransforms() { }
 
         // ---- Filtering ---------------------------------------------------------------------------
 
@@ -64,13 +57,6 @@ namespace UnityEngine
         static Collider2D[] ByDepth(IEnumerable<Collider2D> found)
         {
             return found.OrderBy(c => c.transform.position.z).ToArray();
-        }
-
-        static int Fill<T>(T[] found, T[] results)
-        {
-            int n = Math.Min(found.Length, results.Length);
-            Array.Copy(found, results, n);
-            return n;
         }
 
         // ---- Raycasts ----------------------------------------------------------------------------
@@ -102,7 +88,6 @@ namespace UnityEngine
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return Raycast(origin, direction, Mathf.Infinity); }
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) { return Raycast(origin, direction, distance, DefaultRaycastLayers); }
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask) { return Raycast(origin, direction, distance, layerMask, float.NegativeInfinity, float.PositiveInfinity); }
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask, float minDepth) { return Raycast(origin, direction, distance, layerMask, minDepth, float.PositiveInfinity); }
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask, float minDepth, float maxDepth)
         {
             RaycastHit2D[] hits = Cast(origin, direction, distance, layerMask, minDepth, maxDepth);
@@ -112,37 +97,9 @@ namespace UnityEngine
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction) { return RaycastAll(origin, direction, Mathf.Infinity); }
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance) { return RaycastAll(origin, direction, distance, DefaultRaycastLayers); }
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask) { return RaycastAll(origin, direction, distance, layerMask, float.NegativeInfinity, float.PositiveInfinity); }
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask, float minDepth) { return RaycastAll(origin, direction, distance, layerMask, minDepth, float.PositiveInfinity); }
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask, float minDepth, float maxDepth)
         {
             return Cast(origin, direction, distance, layerMask, minDepth, maxDepth);
-        }
-        public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Fill(RaycastAll(origin, direction, distance, layerMask), results);
-        }
-
-        public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(start, end - start, (end - start).magnitude, layerMask);
-        }
-        public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers)
-        {
-            return RaycastAll(start, end - start, (end - start).magnitude, layerMask);
-        }
-
-        /// <summary>A 3D ray against the 2D world: the colliders under the point where it crosses z = 0, or along it when it lies in the plane.</summary>
-        public static RaycastHit2D GetRayIntersection(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit2D[] all = GetRayIntersectionAll(ray, distance, layerMask);
-            return all.Length > 0 ? all[0] : default;
-        }
-        public static RaycastHit2D[] GetRayIntersectionAll(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            Vector2 origin = ray.origin;
-            if (Mathf.Abs(ray.direction.z) > 1e-6f)
-                return Cast(ray.origin + ray.direction * (-ray.origin.z / ray.direction.z), Vector2.zero, 0f, layerMask, float.NegativeInfinity, float.PositiveInfinity);
-            return Cast(origin, ray.direction, distance, layerMask, float.NegativeInfinity, float.PositiveInfinity);
         }
 
         // ---- Overlaps ----------------------------------------------------------------------------
@@ -153,15 +110,9 @@ namespace UnityEngine
         {
             return OverlapPointAll(point, layerMask, minDepth, maxDepth).FirstOrDefault();
         }
-        public static Collider2D[] OverlapPointAll(Vector2 point) { return OverlapPointAll(point, DefaultRaycastLayers); }
-        public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask) { return OverlapPointAll(point, layerMask, float.NegativeInfinity, float.PositiveInfinity); }
         public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask, float minDepth, float maxDepth = float.PositiveInfinity)
         {
             return ByDepth(Candidates(layerMask, minDepth, maxDepth).Where(c => c.WorldShape().Contains(point)));
-        }
-        public static int OverlapPointNonAlloc(Vector2 point, Collider2D[] results, int layerMask = DefaultRaycastLayers)
-        {
-            return Fill(OverlapPointAll(point, layerMask), results);
         }
 
         static Collider2D[] OverlapShape(Shape2D shape, int layerMask, float minDepth, float maxDepth)
@@ -175,68 +126,16 @@ namespace UnityEngine
         }
         static Rect Grow(Rect r) { return new Rect(r.x - 1e-4f, r.y - 1e-4f, r.width + 2e-4f, r.height + 2e-4f); }
 
-        public static Collider2D OverlapCircle(Vector2 point, float radius) { return OverlapCircle(point, radius, DefaultRaycastLayers); }
-        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask) { return OverlapCircle(point, radius, layerMask, float.NegativeInfinity, float.PositiveInfinity); }
-        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask, float minDepth, float maxDepth = float.PositiveInfinity)
-        {
-            return OverlapCircleAll(point, radius, layerMask, minDepth, maxDepth).FirstOrDefault();
-        }
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius) { return OverlapCircleAll(point, radius, DefaultRaycastLayers); }
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask) { return OverlapCircleAll(point, radius, layerMask, float.NegativeInfinity, float.PositiveInfinity); }
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask, float minDepth, float maxDepth = float.PositiveInfinity)
         {
             return OverlapShape(Shape2D.Circle(point, radius), layerMask, minDepth, maxDepth);
         }
-        public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results, int layerMask = DefaultRaycastLayers)
-        {
-            return Fill(OverlapCircleAll(point, radius, layerMask), results);
-        }
-
-        static Shape2D Box(Vector2 point, Vector2 size, float angle)
-        {
-            Quaternion q = Quaternion.Euler(0f, 0f, angle);
-            Vector2 h = size * 0.5f;
-            Vector2 C(float x, float y) { Vector3 v = q * new Vector3(x, y, 0f); return point + new Vector2(v.x, v.y); }
-            return Shape2D.Polygon(new[] { C(-h.x, -h.y), C(h.x, -h.y), C(h.x, h.y), C(-h.x, h.y) });
-        }
-
-        public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle) { return OverlapBox(point, size, angle, DefaultRaycastLayers); }
-        public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        {
-            return OverlapBoxAll(point, size, angle, layerMask, minDepth, maxDepth).FirstOrDefault();
-        }
-        public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle) { return OverlapBoxAll(point, size, angle, DefaultRaycastLayers); }
-        public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        {
-            return OverlapShape(Box(point, size, angle), layerMask, minDepth, maxDepth);
-        }
-        public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers)
-        {
-            return OverlapAreaAll(pointA, pointB, layerMask).FirstOrDefault();
-        }
-        public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers)
-        {
-            Vector2 min = Vector2.Min(pointA, pointB), max = Vector2.Max(pointA, pointB);
-            return OverlapBoxAll((min + max) * 0.5f, max - min, 0f, layerMask);
-        }
-
-        public static bool IsTouching(Collider2D collider1, Collider2D collider2) { return collider1 != null && collider1.IsTouching(collider2); }
-        public static bool IsTouchingLayers(Collider2D collider, int layerMask = AllLayers) { return collider != null && collider.IsTouchingLayers(layerMask); }
 
         static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
         static readonly HashSet<(Collider2D, Collider2D)> ignoredPairs = new HashSet<(Collider2D, Collider2D)>();
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            var key = (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
-            if (ignore) ignoredLayers.Add(key); else ignoredLayers.Remove(key);
-        }
         public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignoredLayers.Contains((Math.Min(layer1, layer2), Math.Max(layer1, layer2))); }
-        public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true)
-        {
-            if (ignore) { ignoredPairs.Add((collider1, collider2)); ignoredPairs.Add((collider2, collider1)); }
-            else { ignoredPairs.Remove((collider1, collider2)); ignoredPairs.Remove((collider2, collider1)); }
-        }
-        public static bool GetIgnoreCollision(Collider2D collider1, Collider2D collider2) { return ignoredPairs.Contains((collider1, collider2)); }
 
         // ---- The fixed step ----------------------------------------------------------------------
 
