@@ -6,8 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public sealed class Camera : Behaviour
     {
         static readonly List<Camera> registry = new List<Camera>();
@@ -18,13 +16,8 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public int cullingMask { get; set; } = -1;
-        public float depth { get; set; }
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-        public RenderTexture targetTexture { get; set; }
 
         float? aspectOverride;
         public float aspect
@@ -32,7 +25,6 @@ namespace UnityEngine
             get { return aspectOverride ?? (Screen.height == 0 ? 1f : (float)pixelWidth / pixelHeight); }
             set { aspectOverride = value; }
         }
-        public void ResetAspect() { aspectOverride = null; }
 
         public int pixelWidth { get { return Math.Max(1, (int)(Screen.width * rect.width)); } }
         public int pixelHeight { get { return Math.Max(1, (int)(Screen.height * rect.height)); } }
@@ -48,9 +40,7 @@ namespace UnityEngine
                 return null;
             }
         }
-        public static Camera current { get { return main; } }
         public static Camera[] allCameras { get { return Live().ToArray(); } }
-        public static int allCamerasCount { get { return Live().Count(); } }
 
         static IEnumerable<Camera> Live()
         {
@@ -109,7 +99,5 @@ namespace UnityEngine
             return new Ray(near, near - transform.position);
         }
         public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
-
-        public void Render() { }
     }
 }

@@ -1,29 +1,17 @@
-// Stand-in for the Unity engine: UnityEngine.Renderer and its kinds (SpriteRenderer, LineRenderer, TrailRenderer,
-// MeshRenderer) and SortingLayer. They keep their settings; nothing is drawn.
+// Stand-in for the Unity engine: UnityEngine.Renderer and its kinds (SpriteRenderer, LineRenderer, MeshRenderer)
+// and SortingLayer. They keep their settings; nothing is drawn.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
     public enum SpriteDrawMode { Simple = 0, Sliced = 1, Tiled = 2 }
-    public enum SpriteMaskInteraction { None = 0, VisibleInsideMask = 1, VisibleOutsideMask = 2 }
-    public enum SpriteSortPoint { Center = 0, Pivot = 1 }
-    public enum SpriteTileMode { Continuous = 0, Adaptive = 1 }
-    public enum LineTextureMode { Stretch = 0, Tile = 1, DistributePerSegment = 2, RepeatPerSegment = 3 }
-    public enum LineAlignment { View = 0, Local = 1, TransformZ = 1 }
 
     /// <summary>Sorting layers by name; a name gets an id the first time it is used. "Default" is 0.</summary>
     public struct SortingLayer
     {
         static readonly List<string> names = new List<string> { "Default" };
-        int layerId;
 
-        public int id { get { return layerId; } }
-        public string name { get { return IDToName(layerId); } }
-        public int value { get { return GetLayerValueFromID(layerId); } }
-
-        public static SortingLayer[] layers { get { return names.Select((n, i) => new SortingLayer { layerId = i }).ToArray(); } }
         public static int NameToID(string name)
         {
             if (string.IsNullOrEmpty(name)) return 0;
@@ -32,9 +20,6 @@ namespace UnityEngine
             return i;
         }
         public static string IDToName(int id) { return id >= 0 && id < names.Count ? names[id] : "<unknown layer>"; }
-        public static bool IsValid(int id) { return id >= 0 && id < names.Count; }
-        public static int GetLayerValueFromID(int id) { return id; }
-        public static int GetLayerValueFromName(string name) { return NameToID(name); }
     }
 
     public class Renderer : Component
@@ -43,24 +28,16 @@ namespace UnityEngine
 
         Material shared;
         Material instance;
-        Material[] sharedArray;
 
         public bool enabled { get; set; } = true;
         public int sortingLayerID { get; set; }
         public string sortingLayerName { get { return SortingLayer.IDToName(sortingLayerID); } set { sortingLayerID = SortingLayer.NameToID(value); } }
         public int sortingOrder { get; set; }
-        public uint renderingLayerMask { get; set; } = 1;
-        public bool receiveShadows { get; set; }
-        public bool allowOcclusionWhenDynamic { get; set; } = true;
-        public bool forceRenderingOff { get; set; }
 
         public Renderer() { registry.Add(this); }
 
         // Renderers a camera saw at the last check (kept outside the instances so that a clone starts unseen).
         static readonly HashSet<Renderer> seen = new HashSet<Renderer>();
-
-        /// <summary>Whether a camera sees it (as of the last physics step).</summary>
-        public bool isVisible { get { return seen.Contains(this); } }
 
         // Whether its bounds overlap the view of a live camera whose culling mask has its layer.
         bool InView(Camera[] cameras)
@@ -102,7 +79,7 @@ namespace UnityEngine
         public Material sharedMaterial
         {
             get { return shared; }
-            set { shared = value; instance = null; sharedArray = null; }
+            set { shared = value; instance = null; }
         }
         /// <summary>This renderer's own copy of its material, made the first time it is asked for.</summary>
         public Material material
@@ -117,29 +94,11 @@ namespace UnityEngine
                 }
                 return instance;
             }
-            set { shared = value; instance = value; sharedArray = null; }
-        }
-        public Material[] sharedMaterials
-        {
-            get { return sharedArray != null ? (Material[])sharedArray.Clone() : (shared == null ? new Material[0] : new[] { shared }); }
-            set { sharedArray = value == null ? null : (Material[])value.Clone(); shared = value != null && value.Length > 0 ? value[0] : null; instance = null; }
-        }
-        public Material[] materials
-        {
-            get
-            {
-                if (sharedArray == null) return shared == null && instance == null ? new Material[0] : new[] { material };
-                for (int i = 0; i < sharedArray.Length; i++)
-                    if (sharedArray[i] != null && !sharedArray[i].name.EndsWith(" (Instance)"))
-                        sharedArray[i] = new Material(sharedArray[i]) { name = sharedArray[i].name + " (Instance)" };
-                return (Material[])sharedArray.Clone();
-            }
-            set { sharedMaterials = value; }
+            set { shared = value; instance = value; }
         }
 
         /// <summary>World-space box around what it draws: its local box carried through the transform.</summary>
         public Bounds bounds { get { return WorldBounds(); } }
-        public Bounds localBounds { get { return LocalBox(); } }
 
         internal virtual Bounds LocalBox() { return new Bounds(Vector3.zero, Vector3.zero); }
         internal virtual Bounds WorldBounds()
@@ -151,21 +110,6 @@ namespace UnityEngine
                 world.Encapsulate(transform.TransformPoint(new Vector3((i & 1) != 0 ? max.x : min.x, (i & 2) != 0 ? max.y : min.y, (i & 4) != 0 ? max.z : min.z)));
             return world;
         }
-
-        public void GetPropertyBlock(MaterialPropertyBlock properties) { }
-        public void SetPropertyBlock(MaterialPropertyBlock properties) { }
-    }
-
-    public sealed class MaterialPropertyBlock
-    {
-        readonly Dictionary<string, object> values = new Dictionary<string, object>();
-        public bool isEmpty { get { return values.Count == 0; } }
-        public void Clear() { values.Clear(); }
-        public void SetColor(string name, Color value) { values[name] = value; }
-        public void SetFloat(string name, float value) { values[name] = value; }
-        public void SetTexture(string name, Texture value) { values[name] = value; }
-        public Color GetColor(string name) { return values.TryGetValue(name, out object v) && v is Color c ? c : default; }
-        public float GetFloat(string name) { return values.TryGetValue(name, out object v) && v is float f ? f : 0f; }
     }
 
     public sealed class SpriteRenderer : Renderer
@@ -175,13 +119,7 @@ namespace UnityEngine
 
         public Sprite sprite { get { return spriteRef; } set { spriteRef = value; } }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
         public SpriteDrawMode drawMode { get; set; }
-        public SpriteMaskInteraction maskInteraction { get; set; }
-        public SpriteSortPoint spriteSortPoint { get; set; }
-        public SpriteTileMode tileMode { get; set; }
-        public float adaptiveModeThreshold { get; set; } = 0.5f;
         public Vector2 size
         {
             get { return sizeOverride ?? (spriteRef != null ? (Vector2)spriteRef.bounds.size : Vector2.zero); }
@@ -212,24 +150,10 @@ namespace UnityEngine
             get { return points.Length; }
             set { if (value < 0) value = 0; Array.Resize(ref points, value); }
         }
-        [Obsolete("Use positionCount")] public int numPositions { get { return positionCount; } set { positionCount = value; } }
         public bool useWorldSpace { get; set; } = true;
-        public bool loop { get; set; }
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
         public float widthMultiplier { get; set; } = 1f;
-        public AnimationCurve widthCurve { get; set; } = new AnimationCurve();
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public Gradient colorGradient { get; set; } = new Gradient();
-        public int numCornerVertices { get; set; }
-        public int numCapVertices { get; set; }
-        public LineTextureMode textureMode { get; set; }
-        public LineAlignment alignment { get; set; }
-
-        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-        public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
-        public void SetVertexCount(int count) { positionCount = count; }
 
         public void SetPosition(int index, Vector3 position)
         {
@@ -241,18 +165,6 @@ namespace UnityEngine
             if (index < 0 || index >= points.Length) throw new UnityException("LineRenderer.GetPosition index out of bounds!");
             return points[index];
         }
-        public void SetPositions(Vector3[] positions)
-        {
-            int n = Math.Min(positions.Length, points.Length);
-            Array.Copy(positions, points, n);
-        }
-        public int GetPositions(Vector3[] positions)
-        {
-            int n = Math.Min(positions.Length, points.Length);
-            Array.Copy(points, positions, n);
-            return n;
-        }
-        public void Simplify(float tolerance) { }
 
         internal override Bounds LocalBox()
         {
@@ -263,23 +175,5 @@ namespace UnityEngine
             return b;
         }
         internal override Bounds WorldBounds() { return useWorldSpace ? LocalBox() : base.WorldBounds(); }
-    }
-
-    /// <summary>A trail behind a moving object, kept as data.</summary>
-    public sealed class TrailRenderer : Renderer
-    {
-        public float time { get; set; } = 5f;
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public float widthMultiplier { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public Gradient colorGradient { get; set; } = new Gradient();
-        public float minVertexDistance { get; set; } = 0.1f;
-        public bool autodestruct { get; set; }
-        public bool emitting { get; set; } = true;
-        public int positionCount { get { return 0; } }
-        public void Clear() { }
-        public void AddPosition(Vector3 position) { }
     }
 }

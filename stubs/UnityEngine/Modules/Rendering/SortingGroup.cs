@@ -1,10 +1,6 @@
-// Stand-in for the Unity engine: UnityEngine.Rendering.SortingGroup (kept as data).
+// Stand-in for the Unity engine: UnityEngine.Rendering. The game only names the namespace in a using
+// directive, and a namespace exists in an assembly only through a type, so SortingGroup is kept without members.
 namespace UnityEngine.Rendering
 {
-    public sealed class SortingGroup : Behaviour
-    {
-        public int sortingLayerID { get; set; }
-        public string sortingLayerName { get { return SortingLayer.IDToName(sortingLayerID); } set { sortingLayerID = SortingLayer.NameToID(value); } }
-        public int sortingOrder { get; set; }
-    }
+    public sealed class SortingGroup : Behaviour { }
 }

@@ -6,11 +6,6 @@ using System;
 namespace UnityEngine.Video
 {
     public enum VideoSource { VideoClip = 0, Url = 1 }
-    public enum VideoRenderMode { CameraFarPlane = 0, CameraNearPlane = 1, RenderTexture = 2, MaterialOverride = 3, APIOnly = 4 }
-    public enum VideoAudioOutputMode { None = 0, AudioSource = 1, Direct = 2, APIOnly = 3 }
-    public enum VideoAspectRatio { NoScaling = 0, FitVertically = 1, FitHorizontally = 2, FitInside = 3, FitOutside = 4, Stretch = 5 }
-    public enum VideoTimeSource { AudioDSPTimeSource = 0, GameTimeSource = 1 }
-    public enum VideoTimeReference { Freerun = 0, InternalTime = 1, ExternalTime = 2 }
 
     public sealed class VideoClip : Object
     {
@@ -19,11 +14,6 @@ namespace UnityEngine.Video
         /// <summary>Length in seconds (a placeholder clip lasts 3 seconds).</summary>
         public double length { get; set; } = 3.0;
         public double frameRate { get; set; } = 30.0;
-        public ulong frameCount { get { return (ulong)Math.Max(0.0, Math.Round(length * frameRate)); } }
-        public uint width { get; set; } = 1920;
-        public uint height { get; set; } = 1080;
-        public ushort audioTrackCount { get; set; } = 1;
-        public string originalPath { get { return name; } }
     }
 
     public sealed class VideoPlayer : Behaviour
@@ -31,16 +21,13 @@ namespace UnityEngine.Video
         public delegate void EventHandler(VideoPlayer source);
         public delegate void ErrorEventHandler(VideoPlayer source, string message);
         public delegate void FrameReadyEventHandler(VideoPlayer source, long frameIdx);
-        public delegate void TimeEventHandler(VideoPlayer source, double seconds);
 
         public event EventHandler started;
         public event EventHandler prepareCompleted;
         public event EventHandler loopPointReached;
         public event EventHandler seekCompleted;
-        public event EventHandler frameDropped;
         public event ErrorEventHandler errorReceived;
         public event FrameReadyEventHandler frameReady;
-        public event TimeEventHandler clockResyncOccurred;
 
         /// <summary>How long a video played from a URL lasts here (there is no file to read).</summary>
         public const double UrlLength = 3.0;
@@ -49,31 +36,14 @@ namespace UnityEngine.Video
         string urlRef = "";
         bool prepared, playing, paused;
         double position;
-        AudioSource[] targetAudio = new AudioSource[1];
 
         public VideoSource source { get; set; } = VideoSource.VideoClip;
         public VideoClip clip { get { return clipRef; } set { if (clipRef != value) { clipRef = value; Unload(); } } }
-        public string url { get { return urlRef; } set { value = value ?? ""; if (urlRef != value) { urlRef = value; Unload(); } } }
         public bool playOnAwake { get; set; } = true;
-        public bool waitForFirstFrame { get; set; } = true;
         public bool isLooping { get; set; }
-        public bool skipOnDrop { get; set; } = true;
         public float playbackSpeed { get; set; } = 1f;
         public bool sendFrameReadyEvents { get; set; }
-        public VideoRenderMode renderMode { get; set; } = VideoRenderMode.CameraFarPlane;
         public Camera targetCamera { get; set; }
-        public float targetCameraAlpha { get; set; } = 1f;
-        public RenderTexture targetTexture { get; set; }
-        public Renderer targetMaterialRenderer { get; set; }
-        public string targetMaterialProperty { get; set; } = "_MainTex";
-        public VideoAspectRatio aspectRatio { get; set; } = VideoAspectRatio.FitHorizontally;
-        public VideoAudioOutputMode audioOutputMode { get; set; } = VideoAudioOutputMode.Direct;
-        public VideoTimeSource timeSource { get; set; } = VideoTimeSource.GameTimeSource;
-        public VideoTimeReference timeReference { get; set; }
-        public double externalReferenceTime { get; set; }
-        public ushort controlledAudioTrackCount { get; set; } = 1;
-        public ushort audioTrackCount { get { return (ushort)(HasSource ? 1 : 0); } }
-        public Texture texture { get { return targetTexture; } }
 
         bool UsesUrl { get { return source == VideoSource.Url; } }
         bool HasSource { get { return UsesUrl ? urlRef.Length > 0 : clipRef != null; } }
@@ -81,19 +51,8 @@ namespace UnityEngine.Video
         /// <summary>The video's length in seconds (0 with nothing to play).</summary>
         public double length { get { return !HasSource ? 0.0 : UsesUrl ? UrlLength : Math.Max(0.0, clipRef.length); } }
         public float frameRate { get { return UsesUrl || clipRef == null ? 30f : (float)clipRef.frameRate; } }
-        public ulong frameCount { get { return (ulong)Math.Round(length * frameRate); } }
-        public uint width { get { return clipRef != null && !UsesUrl ? clipRef.width : 0u; } }
-        public uint height { get { return clipRef != null && !UsesUrl ? clipRef.height : 0u; } }
 
-        public bool isPrepared { get { return prepared; } }
         public bool isPlaying { get { return playing && !paused; } }
-        public bool isPaused { get { return playing && paused; } }
-        public bool canSetTime { get { return true; } }
-        public bool canSetPlaybackSpeed { get { return true; } }
-        public bool canStep { get { return true; } }
-        public bool canSetTimeSource { get { return true; } }
-        public bool canSetSkipOnDrop { get { return true; } }
-        public bool canSetDirectAudioVolume { get { return true; } }
 
         public double time
         {
@@ -132,39 +91,10 @@ namespace UnityEngine.Video
             if (!resuming) started?.Invoke(this);
         }
 
-        public void Pause()
-        {
-            if (!prepared) Prepare();
-            if (!prepared) return;
-            playing = true; paused = true;
-        }
-
         public void Stop()
         {
             playing = false; paused = false; prepared = false; position = 0.0;
         }
-
-        public void StepForward()
-        {
-            if (!prepared) return;
-            paused = true; playing = true;
-            time = position + 1.0 / Math.Max(1f, frameRate);
-        }
-
-        public void SetTargetAudioSource(ushort trackIndex, AudioSource source)
-        {
-            if (trackIndex >= targetAudio.Length) Array.Resize(ref targetAudio, trackIndex + 1);
-            targetAudio[trackIndex] = source;
-        }
-        public AudioSource GetTargetAudioSource(ushort trackIndex) { return trackIndex < targetAudio.Length ? targetAudio[trackIndex] : null; }
-        public void EnableAudioTrack(ushort trackIndex, bool enabled) { }
-        public bool IsAudioTrackEnabled(ushort trackIndex) { return true; }
-        public void SetDirectAudioVolume(ushort trackIndex, float volume) { directVolume = volume; }
-        public float GetDirectAudioVolume(ushort trackIndex) { return directVolume; }
-        public void SetDirectAudioMute(ushort trackIndex, bool mute) { directMute = mute; }
-        public bool GetDirectAudioMute(ushort trackIndex) { return directMute; }
-        float directVolume = 1f;
-        bool directMute;
 
         // ---- Messages from the frame loop -------------------------------------------------------
 
