@@ -28,29 +28,13 @@ namespace UnityEngine.EventSystems
         }
 
         [SerializeField] GameObject m_FirstSelected;
-        [SerializeField] bool m_sendNavigationEvents = true;
-        [SerializeField] int m_DragThreshold = 10;
 
         [System.NonSerialized] GameObject m_CurrentSelected;
         [System.NonSerialized] bool m_SelectionGuard;
         [System.NonSerialized] BaseEventData m_DummyData;
 
-        public bool sendNavigationEvents { get { return m_sendNavigationEvents; } set { m_sendNavigationEvents = value; } }
-        public int pixelDragThreshold { get { return m_DragThreshold; } set { m_DragThreshold = value; } }
-        public GameObject firstSelectedGameObject { get { return m_FirstSelected; } set { m_FirstSelected = value; } }
         public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
-        public GameObject lastSelectedGameObject { get { return null; } }
-        public bool isFocused { get { return true; } }
         public bool alreadySelecting { get { return m_SelectionGuard; } }
-        public BaseInputModule currentInputModule
-        {
-            get
-            {
-                foreach (BaseInputModule m in GetComponents<BaseInputModule>())
-                    if (m.isActiveAndEnabled) return m;
-                return null;
-            }
-        }
 
         BaseEventData baseEventDataCache { get { return m_DummyData ?? (m_DummyData = new BaseEventData(this)); } }
 
@@ -76,17 +60,6 @@ namespace UnityEngine.EventSystems
         public bool IsPointerOverGameObject() { return IsPointerOverGameObject(PointerInputModule.kMouseLeftId); }
         /// <summary>Whether the stand-in pointer is over an active UI object (or PointerInput.OverUIOverride says so).</summary>
         public bool IsPointerOverGameObject(int pointerId) { return PointerInput.IsOverUI; }
-
-        /// <summary>The stand-in has no raycasting: the result is the UI object under the pointer, if any.</summary>
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
-        {
-            raycastResults.Clear();
-            GameObject over = eventData != null && eventData.pointerEnter != null ? eventData.pointerEnter : PointerInput.Over;
-            if (over != null && over.activeInHierarchy)
-                raycastResults.Add(new RaycastResult { gameObject = over, module = over.GetComponentInParent<BaseRaycaster>(), screenPosition = PointerInput.ScreenPoint(over) });
-        }
-
-        public void UpdateModules() { }
 
         protected override void Start()
         {

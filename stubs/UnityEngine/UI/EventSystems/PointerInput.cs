@@ -66,7 +66,7 @@ namespace UnityEngine.EventSystems
             if (module != null) data = module.StandInPointerData(id);
             else if (!ownData.TryGetValue(id, out data))
             {
-                data = new PointerEventData(es) { pointerId = id };
+                data = new PointerEventData(es);
                 ownData[id] = data;
             }
             data.button = button;
@@ -81,7 +81,6 @@ namespace UnityEngine.EventSystems
                 PointerEventData d = Data(b);
                 d.delta = p - d.position;
                 d.position = p;
-                d.pointerCurrentRaycast = new RaycastResult { gameObject = go, module = go != null ? go.GetComponentInParent<BaseRaycaster>() : null, screenPosition = p, worldPosition = go != null ? go.transform.position : Vector3.zero };
             }
             Input.mousePosition = new Vector3(p.x, p.y, 0f);
         }
@@ -112,7 +111,6 @@ namespace UnityEngine.EventSystems
             data.dragging = false;
             data.useDragThreshold = true;
             data.pressPosition = data.position;
-            data.pointerPressRaycast = data.pointerCurrentRaycast;
             data.Reset();
 
             EventSystem es = EventSystem.current;
@@ -181,33 +179,6 @@ namespace UnityEngine.EventSystems
                 ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
             data.dragging = false;
             data.pointerDrag = null;
-        }
-
-        /// <summary>A click: the pointer enters the object, then down and up on it. True when something handled the press or click.</summary>
-        public static bool Click(GameObject go, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
-        {
-            GameObject pressed = Press(go, button);
-            Release(go, button);
-            return pressed != null;
-        }
-
-        /// <summary>A drag from one object to another: down on FROM, begin drag, drag over TO, up over TO (drop, end drag).</summary>
-        public static void Drag(GameObject from, GameObject to, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
-        {
-            Press(from, button);
-            BeginDrag(button);
-            DragOver(to, button);
-            Release(to, button);
-        }
-
-        /// <summary>Scrolls the wheel over the object.</summary>
-        public static void Scroll(GameObject go, Vector2 delta)
-        {
-            if (go != Over) Hover(go);
-            PointerEventData data = Data(PointerEventData.InputButton.Left);
-            data.scrollDelta = delta;
-            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.scrollHandler);
-            data.scrollDelta = Vector2.zero;
         }
 
         /// <summary>Forgets the pointer (for tests).</summary>
