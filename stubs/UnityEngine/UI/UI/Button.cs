@@ -1,12 +1,12 @@
-// Stand-in for the Unity engine: UnityEngine.UI.Button (a left click or submit invokes onClick when
-// the button is active and interactable).
+// Stand-in for the Unity engine: UnityEngine.UI.Button (a left click invokes onClick when the button
+// is active and interactable).
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
@@ -27,14 +27,6 @@ namespace UnityEngine.UI
         {
             if (eventData.button != PointerEventData.InputButton.Left) return;
             Press();
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            Press();
-            if (!IsActive() || !IsInteractable()) return;
-            DoStateTransition(SelectionState.Pressed, false);
-            DoStateTransition(currentSelectionState, false);
         }
     }
 }

@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Dropdown : Selectable, IPointerClickHandler, ISubmitHandler, ICancelHandler
+    public class Dropdown : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class OptionData
@@ -17,8 +17,6 @@ namespace UnityEngine.UI
 
             public OptionData() { }
             public OptionData(string text) { this.text = text; }
-            public OptionData(Sprite image) { this.image = image; }
-            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
 
             public string text { get { return m_Text; } set { m_Text = value; } }
             public Sprite image { get { return m_Image; } set { m_Image = value; } }
@@ -34,36 +32,23 @@ namespace UnityEngine.UI
         [Serializable]
         public class DropdownEvent : UnityEvent<int> { }
 
-        [SerializeField] RectTransform m_Template;
         [SerializeField] Text m_CaptionText;
         [SerializeField] Image m_CaptionImage;
-        [SerializeField] Text m_ItemText;
-        [SerializeField] Image m_ItemImage;
         [SerializeField] int m_Value;
         [SerializeField] OptionDataList m_Options = new OptionDataList();
         [SerializeField] DropdownEvent m_OnValueChanged = new DropdownEvent();
-        [SerializeField] float m_AlphaFadeSpeed = 0.15f;
         [NonSerialized] bool m_Shown;
 
         static readonly OptionData s_NoOptionData = new OptionData();
 
         protected Dropdown() { }
 
-        public RectTransform template { get { return m_Template; } set { m_Template = value; } }
         public Text captionText { get { return m_CaptionText; } set { m_CaptionText = value; RefreshShownValue(); } }
-        public Image captionImage { get { return m_CaptionImage; } set { m_CaptionImage = value; RefreshShownValue(); } }
-        public Text itemText { get { return m_ItemText; } set { m_ItemText = value; } }
-        public Image itemImage { get { return m_ItemImage; } set { m_ItemImage = value; } }
         public List<OptionData> options { get { return m_Options.options; } set { m_Options.options = value; RefreshShownValue(); } }
         public DropdownEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public float alphaFadeSpeed { get { return m_AlphaFadeSpeed; } set { m_AlphaFadeSpeed = value; } }
-        /// <summary>Whether the option list is open (Show/Hide; nothing is drawn).</summary>
-        public bool IsExpanded { get { return m_Shown; } }
 
         /// <summary>The selected option's index; a new value (kept within the options) fires onValueChanged.</summary>
         public int value { get { return m_Value; } set { Set(value); } }
-
-        public void SetValueWithoutNotify(int input) { Set(input, false); }
 
         void Set(int value, bool sendCallback = true)
         {
@@ -98,21 +83,9 @@ namespace UnityEngine.UI
             }
         }
 
-        public void AddOptions(List<OptionData> options)
-        {
-            this.options.AddRange(options);
-            RefreshShownValue();
-        }
-
         public void AddOptions(List<string> options)
         {
             foreach (string s in options) this.options.Add(new OptionData(s));
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<Sprite> options)
-        {
-            foreach (Sprite s in options) this.options.Add(new OptionData(s));
             RefreshShownValue();
         }
 
@@ -124,15 +97,11 @@ namespace UnityEngine.UI
         }
 
         public virtual void OnPointerClick(PointerEventData eventData) { Show(); }
-        public virtual void OnSubmit(BaseEventData eventData) { Show(); }
-        public virtual void OnCancel(BaseEventData eventData) { Hide(); }
 
         public void Show()
         {
             if (!IsActive() || !IsInteractable() || m_Shown) return;
             m_Shown = true;
         }
-
-        public void Hide() { m_Shown = false; }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: UnityEngine.UI.Selectable with ColorBlock, SpriteState, Navigation and
-// AnimationTriggers. Interactable unless an enclosing CanvasGroup says otherwise; selection goes through
+// Stand-in for the Unity engine: UnityEngine.UI.Selectable with ColorBlock, SpriteState and Navigation.
+// Interactable unless an enclosing CanvasGroup says otherwise; selection goes through
 // EventSystem.current; the transition sets the target graphic's tint or override sprite at once.
 using System;
 using System.Collections.Generic;
@@ -51,8 +51,6 @@ namespace UnityEngine.UI
         }
         public override bool Equals(object obj) { return obj is ColorBlock other && Equals(other); }
         public override int GetHashCode() { return normalColor.GetHashCode() ^ pressedColor.GetHashCode(); }
-        public static bool operator ==(ColorBlock a, ColorBlock b) { return a.Equals(b); }
-        public static bool operator !=(ColorBlock a, ColorBlock b) { return !a.Equals(b); }
     }
 
     [Serializable]
@@ -84,14 +82,12 @@ namespace UnityEngine.UI
         public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
 
         [SerializeField] Mode m_Mode;
-        [SerializeField] bool m_WrapAround;
         [SerializeField] Selectable m_SelectOnUp;
         [SerializeField] Selectable m_SelectOnDown;
         [SerializeField] Selectable m_SelectOnLeft;
         [SerializeField] Selectable m_SelectOnRight;
 
         public Mode mode { get { return m_Mode; } set { m_Mode = value; } }
-        public bool wrapAround { get { return m_WrapAround; } set { m_WrapAround = value; } }
         public Selectable selectOnUp { get { return m_SelectOnUp; } set { m_SelectOnUp = value; } }
         public Selectable selectOnDown { get { return m_SelectOnDown; } set { m_SelectOnDown = value; } }
         public Selectable selectOnLeft { get { return m_SelectOnLeft; } set { m_SelectOnLeft = value; } }
@@ -108,24 +104,8 @@ namespace UnityEngine.UI
         public override int GetHashCode() { return (int)mode; }
     }
 
-    [Serializable]
-    public class AnimationTriggers
-    {
-        [SerializeField] string m_NormalTrigger = "Normal";
-        [SerializeField] string m_HighlightedTrigger = "Highlighted";
-        [SerializeField] string m_PressedTrigger = "Pressed";
-        [SerializeField] string m_SelectedTrigger = "Selected";
-        [SerializeField] string m_DisabledTrigger = "Disabled";
-
-        public string normalTrigger { get { return m_NormalTrigger; } set { m_NormalTrigger = value; } }
-        public string highlightedTrigger { get { return m_HighlightedTrigger; } set { m_HighlightedTrigger = value; } }
-        public string pressedTrigger { get { return m_PressedTrigger; } set { m_PressedTrigger = value; } }
-        public string selectedTrigger { get { return m_SelectedTrigger; } set { m_SelectedTrigger = value; } }
-        public string disabledTrigger { get { return m_DisabledTrigger; } set { m_DisabledTrigger = value; } }
-    }
-
     [DisallowMultipleComponent]
-    public class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
         public enum Transition { None = 0, ColorTint = 1, SpriteSwap = 2, Animation = 3 }
         protected enum SelectionState { Normal = 0, Highlighted = 1, Pressed = 2, Selected = 3, Disabled = 4 }
@@ -136,7 +116,6 @@ namespace UnityEngine.UI
         [SerializeField] Transition m_Transition = Transition.ColorTint;
         [SerializeField] ColorBlock m_Colors = ColorBlock.defaultColorBlock;
         [SerializeField] SpriteState m_SpriteState;
-        [SerializeField] AnimationTriggers m_AnimationTriggers = new AnimationTriggers();
         [SerializeField] bool m_Interactable = true;
         [SerializeField] Graphic m_TargetGraphic;
 
@@ -146,21 +125,8 @@ namespace UnityEngine.UI
 
         protected Selectable() { }
 
-        public static Selectable[] allSelectablesArray { get { s_Selectables.RemoveAll(s => s == null); return s_Selectables.ToArray(); } }
-        public static int allSelectableCount { get { return allSelectablesArray.Length; } }
-        public static int AllSelectablesNoAlloc(Selectable[] selectables)
-        {
-            Selectable[] all = allSelectablesArray;
-            int n = Math.Min(selectables.Length, all.Length);
-            Array.Copy(all, selectables, n);
-            return n;
-        }
-
         public Navigation navigation { get { return m_Navigation; } set { m_Navigation = value; } }
-        public Transition transition { get { return m_Transition; } set { m_Transition = value; OnSetProperty(); } }
-        public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; OnSetProperty(); } }
         public SpriteState spriteState { get { return m_SpriteState; } set { m_SpriteState = value; OnSetProperty(); } }
-        public AnimationTriggers animationTriggers { get { return m_AnimationTriggers; } set { m_AnimationTriggers = value; } }
         /// <summary>The graphic the transition acts on; when never set, the object's own Graphic (as the editor would set it).</summary>
         public Graphic targetGraphic
         {
@@ -172,7 +138,6 @@ namespace UnityEngine.UI
             set { m_TargetGraphic = value; OnSetProperty(); }
         }
         public Image image { get { return targetGraphic as Image; } set { m_TargetGraphic = value; } }
-        public Animator animator { get { return GetComponent<Animator>(); } }
 
         public bool interactable
         {
@@ -240,8 +205,6 @@ namespace UnityEngine.UI
             base.OnDisable();
         }
 
-        protected override void OnCanvasGroupChanged() { OnSetProperty(); }
-
         void OnSetProperty() { DoStateTransition(currentSelectionState, true); }
 
         protected virtual void InstantClearState()
@@ -298,31 +261,6 @@ namespace UnityEngine.UI
             DoStateTransition(currentSelectionState, false);
         }
 
-        protected bool IsHighlighted() { return IsActive() && IsInteractable() && isPointerInside && !isPointerDown && !hasSelection; }
-        protected bool IsPressed() { return IsActive() && IsInteractable() && isPointerDown; }
-
-        public virtual Selectable FindSelectableOnLeft() { return m_Navigation.mode == Navigation.Mode.Explicit ? m_Navigation.selectOnLeft : null; }
-        public virtual Selectable FindSelectableOnRight() { return m_Navigation.mode == Navigation.Mode.Explicit ? m_Navigation.selectOnRight : null; }
-        public virtual Selectable FindSelectableOnUp() { return m_Navigation.mode == Navigation.Mode.Explicit ? m_Navigation.selectOnUp : null; }
-        public virtual Selectable FindSelectableOnDown() { return m_Navigation.mode == Navigation.Mode.Explicit ? m_Navigation.selectOnDown : null; }
-
-        public virtual void OnMove(AxisEventData eventData)
-        {
-            Selectable next = null;
-            switch (eventData.moveDir)
-            {
-                case MoveDirection.Right: next = FindSelectableOnRight(); break;
-                case MoveDirection.Up: next = FindSelectableOnUp(); break;
-                case MoveDirection.Left: next = FindSelectableOnLeft(); break;
-                case MoveDirection.Down: next = FindSelectableOnDown(); break;
-            }
-            if (next != null && next.IsActive())
-            {
-                eventData.selectedObject = next.gameObject;
-                eventData.Use();
-            }
-        }
-
         public virtual void OnPointerDown(PointerEventData eventData)
         {
             if (eventData.button != PointerEventData.InputButton.Left) return;
@@ -361,12 +299,6 @@ namespace UnityEngine.UI
         {
             hasSelection = false;
             EvaluateAndTransitionToSelectionState();
-        }
-
-        public virtual void Select()
-        {
-            if (EventSystem.current == null || EventSystem.current.alreadySelecting) return;
-            EventSystem.current.SetSelectedGameObject(gameObject);
         }
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine.UI
         public class SliderEvent : UnityEvent<float> { }
 
         [SerializeField] RectTransform m_FillRect;
-        [SerializeField] RectTransform m_HandleRect;
         [SerializeField] Direction m_Direction = Direction.LeftToRight;
         [SerializeField] float m_MinValue = 0f;
         [SerializeField] float m_MaxValue = 1f;
@@ -25,8 +24,6 @@ namespace UnityEngine.UI
         protected Slider() { }
 
         public RectTransform fillRect { get { return m_FillRect; } set { m_FillRect = value; UpdateVisuals(); } }
-        public RectTransform handleRect { get { return m_HandleRect; } set { m_HandleRect = value; UpdateVisuals(); } }
-        public Direction direction { get { return m_Direction; } set { m_Direction = value; UpdateVisuals(); } }
         public float minValue { get { return m_MinValue; } set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value); UpdateVisuals(); } }
         public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value); UpdateVisuals(); } }
         public bool wholeNumbers { get { return m_WholeNumbers; } set { if (m_WholeNumbers == value) return; m_WholeNumbers = value; Set(m_Value); UpdateVisuals(); } }
@@ -37,8 +34,6 @@ namespace UnityEngine.UI
             get { return wholeNumbers ? Mathf.Round(m_Value) : m_Value; }
             set { Set(value); }
         }
-
-        public virtual void SetValueWithoutNotify(float input) { Set(input, false); }
 
         public float normalizedValue
         {
@@ -75,8 +70,6 @@ namespace UnityEngine.UI
             m_FillRect.anchorMin = min;
             m_FillRect.anchorMax = max;
         }
-
-        public void SetDirection(Direction direction, bool includeRectLayouts) { m_Direction = direction; UpdateVisuals(); }
 
         public virtual void OnDrag(PointerEventData eventData) { }
         public virtual void OnInitializePotentialDrag(PointerEventData eventData) { eventData.useDragThreshold = false; }

@@ -8,7 +8,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Toggle : Selectable, IPointerClickHandler
     {
         public enum ToggleTransition { None = 0, Fade = 1 }
 
@@ -22,16 +22,6 @@ namespace UnityEngine.UI
         [SerializeField] bool m_IsOn;
 
         protected Toggle() { }
-
-        public ToggleGroup group
-        {
-            get { return m_Group; }
-            set
-            {
-                SetToggleGroup(value, true);
-                PlayEffect(true);
-            }
-        }
 
         /// <summary>Setting it to a new value fires onValueChanged.</summary>
         public bool isOn { get { return m_IsOn; } set { Set(value); } }
@@ -49,20 +39,6 @@ namespace UnityEngine.UI
         {
             SetToggleGroup(null, false);
             base.OnDisable();
-        }
-
-        protected override void OnDidApplyAnimationProperties()
-        {
-            if (graphic != null)
-            {
-                bool oldValue = !Mathf.Approximately(graphic.canvasRenderer.GetColor().a, 0f);
-                if (m_IsOn != oldValue)
-                {
-                    m_IsOn = oldValue;
-                    Set(!oldValue);
-                }
-            }
-            base.OnDidApplyAnimationProperties();
         }
 
         void SetToggleGroup(ToggleGroup newGroup, bool setMemberValue)
@@ -107,8 +83,6 @@ namespace UnityEngine.UI
             if (eventData.button != PointerEventData.InputButton.Left) return;
             InternalToggle();
         }
-
-        public virtual void OnSubmit(BaseEventData eventData) { InternalToggle(); }
     }
 
     [DisallowMultipleComponent]
@@ -185,17 +159,5 @@ namespace UnityEngine.UI
         public IEnumerable<Toggle> ActiveToggles() { return Toggles.Where(x => x != null && x.isOn); }
 
         public Toggle GetFirstActiveToggle() { return ActiveToggles().FirstOrDefault(); }
-
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool oldAllowSwitchOff = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (Toggle t in Toggles.ToArray())
-            {
-                if (sendCallback) t.isOn = false;
-                else t.SetIsOnWithoutNotify(false);
-            }
-            m_AllowSwitchOff = oldAllowSwitchOff;
-        }
     }
 }
