@@ -10,6 +10,11 @@ namespace UnityEngine
 
         /// <summary>Length in seconds; 0 for a blank placeholder (it then plays until stopped).</summary>
         public float length { get; set; }
+
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            return new AudioClip { name = name, length = (float)lengthSamples / frequency };
+        }
     }
 
     public sealed class AudioListener : Behaviour

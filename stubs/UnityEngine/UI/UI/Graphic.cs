@@ -4,12 +4,6 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public enum CanvasUpdate { Prelayout = 0, Layout = 1, PostLayout = 2, PreRender = 3, LatePreRender = 4, MaxUpdateValue = 5 }
-
-    public interface ICanvasElement
-    {
-    }
-
     [DisallowMultipleComponent]
     [RequireComponent(typeof(CanvasRenderer))]
     public abstract class Graphic : UIBehaviour
