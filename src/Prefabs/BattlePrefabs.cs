@@ -102,6 +102,7 @@ public static class BattlePrefabs
             var d = part.AddComponent<Debris>();
             Set(d, "m_selfActivate", true);
             Set(d, "m_startVelocity", new Vector2(i == 0 ? -0.3f : 0.3f, 0.2f));
+            part.SetActive(false);
             debris.Add(d);
         }
 

@@ -68,6 +68,7 @@ namespace Game.Tests
             Assert.Equal(90, Player(1).HP);
             Assert.Equal(7, Player(1).Crew);
             Assert.Equal(Player(1).gameObject, GameField.GetCell(CellId.H3).CurrentObject);
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<Debris>());
             string screen = Commands.Screen();
             Assert.Contains("[HP_0] 450/600", screen);
             Assert.Contains("[HP_1] 90/120", screen);
