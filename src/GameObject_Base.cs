@@ -246,7 +246,7 @@ public class GameObject_Base : MonoBehaviour {
                 DieCrew();
 
             if (crewDamage >= 0)
-                Crew -= crewDamage;
+                Crew = Mathf.Max(Crew - crewDamage, 0);
 
         }
         VisualizeLifeBar();

@@ -147,6 +147,8 @@ namespace Game.Tests
             Run("click ShipButton_1", "click Enemy_0_PirateRaider/Ship_Graphics");
             var gun = BattleController.Instance.GetPlayerBridge(1).weapon.Weapon[0];
             Assert.Equal(raider, gun.CurrentTarget);
+            // its shots at the mothership miss at times: the mothership's evasion is above its accuracy
+            Assert.True(Player(0).Evasion > raider.Accuracy);
 
             // the panel's guns start with a reload, so the first shots land after it
             for (int i = 0; i < 20 && raider.Shield > 0; i++) Run("wait 0.25");
