@@ -136,6 +136,10 @@ namespace Game.Tests
             Assert.Equal(0, raider.Shield);
             Assert.Equal(40 - 5 - 15, raider.HP);
             Assert.Equal(4, raider.Crew);
+
+            // the hit that kills the crew leaves it at 0, not below
+            raider.SetDamage(0, 0, 10);
+            Assert.Equal(0, raider.Crew);
         }
 
         [Fact]
