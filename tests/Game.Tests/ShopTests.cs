@@ -152,6 +152,10 @@ namespace Game.Tests
         public void J20_MothershipOnlyModulesFitTheMothershipAlone()
         {
             OpenMarket("Market_Sector1_2");
+            // the shipyard also sells modules no other sector 1 market has; Regeneration tells what its module restores
+            Assert.Subset(MarketStock().ToHashSet(), new[] { "ItemModule_Regenerator", "ItemModule_WeaponReload", "ItemModule_ProtectFromDamage" }.ToHashSet());
+            Run("hover MarketCell2/ItemModule_Regeneration", "wait 0.5");
+            Assert.Contains("[Description] Restores the shield", Screen());
             Run("drag MarketCell2/ItemModule_Regeneration CargoCell1", "click ShipTab1", "wait 0.1");
             Run("drag CargoCell1/ItemModule_Regeneration ActiveSlot1");
             Assert.Equal(new[] { "ItemModule_Regeneration" }, Items("CargoCell1"));
