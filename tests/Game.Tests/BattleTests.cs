@@ -68,6 +68,7 @@ namespace Game.Tests
             Assert.Equal(90, Player(1).HP);
             Assert.Equal(7, Player(1).Crew);
             Assert.Equal(Player(1).gameObject, GameField.GetCell(CellId.H3).CurrentObject);
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<Debris>());
             string screen = Commands.Screen();
             Assert.Contains("[HP_0] 450/600", screen);
             Assert.Contains("[HP_1] 90/120", screen);
@@ -135,6 +136,10 @@ namespace Game.Tests
             Assert.Equal(0, raider.Shield);
             Assert.Equal(40 - 5 - 15, raider.HP);
             Assert.Equal(4, raider.Crew);
+
+            // the hit that kills the crew leaves it at 0, not below
+            raider.SetDamage(0, 0, 10);
+            Assert.Equal(0, raider.Crew);
         }
 
         [Fact]
@@ -146,6 +151,8 @@ namespace Game.Tests
             Run("click ShipButton_1", "click Enemy_0_PirateRaider/Ship_Graphics");
             var gun = BattleController.Instance.GetPlayerBridge(1).weapon.Weapon[0];
             Assert.Equal(raider, gun.CurrentTarget);
+            // its shots at the mothership miss at times: the mothership's evasion is above its accuracy
+            Assert.True(Player(0).Evasion > raider.Accuracy);
 
             // the panel's guns start with a reload, so the first shots land after it
             for (int i = 0; i < 20 && raider.Shield > 0; i++) Run("wait 0.25");
