@@ -60,6 +60,7 @@ public class WeaponSlots_Mothership : WeaponSlots_Base
         UIController.Action_ActivateWeapon += Activate;
         PlayerGenerator.Action_GeneratorChanged += EnergyControl;
         UIController.Action_SetWeaponSelection += ReadyForTarget;
+        GameInput.Action_GameAction += OnAnyClick;
     }
 
 
@@ -71,6 +72,7 @@ public class WeaponSlots_Mothership : WeaponSlots_Base
         UIController.Action_ActivateWeapon -= Activate;
         PlayerGenerator.Action_GeneratorChanged -= EnergyControl;
         UIController.Action_SetWeaponSelection -= ReadyForTarget;
+        GameInput.Action_GameAction -= OnAnyClick;
     }
 
     /// <summary>
@@ -240,6 +242,7 @@ public class WeaponSlots_Mothership : WeaponSlots_Base
                 continue;
             if (ship == 0 && id == weapon.ID)
             {
+                UIController.CurrentSelectedWeapon = weapon;
             }
 
         }

@@ -11,6 +11,7 @@ public class WeaponSlots_Player : WeaponSlots_Base
     {
         UIController.Action_ActivateWeapon += Activate;
         UIController.Action_SetWeaponSelection += ReadyForTarget;
+        GameInput.Action_GameAction += OnAnyClick;
         // Waits 0.1 s so the player controller has its ID before it is copied to every weapon.
         yield return new WaitForSeconds(0.1f);
         int id = GetComponent<PlayerController_Base>().ID;
@@ -58,6 +59,7 @@ public class WeaponSlots_Player : WeaponSlots_Base
     {
         UIController.Action_ActivateWeapon -= Activate;
         UIController.Action_SetWeaponSelection -= ReadyForTarget;
+        GameInput.Action_GameAction -= OnAnyClick;
     }
 
     private void Activate(int ship, int nm, bool isActive, bool returnEnergy)
@@ -83,6 +85,8 @@ public class WeaponSlots_Player : WeaponSlots_Base
         foreach (Weapon_Base wp in m_weapon)
         {
             Weapon_Player player = wp as Weapon_Player;
+            if (ship == player.ShipID && id == wp.ID)
+                UIController.CurrentSelectedWeapon = wp;
         }
     }
 
@@ -91,7 +95,6 @@ public class WeaponSlots_Player : WeaponSlots_Base
         GameObject  obj, 
         bool isHorizontal)
     {
-        Debug.Log(action);
         if (action != InputController.InputGameAction.Select)
         {
             return;

@@ -126,14 +126,15 @@ public static class BattlePrefabs
         ShipObject ship;
         Motor_Base motor;
         WeaponSlots_Base slots;
+        // a player ship's controller comes before its weapon slots: on a Select it reads the selected weapon before the slots give it the target
         switch (side)
         {
             case Side.MotherShip:
                 bridge = go.AddComponent<SpaceshipBridge_Mothership>();
                 motor = go.AddComponent<Motor_MotherShip>();
                 ship = go.AddComponent<ShipObject_Mothership>();
-                slots = go.AddComponent<WeaponSlots_Mothership>();
                 go.AddComponent<PlayerController_Mothership>();
+                slots = go.AddComponent<WeaponSlots_Mothership>();
                 // the fleet's generator rides on the mothership (ShipModule_Battery looks for it at the ship's root)
                 go.AddComponent<PlayerGenerator>();
                 break;
@@ -141,8 +142,8 @@ public static class BattlePrefabs
                 bridge = go.AddComponent<SpaceshipBridge_Player>();
                 motor = go.AddComponent<Motor_Player>();
                 ship = go.AddComponent<ShipObject_Player>();
-                slots = go.AddComponent<WeaponSlots_Player>();
                 go.AddComponent<PlayerController_Base>();
+                slots = go.AddComponent<WeaponSlots_Player>();
                 break;
             default:
                 bridge = go.AddComponent<SpaceshipBridge_Base>();

@@ -55,10 +55,16 @@ namespace Game.Tests
             Assert.Equal("1", Text("FreeEnergyText"));
             Assert.Equal(Button_Base.ButtonState.Disabled, WeaponButton(0, 1).currentState);
 
-            // two points back from the shield pay for it again (the click also selects it)
-            Run("rclick Button_Energy_shield", "rclick Button_Energy_shield", "click Button_Weapon_0_1");
+            // the mothership selected, two points back from the shield pay for it again (the click also selects it)
+            Run("click ShipButton_0", "rclick Button_Energy_shield", "rclick Button_Energy_shield", "click Button_Weapon_0_1");
             Assert.Equal(Button_Base.ButtonState.Active, WeaponButton(0, 1).currentState);
             Assert.Equal(4, Energy(GeneratorType.weapon));
+
+            // the selected weapon, and only it, takes the clicked enemy as its target
+            Run("click Enemy_0_PirateRaider/Ship_Graphics");
+            var guns = BattleController.Instance.GetPlayerGameObject(0).GetComponent<WeaponSlots_Mothership>().GetAllWeapon();
+            Assert.Equal("Enemy_0_PirateRaider", guns[1].CurrentTarget.name);
+            Assert.Null(guns[0].CurrentTarget);
 
             // selecting one weapon drops the selection of another
             Run("click Button_Weapon_0_0");
