@@ -44,6 +44,7 @@ namespace Game.Tests
             Assert.Equal("ON", Text("WeaponState_0_0"));
             Assert.Equal(4, Energy(GeneratorType.weapon));
             Assert.Equal("1", Text("FreeEnergyText"));
+            Assert.DoesNotContain("<Button_Weapon_1_1>", Commands.Screen());
             Run("rclick Button_Weapon_0_1");
             Assert.Equal(Button_Base.ButtonState.Disabled, WeaponButton(0, 1).currentState);
             Assert.Equal("OFF", Text("WeaponState_0_1"));

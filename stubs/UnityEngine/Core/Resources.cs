@@ -46,10 +46,13 @@ namespace UnityEngine
                 || typeof(RuntimeAnimatorController).IsAssignableFrom(t) || t == typeof(PhysicsMaterial2D);
         }
 
+        /// <summary>Blank art named as asked for; none for the data's empty-slot marker "none", which names no asset.</summary>
         internal static Object Placeholder(Type t, string path)
         {
+            string name = path.Split('/').Last();
+            if (name == "none") return null;
             var o = (Object)Activator.CreateInstance(t, true);
-            o.name = path.Split('/').Last();
+            o.name = name;
             return o;
         }
 
