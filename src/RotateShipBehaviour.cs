@@ -45,12 +45,14 @@ public class RotateShipBehaviour : MonoBehaviour {
                 pos.y = BaseGraphicsPosition.x;
             }
 
+            // While the ship holds its turning square the turn steps on past 0 or 90 (it can land
+            // on them exactly), so the checks below see it end.
             if (bridge.IsHorizontalRotation) {
-                if (angle > 0) {
+                if (angle > 0 || bridge.IsRotated) {
                     bridge.Graphics.transform.Rotate(0.0f, 0.0f, -RotationSpeed);
                 }
             } else {
-                if (angle < 90) {
+                if (angle < 90 || bridge.IsRotated) {
                     bridge.Graphics.transform.Rotate(0.0f, 0.0f, RotationSpeed);
                 }
             }

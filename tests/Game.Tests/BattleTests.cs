@@ -107,6 +107,13 @@ namespace Game.Tests
             var frigate = BattleController.Instance.GetPlayerBridge(2);
             Run("key R", "wait 1");
             Assert.False(frigate.IsHorizontalRotation);
+            // turned, it holds A4-B4 and frees the rest of its turning square
+            Run("wait 5");
+            Assert.Equal(frigate.gameObject, GameField.GetCell(CellId.A4).CurrentObject);
+            Assert.Null(GameField.GetCell(CellId.B3).CurrentObject);
+            Run("key R", "wait 5");
+            Assert.Equal(frigate.gameObject, GameField.GetCell(CellId.B3).CurrentObject);
+            Assert.Null(GameField.GetCell(CellId.A3).CurrentObject);
         }
 
         [Fact]
