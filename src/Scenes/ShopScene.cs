@@ -17,7 +17,7 @@ public static class ShopScene
     public const string CrowdedCargoCanvas = "CrowdedCargoCanvas";
 
     /// <summary>Escort slots beside the mothership; weapon, active and passive slots of the shown ship.</summary>
-    const int Escorts = 2, WeaponSlots = 4, ActiveSlots = 3, PassiveSlots = 3, MarketCells = 8, UpgradeLevels = 5;
+    const int Escorts = 2, WeaponSlots = 4, ActiveSlots = 3, PassiveSlots = 3, MarketCells = 8, UpgradeLevels = 8;
 
     public static void Register()
     {

@@ -226,6 +226,11 @@ namespace Game.Tests
             Assert.Equal(2, Profile.SaveGameData.Upgrades.EngineLevel);
             Assert.Equal(80, Money);
 
+            // a system goes up to level 8, as far as the generator feeds a slot
+            Profile.SaveGameData.PlayerMoney = 10000;
+            for (int i = 0; i < 7; i++) Run("click Upgrade_engine", "wait 0.1");
+            Assert.Equal(8, Profile.SaveGameData.Upgrades.EngineLevel);
+
             Run("click Upgrade_health", "wait 0.1");
             Assert.Equal(700, Profile.SaveGameData.PlayerShipsData.MotherShip.HP);
             Assert.Equal(700, Profile.SaveGameData.PlayerShipsData.ActiveShipsData.MotherShipHP);
