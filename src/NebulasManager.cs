@@ -93,7 +93,7 @@ public class NebulasManager : CreateSingletonGameObject<NebulasManager>
                 {
                     // Only effects created by this nebula type are stopped, matched by the type
                     // name stored in Creator.
-                    if (effect.Creator != type.ToString())
+                    if ((string)effect.Creator != type.ToString())
                         continue;
                     effect.Stop();
                 }

@@ -264,6 +264,10 @@ namespace Game.Tests
             Assert.Equal(new[] { GameConstants.BaseNebulaEvasionBonus }, escort.EvasionBonus);
             Assert.Equal(DamageEffect_Single.Target.NebulaDamageShieldAndHP, Assert.Single(frigate.GetComponents<DamageEffect_Single>()).FocusTarget);
             Assert.True(frigate.Shield < frigate.MaxShield);
+            // the escort sent out of the normal nebula loses its effect
+            Run("click ShipButton_1", "rclick H6", "wait 3");
+            Assert.Empty(escort.AccuracyPenalty);
+            Assert.Empty(escort.EvasionBonus);
         }
 
         [Fact]
