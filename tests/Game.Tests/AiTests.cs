@@ -286,10 +286,8 @@ namespace Game.Tests
             }
 
             Assert.NotNull(hit);
-            // the ship loses the asteroid's 20 and the asteroid the ship's shield and hull
-            ShipObject ship = before.Keys.OrderByDescending(s => before[s] - after[s]).First();
-            Assert.InRange(before[ship] - after[ship], 19, 20);
-            Assert.InRange(hit.HP, 20 - before[ship] - 1, 20 - before[ship]);
+            // the ship loses the asteroid's 20 and the asteroid the ship's shield and hull (another ship may be shot meanwhile)
+            Assert.Contains(before.Keys, s => before[s] - after[s] is 19 or 20 && hit.HP >= 20 - before[s] - 1 && hit.HP <= 20 - before[s]);
         }
 
         [Fact]

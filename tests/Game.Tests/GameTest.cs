@@ -26,6 +26,8 @@ namespace Game.Tests
             Engine.Reset();
             PlayerPrefs.Reload();
             ResetGameStatics();
+            // the same draws each run, so a test's result does not hang on chance
+            UnityEngine.Random.InitState(1);
             foreach (string file in new[] { "PlayerSettings.json", "SaveGame.json", "StarSoulsSettings.json", "dataloaderlog.txt", "CurrentStarMap.json", "CurrentGalaxyMap.json" })
                 File.Delete(Path.Combine(Application.dataPath, file));
             SceneSetups.RegisterAll();

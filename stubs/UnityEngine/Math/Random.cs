@@ -10,6 +10,11 @@ namespace UnityEngine
 
         static Random() { s_Rng = new System.Random(Environment.TickCount ^ Guid.NewGuid().GetHashCode()); }
 
+        public static void InitState(int seed)
+        {
+            lock (s_Lock) s_Rng = new System.Random(seed);
+        }
+
         private static int NextRaw()
         {
             lock (s_Lock)
