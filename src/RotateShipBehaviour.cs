@@ -82,9 +82,8 @@ public class RotateShipBehaviour : MonoBehaviour {
                 }
             }
 
-            // The loop ends only when the position gets close; the angle does not count, so
-            // movement can end before the turn is done.
-            if (Vector3.Distance(bridge.Graphics.transform.localPosition, new Vector3(pos.x, pos.y, bridge.Graphics.transform.localPosition.z)) <= 0.005f) {
+            // The loop ends once the position gets close and the turn has snapped to its footprint.
+            if (!bridge.IsRotated && Vector3.Distance(bridge.Graphics.transform.localPosition, new Vector3(pos.x, pos.y, bridge.Graphics.transform.localPosition.z)) <= 0.005f) {
                 break;
             }
 

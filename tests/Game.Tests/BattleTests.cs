@@ -106,13 +106,15 @@ namespace Game.Tests
             Run("click Player_2_HeavyFrigate/Ship_Graphics");
             Assert.Equal(2, GlobalGameController.Instance.CurrentSelectedPlayer);
             var frigate = BattleController.Instance.GetPlayerBridge(2);
-            Run("key R", "wait 1");
+            Run("click Speed3x", "key R", "wait 1");
             Assert.False(frigate.IsHorizontalRotation);
-            // turned, it holds A4-B4 and frees the rest of its turning square
-            Run("wait 5");
+            // turned at 3x, it stands at 90 degrees on A4-B4 and frees the rest of its turning square
+            Run("wait 12");
+            Assert.Equal(90f, frigate.Graphics.transform.localEulerAngles.z, 3);
             Assert.Equal(frigate.gameObject, GameField.GetCell(CellId.A4).CurrentObject);
             Assert.Null(GameField.GetCell(CellId.B3).CurrentObject);
-            Run("key R", "wait 5");
+            Assert.Null(GameField.GetCell(CellId.A3).CurrentObject);
+            Run("key R", "wait 12");
             Assert.Equal(frigate.gameObject, GameField.GetCell(CellId.B3).CurrentObject);
             Assert.Null(GameField.GetCell(CellId.A3).CurrentObject);
         }
