@@ -144,7 +144,9 @@ namespace Game.Tests
             Run("click ClearWholeMap", "click SaveMap");
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<EditorStarSector>());
             Assert.DoesNotContain("Sector_", Commands.Screen());
-            Assert.Empty(JsonBuilder.LoadData(new StarMapJson(), saved).Points);
+            StarMapJson cleared = JsonBuilder.LoadData(new StarMapJson(), saved);
+            Assert.Empty(cleared.Points);
+            Assert.Empty(cleared.Lines);
         }
 
         [Fact]

@@ -218,6 +218,7 @@ namespace DyingSpace.MapEditor.MapLoader
             foreach (var n in names) DestroyImmediate(n.gameObject);
             _stars.Clear();
             _names.Clear();
+            _lines.Clear();
         }
     }
 }
