@@ -164,6 +164,11 @@ public class ConsoleCommand_Statistics : ConsoleCommandBase
                 if (weaponSlotMotherShip)
                 {
                     weapon = weaponSlotMotherShip.GetAllWeapon()[i];
+                    // An empty (none) slot holds no weapon and shows no lines.
+                    if (!weapon)
+                    {
+                        continue;
+                    }
                     weaponData = weapon.WeaponData;
                 }
 

@@ -105,6 +105,14 @@ namespace Game.Tests
             Assert.Contains("\nEvasionBonus 15\n", statistics);
             Assert.Contains("\nAccuracyPenalty 0\n", statistics);
 
+            // the mothership's filled weapon slots show their lines, its empty (none) ones none
+            Run("key BackQuote", "type statistics weapon", "click PlayerMotherShip/Ship_Graphics",
+                "click ShipButton_0", "click Enemy_0_PirateRaider/Ship_Graphics", "wait 1.1");
+            statistics = GameObject.Find("ConsoleStatisticText").GetComponent<Text>().text;
+            Assert.StartsWith("??? PlayerMotherShip\n___________________________\nWeapon 0\nDPS ", statistics);
+            Assert.Contains("\nBase Target Evasion " + raider.Evasion + "\n", statistics);
+            Assert.EndsWith("\nWeapon 3\n", statistics);
+
             Run("key BackQuote", "type statistics close");
             Assert.Null(GameObject.Find("ConsoleStatisticText"));
         }
