@@ -31,5 +31,7 @@ public static class Program
             else
                 Engine.Step();
         }
+        // The end of input is the window closing: the game quits as `quit` does.
+        if (!Engine.QuitRequested) Application.Quit();
     }
 }
