@@ -89,7 +89,6 @@ public class RotateShipBehaviour : MonoBehaviour {
 
             yield return null;
         }
-        bridge.IsRotated = false;
 
         Destroy(effect);
         // The component removes itself so that StartRotation can add it again later.
