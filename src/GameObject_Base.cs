@@ -308,7 +308,7 @@ public class GameObject_Base : MonoBehaviour {
             // 2.5 s keep it 2.5 s.
             foreach (ParticleSystem effect in effects)
             {
-                if (time < effect.main.startLifetime.constantMax)
+                if (effect && time < effect.main.startLifetime.constantMax)
                     time = effect.main.startLifetime.constantMax;
             }
 

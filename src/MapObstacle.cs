@@ -106,7 +106,7 @@ public class MapObstacle : GameObject_Base
             {
                 // The effect lives as long as its longest particle start lifetime; with 1.5s and
                 // 2s the effect is removed after 2s.
-                if (vfxTimer < ps.main.startLifetime.constantMax)
+                if (ps && vfxTimer < ps.main.startLifetime.constantMax)
                 {
                     vfxTimer = ps.main.startLifetime.constantMax;
                 }
@@ -123,9 +123,14 @@ public class MapObstacle : GameObject_Base
             Destroy(gameObject, 1f);
             Destroy(vfx, vfxTimer);
         }
+        else
+        {
+            ImDying = true;
+            Destroy(gameObject);
+        }
 
-        // Action_iDie is raised even when no destroy effect loaded, though the object is then
-        // neither dimmed nor destroyed here.
+        // Action_iDie is raised even when no destroy effect loaded; the object is then removed at
+        // once, without dimming.
         if (Action_iDie != null)
             Action_iDie();
     }

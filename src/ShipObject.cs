@@ -126,7 +126,7 @@ public class ShipObject : GameObject_Base
                 var destroyDelay = 0f;
                 foreach (var item in partSys)
                 {
-                    if (destroyDelay < item.main.startLifetime.constantMax)
+                    if (item && destroyDelay < item.main.startLifetime.constantMax)
                         destroyDelay = item.main.startLifetime.constantMax;
                 }
 
@@ -163,6 +163,8 @@ public class ShipObject : GameObject_Base
 
                 Destroy(destroyEffect, destroyDelay);
             }
+            else
+                Destroy(gameObject);
         }
 
         // Raised even when the game object is already gone.

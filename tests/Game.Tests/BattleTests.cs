@@ -181,6 +181,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AShipDiesAndLeavesTheFieldWithoutADestroyEffectOrWithOneWhoseParticlesAreInItsChildren()
+        {
+            Resources.RegisterPrefab("Temp/Explosion_ChildParticles", go =>
+            {
+                var particles = new GameObject("Particles");
+                particles.transform.SetParent(go.transform, false);
+                particles.AddComponent<ParticleSystem>();
+            });
+            var ships = Profile.SaveGameData.PlayerShipsData.Ships;
+            ships[0].DestroyEffect = "Explosion_ChildParticles";
+            ships[1].DestroyEffect = "";
+            StartBattle("TestMap");
+            ShipObject escort1 = Player(1), escort2 = Player(2);
+
+            escort1.SetDamage(1000, 0, 0);
+            escort2.SetDamage(1000, 0, 0);
+            Assert.Null(GameField.GetCell(CellId.H3).CurrentObject);
+            Run("wait 1.5");
+            Assert.False(escort1);
+            Assert.False(escort2);
+        }
+
+        [Fact]
         public void TheLastEnemyGoneSavesHpAndCrewAndTheQueuedExitLoadsGeneralMap()
         {
             StandInScene("GeneralMap", 1);
