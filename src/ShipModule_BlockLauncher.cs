@@ -28,7 +28,7 @@ public class ShipModule_BlockLauncher : ShipModule_Base
     IEnumerator Start () {
         UIController.Action_SetModuleStatus += SelectModule;
         // Refresh runs on every status broadcast, from any ship, and clears the aim handle
-        // whenever any module reports ready.
+        // when this module reports ready.
         UIController.Action_SetModuleStatus += Refresh;
         Weapon = GetComponent<Weapon_Base>();
         mainCamera = Camera.main;
@@ -45,7 +45,7 @@ public class ShipModule_BlockLauncher : ShipModule_Base
 
     void Refresh(int i, int j, ModuleStatus status, float f)
     {
-        if (status == ModuleStatus.ready)
+        if (i == ShipID && j == ID && status == ModuleStatus.ready)
             shootCoroutine = null;
     }
 
@@ -162,10 +162,10 @@ public class ShipModule_BlockLauncher : ShipModule_Base
             {
                 if (UsesTime > 0)
                     UsesTime--;
-                // The markers are copied out before being hidden; they still serve as shot targets
-                // through their GameObject_Base.
+                // The markers on the aimed cells are copied out before being hidden; they still
+                // serve as shot targets through their GameObject_Base.
                 var points = new List<Transform>();
-                points.AddRange(effects);
+                points.AddRange(effects.GetRange(0, cells.Count));
                 UpdateEffect(null);
                 // Cleared before DeactivateModule so the module can be activated again once
                 // charged.

@@ -55,7 +55,7 @@ public class ShipModule_PhotonLauncher : ShipModule_Base
 
     void Refresh(int i, int j, ModuleStatus status, float f)
     {
-        if (status == ModuleStatus.ready)
+        if (i == ShipID && j == ID && status == ModuleStatus.ready)
             shootCoroutine = null;
     }
 
@@ -179,7 +179,7 @@ public class ShipModule_PhotonLauncher : ShipModule_Base
                     UsesTime--;
                 var points = new List<Transform>();
                 // Places the markers on the current target cells again and hides the spare ones
-                // before firing.
+                // before firing; only the placed markers are shot at.
                 for (int i = 0; i < m_radius; i++)
                 {
                     if (i >= cells.Count)
@@ -190,7 +190,7 @@ public class ShipModule_PhotonLauncher : ShipModule_Base
                     var temp = cells[i].GetCellPosition(Direction.Current);
                     effects[i].position = temp;
                 }
-                points.AddRange(effects);
+                points.AddRange(effects.GetRange(0, Mathf.Min(cells.Count, effects.Count)));
                 UpdateEffect(null);
                 shootCoroutine = null;
                 DeactivateModule();

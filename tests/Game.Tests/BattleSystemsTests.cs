@@ -300,5 +300,29 @@ namespace Game.Tests
                 Run("wait 2");
             }
         }
+
+        [Fact]
+        public void TheLaunchersAimedAtACornerFireOnlyAtItsFourCells()
+        {
+            var mothershipData = Profile.SaveGameData.PlayerShipsData.MotherShip;
+            mothershipData.ActiveModules[0].ModuleName = "Module_BlockLauncher";
+            mothershipData.ActiveModules[1].ModuleName = "Module_PhotonLauncher";
+            mothershipData.PassiveModules[1].ModuleName = "Module_ChargeModules";
+            StartBattle();
+            Run("wait 0.5");
+
+            foreach (int module in new[] { 1, 0 })
+            {
+                var rockets = new HashSet<WeaponEffect_Rocket>();
+                Run("click ModuleUIButton_0_" + module, "wait 0.1", "click J20");
+                for (int i = 0; i < 150; i++)
+                {
+                    Run("wait 0.02");
+                    rockets.UnionWith(UnityEngine.Object.FindObjectsOfType<WeaponEffect_Rocket>());
+                }
+                Assert.Equal(4, rockets.Count);
+                Assert.True(Shown("ModuleUIButton_0_" + module + "/Charging"));
+            }
+        }
     }
 }
