@@ -98,7 +98,7 @@ public class ShipModule_ShieldChangingTarget : ShipModule_Base
                     float time = 0;
                     foreach (ParticleSystem p in parts)
                     {
-                        if (time < p.main.startLifetime.constantMax)
+                        if (p && time < p.main.startLifetime.constantMax)
                         {
                             time = p.main.startLifetime.constantMax;
                         }
@@ -120,9 +120,9 @@ public class ShipModule_ShieldChangingTarget : ShipModule_Base
 				if (res) {
 					GameObject effct = Instantiate (res, target.transform.position, target.transform.rotation);
                     effct.AddComponent<SoundObject>();
-                    // The repair effect's lifetime is the root particle system's duration, not the
-                    // longest start lifetime.
-                    float time = effct.GetComponent<ParticleSystem> ().main.duration;
+                    // The repair effect's lifetime is the first particle system's duration (the
+                    // root's when it has one), not the longest start lifetime.
+                    float time = effct.GetComponentInChildren<ParticleSystem> ().main.duration;
 					Destroy (effct, time);
 				}
                 DeactivateModule();
@@ -236,6 +236,8 @@ public class ShipModule_ShieldChangingTarget : ShipModule_Base
             List<Transform> effects = new List<Transform>();
             effects.AddRange(this.effects);
 
+            if (selectingTargetCoroutine != null)
+                StopCoroutine(selectingTargetCoroutine);
             selectingTargetCoroutine = null;
 
             DeactivateModule(cell);
@@ -260,7 +262,7 @@ public class ShipModule_ShieldChangingTarget : ShipModule_Base
             float time = 0;
             foreach (ParticleSystem p in parts)
             {
-                if (time < p.main.startLifetime.constantMax)
+                if (p && time < p.main.startLifetime.constantMax)
                 {
                     time = p.main.startLifetime.constantMax;
                 }
@@ -292,7 +294,7 @@ public class ShipModule_ShieldChangingTarget : ShipModule_Base
             float time = 0;
             foreach (ParticleSystem p in parts)
             {
-                if (time < p.main.startLifetime.constantMax)
+                if (p && time < p.main.startLifetime.constantMax)
                 {
                     time = p.main.startLifetime.constantMax;
                 }
@@ -318,8 +320,8 @@ public class ShipModule_ShieldChangingTarget : ShipModule_Base
             MapCell_Base cell = GameField.GetNearestCell(pos);
 
             // When no cell is near the cursor, the cell falls back to the one at the coordinates
-            // of the ship under the cursor.
-            if (cell == null)
+            // of the ship under the cursor, if there is one.
+            if (cell == null && hit.collider != null)
             {
                 ShipObject ship = hit.collider.gameObject.GetComponentInParent<ShipObject>();
                 Vector2 vec = ship.GetComponent<SpaceshipBridge_Base>().CellsCoordinate;
