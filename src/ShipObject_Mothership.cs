@@ -113,8 +113,9 @@ public class ShipObject_Mothership : ShipObject
 
     public virtual void ChargeShiled(int level)
     {
-        // Uses the previous shieldLevel before storing the new one, so capacity lags one call.
-        PlayerUpgrade.GetShieldUpgrade(shieldLevel, out maxShield, out shieldRegeneration);
+        // Capacity follows the new level; shieldLevel still holds the previous one for the check
+        // below.
+        PlayerUpgrade.GetShieldUpgrade(level, out maxShield, out shieldRegeneration);
         Shield = Mathf.Clamp(Shield, 0, maxShield);
         // Raising the level during the reload shortens the wait by half a second.
         if (shieldReloadTimer > Time.time && level > shieldLevel)
