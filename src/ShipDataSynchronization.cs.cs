@@ -47,14 +47,15 @@ public class ShipDataSynchronization : MonoBehaviour
         if (points)
             data.DamagePoints = points.Points;
 
-        // A new array replaces data.weapons here, so any stored positions are lost until
-        // SynchronizeWeaponPositions refills them from the live mounts.
+        // data.weapons is resized to the mount count, so stored entries are kept; names of live
+        // mounts are set here and SynchronizeWeaponPositions refreshes their positions.
         if (weapons != null && weapons.Weapon.Count > 0)
         {
-            data.weapons = new ShipWeapons[weapons.Weapon.Count];
+            System.Array.Resize(ref data.weapons, weapons.Weapon.Count);
             for (int i = 0; i < weapons.Weapon.Count; i++)
             {
-                data.weapons[i].WeaponName = weapons.Weapon[i].WeaponData.WeaponName;
+                if (weapons.Weapon[i])
+                    data.weapons[i].WeaponName = weapons.Weapon[i].WeaponData.WeaponName;
             }
 
             SynchronizeWeaponPositions(weapons, data, false);
@@ -119,11 +120,11 @@ public class ShipDataSynchronization : MonoBehaviour
         if (points)
             points.Points = data.DamagePoints;
          
-        // wParent is taken from the first live mount before the list is replaced, and it stays
-        // null if every mount is empty.
+        // wParent is taken from the first live mount before the list is replaced; with no live
+        // mount the ship's graphics hold the new mounts.
         if (weapons != null && data.weapons.Length > 0)
         {
-            Transform wParent = null;
+            Transform wParent = bridge ? bridge.Graphics.transform : shipObj.transform;
             foreach (Weapon_Base w in weapons.Weapon)
             {
                 if (w)
@@ -375,7 +376,8 @@ public class ShipDataSynchronization : MonoBehaviour
         {
             foreach (Weapon_Base w in weaponSlot.Weapon)
             {
-                pos.Add(w.transform.localPosition);
+                // A mount destroyed as an empty slot keeps the position stored for its slot.
+                pos.Add(w ? w.transform.localPosition : data.weapons[pos.Count].Position);
             }
 
             for (int i = 0; i < data.weapons.Length; i++)
