@@ -53,12 +53,11 @@ public static class StarMapGenerator {
         int added_markets = BuildMarketEvents(required, random, listPoints, PointStatus.GoodEvent);
         good_points_count -= added_markets;
 
-        // RemoveAt(i) together with i++ skips every other point, so assigned points are spread
-        // across the shuffled list rather than taken from its front.
+        // Each assigned point is taken from the front of the shuffled list and removed from it.
         for (int i = 0; i < good_points_count; i++) {
-            listPoints[i].SetStatus(PointStatus.GoodEvent, false);
-            listPoints[i].Event = GetEvent(required, random);
-            listPoints.RemoveAt(i);
+            listPoints[0].SetStatus(PointStatus.GoodEvent, false);
+            listPoints[0].Event = GetEvent(required, random);
+            listPoints.RemoveAt(0);
         }
 
         getEvents(PointStatus.Battle, data, sectorNM, out required, out random);
@@ -66,9 +65,9 @@ public static class StarMapGenerator {
         battle_points_count -= added_markets;
 
         for (int i = 0; i < battle_points_count; i++) {
-            listPoints[i].SetStatus(PointStatus.Battle, false);
-            listPoints[i].Event = GetEvent(required, random);
-            listPoints.RemoveAt(i);
+            listPoints[0].SetStatus(PointStatus.Battle, false);
+            listPoints[0].Event = GetEvent(required, random);
+            listPoints.RemoveAt(0);
         }
 
         getEvents(PointStatus.NeutralEvent, data, sectorNM, out required, out random);
