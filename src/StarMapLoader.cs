@@ -165,8 +165,9 @@ public class StarMapLoader : MonoBehaviour
 			case LoadMode.UsedMap:
 				map = JsonBuilder.LoadData(new StarMapJson(), fileName);
 				break;
-            // EditedMap leaves map null, so the Points access below throws for this mode.
+            // An edited map is a map file too; edit mode below shows all its points and lines.
             case LoadMode.EditedMap:
+                map = JsonBuilder.LoadData(new StarMapJson(), fileName);
                 break;
 		}
         var isEditMode = mode == LoadMode.EditedMap;
