@@ -236,12 +236,12 @@ public class ShipTravelController : MonoBehaviour {
         StarMapPlay.Instance.SaveCurrentMap();
 
         if (CurrentPoint.Status != PointStatus.Complete) {
-            // A market point fires its event and stays Market. If it also has an Event string, it
-            // fires again and is marked Complete.
+            // A market point fires its event and stays Market; any other point with an Event
+            // string fires it and is marked Complete.
             if (CurrentPoint.Status == PointStatus.Market) {
                 Action_StartEvent();
             }
-            if (!string.IsNullOrEmpty(CurrentPoint.Event)) {
+            else if (!string.IsNullOrEmpty(CurrentPoint.Event)) {
                 CurrentPoint.Status = PointStatus.Complete;
                 Action_StartEvent();
             }
