@@ -408,10 +408,10 @@ public class SaveController : MonoBehaviour
         //shallow copy profile
         var copy = Profile.SaveGameData.CreateShallowCopy(Profile.SaveGameData);
 
+        copy.CurrentSector = StarMapGenerator.SectorNumber;
+
         // сериализуем копию профиля
         string json = JsonUtility.ToJson(copy);
-
-        copy.CurrentSector = StarMapGenerator.SectorNumber;
 
         //сохраняем профиль в файл
         block.DataPath = Application.persistentDataPath + "/SavedGames/Profile/" + path + ".json";
