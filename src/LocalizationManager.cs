@@ -59,6 +59,9 @@ public class LocalizationManager : MonoBehaviour
         // The news table is added into the same dictionaries after the main one. A key present in
         // both makes Dictionary.Add throw.
         InitLocalizationNews(_mainLanguage, _secondLanguage);
+        // A saved second language is served first, with the first language as its fallback.
+        if (MainLanguage == _secondLanguage)
+            (_mainLanguageDictionary, _secondLanguageDictionary) = (_secondLanguageDictionary, _mainLanguageDictionary);
         DontDestroyOnLoad(gameObject);
     }
 

@@ -69,6 +69,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheLanguageSavedByAnEarlierRunServesTheTexts()
+        {
+            PlayerPrefs.SetString("CurrLang", "RU");
+            Start();
+            Run("click NewGame", "key Space", "wait 0.2", "hover Fuel", "wait 0.1");
+
+            Assert.Contains("[TooltipText] ТОПЛИВО", Screen());
+        }
+
+        [Fact]
         public void ApplyKeepsTheVolumesInPlayerSettings()
         {
             Start();
