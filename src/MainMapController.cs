@@ -45,6 +45,7 @@ public class MainMapController : MonoBehaviour
         StarMapController.Action_OnStarMap -= ShowStarMap;
         StarMapController.Action_OnNextSector -= FinishStarMap;
         StarMapController.Action_OnEventEnded -= FinishEvent;
+        StarMapController.Action_OnJump -= GalaxyMapController.Instance.MoveToPoint;
     }
 
     void InitializeMap()
