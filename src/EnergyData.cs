@@ -7,6 +7,10 @@ using UnityEngine.UI;
 public class EnergyData {
     public Dictionary<GeneratorType, int> _energy = new Dictionary<GeneratorType, int>();
 
+    // JsonUtility skips Dictionary fields, so the entries are stored in these two lists.
+    public List<GeneratorType> _types = new List<GeneratorType>();
+    public List<int> _values = new List<int>();
+
     /// <summary>
     /// Adds or overwrites the value for the type, then saves the whole dictionary and reads it
     /// back.
@@ -17,13 +21,13 @@ public class EnergyData {
         else
             _energy.Add(type, val);
 
-        // JsonUtility skips Dictionary fields, so the stored JSON and the data read back may not
-        // hold these entries.
+        _types = new List<GeneratorType>(_energy.Keys);
+        _values = new List<int>(_energy.Values);
         string json = JsonUtility.ToJson(this);
         PlayerPrefs.SetString("energyData", json);  // save data to playerprefs
 
         _energy.Clear();
-        _energy = JsonUtility.FromJson<EnergyData>(PlayerPrefs.GetString("energyData"))._energy; // load data from playerprefs
+        _energy = JsonUtility.FromJson<EnergyData>(PlayerPrefs.GetString("energyData")).StoredEnergy(); // load data from playerprefs
         Debug.Log(_energy.Count);
     }
 
@@ -32,12 +36,21 @@ public class EnergyData {
     /// </summary>
     public void LoadEnergy(Button_Energy btn) {
         if (PlayerPrefs.HasKey("energyData")) {
-            _energy = JsonUtility.FromJson<EnergyData>(PlayerPrefs.GetString("energyData"))._energy; // load data from playerprefs
+            _energy = JsonUtility.FromJson<EnergyData>(PlayerPrefs.GetString("energyData")).StoredEnergy(); // load data from playerprefs
             Debug.Log(_energy.Count);
             if (_energy.Count > 0) {
                 foreach (KeyValuePair<GeneratorType, int> item in _energy) {
                 }
             }
         }
+    }
+
+    /// <summary>
+    /// The stored lists put back into the dictionary.
+    /// </summary>
+    Dictionary<GeneratorType, int> StoredEnergy() {
+        for (int i = 0; i < _types.Count; i++)
+            _energy[_types[i]] = _values[i];
+        return _energy;
     }
 }
