@@ -162,6 +162,17 @@ namespace Game.Tests
             Run("click Continue", "wait 0.2");
 
             Assert.Equal(target.Id, Travel.CurrentPoint.Id);
+
+            // w3 a day older but saved at a later hour of that day: the newest date still wins.
+            Run("key Escape", "click MainMenu", "wait 0.2");
+            w3 = JsonUtility.FromJson<SaveBlock>(File.ReadAllText(SavePath("", "w3")));
+            w3.Time = "23:59:59";
+            File.WriteAllText(SavePath("", "w3"), JsonUtility.ToJson(w3));
+            SavedYesterday("w3");
+            Start();
+            Run("click Continue", "wait 0.2");
+
+            Assert.Equal(target.Id, Travel.CurrentPoint.Id);
         }
 
         [Fact]
@@ -321,6 +332,8 @@ namespace Game.Tests
             Run("wait 0.2");
 
             Assert.Equal(1, GalaxyMapController.Instance.CurrentPoint.Id);
+            // No jump handler of the unloaded scene's galaxy map is left behind.
+            Assert.All(StarMapController.Action_OnJump.GetInvocationList(), d => Assert.True((UnityEngine.Object)d.Target != null));
         }
 
         [Fact]
