@@ -56,7 +56,7 @@ public class WeaponEffect_Rocket : WeaponEffect_Base
             }
             // Arrival within a quarter cell triggers the blast; each root object in the radius is
             // damaged at most once.
-            if (Vector3.Distance(transform.position, target.transform.position) <= GameConstants.CellSize * 0.25f)
+            if (target && Vector3.Distance(transform.position, target.transform.position) <= GameConstants.CellSize * 0.25f)
             {
                 Collider2D[] hit = Physics2D.OverlapCircleAll(transform.position, _radius);
                 foreach (var item in hit)
@@ -102,7 +102,7 @@ public class WeaponEffect_Rocket : WeaponEffect_Base
             return;
         }
         GameObject targetRoot = compare.gameObject;
-        if (targetRoot == target)
+        if (target && targetRoot == target.gameObject)
         {
             Damage(targetRoot);
             SetHitEffect(weaponData);
