@@ -44,7 +44,8 @@ public class WeaponEffect_Laser : WeaponEffect_Base
                 newPoint.position = transform.position + transform.right * 3;
             }
             targetPoint = newPoint;
-            targetPoint.Translate((point.position - transform.position) * 1.5f);
+            if (point)
+                targetPoint.Translate((point.position - transform.position) * 1.5f);
         }
         BuildEffect(wp);
         SetHitEffect(weaponData);
@@ -172,7 +173,7 @@ public class WeaponEffect_Laser : WeaponEffect_Base
         float startlifetime = 0f;
         foreach (var ps in listPS)
         {
-            if (startlifetime < ps.main.startLifetime.constantMax)
+            if (ps != null && startlifetime < ps.main.startLifetime.constantMax)
             {
                 startlifetime = ps.main.startLifetime.constantMax;
             }
