@@ -70,9 +70,11 @@ public class WeaponEffect_Base : MonoBehaviour
 				break;
 			case ShipWeaponEffect.DamageTarget.Shield:
 				correctedDamage = dmg;
+				type = ShipWeaponEffect.DamageTarget.Shield;
 				break;
 			case ShipWeaponEffect.DamageTarget.Crew:
 				correctedDamage = dmg;
+				type = ShipWeaponEffect.DamageTarget.Crew;
 				break;
 			default:
 				break;
