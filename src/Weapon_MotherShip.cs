@@ -25,6 +25,7 @@ public class Weapon_MotherShip : Weapon_Base
 
         set
         {
+            isActivated = value;
             if (value)
             {
                 reloadCoroutine = StartCoroutine("ReloadRoutine");
@@ -34,8 +35,6 @@ public class Weapon_MotherShip : Weapon_Base
                 StopCoroutine("ReloadRoutine");
                 UIController.Action_ReloadWeapon(0, ID, 0);
             }
-            
-            isActivated = value;
         }
     }
 
@@ -67,6 +66,7 @@ public class Weapon_MotherShip : Weapon_Base
     {
         // Resets the timer so the reload starts from zero.
         ReloadTimer = 0;
+        StopCoroutine("ReloadRoutine");
         reloadCoroutine = StartCoroutine(ReloadRoutine());
     }
 
@@ -81,7 +81,7 @@ public class Weapon_MotherShip : Weapon_Base
                 return;
         }
 
-        base.Shoot(CurrentTarget, isHit);
+        base.Shoot(target, isHit);
         var attack = new AI_PlayerAttackData(0, this, (WeaponData.HpDamage + WeaponData.ShieldDamage + WeaponData.CrewDamage), target, Time.time);
         CreateSingletonGameObject<AI_Commander>.Instance.RegisterPlayerAttack(attack);
     }
