@@ -67,7 +67,7 @@ public class WeaponSlots_Player : WeaponSlots_Base
         foreach (Weapon_Base wp in m_weapon)
         {
             Weapon_Player player = wp as Weapon_Player;
-            if (ship == player.ShipID && nm == wp.ID)
+            if (player && ship == player.ShipID && nm == wp.ID)
             {
                 player.IsActivated = isActive;
                 // Deactivating a weapon clears its target; activating it starts a reload.
@@ -85,7 +85,7 @@ public class WeaponSlots_Player : WeaponSlots_Base
         foreach (Weapon_Base wp in m_weapon)
         {
             Weapon_Player player = wp as Weapon_Player;
-            if (ship == player.ShipID && id == wp.ID)
+            if (player && ship == player.ShipID && id == wp.ID)
                 UIController.CurrentSelectedWeapon = wp;
         }
     }
