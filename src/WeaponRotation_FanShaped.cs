@@ -49,7 +49,7 @@ public class WeaponRotation_FanShaped : WeaponRotation
     {
         // Subtracting the bridge rotation turns the world-space fan angle into a local angle on
         // the rotating ship.
-        float result = baseAngle + angle - Ship.Bridge.Graphics.transform.rotation.eulerAngles.z;
+        float result = baseAngle + angle - (Ship ? Ship.Bridge.Graphics.transform.rotation.eulerAngles.z : 0f);
         transform.localEulerAngles = new Vector3(0f, 0f, result);
     }
 
