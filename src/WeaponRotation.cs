@@ -53,6 +53,12 @@ public class WeaponRotation : MonoBehaviour
     {
     }
 
+    // Deactivation stops the follow coroutine, so its handle is cleared to let the next aim start one.
+    private void OnDisable()
+    {
+        updateCoroutine = null;
+    }
+
     public virtual IEnumerator UpdateCoroutine()
     {
         while (lastTargetTransform != null)
