@@ -181,6 +181,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnEscortsRocketHitsItsForcedTargetOnContact()
+        {
+            Profile.SaveGameData.PlayerShipsData.Ships[0].weapons[0].WeaponName = "Weapon_Rocket_lvl1";
+            StartBattle("TestMap");
+            var raider = Enemy("Enemy_0_PirateRaider");
+
+            Run("click ShipButton_1", "click Enemy_0_PirateRaider/Ship_Graphics");
+            int shield = raider.Shield, hp = raider.HP;
+            float distance = 0f;
+            for (int i = 0; i < 300 && raider.Shield == shield; i++)
+            {
+                Run("wait 0.02");
+                var rocket = UnityEngine.Object.FindObjectOfType<WeaponEffect_Rocket>();
+                if (rocket) distance = Vector3.Distance(rocket.transform.position, raider.transform.position);
+            }
+            // the rocket strikes the raider's body, not only a quarter cell from its centre, and once
+            Assert.True(distance > GameConstants.CellSize * 0.5f);
+            Assert.Equal(0, raider.Shield);
+            Assert.Equal(hp - 25, raider.HP);
+
+            // the next rocket misses (the raider evades all but 4 in 100 shots, as a nebula's bonus and
+            // penalty make it): it flies on past without a target, with no error and no damage
+            raider.EvasionBonus.Add(100);
+            BattleController.Instance.GetPlayerGameObject(1).GetComponent<ShipObject>().AccuracyPenalty.Add(100);
+            int exceptions = 0;
+            Application.LogCallback hook = (message, stack, type) => exceptions += type == LogType.Exception ? 1 : 0;
+            Application.logMessageReceived += hook;
+            try { Run("wait 6"); }
+            finally { Application.logMessageReceived -= hook; }
+            Assert.Equal(hp - 25, raider.HP);
+            Assert.Equal(0, exceptions);
+        }
+
+        [Fact]
         public void TheLastEnemyGoneSavesHpAndCrewAndTheQueuedExitLoadsGeneralMap()
         {
             StandInScene("GeneralMap", 1);
