@@ -18,7 +18,8 @@ public class WeaponSlots_Player : WeaponSlots_Base
         foreach (var item in m_weapon)
         {
             var wp = item as Weapon_Player;
-            wp.ShipID = id;
+            if (wp)
+                wp.ShipID = id;
         }
     }
 
