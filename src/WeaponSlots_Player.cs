@@ -18,7 +18,8 @@ public class WeaponSlots_Player : WeaponSlots_Base
         foreach (var item in m_weapon)
         {
             var wp = item as Weapon_Player;
-            wp.ShipID = id;
+            if (wp)
+                wp.ShipID = id;
         }
     }
 
@@ -67,7 +68,7 @@ public class WeaponSlots_Player : WeaponSlots_Base
         foreach (Weapon_Base wp in m_weapon)
         {
             Weapon_Player player = wp as Weapon_Player;
-            if (ship == player.ShipID && nm == wp.ID)
+            if (player && ship == player.ShipID && nm == wp.ID)
             {
                 player.IsActivated = isActive;
                 // Deactivating a weapon clears its target; activating it starts a reload.
@@ -85,7 +86,7 @@ public class WeaponSlots_Player : WeaponSlots_Base
         foreach (Weapon_Base wp in m_weapon)
         {
             Weapon_Player player = wp as Weapon_Player;
-            if (ship == player.ShipID && id == wp.ID)
+            if (player && ship == player.ShipID && id == wp.ID)
                 UIController.CurrentSelectedWeapon = wp;
         }
     }
