@@ -185,8 +185,7 @@ public class MapBuilder : MonoBehaviour
         CreateSingletonGameObject<GlobalGameController>.Instance.CurrentMapData = MapDataToLoad;
 
         // Cleared only after the whole build, because BuildMotherShip reads the start cell from
-        // it. BuildSavedData runs after this point, so its MapTimer branch sees null and is
-        // skipped.
+        // it. BuildSavedData runs after this point, so it reads the map from CurrentMapData.
         MapDataToLoad = null;
 
         // Only a saved battle with a non-empty map name is restored, and only after every ship and
@@ -737,9 +736,11 @@ public class MapBuilder : MonoBehaviour
             else 
             {
                 WeaponSlots_Player weaponSlotsScript = playerBridge.gameObject.GetComponent<WeaponSlots_Player>();
-                for (int j = 0; j < weaponSlotsScript.Weapon.Count - 1; j++)
+                for (int j = 0; j < weaponSlotsScript.Weapon.Count; j++)
                 {
                     var weapon = weaponSlotsScript.Weapon[j];
+                    if (!weapon)
+                        continue;
 
                     (weapon as Weapon_Player).IsActivated = playerWeaponData.ActiveWeapons[j];
                     weapon.ReloadTimer = playerWeaponData.ReloadTimers[j];
@@ -789,9 +790,11 @@ public class MapBuilder : MonoBehaviour
         for (int i = 0; i < BattleController.Instance.EnemiesShips.Count; i++)
         {
 
-            if (MapDataToLoad != null && MapDataToLoad.MapTimer > 0)
+            MapFieldData currentMapData = CreateSingletonGameObject<GlobalGameController>.Instance.CurrentMapData;
+            if (currentMapData != null && currentMapData.MapTimer > 0)
             {
-                var timerCanvas = GameObject.Find("EndGameTimerCanvas");
+                // ContinueMapLoading instantiated the canvas, so its name carries the clone suffix.
+                var timerCanvas = GameObject.Find("EndGameTimerCanvas(Clone)");
                 timerCanvas.GetComponent<Canvas>().worldCamera = Camera.main;
                 timerCanvas.GetComponent<Canvas>().sortingOrder = 4;
                 var timerScript = timerCanvas.GetComponent<EnemyController_Timer>() as EnemyController_Timer;
@@ -838,7 +841,8 @@ public class MapBuilder : MonoBehaviour
 
                     EnemyController enemyScript = shipObject.gameObject.GetComponent<EnemyController>();
 
-                    enemyScript.Target = target.GetComponent<SpaceshipBridge_Base>();
+                    if (target)
+                        enemyScript.Target = target.GetComponent<SpaceshipBridge_Base>();
                 }
             }
            

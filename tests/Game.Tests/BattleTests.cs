@@ -270,6 +270,62 @@ namespace Game.Tests
             Assert.Equal("01/12/2026", SaveController._lastSaveLoaded.Date);
         }
 
+        /// <summary>
+        /// A saved battle on that map: the fleet at its start with the weapons' activation and
+        /// reload timers given, and each named enemy with its saved target (the others were lost).
+        /// </summary>
+        static SaveGameData.BattleData SavedBattle(string map, float[][] reloadTimers, params (string name, string target)[] enemies)
+        {
+            var saved = new SaveGameData.BattleData();
+            saved.MapData.MapName = map;
+            for (int i = 0; i < 3; i++)
+            {
+                saved.PlayerShips.Add(new GameObjectSavedData { GameObjectName = "Player_" + i });
+                saved.PlayerSystems.Weapon[i].ReloadTimers = reloadTimers[i].ToList();
+                saved.PlayerSystems.Weapon[i].ActiveWeapons = reloadTimers[i].Select(t => t > 0f).ToList();
+            }
+            foreach (var (name, target) in enemies)
+            {
+                saved.EnemiesShips.Add(new GameObjectSavedData { GameObjectName = name, Targets = new List<string> { target },
+                    ScriptsData = new List<ScriptSavedData> { new ScriptSavedData(typeof(ShipObject), new List<ScriptSavedVariables>()) } });
+                saved.EnemiesWeapon.Add(new SaveGameData.EnemyWeaponsData { ReloadTimers = new List<float> { 0f }, CurrentTargets = new List<string> { "" } });
+            }
+            return saved;
+        }
+
+        [Fact]
+        public void ASavedBattleRestoresEveryEscortWeaponAndTheEnemiesWhoseTargetIsGone()
+        {
+            // the corvette with both of its slots armed; the frigate keeps its two empty slots
+            var ships = Profile.SaveGameData.PlayerShipsData.Ships;
+            ships[0].weapons[1].WeaponName = "Weapon_Gun_lvl1";
+            Profile.SaveGameData.SavedBattleData = SavedBattle("TestMap",
+                new[] { new[] { 0.5f, 0f, 0f, 0f }, new[] { 0.25f, 0.25f }, new[] { 1f, 0f, 0f } },
+                ("Enemy_0_PirateRaider", "Enemy_7_Gone"));
+
+            StartBattle("TestMap");
+
+            // each restored reload goes on from where it was (the gun reloads in 1.5 s, the laser in 3 s)
+            Assert.All(Player(1).GetComponent<WeaponSlots_Player>().Weapon, w => Assert.InRange(w.ReloadTimer, 0.25f, 1.5f));
+            Assert.InRange(Player(2).GetComponent<WeaponSlots_Player>().Weapon[0].ReloadTimer, 1f, 3f);
+            Assert.NotNull(Enemy("Enemy_0_PirateRaider"));
+            Assert.Null(Enemy("Enemy_1_PirateRaider"));
+        }
+
+        [Fact]
+        public void ASavedBattleOnATimerMapGoesOnWithTheTimeThatWasLeft()
+        {
+            var saved = SavedBattle("BattleMap_Sector1_Timer",
+                new[] { new[] { 0f, 0f, 0f, 0f }, new[] { 0f, 0f }, new[] { 0f, 0f, 0f } },
+                ("Enemy_0_PirateGunship", ""));
+            saved.MapData.MapTimer = 40f;
+            Profile.SaveGameData.SavedBattleData = saved;
+
+            StartBattle("BattleMap_Sector1_Timer");
+
+            Assert.InRange(UnityEngine.Object.FindObjectOfType<EnemyController_Timer>().EndGameTimer, 38f, 40f);
+        }
+
         [Fact]
         public void SpacePausesTheBattleAndTheSpeedButtonsSetOneTwoOrThreeTimes()
         {
