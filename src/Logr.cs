@@ -28,15 +28,15 @@ public static class Logr
 
     public static void Log(string format, params object[] arguments)
     {
-        // A null argument array skips string.Format, so braces in the format are passed through
-        // unformatted.
-        string message = arguments != null ? string.Format(format, arguments) : format;
+        // A null or empty argument array skips string.Format, so braces in the format are passed
+        // through unformatted.
+        string message = arguments != null && arguments.Length > 0 ? string.Format(format, arguments) : format;
         _logger.Log(message);
     }
 
     public static void LogError(string format, params object[] arguments)
     {
-        string message = arguments != null ? string.Format(format, arguments) : format;
+        string message = arguments != null && arguments.Length > 0 ? string.Format(format, arguments) : format;
         _logger.LogError(message);
     }
 }

@@ -161,10 +161,12 @@ namespace Game.Tests
                 Watcher.Start();
                 Watcher.Restart("Load");
                 Logr.Log("{no arguments}", null);
+                Logr.Log("{plain}");
 
                 string[] lines = File.ReadAllLines(path);
                 Assert.Matches(@"^Load: \d\d:\d\d:\d\d\.\d+$", lines[0]);
                 Assert.Equal("{no arguments}", lines[1]);
+                Assert.Equal("{plain}", lines[2]);
             }
             finally
             {
