@@ -80,13 +80,13 @@ public class DataLoader : MonoBehaviour
     }
 
     /// <summary>
-    /// Both the data and the 2d folder cache into GameDataBundles, so whichever folder is loaded
-    /// first for a bundle type wins for later calls.
+    /// The data folder caches into GameDataBundles and the 2d folder into TwoDAssetBundles, the
+    /// same caches the data and sprite loaders use.
     /// </summary>
     public static AssetBundle LoadAssetBundle(AssetBundleType bundleType, bool isData = false)
     {
         string path = isData ? "/Data/gamedata/" : "/Data/2d/";
-        AssetBundle myLoadedAssetBundle = LoadAssetBundle(GameDataBundles, path, bundleType);
+        AssetBundle myLoadedAssetBundle = LoadAssetBundle(isData ? GameDataBundles : TwoDAssetBundles, path, bundleType);
         return myLoadedAssetBundle;
     }
 
@@ -103,9 +103,9 @@ public class DataLoader : MonoBehaviour
         if (text == null)
         {
             AssetBundle myLoadedAssetBundle = LoadAssetBundle(GameDataBundles, "/Data/gamedata/", bundleType);
-            // No null check on the bundle here, unlike LoadGameObject: a missing bundle file
-            // throws before the resourcesPath fallback is reached.
-            text = myLoadedAssetBundle.LoadAsset(name, typeof(TextAsset)) as TextAsset;
+            // A missing bundle file leaves text null, so the resourcesPath fallback is tried.
+            if (myLoadedAssetBundle)
+                text = myLoadedAssetBundle.LoadAsset(name, typeof(TextAsset)) as TextAsset;
         }
 
         // The log records whether the file was found before the resourcesPath fallback is tried.

@@ -1,5 +1,7 @@
+using System.IO;
 using System.Linq;
 using Assets.Scripts.Router;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -31,6 +33,27 @@ namespace Game.Tests
             Assert.DoesNotContain(CellId.A2, route);
             Assert.Equal(CellId.A3, route.Last());
             Assert.Equal(4, route.Count);
+        }
+
+        [Fact]
+        public void DataFilesComeFromTheGamedataBundleOrElseTheResourcesFallback()
+        {
+            DataLoader.ClearAllAssetsBundles(false);
+            string twoD = Path.Combine(Application.dataPath, "Data/2d");
+            Directory.CreateDirectory(Path.Combine(twoD, "ships"));
+            try
+            {
+                Assert.NotNull(DataLoader.LoadAssetBundle(AssetBundleType.ships));
+                Assert.NotNull(DataLoader.LoadDataFile("Editor_Frigate", AssetBundleType.ships));
+            }
+            finally
+            {
+                Directory.Delete(twoD, true);
+                DataLoader.ClearAllAssetsBundles(false);
+            }
+
+            TextAsset template = DataLoader.LoadDataFile("Quest_Missing", AssetBundleType.inventory, "Quests/QuestTemplate");
+            Assert.Equal(Resources.Load<TextAsset>("Quests/QuestTemplate").text, template.text);
         }
     }
 }
