@@ -113,13 +113,16 @@ public class DragFieldEditorObject : MonoBehaviour
             return;
 
         // A release within 0.15 s counts as a click: the spawned copy is discarded, the object
-        // goes back, and its settings panel opens.
+        // goes back (a palette object leaves the field objects again), and its settings panel
+        // opens.
         if ((Time.time - this.clickTimer) <= 0.15f)
         {
             if (this.nextObject != null)
                 Destroy(this.nextObject);
 
             this.transform.position = startPosition;
+            if (transform.position.y < -1)
+                MapFieldEditorController.Instance.FieldObjects.Remove(this);
             switch (Type)
             {
                 case FieldEditorObjectType.enemy:
@@ -159,6 +162,7 @@ public class DragFieldEditorObject : MonoBehaviour
                 {
                     SetObjectData(nextObject, Number);
                     MapFieldEditorController.Instance.FieldObjects.Add(nextObject.GetComponent<DragFieldEditorObject>());
+                    MapFieldEditorController.Instance.FieldObjects.RemoveAll(o => o == this);
                     Destroy(gameObject);
                 }
             }

@@ -143,18 +143,18 @@ public class MapFieldEditorAsteroidsGenerators : MonoBehaviour
             switch (child.name)
             {
                 case "minTime":
-                    // float.Parse throws on empty or malformed text and follows the current
+                    // Empty or malformed text keeps the old value; parsing follows the current
                     // culture.
-                    currentObj.MinMaxTime.x = float.Parse(child.gameObject.GetComponent<InputField>().text);
+                    currentObj.MinMaxTime.x = float.TryParse(child.gameObject.GetComponent<InputField>().text, out float minTime) ? minTime : currentObj.MinMaxTime.x;
                     break;
                 case "maxTime":
-                    currentObj.MinMaxTime.y = float.Parse(child.gameObject.GetComponent<InputField>().text);
+                    currentObj.MinMaxTime.y = float.TryParse(child.gameObject.GetComponent<InputField>().text, out float maxTime) ? maxTime : currentObj.MinMaxTime.y;
                     break;
                 case "minSpeed":
-                    currentObj.MinMaxSpeed.x = float.Parse(child.gameObject.GetComponent<InputField>().text);
+                    currentObj.MinMaxSpeed.x = float.TryParse(child.gameObject.GetComponent<InputField>().text, out float minSpeed) ? minSpeed : currentObj.MinMaxSpeed.x;
                     break;
                 case "maxSpeed":
-                    currentObj.MinMaxSpeed.y = float.Parse(child.gameObject.GetComponent<InputField>().text);
+                    currentObj.MinMaxSpeed.y = float.TryParse(child.gameObject.GetComponent<InputField>().text, out float maxSpeed) ? maxSpeed : currentObj.MinMaxSpeed.y;
                     break;
                 case "NameField":
                     currentObj.ObjectName = child.gameObject.GetComponent<InputField>().text;

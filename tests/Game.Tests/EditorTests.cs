@@ -94,6 +94,19 @@ namespace Game.Tests
             DragFieldEditorObject palette = Assert.Single(generators, g => g.transform.position.y < -1f);
             Assert.Equal(1, palette.Number);
             Assert.Equal(2, Assert.Single(data.AsteroidsGenerators).Cells.Count);
+            Assert.All(MapFieldEditorController.Instance.FieldObjects, o => Assert.True(o));
+        }
+
+        [Fact]
+        public void AGeneratorTimeThatIsNotANumberKeepsItsValueAndTheRestIsSaved()
+        {
+            MapFieldData data = OpenMapFieldEditor();
+
+            Run("click Generator(Clone)", "click minTime", "type abc", "click maxTime", "type 7", "click SaveGenerator");
+            MapFieldEditorBuilder.UpdateData();
+
+            Assert.Equal(new Vector2(1, 7), Assert.Single(data.AsteroidsGenerators).MinMaxTimePeriod);
+            Assert.Equal("1", Commands.Find("minTime").GetComponent<UnityEngine.UI.InputField>().text);
         }
 
         [Fact]
@@ -103,6 +116,7 @@ namespace Game.Tests
 
             Run("click Obstacle", "click ObstacleButton(Clone)");
 
+            Assert.DoesNotContain(GameObject.Find("Obstacle").GetComponent<DragFieldEditorObject>(), MapFieldEditorController.Instance.FieldObjects);
             Assert.Single(data.ObstaclesStartPoints);
             Assert.Equal("Editor_Rock", data.ObstaclesStartPoints[0].ObjectName);
         }
