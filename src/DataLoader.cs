@@ -58,9 +58,9 @@ public class DataLoader : MonoBehaviour
     }
 
     /// <summary>
-    /// Bundles are cached by the enum name, not by path, so the same bundle type loaded under two
-    /// different folders shares one cache entry. A null cached entry or a failed file load triggers
-    /// a reload attempt; failures are never cached.
+    /// Bundles are cached by the enum name, not by path, so each cache is used with one folder
+    /// only. A null cached entry or a failed file load triggers a reload attempt; failures are
+    /// never cached.
     /// </summary>
     private static AssetBundle LoadAssetBundle(Dictionary<string, AssetBundle> dictionary, string path, AssetBundleType bundle)
     {
