@@ -75,17 +75,24 @@ public class RewardsController : MonoBehaviour
     
     void Awake()
     {
-        // Instance is replaced by every new copy, and only the first is kept across scenes.
-        Instance = this;
-
-        if (!created)
+        // Only the first copy is kept across scenes; a later scene's copy is destroyed, so one
+        // handler pays each reward.
+        if (created)
         {
-            DontDestroyOnLoad(this.gameObject);
-            created = true;
+            Destroy(this.gameObject);
+            return;
         }
+
+        Instance = this;
+        DontDestroyOnLoad(this.gameObject);
+        created = true;
         
-        // Subscribed on every Awake, so each copy that ever woke adds another handler.
         GlobalEventsController.Action_StartEvent += PayAfterBattleReward;
+    }
+
+    void OnDestroy()
+    {
+        GlobalEventsController.Action_StartEvent -= PayAfterBattleReward;
     }
 
     private void PayAfterBattleReward(GlobalEventType eventType)
@@ -152,8 +159,8 @@ public class RewardsController : MonoBehaviour
         if (InventoryManager.Instance != null)
         {
             var tmp = false;
-            // The mothership is checked only when there is at least one other ship.
-            if (InventoryManager.Instance.Ships.Count > 0)
+            // The mothership and the escorts are checked once the shop has taken the fleet.
+            if (InventoryManager.Instance.MotherShip != null)
             {
                 foreach (var ship in InventoryManager.Instance.Ships)
                 {

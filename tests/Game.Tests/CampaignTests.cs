@@ -339,6 +339,14 @@ namespace Game.Tests
             string screen = Commands.Screen();
             Assert.Contains("[RewardMoney] 80", screen);
             Assert.Contains("FUEL 9", screen);
+
+            // a battle and back again: the ships paid for are not paid a second time
+            MapBuilder.LoadMap("TestMap");
+            Run("wait 1.2");
+            Assert.Equal("MapTemplate", SceneManager.GetActiveScene().name);
+            SceneManager.LoadScene("GeneralMap");
+            Run("wait 0.2");
+            Assert.Equal(160, Profile.SaveGameData.PlayerMoney);
         }
 
         [Fact]
