@@ -267,7 +267,7 @@ public class MoodCommands : MonoBehaviour {
 				return buildMoodText(ParseReward());
 						
 			case "disableEnemies":
-				if(CreateSingletonGameObject<GlobalGameController>.Instance)
+				if(CreateSingletonGameObject<GlobalGameController>.Instance && BattleController.Instance)
 				{
 					for(int i=0; i<BattleController.Instance.Enemies.Count; i++)
 					{

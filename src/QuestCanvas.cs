@@ -237,6 +237,8 @@ public class QuestCanvas : MonoBehaviour
             Transform t = _contentBlock.transform.GetChild(i);
             if (t.gameObject.activeInHierarchy)
             {
+                // Hidden at once, so the new block's content height leaves it out.
+                t.gameObject.SetActive(false);
                 Destroy(t.gameObject);
             }
         }
@@ -281,12 +283,13 @@ public class QuestCanvas : MonoBehaviour
         // Content height is 50 plus each block's and button's height, with 20 padding each, scaled
         // by 1.5. For one 200-high block with two 40-high buttons: (50+220+60+60)*1.5 = 585.
         float size = 50f;
-        int len = _contentBlock.GetComponentsInChildren<QuestTextBlock>().Length;
+        QuestTextBlock[] blocks = _contentBlock.GetComponentsInChildren<QuestTextBlock>();
+        int len = blocks.Length;
         for (int i = 0; i < len; i++)
         {
-            size += _contentBlock.GetChild(i).GetComponent<RectTransform>().sizeDelta.y;
+            size += blocks[i].GetComponent<RectTransform>().sizeDelta.y;
             size += 20;
-            QuestButton[] buttons = _contentBlock.GetChild(i).GetComponentsInChildren<QuestButton>();
+            QuestButton[] buttons = blocks[i].GetComponentsInChildren<QuestButton>();
             foreach (var btn in buttons)
             {
                 size += btn.GetComponent<RectTransform>().sizeDelta.y;

@@ -192,6 +192,8 @@ public class QuestTextBlock : MonoBehaviour
                 btnText.color = Color.grey;
                 if (m_Button != null)
                 {
+                    // A hidden first answer is shown again, as it now carries the chosen answer.
+                    m_Button.gameObject.SetActive(true);
                     m_Button.GetComponent<EventTrigger>().enabled = false;
                     m_Button.interactable = false;
                 }

@@ -49,8 +49,13 @@ namespace Game.Tests
             Assert.False(Commands.Find("Answer(Clone)").GetComponent<Button>().interactable);
             Assert.DoesNotContain("2. Demand a toll", screen);
             Assert.Contains("<Answer(Clone)> 3. Help them repair their ships.", screen);
+            // the scroll content fits the block and its two shown answers: (50 + 220 + 2 * 60) * 1.5
+            RectTransform content = (RectTransform)GameObject.Find("Content").transform;
+            Assert.Equal(585f, content.sizeDelta.y);
 
             Run("click Answer(Clone)[2]");
+            // only the new block with its three answers counts, not the one answered
+            Assert.Equal(675f, content.sizeDelta.y);
             screen = Screen();
             Assert.Contains("a reactor flare damages your ships", screen);
             Assert.Equal(5, profile.PlayerReputation);
@@ -71,6 +76,39 @@ namespace Game.Tests
             Assert.Null(Object.FindObjectOfType<QuestCanvas>());
             Assert.Equal(1f, Time.timeScale);
             Assert.Contains("\"MotherShipHP\":480", File.ReadAllText(Path.Combine(Application.dataPath, "SaveGame.json")));
+        }
+
+        [Fact]
+        public void TheChosenAnswerStaysShownWhenTheHiddenFirstAnswerWasNotChosen()
+        {
+            // 100 credits needed: the first answer is hidden; glory above 10: the toll is offered.
+            var profile = Profile_(OnMenu(GlobalEventKey.StartQuest, "Quest_Sector1_Point"));
+            profile.PlayerReputation = 11;
+            Start();
+            Assert.DoesNotContain("1. Buy their spare fuel", Screen());
+
+            Run("click Answer(Clone)");
+            Assert.Contains("[QuestText] The captain pays and thanks you coldly.", Screen());
+            GameObject chosen = Commands.Find("Answer");
+            Assert.NotNull(chosen);
+            Assert.Equal("Demand a toll for safe passage (glory above 10).", chosen.GetComponentInChildren<Text>().text);
+        }
+
+        [Fact]
+        public void DisableEnemiesOutsideABattleOnlyEndsTheQuest()
+        {
+            Profile_(OnMenu(GlobalEventKey.StartQuest, "Quest_Sector1_Evadebattle"));
+            Start();
+            // the ransom taken, the enemies would leave the battle
+            Run("click Answer");
+            Assert.Contains("<Answer> 1. End the battle.", Screen());
+            int exceptions = 0;
+            Application.LogCallback hook = (message, stack, type) => exceptions += type == LogType.Exception ? 1 : 0;
+            Application.logMessageReceived += hook;
+            try { Run("click Answer", "wait 0.2"); }
+            finally { Application.logMessageReceived -= hook; }
+            Assert.Equal(0, exceptions);
+            Assert.Null(Object.FindObjectOfType<QuestCanvas>());
         }
 
         [Fact]
