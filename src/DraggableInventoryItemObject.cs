@@ -276,7 +276,7 @@ public class DraggableInventoryItemObject : MonoBehaviour,
 				(_overCell != null && _overCell.gameObject == _startParent.gameObject))
 			{
 				// The inner check uses < 0 while the outer one uses <= 0, so leaving exactly zero
-				// money takes the move path below.
+				// money takes the move path below when the item is dropped on a cell.
 				if (_startParent.GetComponent<InventoryCell>().type == CellType.market && (Profile.SaveGameData.PlayerMoney - costItem) < 0)
 				{
 				Debug.Log("111");
@@ -288,6 +288,12 @@ public class DraggableInventoryItemObject : MonoBehaviour,
 					transform.position = _startPos;
 					transform.SetParent(_startParent);
 					_image.raycastTarget = true;
+				}
+				else if (_overCell == null)
+				{
+					// Dropped over something that is not a cell: the item goes back.
+					transform.position = _startPos;
+					transform.SetParent(_startParent);
 				}
 				else
 				{

@@ -188,7 +188,7 @@ public class InventoryCell : MonoBehaviour
                 {
                     _passedDelay += Time.deltaTime;
                 }
-                else if (_backgroundCost.transform.localPosition != _targetPosition)
+                else if (_backgroundCost && _backgroundCost.transform.localPosition != _targetPosition)
                 {
                     // _passedTime goes from 0 to 1 over _time seconds. With _time at 0.5, the
                     // slide lasts half a second after the 0.25 s delay.
@@ -211,11 +211,15 @@ public class InventoryCell : MonoBehaviour
                     }
                 }
 
+                // A cell without a price label (a crowded cargo cell) has no label to show or hide.
                 if (_activeComponent == null)
                 {
-                    _backgroundCost.gameObject.SetActive(false);
+                    if (_backgroundCost)
+                    {
+                        _backgroundCost.gameObject.SetActive(false);
+                    }
                 }
-                else
+                else if (_backgroundCost)
                 {
                     if (_backgroundCostText != null)
                     {

@@ -291,7 +291,6 @@ public class InventoryDataController : MonoBehaviour {
 				
 				DraggableInventoryItemObject newItem = CreateNewItem(cells[j], item, BaseItem, id);
 				list.Add(newItem);
-				cells[j].Items.Add(newItem);
 				// Nulling the slot marks it as used for later names in this call; this nulls only
 				// the local array copy, because callers pass a ToArray copy.
 				cells[j] = null;

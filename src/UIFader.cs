@@ -25,6 +25,8 @@ public class UIFader : MonoBehaviour
 
     public void FadeIn()
     {
+        // A fade-out still running is stopped, so it cannot hide the object after this fade-in.
+        StopAllCoroutines();
         // Coroutines cannot start on an inactive object, so it is activated first. If a parent is
         // inactive, no fade starts.
         gameObject.SetActive(true);

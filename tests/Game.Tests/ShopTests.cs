@@ -77,6 +77,8 @@ namespace Game.Tests
             Assert.Equal(5, stock.Length);
             Assert.Subset(stock.ToHashSet(), new[] { "ItemModule_Accelerator", "ItemModule_Stealth", "ItemWeapon_Gun_lvl1", "ItemWeapon_Laser_lvl1" }.ToHashSet());
 
+            // each market cell lists its item once
+            Assert.Single(Cell("MarketCell1").Items);
             Run("drag MarketCell1/ItemWeapon_Gun_lvl1 CargoCell1", "click CloseShop", "wait 0.5", "click Market", "wait 1");
             // the stock left, and again RandomItemsCount of the random ones
             string[] again = MarketStock();
@@ -97,6 +99,11 @@ namespace Game.Tests
             Assert.Equal(30, Money);
             Assert.Equal(new[] { "ItemWeapon_Laser_lvl1" }, Items("CargoCell2"));
 
+            // dropped over the market panel (no cell) it goes back, though the money would just do
+            Run("drag MarketCell3/ItemModule_Stealth MarketPanel");
+            Assert.Equal(30, Money);
+            Assert.Equal(new[] { "ItemModule_Stealth" }, Items("MarketCell3"));
+
             // leaving exactly no money is allowed
             Run("drag MarketCell3/ItemModule_Stealth CargoCell3");
             Assert.Equal(0, Money);
@@ -111,6 +118,17 @@ namespace Game.Tests
             Run("drag CargoCell1/ItemWeapon_Gun_lvl1 OverlayPanel", "wait 0.5");
             Assert.Equal(10, Money);
             Assert.Empty(Items("CargoCell1"));
+
+            // the sell zone shown again while its fade-out still runs stays shown
+            UIFader overlay = InventoryManager.Instance.OverlayPanel;
+            overlay.FadeOut();
+            Run("wait 0.1");
+            overlay.FadeIn();
+            Run("wait 0.5");
+            Assert.True(overlay.gameObject.activeSelf);
+            Assert.Equal(1f, overlay.uiElement.alpha);
+            overlay.FadeOut();
+            Run("wait 0.5");
 
             Run("rclick CargoCell2/ItemWeapon_Laser_lvl1", "click Cancel");
             Assert.DoesNotContain("<Agree>", Screen());
@@ -310,6 +328,18 @@ namespace Game.Tests
             Assert.Null(GameObject.Find("CrowdedCargoCanvas(Clone)"));
             Assert.Equal(8, Profile.SaveGameData.PlayerInventory.Cargo.Count);
             Assert.Equal(4, Profile.SaveGameData.PlayerInventory.Cargo.Count(c => c.Name == "ItemWeapon_Gun_lvl1"));
+
+            // crowded over an open market: its cells have no price label, and nothing throws
+            Run("click CloseShop", "wait 0.5");
+            FlyToMarket();
+            for (int i = 0; i < 2; i++) Profile.SaveGameData.PlayerInventory.Cargo.Add(new PlayerInventoryItem("ItemModule_Stealth", 1));
+            int exceptions = 0;
+            Application.LogCallback hook = (message, stack, type) => exceptions += type == LogType.Exception ? 1 : 0;
+            Application.logMessageReceived += hook;
+            try { Run("wait 0.5"); }
+            finally { Application.logMessageReceived -= hook; }
+            Assert.NotNull(GameObject.Find("CrowdedCargoCanvas(Clone)"));
+            Assert.Equal(0, exceptions);
         }
     }
 }
