@@ -544,15 +544,16 @@ public class InventoryManager : MonoBehaviour
     public void ClearGraphics()
     {
         Debug.Log("clear");
-        for (int i = 0; i < m_ShipsUI.Length - 1; i++)
+        for (int i = 0; i < m_ShipsUI.Length; i++)
         {            
-            currenSellShip = i;
-            for (int j = 0; j < m_ShipsUI[currenSellShip].ShipTransform.childCount - 1; j++)
+            // UI slot 0 shows the mother ship; slot i shows fleet ship i - 1.
+            ShipData ship = i == 0 ? Profile.SaveGameData.PlayerShipsData.MotherShip : Profile.SaveGameData.PlayerShipsData.Ships[i - 1];
+            for (int j = 0; j < m_ShipsUI[i].ShipTransform.childCount; j++)
             {
-                Debug.Log(m_ShipsUI[currenSellShip].ShipTransform.GetChild(j).gameObject.name + "   " + Profile.SaveGameData.PlayerShipsData.Ships[currenSellShip].ShipName);
-                if (m_ShipsUI[currenSellShip].ShipTransform.GetChild(j).gameObject.name != Profile.SaveGameData.PlayerShipsData.Ships[currenSellShip].ShipName)
+                Debug.Log(m_ShipsUI[i].ShipTransform.GetChild(j).gameObject.name + "   " + ship.ShipName);
+                if (m_ShipsUI[i].ShipTransform.GetChild(j).gameObject.name != ship.ShipName)
                 {
-                    Destroy(m_ShipsUI[currenSellShip].ShipTransform.GetChild(j).gameObject);
+                    Destroy(m_ShipsUI[i].ShipTransform.GetChild(j).gameObject);
                 }
             }
         }      
@@ -747,8 +748,8 @@ public class InventoryManager : MonoBehaviour
 
         // Remembering whether any ship carries a jump beacon
         bool hasJumpBeacon = false;
-        // The mother ship is checked only when the fleet list has at least one slot, null or not.
-        if (Instance.Ships.Count > 0)
+        // The mother ship is checked with the escorts, whether or not the fleet list has slots.
+        if (Instance.MotherShip != null)
         {
             foreach (ShipData ship in Instance.Ships)
             {
@@ -804,12 +805,11 @@ public class InventoryManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Escape saves and leaves the screen; GetKey fires every frame while held, so the save can run
-    /// more than once.
+    /// Escape saves and leaves the screen once, on the frame the key goes down.
     /// </summary>
     void Update()
     {
-        if (Input.GetKey(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             SaveInventoryData();
         }
