@@ -25,9 +25,9 @@ public class InventoryConfirmGarbagePanel : MonoBehaviour
         {
             Vector2 point = Input.GetTouch(0).position;
 
-            // The touch position is converted with WorldToScreenPoint before the rectangle test,
-            // so a touch outside the panel counts as a dismissal.
-            bool isInside = RectTransformUtility.RectangleContainsScreenPoint(rect, cam.WorldToScreenPoint(point), cam);
+            // The touch position is already in screen space; a touch outside the panel counts as a
+            // dismissal.
+            bool isInside = RectTransformUtility.RectangleContainsScreenPoint(rect, point, cam);
 
             if (!isInside)
             {

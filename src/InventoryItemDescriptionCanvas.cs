@@ -25,7 +25,7 @@ public class InventoryItemDescriptionCanvas : MonoBehaviour {
 		if (Input.touchCount > 0) {
 			Vector2 fi = Input.GetTouch(0).position;
 			// Touching outside the description panel hides it, using the first touch only.
-			if (!RectTransformUtility.RectangleContainsScreenPoint(m_DescriptionPanel, cam.WorldToScreenPoint(fi), cam)) gameObject.SetActive(false);
+			if (!RectTransformUtility.RectangleContainsScreenPoint(m_DescriptionPanel, fi, cam)) gameObject.SetActive(false);
 		}
 	}
 
