@@ -172,6 +172,12 @@ public class ConsoleCommand_Statistics : ConsoleCommandBase
                     weaponData = weapon.WeaponData;
                 }
 
+                // Any other ship's empty slot holds no weapon either and shows no lines.
+                if (!weapon)
+                {
+                    continue;
+                }
+
                 // Damage per cycle divided by reload plus the per-shot duration; zero shots count
                 // as 1. Example: 10+5+5 over 2+1/2 is 8.
                 statistic += "\nDPS " + (weaponData.HpDamage + weaponData.CrewDamage + weaponData.ShieldDamage) / (weaponData.ReloadTime + weaponData.ShotDuration / (weaponData.ShotsCount == 0 ? 1 : weaponData.ShotsCount));

@@ -51,6 +51,9 @@ public class ConsoleCommand_Surrender : ConsoleCommandBase
         var weaponSlots = bridge.gameObject.GetComponent<WeaponSlots_Base>();
         foreach (var wp in weaponSlots.Weapon)
         {
+            // An empty slot has no weapon to gray.
+            if (!wp)
+                continue;
             var wpSprite = wp.gameObject.GetComponent<SpriteRenderer>();
             wpSprite.color = Color.gray;
         }

@@ -113,6 +113,12 @@ namespace Game.Tests
             Assert.Contains("\nBase Target Evasion " + raider.Evasion + "\n", statistics);
             Assert.EndsWith("\nWeapon 3\n", statistics);
 
+            // an escort's empty slot shows no lines either, and the watch goes on
+            Run("key BackQuote", "type statistics weapon", "click Player_1_LightCorvette/Ship_Graphics", "wait 2.1");
+            statistics = GameObject.Find("ConsoleStatisticText").GetComponent<Text>().text;
+            Assert.StartsWith("??? Player_1_LightCorvette\n___________________________\nWeapon 0\nDPS ", statistics);
+            Assert.EndsWith("\nWeapon 1\n", statistics);
+
             Run("key BackQuote", "type statistics close");
             Assert.Null(GameObject.Find("ConsoleStatisticText"));
         }
@@ -131,6 +137,13 @@ namespace Game.Tests
             Assert.Equal(Color.gray, raider.transform.Find("Ship_Graphics").GetComponent<SpriteRenderer>().color);
             Assert.NotNull(raider.transform.Find("UI_Surrended(Clone)"));
             Assert.DoesNotContain(raider.GetComponent<EnemyController>(), BattleController.Instance.Enemies);
+
+            // a ship with empty weapon slots surrenders whole as well
+            var frigate = GameObject.Find("Player_2_HeavyFrigate").GetComponent<ShipObject>();
+            Run("key BackQuote", "type surrender", "click Player_2_HeavyFrigate/Ship_Graphics");
+            Assert.True(frigate.IsNotTarget);
+            Assert.Null(frigate.GetComponent<SpaceshipBridge_Base>());
+            Assert.NotNull(frigate.transform.Find("UI_Surrended(Clone)"));
         }
 
         [Fact]
