@@ -80,12 +80,12 @@ public class MusicObjectMixer : MusicObject
 		int sector = StarMapGenerator.SectorNumber;
 		AudioClip exploration, battle;
 		// Saved track names win over the sector choice only when both are present; a name no
-		// longer in the list gives a null clip.
+		// longer in the list gives way to the sector's track.
 		if (!string.IsNullOrEmpty(PlayerPrefs.GetString("last_track_exploration")) &&
 		    !string.IsNullOrEmpty(PlayerPrefs.GetString("last_track_battle")))
 		{
-			exploration = _exploration.FirstOrDefault(x => x.name == PlayerPrefs.GetString("last_track_exploration"));
-			battle = _battle.FirstOrDefault(x => x.name == PlayerPrefs.GetString("last_track_battle"));
+			exploration = _exploration.FirstOrDefault(x => x.name == PlayerPrefs.GetString("last_track_exploration")) ?? _exploration[sector];
+			battle = _battle.FirstOrDefault(x => x.name == PlayerPrefs.GetString("last_track_battle")) ?? _battle[sector];
 		}
 		else
 		{

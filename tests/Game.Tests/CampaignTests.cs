@@ -431,5 +431,21 @@ namespace Game.Tests
             Assert.Equal("Music_NoiseOfShop", shop.clip.name);
             Assert.True(shop.loop && shop.isPlaying);
         }
+
+        [Fact]
+        public void SavedTrackNamesNoLongerInTheListsGiveWayToTheSectorsTracksWhichQuitSaves()
+        {
+            // the start goes straight to the star map, whose mixer reads the names saved at the last quit
+            PlayerPrefs.SetString("last_track_exploration", "Music_Exploration_Retired");
+            PlayerPrefs.SetString("last_track_battle", "Music_Battle_Retired");
+            Start("GeneralMap");
+            Run("wait 0.2");
+            Assert.Equal("Music_Exploration_Sector1", MusicSource("m_ExplorationMusicSource").clip.name);
+            Assert.Equal("Music_Battle_Sector1", MusicSource("m_BattleMusicSource").clip.name);
+
+            Run("quit");
+            Assert.Equal("Music_Exploration_Sector1", PlayerPrefs.GetString("last_track_exploration"));
+            Assert.Equal("Music_Battle_Sector1", PlayerPrefs.GetString("last_track_battle"));
+        }
     }
 }
