@@ -118,14 +118,15 @@ public class PlayerController_Base : MonoBehaviour
         if (act != InputController.InputGameAction.Select)
             return;
 
-        // Clicking this ship only shows its selection effect and leaves the target as it is.
+        // Clicking this ship makes it the current one and shows its selection effect; the target
+        // stays as it is.
         if (target == gameObject)
         {
+            CurrentController = this;
             Bridge.SelectEffect(true);
             return;
         }
 
-        CurrentController = this;
 		bool isValidTarget = false;
 
 		if (target && CreateSingletonGameObject<GlobalGameController>.Instance.CurrentSelectedPlayer == ID)

@@ -142,12 +142,12 @@ public class SpaceshipBridge_Player : SpaceshipBridge_Base
             }
 
             // Если нет текущей цели и нет переданного тоже - идем нах
-            if (!currentTarget || !weap.CurrentTarget)
+            if (!currentTarget)
                 continue;
 
-            // The check uses the weapon's own target, which is the one chosen above whenever it is
-            // set.
-            if (weap.CurrentTarget.IsNotTarget)
+            // The check uses the target chosen above: the weapon's own when it is set, else the
+            // one passed in.
+            if (currentTarget.IsNotTarget)
                 continue;
 
             // Не доступен ли по радиусу

@@ -82,6 +82,7 @@ namespace Game.Tests
 
             Run("click ShipButton_1");
             Assert.Equal(1, GlobalGameController.Instance.CurrentSelectedPlayer);
+            Assert.Equal(1, PlayerController_Base.CurrentController.ID);
 
             Run("rclick F9");
             var bridge = BattleController.Instance.GetPlayerBridge(1);
@@ -105,6 +106,7 @@ namespace Game.Tests
             // the frigate (2x1 at B4) turns upright: its 2x2 square down from B4 is free
             Run("click Player_2_HeavyFrigate/Ship_Graphics");
             Assert.Equal(2, GlobalGameController.Instance.CurrentSelectedPlayer);
+            Assert.Equal(2, PlayerController_Base.CurrentController.ID);
             var frigate = BattleController.Instance.GetPlayerBridge(2);
             Run("click Speed3x", "key R", "wait 1");
             Assert.False(frigate.IsHorizontalRotation);
@@ -160,6 +162,9 @@ namespace Game.Tests
             Run("click ShipButton_1", "click Enemy_0_PirateRaider/Ship_Graphics");
             var gun = BattleController.Instance.GetPlayerBridge(1).weapon.Weapon[0];
             Assert.Equal(raider, gun.CurrentTarget);
+            // the gun switched off and on has no target of its own: it fires at the ship's forced one
+            Run("key Alpha5", "key Alpha5");
+            Assert.Null(gun.CurrentTarget);
             // its shots at the mothership miss at times: the mothership's evasion is above its accuracy
             Assert.True(Player(0).Evasion > raider.Accuracy);
 
