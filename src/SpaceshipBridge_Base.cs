@@ -120,9 +120,6 @@ public class SpaceshipBridge_Base : MonoBehaviour
     protected void Start()
     {
         InitializeBridge();
-        // Set after InitializeBridge, so the initial placement check uses the serialized
-        // orientation.
-        isHorizontalRotation = true;
     }
 
 
