@@ -28,9 +28,8 @@ public class LifeBar_BattleUI : LifeBar
                 maxHp = TutorialShipData.Instance.Mothership.HP;
                 maxCr = TutorialShipData.Instance.Mothership.Crew;
                 maxSh = TutorialShipData.Instance.Mothership.Shield;
-                // The tutorial passes the maximum HP as the value while the non-tutorial path
-                // passes fractions, so the two modes feed the sliders on different scales.
-                SetLifeBar(ID, maxHp, 1, maxCr);
+                // Like the non-tutorial path, the sliders and texts take fractions of the maximum.
+                SetLifeBar(ID, (float)hp / maxHp, 1, (float)cr / maxCr);
             }
             if (ID > 0)
             {
@@ -41,7 +40,7 @@ public class LifeBar_BattleUI : LifeBar
                 maxHp = TutorialShipData.Instance.ShipsList()[ID - 1].HP;
                 maxCr = TutorialShipData.Instance.ShipsList()[ID - 1].Crew;
                 maxSh = TutorialShipData.Instance.ShipsList()[ID - 1].Shield;
-                SetLifeBar(ID, maxHp, 1, maxCr);
+                SetLifeBar(ID, (float)hp / maxHp, 1, (float)cr / maxCr);
             }
         }
         else
