@@ -28,6 +28,10 @@ public class Tooltip_ShipSettingsBattle : MonoBehaviour
 
     private void UpdateTooltip(GeneratorType type, int val, int free, bool over)
     {
+        // A change of another system leaves this system's text as it is.
+        if (type != m_Type)
+            return;
+
         switch (m_Type)
         {
             case GeneratorType.shield:

@@ -103,6 +103,10 @@ namespace Game.Tests
             float speed = motor.Speed, radius = range.localScale.x;
             Assert.Equal("2", Text("Energy_engine"));
             Assert.Equal("3", Text("FreeEnergyText"));
+            // the sensor's tooltip, shown, describes the sensor's level
+            var tooltip = UnityEngine.Object.FindObjectsOfType<Tooltip_ShipSettingsBattle>(true).Single(t => t.name == "Tooltip_sensor").gameObject;
+            tooltip.SetActive(true);
+            var tooltipText = tooltip.transform.Find("TooltipText").GetComponent<Text>();
 
             // three more to the engine: faster and harder to hit; no free energy for a fourth
             Run("click Button_Energy_engine", "click Button_Energy_engine", "click Button_Energy_engine", "click Button_Energy_engine");
@@ -110,10 +114,13 @@ namespace Game.Tests
             Assert.Equal("0", Text("FreeEnergyText"));
             Assert.True(motor.Speed > speed);
             Assert.True(ship.Evasion > evasion);
+            Assert.Contains(" 2:\n", tooltipText.text);
 
             // the sensor gives its two: less accuracy and a shorter range; it goes no lower than 0
             Run("rclick Button_Energy_sensor", "rclick Button_Energy_sensor", "rclick Button_Energy_sensor");
             Assert.Equal("0", Text("Energy_sensor"));
+            Assert.Equal(LocalizationController.GetLocalizedText("TargetingSystem_OFF"), tooltipText.text);
+            tooltip.SetActive(false);
             Assert.Equal(accuracy - 4, ship.Accuracy);
             Assert.True(range.localScale.x < radius);
 
