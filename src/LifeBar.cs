@@ -92,7 +92,7 @@ public class LifeBar : MonoBehaviour
         if (isDestroy)
         {
             // Removes only the first child whose name matches effectName, and then returns without
-            // spawning anything.
+            // spawning anything, also when nothing matches.
             foreach (Transform child in m_DamageEffectImage.transform.parent)
             {
                 if (child.gameObject.name == effectName)
@@ -101,9 +101,8 @@ public class LifeBar : MonoBehaviour
                     return;
                 }
             }
+            return;
         }
-        // Also reached when isDestroy found no match, so a removal request for an absent effect
-        // creates that effect.
         Sprite effectSprite = DataLoader.LoadSprite(effectName, AssetBundleType.ships);
         m_DamageEffectImage.sprite = effectSprite;
 
