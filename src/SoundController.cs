@@ -46,6 +46,10 @@ public class SoundController : CreateSingletonGameObject<SoundController>
 				soundObject.EnableSound(isOn);
 		}
 
+		// Sound turned on lifts the global mute that Start puts on a disabled setting.
+		if (isOn)
+			AudioListener.volume = 1;
+
 		Profile.PlayerSettings.isSound = isOn;
 		Profile.SavePlayer();
 	}
