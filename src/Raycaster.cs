@@ -42,9 +42,9 @@ public class Raycaster : MonoBehaviour
         if (PauseUI.IsPaused) { return null; }
 
         Ray camRay = _camera.ScreenPointToRay(Input.mousePosition);
-        // Short downward 2D cast of 15 units from the camera ray origin; only a collider with the
-        // requested tag counts as a hit.
-        RaycastHit2D hit = Physics2D.Raycast(camRay.origin, -Vector2.up, 15f);
+        // A 2D cast of no length at the camera ray origin, so only a collider under the cursor is
+        // hit; only a collider with the requested tag counts as a hit.
+        RaycastHit2D hit = Physics2D.Raycast(camRay.origin, Vector2.zero);
         if (hit.collider != null && hit.collider.CompareTag(tagName))
         {
             return hit.collider.GetComponent<T>();

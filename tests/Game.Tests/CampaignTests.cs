@@ -392,6 +392,22 @@ namespace Game.Tests
             Assert.Equal(7, Profile.SaveGameData.Fuel);
         }
 
+        [Fact]
+        public void APressOnEmptySpaceAboveAReachablePointDoesNotFlyThere()
+        {
+            NewGame();
+            var target = Reachable();
+            var start = Travel.CurrentPoint;
+            Input.mousePosition = Camera.main.WorldToScreenPoint(target.transform.position + new Vector3(0f, 1.5f, 0f));
+            Assert.Null(Physics2D.OverlapPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition)));
+            Input.HoldKey(KeyCode.Mouse0, true);
+            Run("wait 1.5");
+            Input.HoldKey(KeyCode.Mouse0, false);
+            Run("wait 0.1");
+            Assert.Equal(start.Id, Travel.CurrentPoint.Id);
+            Assert.Equal(7, Profile.SaveGameData.Fuel);
+        }
+
         static AudioSource MusicSource(string field)
         {
             return (AudioSource)typeof(MusicObjectMixer).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(MusicObjectMixer.Instance);
