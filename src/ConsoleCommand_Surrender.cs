@@ -61,8 +61,9 @@ public class ConsoleCommand_Surrender : ConsoleCommandBase
         // Ship is flagged as no longer a target before its bridge is destroyed.
         bridge.Ship.IsNotTarget = true;
         Destroy(bridge);
-        // Removes the enemy controller as well as the bridge.
+        // Removes the enemy or player controller as well as the bridge.
         Destroy(bridge.GetComponent<EnemyController>());
+        Destroy(bridge.GetComponent<PlayerController_Base>());
 
         //// new bridge
         var newBridgeResource = Instantiate(Resources.Load("Ships/UI_Surrended") as GameObject);

@@ -143,6 +143,7 @@ namespace Game.Tests
             Run("key BackQuote", "type surrender", "click Player_2_HeavyFrigate/Ship_Graphics");
             Assert.True(frigate.IsNotTarget);
             Assert.Null(frigate.GetComponent<SpaceshipBridge_Base>());
+            Assert.Null(frigate.GetComponent<PlayerController_Base>());
             Assert.NotNull(frigate.transform.Find("UI_Surrended(Clone)"));
         }
 
