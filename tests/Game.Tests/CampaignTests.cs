@@ -413,6 +413,22 @@ namespace Game.Tests
             Assert.Equal(7, Profile.SaveGameData.Fuel);
         }
 
+        [Fact]
+        public void APressOnEmptySpaceAboveAReachablePointDoesNotFlyThere()
+        {
+            NewGame();
+            var target = Reachable();
+            var start = Travel.CurrentPoint;
+            Input.mousePosition = Camera.main.WorldToScreenPoint(target.transform.position + new Vector3(0f, 1.5f, 0f));
+            Assert.Null(Physics2D.OverlapPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition)));
+            Input.HoldKey(KeyCode.Mouse0, true);
+            Run("wait 1.5");
+            Input.HoldKey(KeyCode.Mouse0, false);
+            Run("wait 0.1");
+            Assert.Equal(start.Id, Travel.CurrentPoint.Id);
+            Assert.Equal(7, Profile.SaveGameData.Fuel);
+        }
+
         static AudioSource MusicSource(string field)
         {
             return (AudioSource)typeof(MusicObjectMixer).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(MusicObjectMixer.Instance);
@@ -451,6 +467,22 @@ namespace Game.Tests
             Run("wait 5");
             Assert.Equal("Music_NoiseOfShop", shop.clip.name);
             Assert.True(shop.loop && shop.isPlaying);
+        }
+
+        [Fact]
+        public void SavedTrackNamesNoLongerInTheListsGiveWayToTheSectorsTracksWhichQuitSaves()
+        {
+            // the start goes straight to the star map, whose mixer reads the names saved at the last quit
+            PlayerPrefs.SetString("last_track_exploration", "Music_Exploration_Retired");
+            PlayerPrefs.SetString("last_track_battle", "Music_Battle_Retired");
+            Start("GeneralMap");
+            Run("wait 0.2");
+            Assert.Equal("Music_Exploration_Sector1", MusicSource("m_ExplorationMusicSource").clip.name);
+            Assert.Equal("Music_Battle_Sector1", MusicSource("m_BattleMusicSource").clip.name);
+
+            Run("quit");
+            Assert.Equal("Music_Exploration_Sector1", PlayerPrefs.GetString("last_track_exploration"));
+            Assert.Equal("Music_Battle_Sector1", PlayerPrefs.GetString("last_track_battle"));
         }
     }
 }
