@@ -5,16 +5,17 @@ public class AI_Sleep : AI_Behaviour
 {
     AI_BaseMachine AI;
 
-    Coroutine sleepCoroutine;
+    bool isSleeping;
 
     /// <summary>
     /// Ignored while a sleep is already running, so at most one coroutine exists at any time.
     /// </summary>
     public override void Do<T>(T param)
     {
-        if (sleepCoroutine != null) return;
+        if (isSleeping) return;
         AI = param as AI_BaseMachine;
-        sleepCoroutine = StartCoroutine(Sleep());
+        isSleeping = true;
+        StartCoroutine(Sleep());
     }
 
     IEnumerator Sleep()
@@ -27,12 +28,12 @@ public class AI_Sleep : AI_Behaviour
             timer = GlobalGameController.Instance.CurrentMapData.AI.UpdateTimer;
         }
 
-        // Polls WakeUp at every interval; sleepCoroutine is cleared afterwards so the next Do can
-        // start a new sleep.
+        // Polls WakeUp at every interval; isSleeping is cleared afterwards so the next Do can
+        // start a new sleep, also when WakeUp is true at once.
         while (!AI.WakeUp())
         {
             yield return new WaitForSeconds(timer);
         }
-        sleepCoroutine = null;
+        isSleeping = false;
     }
 }

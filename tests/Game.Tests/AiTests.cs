@@ -89,6 +89,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AShipWokenAtItsFirstCheckStillWakesFromItsNextSleep()
+        {
+            Start();
+            StartBattle("BattleMap_AI_Classes");
+            EnemyController raider = Controller(Enemy(0, "PirateRaider"));
+            Run("wait 1");
+
+            // put to sleep with a target in hand, it wakes at the sleep's first check
+            raider.ChangeState(AIState.Sleep);
+            Run("wait 0.5");
+
+            // with no ship to aim at it sleeps again, and wakes once the fleet can be aimed at
+            BattleController.Instance.PlayersShips.ForEach(s => s.IsNotTarget = true);
+            raider.Target = null;
+            Run("wait 1");
+            Assert.Null(raider.Target);
+            BattleController.Instance.PlayersShips.ForEach(s => s.IsNotTarget = false);
+            Run("wait 1");
+            Assert.NotNull(raider.Target);
+        }
+
+        [Fact]
         public void AChickenShipLowOnShieldIsSentToANebulaCellItsWholeBodyFits()
         {
             Start();
