@@ -328,8 +328,8 @@ public class AI_Commander : CreateSingletonGameObject<AI_Commander>
             return;
         }
 
-        // remove old DefenceTarget from scene
-        if(enemy.DefenceTarget)
+        // remove old DefenceTarget from scene, unless it is the guarded object every enemy shares
+        if(enemy.DefenceTarget && enemy.DefenceTarget != AI_CommanderDefender.DefenceTarget)
         {
             Destroy(enemy.DefenceTarget);
         }

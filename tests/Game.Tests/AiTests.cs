@@ -162,6 +162,22 @@ namespace Game.Tests
             Assert.All(defenders, d => Assert.Equal(BattleController.Instance.GetPlayerBridge(1), Controller(d).Target));
         }
 
+        [Fact]
+        public void AGuardSentToRechargeLeavesTheGuardedShipOnTheField()
+        {
+            Start();
+            StartBattle("BattleMap_AI_Defender");
+            GameObject guarded = Enemy(0, "PirateGunship"), raider = Enemy(1, "PirateRaider");
+            Run("key BackQuote", "type setaitype chicken", "key BackQuote");
+
+            raider.GetComponent<ShipObject>().SetDamage(25, 0, 0);
+            Run("wait 0.5");
+
+            Assert.Equal("Enemy_1_PirateRaider TargetPoint", Controller(raider).DefenceTarget.name);
+            Assert.True(guarded);
+            Assert.Contains(guarded.GetComponent<EnemyController>(), BattleController.Instance.Enemies);
+        }
+
         /// <summary>Every target the four AI_BaseMachine ships pick over half a second.</summary>
         static Dictionary<EnemyController, HashSet<SpaceshipBridge_Base>> TargetsPicked()
         {
