@@ -159,7 +159,7 @@ public class AI_Commander : CreateSingletonGameObject<AI_Commander>
         CellId targetCell = Ranger.GetNearestTarget(selfID, cells);
         return targetCell == selfID
             ? null
-            : playerBridges.First(b => b.CurrentCell.Id == targetCell);
+            : playerBridges.First(b => b != null && b.CurrentCell.Id == targetCell);
     }
 
     SpaceshipBridge_Base FindPlayerByStrong(bool isStrongest)
