@@ -165,7 +165,7 @@ public class AI_CalculateTrampRoute : AI_Behaviour
 
 	/// <summary>
 	/// Goes around the corners J20, J1, A1 and A20, then attack, retreat, attack, retreat, and
-	/// repeats. GetNewTarget may return null here.
+	/// repeats. An attack step with no target stays on the ship's own cell.
 	/// </summary>
 	CellId GetEndCell()
 	{
@@ -198,7 +198,8 @@ public class AI_CalculateTrampRoute : AI_Behaviour
 			break;
 
 			case TrampMovementState.AttackOne:
-                endCell = AI_Commander.Instance.GetNewTarget(bridge).CurrentCell.Id;
+                SpaceshipBridge_Base target = AI_Commander.Instance.GetNewTarget(bridge);
+                endCell = target ? target.CurrentCell.Id : bridge.CurrentCell.Id;
 				State = TrampMovementState.RetreateOne;
 			break;
 
@@ -208,7 +209,8 @@ public class AI_CalculateTrampRoute : AI_Behaviour
 			break;
 
 			case TrampMovementState.AttackTwo:
-				endCell = AI_Commander.Instance.GetNewTarget(bridge).CurrentCell.Id;
+				target = AI_Commander.Instance.GetNewTarget(bridge);
+				endCell = target ? target.CurrentCell.Id : bridge.CurrentCell.Id;
                 State = TrampMovementState.RetreateTwo;
 			break;
 
