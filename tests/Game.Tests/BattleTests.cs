@@ -135,6 +135,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACellBeyondAWallTakesTheShipToTheNearestCellItCanReach()
+        {
+            StartBattle("TestMap");
+            var wall = new GameObject("Wall");
+            GameField.SetObjectCells(Enumerable.Range(0, 10).Select(row => (CellId)(12 + row * 20)).ToList(), wall);
+            var escort = BattleController.Instance.GetPlayerBridge(1);
+
+            var route = Router.GetBestRoute(escort.CurrentCell.Id, CellId.H16, escort.CellsCoordinate, escort.gameObject);
+
+            Assert.NotEmpty(route);
+            Assert.Equal(11, (int)route.Last() % 20);
+        }
+
+        [Fact]
         public void ShieldDamageBeyondTheShieldSpillsIntoTheHull()
         {
             StartBattle("TestMap");

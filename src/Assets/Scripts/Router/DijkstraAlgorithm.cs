@@ -33,7 +33,8 @@ namespace Assets.Scripts.Router
 
         private void RunAlgorithm(Point startPoint)
         {
-            for (Point currPoint = startPoint; currPoint != null; currPoint = GetAnotherUncheckedPoint())
+            // Stops once the lowest unchecked label is 255: the points left are not reachable.
+            for (Point currPoint = startPoint; currPoint != null && currPoint.ValueLabel != 255; currPoint = GetAnotherUncheckedPoint())
             {
                 DoOneStep(currPoint);
             }
