@@ -159,9 +159,9 @@ public static class GameField
     {
         var cellList = new List<CellId>();
         cellList.AddRange(GetCellsLine(startCell, Direction.Left, (int)cellsCoordinate.x));
-        // Indexes cellList[x], so this needs the first line to have reached x cells; at a map edge
-        // it can run past the list.
-        for (int x = 0; x < (int)cellsCoordinate.x; x++)
+        // The first line ends early at the map's left edge, so only its cells start columns.
+        var lineCount = cellList.Count;
+        for (int x = 0; x < lineCount; x++)
         {
             cellList.AddRange(GetCellsLine(cellList[x], Direction.Down, (int)cellsCoordinate.y));
         }
@@ -178,7 +178,8 @@ public static class GameField
     {
         var cellList = new List<CellId>();
         cellList.AddRange(GetCellsLine(start, Direction.Left, (int)coord.x));
-        for (int x = 0; x < (int)coord.x; x++)
+        var lineCount = cellList.Count;
+        for (int x = 0; x < lineCount; x++)
         {
             cellList.AddRange(GetCellsLine(cellList[x], Direction.Down, (int)coord.y));
         }
