@@ -375,6 +375,9 @@ public static class GameField
         var playersCellIds = new List<CellId>();
         foreach (var player in BattleController.Instance.Players)
         {
+            // A player whose ship is gone stays in the list without a bridge.
+            if (!player.Bridge)
+                continue;
             playersCellIds.Add(player.Bridge.CurrentCell.Id);
         }
         var forbiddenPlayerCells = new List<CellId>();

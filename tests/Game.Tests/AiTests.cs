@@ -168,7 +168,7 @@ namespace Game.Tests
             Start();
             StartBattle("BattleMap_AI_Defender");
             GameObject guarded = Enemy(0, "PirateGunship"), raider = Enemy(1, "PirateRaider");
-            Run("key BackQuote", "type setaitype chicken", "key BackQuote");
+            Run("key BackQuote", "type setaitype chicken");
 
             raider.GetComponent<ShipObject>().SetDamage(25, 0, 0);
             Run("wait 0.5");
@@ -176,6 +176,25 @@ namespace Game.Tests
             Assert.Equal("Enemy_1_PirateRaider TargetPoint", Controller(raider).DefenceTarget.name);
             Assert.True(guarded);
             Assert.Contains(guarded.GetComponent<EnemyController>(), BattleController.Instance.Enemies);
+        }
+
+        [Fact]
+        public void AfterAnEscortIsLostTheEnemiesStillFindTheNearestShipAndRechargeSpots()
+        {
+            Start();
+            StartBattle("BattleMap_AI_Classes");
+            GameObject interceptor = Enemy(1, "PirateInterceptor");
+            Player(1).SetDamage(500, 500, 0);
+            Run("wait 1.5");
+
+            // the lost escort stays in the player list; nearest to the interceptor on row C is the frigate on B4
+            Run("key BackQuote", "type setaitype defender", "wait 0.5");
+            Assert.Equal(BattleController.Instance.GetPlayerBridge(2), Controller(interceptor).Target);
+
+            Run("key BackQuote", "type setaitype chicken");
+            interceptor.GetComponent<ShipObject>().SetDamage(20, 0, 0);
+            Run("wait 0.5");
+            Assert.Equal("Enemy_1_PirateInterceptor TargetPoint", Controller(interceptor).DefenceTarget.name);
         }
 
         /// <summary>Every target the four AI_BaseMachine ships pick over half a second.</summary>
