@@ -259,13 +259,13 @@ public static class GameField
 
     /// <summary>
     /// Rows of cells.x cells going left, repeated for cells.y rows going down. If the start id has
-    /// no cell, the row call is empty and the next step throws.
+    /// no cell (the field is gone while a route is worked out), the list is empty.
     /// </summary>
     public static List<CellId> GetShipCells(CellId startCell, Vector2 cells)
     {
         var temp = new List<CellId>();
         var cell = GetCell(startCell);
-        for (int i = 0; i < (int)cells.y; i++)
+        for (int i = 0; cell && i < (int)cells.y; i++)
         {
             temp.AddRange(GetCellsLine(cell, Direction.Left, (int)cells.x));
             cell = cell.GetCell(Direction.Down);
