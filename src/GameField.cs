@@ -159,9 +159,9 @@ public static class GameField
     {
         var cellList = new List<CellId>();
         cellList.AddRange(GetCellsLine(startCell, Direction.Left, (int)cellsCoordinate.x));
-        // Indexes cellList[x], so this needs the first line to have reached x cells; at a map edge
-        // it can run past the list.
-        for (int x = 0; x < (int)cellsCoordinate.x; x++)
+        // The first line ends early at the map's left edge, so only its cells start columns.
+        var lineCount = cellList.Count;
+        for (int x = 0; x < lineCount; x++)
         {
             cellList.AddRange(GetCellsLine(cellList[x], Direction.Down, (int)cellsCoordinate.y));
         }
@@ -178,7 +178,8 @@ public static class GameField
     {
         var cellList = new List<CellId>();
         cellList.AddRange(GetCellsLine(start, Direction.Left, (int)coord.x));
-        for (int x = 0; x < (int)coord.x; x++)
+        var lineCount = cellList.Count;
+        for (int x = 0; x < lineCount; x++)
         {
             cellList.AddRange(GetCellsLine(cellList[x], Direction.Down, (int)coord.y));
         }
@@ -258,13 +259,13 @@ public static class GameField
 
     /// <summary>
     /// Rows of cells.x cells going left, repeated for cells.y rows going down. If the start id has
-    /// no cell, the row call is empty and the next step throws.
+    /// no cell (the field is gone while a route is worked out), the list is empty.
     /// </summary>
     public static List<CellId> GetShipCells(CellId startCell, Vector2 cells)
     {
         var temp = new List<CellId>();
         var cell = GetCell(startCell);
-        for (int i = 0; i < (int)cells.y; i++)
+        for (int i = 0; cell && i < (int)cells.y; i++)
         {
             temp.AddRange(GetCellsLine(cell, Direction.Left, (int)cells.x));
             cell = cell.GetCell(Direction.Down);
@@ -374,6 +375,9 @@ public static class GameField
         var playersCellIds = new List<CellId>();
         foreach (var player in BattleController.Instance.Players)
         {
+            // A player whose ship is gone stays in the list without a bridge.
+            if (!player.Bridge)
+                continue;
             playersCellIds.Add(player.Bridge.CurrentCell.Id);
         }
         var forbiddenPlayerCells = new List<CellId>();

@@ -89,6 +89,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AShipWokenAtItsFirstCheckStillWakesFromItsNextSleep()
+        {
+            Start();
+            StartBattle("BattleMap_AI_Classes");
+            EnemyController raider = Controller(Enemy(0, "PirateRaider"));
+            Run("wait 1");
+
+            // put to sleep with a target in hand, it wakes at the sleep's first check
+            raider.ChangeState(AIState.Sleep);
+            Run("wait 0.5");
+
+            // with no ship to aim at it sleeps again, and wakes once the fleet can be aimed at
+            BattleController.Instance.PlayersShips.ForEach(s => s.IsNotTarget = true);
+            raider.Target = null;
+            Run("wait 1");
+            Assert.Null(raider.Target);
+            BattleController.Instance.PlayersShips.ForEach(s => s.IsNotTarget = false);
+            Run("wait 1");
+            Assert.NotNull(raider.Target);
+        }
+
+        [Fact]
         public void AChickenShipLowOnShieldIsSentToANebulaCellItsWholeBodyFits()
         {
             Start();
@@ -138,6 +160,41 @@ namespace Game.Tests
             Assert.Contains(AI_Commander.Instance.PlayerAttacks, a => a.PlayerID == 1 && a.Target.gameObject == guarded);
             Assert.All(defenders, d => Assert.Null(Controller(d).DefenceTarget));
             Assert.All(defenders, d => Assert.Equal(BattleController.Instance.GetPlayerBridge(1), Controller(d).Target));
+        }
+
+        [Fact]
+        public void AGuardSentToRechargeLeavesTheGuardedShipOnTheField()
+        {
+            Start();
+            StartBattle("BattleMap_AI_Defender");
+            GameObject guarded = Enemy(0, "PirateGunship"), raider = Enemy(1, "PirateRaider");
+            Run("key BackQuote", "type setaitype chicken");
+
+            raider.GetComponent<ShipObject>().SetDamage(25, 0, 0);
+            Run("wait 0.5");
+
+            Assert.Equal("Enemy_1_PirateRaider TargetPoint", Controller(raider).DefenceTarget.name);
+            Assert.True(guarded);
+            Assert.Contains(guarded.GetComponent<EnemyController>(), BattleController.Instance.Enemies);
+        }
+
+        [Fact]
+        public void AfterAnEscortIsLostTheEnemiesStillFindTheNearestShipAndRechargeSpots()
+        {
+            Start();
+            StartBattle("BattleMap_AI_Classes");
+            GameObject interceptor = Enemy(1, "PirateInterceptor");
+            Player(1).SetDamage(500, 500, 0);
+            Run("wait 1.5");
+
+            // the lost escort stays in the player list; nearest to the interceptor on row C is the frigate on B4
+            Run("key BackQuote", "type setaitype defender", "wait 0.5");
+            Assert.Equal(BattleController.Instance.GetPlayerBridge(2), Controller(interceptor).Target);
+
+            Run("key BackQuote", "type setaitype chicken");
+            interceptor.GetComponent<ShipObject>().SetDamage(20, 0, 0);
+            Run("wait 0.5");
+            Assert.Equal("Enemy_1_PirateInterceptor TargetPoint", Controller(interceptor).DefenceTarget.name);
         }
 
         /// <summary>Every target the four AI_BaseMachine ships pick over half a second.</summary>
