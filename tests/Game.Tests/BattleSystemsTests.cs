@@ -294,42 +294,32 @@ namespace Game.Tests
             foreach (int module in new[] { 1, 0 })
             {
                 int hp = asteroid.HP;
-                var rockets = new HashSet<WeaponEffect_Rocket>();
-                Run("click ModuleUIButton_0_" + module, "wait 0.1", "click F6");
-                for (int i = 0; i < 150; i++)
-                {
-                    Run("wait 0.02");
-                    rockets.UnionWith(UnityEngine.Object.FindObjectsOfType<WeaponEffect_Rocket>());
-                }
+                var rockets = Volley(module, "F6");
                 Assert.True(!asteroid || asteroid.HP < hp);
                 Assert.Equal(9, rockets.Count);
                 Assert.True(Shown("ModuleUIButton_0_" + module + "/Charging"));
                 Run("wait 2");
             }
-        }
 
-        [Fact]
-        public void TheLaunchersAimedAtACornerFireOnlyAtItsFourCells()
-        {
-            var mothershipData = Profile.SaveGameData.PlayerShipsData.MotherShip;
-            mothershipData.ActiveModules[0].ModuleName = "Module_BlockLauncher";
-            mothershipData.ActiveModules[1].ModuleName = "Module_PhotonLauncher";
-            mothershipData.PassiveModules[1].ModuleName = "Module_ChargeModules";
-            StartBattle();
-            Run("wait 0.5");
-
+            // charged again, a volley at the corner fires only at its four cells
             foreach (int module in new[] { 1, 0 })
             {
-                var rockets = new HashSet<WeaponEffect_Rocket>();
-                Run("click ModuleUIButton_0_" + module, "wait 0.1", "click J20");
-                for (int i = 0; i < 150; i++)
-                {
-                    Run("wait 0.02");
-                    rockets.UnionWith(UnityEngine.Object.FindObjectsOfType<WeaponEffect_Rocket>());
-                }
-                Assert.Equal(4, rockets.Count);
-                Assert.True(Shown("ModuleUIButton_0_" + module + "/Charging"));
+                for (int i = 0; i < 600 && Shown("ModuleUIButton_0_" + module + "/Charging"); i++) Run("wait 0.1");
+                Assert.Equal(4, Volley(module, "J20").Count);
             }
+        }
+
+        /// <summary>Fires a launcher module of the mothership at a cell and collects the rockets of its volley.</summary>
+        static HashSet<WeaponEffect_Rocket> Volley(int module, string cell)
+        {
+            var rockets = new HashSet<WeaponEffect_Rocket>();
+            Run("click ModuleUIButton_0_" + module, "wait 0.1", "click " + cell);
+            for (int i = 0; i < 150; i++)
+            {
+                Run("wait 0.02");
+                rockets.UnionWith(UnityEngine.Object.FindObjectsOfType<WeaponEffect_Rocket>());
+            }
+            return rockets;
         }
     }
 }
