@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Like the block launcher but with m_radius markers, each showing a circle of the weapon's range
+/// Like the block launcher but with m_MarkerCount markers, each showing a circle of the weapon's range
 /// around its cell.
 /// </summary>
 public class ShipModule_PhotonLauncher : ShipModule_Base
@@ -15,7 +15,7 @@ public class ShipModule_PhotonLauncher : ShipModule_Base
     /// Number of target markers, not a distance. With 9 it fills the 3x3 block from
     /// GetMapCellsArroundCell(cell, 2).
     /// </summary>
-    [SerializeField] int m_radius = 9;
+    [SerializeField] int m_MarkerCount = 9;
 
     private Weapon_Base Weapon;
     private Coroutine shootCoroutine;
@@ -93,11 +93,11 @@ public class ShipModule_PhotonLauncher : ShipModule_Base
             }
             return;
         }
-        // Markers are created once; changing m_radius later leaves effects at its old size and can
+        // Markers are created once; changing m_MarkerCount later leaves effects at its old size and can
         // index past it.
         if (effects.Count == 0)
         {
-            for (int i = 0; i < m_radius; i++)
+            for (int i = 0; i < m_MarkerCount; i++)
             {
                 var item = new GameObject();
                 item.AddComponent<GameObject_Base>();
@@ -109,7 +109,7 @@ public class ShipModule_PhotonLauncher : ShipModule_Base
             }
         }
         cells = GameField.GetMapCellsArroundCell(cell, 2);
-        for (int i = 0; i < m_radius; i++)
+        for (int i = 0; i < m_MarkerCount; i++)
         {
             if (i >= cells.Count)
             {
@@ -180,7 +180,7 @@ public class ShipModule_PhotonLauncher : ShipModule_Base
                 var points = new List<Transform>();
                 // Places the markers on the current target cells again and hides the spare ones
                 // before firing; only the placed markers are shot at.
-                for (int i = 0; i < m_radius; i++)
+                for (int i = 0; i < m_MarkerCount; i++)
                 {
                     if (i >= cells.Count)
                     {

@@ -50,7 +50,7 @@ public static class ModulePrefabs
             Set(m, "m_ShotInterval", 0.25f);
             Set(m, "m_TargetImage", "UI_TargetCell");
             Set(m, "m_ChargingTime", 60f);
-            Set(m, "m_radius", 9);
+            Set(m, "m_MarkerCount", 9);
             InlineWeapon(go);
         });
         Resources.RegisterPrefab("Ships/Modules/Module_ShieldChanger", go =>
