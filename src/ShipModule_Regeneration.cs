@@ -21,7 +21,7 @@ public class ShipModule_Regeneration : ShipModule_Base
 
     [SerializeField]
     string _effect;
-    GameObject res;
+    GameObject effectPrefab;
     
 	/// <summary>
 	/// The first status is sent after the same short delay, once the charge state can be read; a
@@ -29,7 +29,7 @@ public class ShipModule_Regeneration : ShipModule_Base
 	/// </summary>
 	IEnumerator Start ()
     {
-        res = DataLoader.LoadGameObject(_effect, AssetBundleType.effects);
+        effectPrefab = DataLoader.LoadGameObject(_effect, AssetBundleType.effects);
 
 		// This subscribes to the shared status event; OnDestroy removes it so a destroyed module
 		// is no longer called.
@@ -61,9 +61,9 @@ public class ShipModule_Regeneration : ShipModule_Base
         // the effect asset is missing.
         StartCoroutine(RegenerateCoroutine(true));
 
-        if (res)
+        if (effectPrefab)
         {
-            GameObject effct = Instantiate(res, transform.position, transform.rotation);
+            GameObject effct = Instantiate(effectPrefab, transform.position, transform.rotation);
 
             GameObject_Base ship = transform.root.gameObject.GetComponent<GameObject_Base> ();
             SpriteRenderer graphics = ship.GetComponent<SpaceshipBridge_Base>().Graphics.GetComponent<SpriteRenderer>();

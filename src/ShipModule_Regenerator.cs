@@ -21,7 +21,7 @@ public class ShipModule_Regenerator : ShipModule_Base
     float _chargeTimePassed = 0;
     Coroutine regenerationCoroutine = null;
     bool _isActive = false;
-    GameObject res;
+    GameObject effectPrefab;
 
     /// <summary>
     /// The module starts ready before Start checks the charge.
@@ -33,7 +33,7 @@ public class ShipModule_Regenerator : ShipModule_Base
 
     IEnumerator Start()
     {
-        res = DataLoader.LoadGameObject(_effect, AssetBundleType.effects);
+        effectPrefab = DataLoader.LoadGameObject(_effect, AssetBundleType.effects);
         UIController.Action_SetModuleStatus += SelectModule;
         yield return new WaitForEndOfFrame();
         yield return new WaitForSeconds(0.02f);
@@ -63,9 +63,9 @@ public class ShipModule_Regenerator : ShipModule_Base
 
         regenerationCoroutine = StartCoroutine(RegenerationProcess(true));
 
-        if (res)
+        if (effectPrefab)
         {
-            GameObject effct = Instantiate(res, transform.position, transform.rotation);
+            GameObject effct = Instantiate(effectPrefab, transform.position, transform.rotation);
 
             GameObject_Base ship = transform.root.gameObject.GetComponent<GameObject_Base> ();
             SpriteRenderer graphics = ship.GetComponent<SpaceshipBridge_Base>().Graphics.GetComponent<SpriteRenderer>();

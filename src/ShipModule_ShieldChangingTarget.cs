@@ -23,7 +23,7 @@ public class ShipModule_ShieldChangingTarget : ShipModule_Base
 
     Coroutine selectingTargetCoroutine;
     Camera mainCamera;
-    GameObject res;
+    GameObject effectPrefab;
     GameObject selfEffct;
     
     List<MapCell_Base> cells = new List<MapCell_Base>();
@@ -32,7 +32,7 @@ public class ShipModule_ShieldChangingTarget : ShipModule_Base
     IEnumerator Start()
     {
         selfEffct = DataLoader.LoadGameObject(_selfEffect, AssetBundleType.effects);
-        res = DataLoader.LoadGameObject(_effect, AssetBundleType.effects);
+        effectPrefab = DataLoader.LoadGameObject(_effect, AssetBundleType.effects);
 
         UIController.Action_SetModuleStatus += SelectModule;
         mainCamera = Camera.main;
@@ -88,9 +88,9 @@ public class ShipModule_ShieldChangingTarget : ShipModule_Base
                     target.Shield = target.Shield - _damage;
                 }
                 
-                if (res)
+                if (effectPrefab)
                 {
-                    GameObject effct = Instantiate(res, target.transform.position, target.transform.rotation);
+                    GameObject effct = Instantiate(effectPrefab, target.transform.position, target.transform.rotation);
                     effct.AddComponent<SoundObject>();
                     List<ParticleSystem> parts = new List<ParticleSystem>();
                     parts.Add(effct.GetComponent<ParticleSystem>());
@@ -117,8 +117,8 @@ public class ShipModule_ShieldChangingTarget : ShipModule_Base
             {
                 // Repair caps the shield at MaxShield.
                 target.Shield = Mathf.Min (target.MaxShield, target.Shield + _damage);
-				if (res) {
-					GameObject effct = Instantiate (res, target.transform.position, target.transform.rotation);
+				if (effectPrefab) {
+					GameObject effct = Instantiate (effectPrefab, target.transform.position, target.transform.rotation);
                     effct.AddComponent<SoundObject>();
                     // The repair effect's lifetime is the first particle system's duration (the
                     // root's when it has one), not the longest start lifetime.
@@ -248,11 +248,11 @@ public class ShipModule_ShieldChangingTarget : ShipModule_Base
 
     public void EffectOnOwnPosition()
     {
-        GameObject res = DataLoader.LoadGameObject(_selfEffect, AssetBundleType.effects);
+        GameObject selfEffectPrefab = DataLoader.LoadGameObject(_selfEffect, AssetBundleType.effects);
 
-        if (res)
+        if (selfEffectPrefab)
         {
-            GameObject effct = Instantiate(res, transform.position, transform.rotation);
+            GameObject effct = Instantiate(selfEffectPrefab, transform.position, transform.rotation);
 
             effct.transform.position = transform.position;
             effct.AddComponent<SoundObject>();

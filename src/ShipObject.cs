@@ -15,7 +15,7 @@ public class ShipObject : GameObject_Base
     public ShipData shipData;
     protected SpaceshipBridge_Base bridge;
     [SerializeField] protected Debris[] m_Debris;
-    protected GameObject res;
+    protected GameObject destroyEffectPrefab;
     [HideInInspector] public bool surrended;
 
     public int ShipLevel;
@@ -29,7 +29,7 @@ public class ShipObject : GameObject_Base
         base.InitializeObject();
 
         // Loaded before the ship can die. Die only spawns the effect when this is non-null.
-        res = DataLoader.LoadGameObject(DestroyEffect, AssetBundleType.effects);
+        destroyEffectPrefab = DataLoader.LoadGameObject(DestroyEffect, AssetBundleType.effects);
 
         bridge = GetComponent<SpaceshipBridge_Base>();
         foreach (var item in m_Debris)
@@ -111,9 +111,9 @@ public class ShipObject : GameObject_Base
             GameField.ClearCells(gameObject);
 
             var graphicsCenter = bridge.CenterOfMass.transform;
-            if (res)
+            if (destroyEffectPrefab)
             {
-                var destroyEffect = Instantiate(res, graphicsCenter.position, graphicsCenter.rotation);
+                var destroyEffect = Instantiate(destroyEffectPrefab, graphicsCenter.position, graphicsCenter.rotation);
                 destroyEffect.AddComponent<SoundObject>();
 
                 var partSys = new List<ParticleSystem>();

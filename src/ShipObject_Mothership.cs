@@ -50,7 +50,7 @@ public class ShipObject_Mothership : ShipObject
 
     public override void InitializeObject()
     {
-        res = DataLoader.LoadGameObject(DestroyEffect, AssetBundleType.effects);
+        destroyEffectPrefab = DataLoader.LoadGameObject(DestroyEffect, AssetBundleType.effects);
         maxCrew = Profile.SaveGameData.PlayerShipsData.MotherShip.Crew;
         // Max shield is ShieldUpgradeHPStep per shield unit; with level 2 and a step of 10 it is
         // 20.
