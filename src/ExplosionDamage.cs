@@ -109,7 +109,7 @@ public class ExplosionDamage : MonoBehaviour
                 // change.
                 src.volume = Profile.PlayerSettings.SoundVolume;
             }
-            GameObject exp = (GameObject)Instantiate(asset, transform.position, transform.rotation);
+            GameObject exp = Instantiate(asset, transform.position, transform.rotation);
             List<ParticleSystem> ps = new List<ParticleSystem>();
             ps.Add(exp.GetComponent<ParticleSystem>());
 

@@ -67,7 +67,7 @@ public class RotateShipBehaviour : MonoBehaviour {
                 bridge.IsRotated = false;
                 GameField.SetObjectCells(bridge.CurrentCell.Id, bridge.CellsCoordinate, gameObject, false);
                 if (player) {
-                    bridge.UpdateCells(CreateSingletonGameObject<GlobalGameController>.Instance.CurrentSelectedPlayer == (int)player.ID, bridge.CurrentCell, false);
+                    bridge.UpdateCells(CreateSingletonGameObject<GlobalGameController>.Instance.CurrentSelectedPlayer == player.ID, bridge.CurrentCell, false);
                 }
             }
 
@@ -78,7 +78,7 @@ public class RotateShipBehaviour : MonoBehaviour {
                 bridge.IsRotated = false;
                 GameField.SetObjectCells(bridge.CurrentCell.Id, bridge.CellsCoordinate, gameObject, false);
                 if (player) {
-                    bridge.UpdateCells(CreateSingletonGameObject<GlobalGameController>.Instance.CurrentSelectedPlayer == (int)player.ID, bridge.CurrentCell, false);
+                    bridge.UpdateCells(CreateSingletonGameObject<GlobalGameController>.Instance.CurrentSelectedPlayer == player.ID, bridge.CurrentCell, false);
                 }
             }
 

@@ -279,7 +279,7 @@ public class SpaceshipBridge_Base : MonoBehaviour
         route.Add(currentCell.GetCell(dir).Id);
         // Ramming moves one cell and ignores obstacles, because the target is in that cell.
         Move(route, true);
-        RamBehaviour ram = gameObject.AddComponent<RamBehaviour>() as RamBehaviour;
+        RamBehaviour ram = gameObject.AddComponent<RamBehaviour>();
         ram.Ram(target, dir);
     }
     public virtual void Rammed(Direction dir)

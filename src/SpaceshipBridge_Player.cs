@@ -27,7 +27,7 @@ public class SpaceshipBridge_Player : SpaceshipBridge_Base
             if (destignationEffect == null)
             {
                 GameObject prefab = Resources.Load("Ships/DestignationCursor") as GameObject;
-                destignationEffect = Instantiate(prefab) as GameObject;
+                destignationEffect = Instantiate(prefab);
             }
             return destignationEffect;
         }
@@ -43,7 +43,7 @@ public class SpaceshipBridge_Player : SpaceshipBridge_Base
         {
             if (!selectionEffect)
             {
-                GameObject go = Instantiate(Resources.Load("Ships/RadarRadiusEffect") as GameObject) as GameObject;
+                GameObject go = Instantiate(Resources.Load("Ships/RadarRadiusEffect") as GameObject);
                 selectionEffect = go.GetComponent<PlayerShipSelection>();
                 selectionEffect.parentBridge = this;
             }

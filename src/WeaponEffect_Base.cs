@@ -104,7 +104,7 @@ public class WeaponEffect_Base : MonoBehaviour
 		{
 			return;
 		}
-		GameObject result = (GameObject)Instantiate(hitObj, transform.position, transform.rotation);
+		GameObject result = Instantiate(hitObj, transform.position, transform.rotation);
 		// Adds a SoundObject to the new instance only, not to the loaded prefab.
 		result.AddComponent<SoundObject>();
 		List<ParticleSystem> ps = new List<ParticleSystem>();
