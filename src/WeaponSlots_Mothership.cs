@@ -99,9 +99,9 @@ public class WeaponSlots_Mothership : WeaponSlots_Base
         // кол-во очков генератора оружия
         int count = PlayerGenerator.Instance.GetGeneratorValue(GeneratorType.weapon);
         // допустимое кол-во оружий
-        int _w, _s;
-        PlayerUpgrade.GetWeaponUpgrade(Profile.SaveGameData.Upgrades.WeaponLevel, out _w, out _s);
-        if (GetActiveWeaponCount() >= _w)
+        int allowedWeapons, reloadBoost;
+        PlayerUpgrade.GetWeaponUpgrade(Profile.SaveGameData.Upgrades.WeaponLevel, out allowedWeapons, out reloadBoost);
+        if (GetActiveWeaponCount() >= allowedWeapons)
             return false;
         // если макс включен
         if (count == 8)
@@ -111,17 +111,17 @@ public class WeaponSlots_Mothership : WeaponSlots_Base
         int actCounts = GetActiveWeaponCount();
 
         // оставшаяся энергия 
-        var max = count - (actCounts*2);
-        if (max >= 2)
+        var spareEnergy = count - (actCounts*2);
+        if (spareEnergy >= 2)
             return true;
 
         var freeEn = PlayerGenerator.Instance.GetFreeEnergy();
-        if (max < 2)
+        if (spareEnergy < 2)
         {
             if (freeEn <= 0)
                 return false;
 
-            if (max == 1)
+            if (spareEnergy == 1)
             {
                 // With one spare point and free energy, one more point is requested from the
                 // generator to make up the 2 needed.

@@ -93,11 +93,11 @@ public class Weapon_MotherShip : Weapon_Base
     /// </summary>
     public override IEnumerator ReloadRoutine()
     {
-        int _w, _s;
+        int allowedWeapons, reloadBoost;
         // The reload speed bonus comes from the current weapon generator value plus all reload
         // boosts.
-        PlayerUpgrade.GetWeaponUpgrade(PlayerGenerator.Instance.GetGeneratorValue(GeneratorType.weapon), out _w, out _s);
-        float boost = _s + WeaponReloadBoost.Sum();
+        PlayerUpgrade.GetWeaponUpgrade(PlayerGenerator.Instance.GetGeneratorValue(GeneratorType.weapon), out allowedWeapons, out reloadBoost);
+        float boost = reloadBoost + WeaponReloadBoost.Sum();
         // A total near zero means no change, otherwise it is a percentage cut: a boost of 20 gives
         // a factor of 0.8, so a 10 s reload takes 8 s.
         boost = Mathf.Abs(boost) < 0.001f ? 1 : 1 - boost / 100;
