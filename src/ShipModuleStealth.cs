@@ -27,21 +27,21 @@ public class ShipModuleStealth : ShipModule_Base
         yield return new WaitForEndOfFrame();
         // Delayed so the bridge's Ship and Graphics are assigned before they are read.
         yield return new WaitForSeconds(0.02f);
-        var ship = transform.root.gameObject.GetComponent<SpaceshipBridge_Base>();
-        shipObject = ship.Ship;
-        m_Graphics.transform.parent = ship.Graphics.transform;
+        var bridge = transform.root.gameObject.GetComponent<SpaceshipBridge_Base>();
+        shipObject = bridge.Ship;
+        m_Graphics.transform.parent = bridge.Graphics.transform;
         m_Graphics.transform.localPosition = m_Graphics.transform.localEulerAngles = Vector3.zero;
-        m_Graphics.sprite = ship.Graphics.GetComponent<SpriteRenderer>().sprite;
+        m_Graphics.sprite = bridge.Graphics.GetComponent<SpriteRenderer>().sprite;
         var mat = DataLoader.LoadMaterial(m_ShieldMaterial, AssetBundleType.effects);
         m_Graphics.material = Instantiate(mat);
         // The normal-map tiling follows the ship's footprint, doubled along the ship's length. A
         // horizontal 3x1 ship gives (6,1); vertical gives (1,6).
-        var tiling = ship.CellsCoordinate;
+        var tiling = bridge.CellsCoordinate;
         tiling.x *= 2f;
-        if (!ship.IsHorizontalRotation)
+        if (!bridge.IsHorizontalRotation)
         {
             tiling.x = tiling.y;
-            tiling.y = ship.CellsCoordinate.x * 2f;
+            tiling.y = bridge.CellsCoordinate.x * 2f;
         }
         m_Graphics.material.SetTextureScale("_Normal", tiling);
         m_Graphics.gameObject.SetActive(false);

@@ -139,7 +139,7 @@ public class ShipObject : GameObject_Base
 
                     item.color = color;
                 }
-                var fpsText = gameObject.GetComponentInChildren<LifeBar>();
+                var childLifeBar = gameObject.GetComponentInChildren<LifeBar>();
                 if (lifeBar != null)
                     lifeBar.gameObject.SetActive(false);
 

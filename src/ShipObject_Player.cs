@@ -87,8 +87,8 @@ public class ShipObject_Player : ShipObject
             {
                 // Range = base + base × sensor upgrade. For example, base 10 with upgrade 0.2
                 // gives 12.
-                float _m_Range = Profile.SaveGameData.PlayerShipsData.Ships[Player.ID - 1].Range;
-                m_Range = _m_Range + _m_Range * PlayerUpgrade.GetFleetSensorUpgrade(Profile.SaveGameData.Upgrades.ShipsSensorLevel[Player.ID - 1]);
+                float baseRange = Profile.SaveGameData.PlayerShipsData.Ships[Player.ID - 1].Range;
+                m_Range = baseRange + baseRange * PlayerUpgrade.GetFleetSensorUpgrade(Profile.SaveGameData.Upgrades.ShipsSensorLevel[Player.ID - 1]);
                 return m_Range;
             }
             else

@@ -249,9 +249,9 @@ public class SpaceshipBridge_Base : MonoBehaviour
         float distance = Vector3.Distance(target.transform.position, transform.position);
 
         // Any collider between shooter and target other than these two blocks the shot.
-        RaycastHit2D[] rh2 = Physics2D.RaycastAll(transform.position, dir, distance);
+        RaycastHit2D[] hits = Physics2D.RaycastAll(transform.position, dir, distance);
 
-        foreach (RaycastHit2D hitObject in rh2)
+        foreach (RaycastHit2D hitObject in hits)
         {
             GameObject ship = hitObject.transform.gameObject;
             if (ship != this.gameObject && ship != target.gameObject)
