@@ -74,14 +74,14 @@ public class ExplosionDamage : MonoBehaviour
 
     private void DamageExplosion()
     {
-        Collider2D[] cld2d = Physics2D.OverlapCircleAll(GetPosition(), damageRadius);
-        foreach (Collider2D cld in cld2d)
+        Collider2D[] colliders = Physics2D.OverlapCircleAll(GetPosition(), damageRadius);
+        foreach (Collider2D hitCollider in colliders)
         {
-            if (!cld || !cld.attachedRigidbody)
+            if (!hitCollider || !hitCollider.attachedRigidbody)
             {
                 continue;
             }
-            GameObject_Base go = cld.attachedRigidbody.transform.gameObject.GetComponent<GameObject_Base>();
+            GameObject_Base go = hitCollider.attachedRigidbody.transform.gameObject.GetComponent<GameObject_Base>();
             if (go != null)
             {
                 // Skips colliders whose object has the same name as this object's parent, so the
@@ -125,10 +125,10 @@ public class ExplosionDamage : MonoBehaviour
                 {
                     maxLife = p.main.startLifetime.constantMax;
                 }
-                List<AudioSource> ass = new List<AudioSource>();
-                ass.Add(p.GetComponent<AudioSource>());
-                ass.AddRange(p.GetComponentsInChildren<AudioSource>());
-                foreach (AudioSource s in ass)
+                List<AudioSource> audioSources = new List<AudioSource>();
+                audioSources.Add(p.GetComponent<AudioSource>());
+                audioSources.AddRange(p.GetComponentsInChildren<AudioSource>());
+                foreach (AudioSource s in audioSources)
                 {
                     if (s)
                     {

@@ -150,8 +150,8 @@ public class WeaponEffect_Gun : WeaponEffect_Base
         var graphics = GetComponentInChildren<SpriteRenderer>();
         if (graphics)
         {
-            SpriteRenderer gmo = Instantiate(graphics, transform);
-            gmo.gameObject.transform.localRotation = Quaternion.Euler(new Vector3(90, gmo.gameObject.transform.localRotation.y, gmo.gameObject.transform.localRotation.z));
+            SpriteRenderer graphicsCopy = Instantiate(graphics, transform);
+            graphicsCopy.gameObject.transform.localRotation = Quaternion.Euler(new Vector3(90, graphicsCopy.gameObject.transform.localRotation.y, graphicsCopy.gameObject.transform.localRotation.z));
         }
     }
 

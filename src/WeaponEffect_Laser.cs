@@ -72,15 +72,15 @@ public class WeaponEffect_Laser : WeaponEffect_Base
                 {
                     continue;
                 }
-                ShipObject obj = hit.collider.GetComponent<ShipObject>();
-                if (obj == null)
+                ShipObject hitShip = hit.collider.GetComponent<ShipObject>();
+                if (hitShip == null)
                 {
-                    obj = hit.collider.GetComponentInParent<ShipObject>();
+                    hitShip = hit.collider.GetComponentInParent<ShipObject>();
                 }
                 _parent = GetComponentInParent<ShipObject>();
                 // Same-tag ships and ship bounds are passed through so the beam continues to what
                 // lies behind them.
-                if (obj != null && obj.gameObject.tag == _parent.gameObject.tag || hit.collider.tag == "shipBound")
+                if (hitShip != null && hitShip.gameObject.tag == _parent.gameObject.tag || hit.collider.tag == "shipBound")
                 {
                     continue;
                 }
@@ -109,13 +109,13 @@ public class WeaponEffect_Laser : WeaponEffect_Base
                 BaseDamage();
             }
         }
-        GameObject gameObj = SimpleLine.BuildLine(wp.BulletEffect, AssetBundleType.ships, transform, targetPoint, !wp.IsAnyTarget);
+        GameObject lineObject = SimpleLine.BuildLine(wp.BulletEffect, AssetBundleType.ships, transform, targetPoint, !wp.IsAnyTarget);
         SpriteRenderer spriteHead = m_Glow.gameObject.GetComponent<SpriteRenderer>();
-        SpriteRenderer spriteLaser = gameObj.GetComponent<SpriteRenderer>();
+        SpriteRenderer spriteLaser = lineObject.GetComponent<SpriteRenderer>();
         // The line copies the glow's sorting layer and order so both draw at the same depth.
         spriteLaser.sortingLayerID = spriteHead.sortingLayerID;
         spriteLaser.sortingOrder = spriteHead.sortingOrder;
-        Destroy(gameObj, 0.5f);
+        Destroy(lineObject, 0.5f);
         m_Glow.transform.position = targetPoint.position;
     }
 

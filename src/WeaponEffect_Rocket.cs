@@ -96,12 +96,12 @@ public class WeaponEffect_Rocket : WeaponEffect_Base
         {
             return;
         }
-        var compare = other.transform.root.gameObject.GetComponent(typeof(Rigidbody2D));
-        if (!compare)
+        var rootBody = other.transform.root.gameObject.GetComponent(typeof(Rigidbody2D));
+        if (!rootBody)
         {
             return;
         }
-        GameObject targetRoot = compare.gameObject;
+        GameObject targetRoot = rootBody.gameObject;
         if (target && targetRoot == target.gameObject)
         {
             Damage(targetRoot);

@@ -67,10 +67,10 @@ public class WeaponSlots_Player : WeaponSlots_Base
     {
         foreach (Weapon_Base wp in m_weapon)
         {
-            Weapon_Player player = wp as Weapon_Player;
-            if (player && ship == player.ShipID && nm == wp.ID)
+            Weapon_Player playerWeapon = wp as Weapon_Player;
+            if (playerWeapon && ship == playerWeapon.ShipID && nm == wp.ID)
             {
-                player.IsActivated = isActive;
+                playerWeapon.IsActivated = isActive;
                 // Deactivating a weapon clears its target; activating it starts a reload.
                 wp.CurrentTarget = isActive ? wp.CurrentTarget : null;
                 if (isActive)
@@ -85,8 +85,8 @@ public class WeaponSlots_Player : WeaponSlots_Base
     {
         foreach (Weapon_Base wp in m_weapon)
         {
-            Weapon_Player player = wp as Weapon_Player;
-            if (player && ship == player.ShipID && id == wp.ID)
+            Weapon_Player playerWeapon = wp as Weapon_Player;
+            if (playerWeapon && ship == playerWeapon.ShipID && id == wp.ID)
                 UIController.CurrentSelectedWeapon = wp;
         }
     }

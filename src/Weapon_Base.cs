@@ -165,15 +165,15 @@ public class Weapon_Base: MonoBehaviour {
     }
 
     public virtual IEnumerator LongShot(GameObject_Base target, bool isHit) {
-        var transf = target ? target.transform : null;
+        var targetTransform = target ? target.transform : null;
         
-        var wmpRot_FanShapped = WeaponRotation.GetComponent<WeaponRotation_FanShaped>();
-        if (wmpRot_FanShapped) {
+        var fanShapedRotation = WeaponRotation.GetComponent<WeaponRotation_FanShaped>();
+        if (fanShapedRotation) {
             _parent = GetComponentInParent<ShipObject>(); 
-            wmpRot_FanShapped.Ship = _parent;
+            fanShapedRotation.Ship = _parent;
         }
 
-        WeaponRotation.UpdateRotation(transf);
+        WeaponRotation.UpdateRotation(targetTransform);
 
         // Interval between burst shots, e.g. ShotDuration 1 with ShotsCount 5 gives 0.2 s.
         var timer = WeaponData.ShotDuration / WeaponData.ShotsCount;
