@@ -43,9 +43,9 @@ public class ShipModule_BlockLauncher : ShipModule_Base
         UIController.Action_SetModuleStatus(ShipID, ID, CurrentStatus, 0f);
     }
 
-    void Refresh(int i, int j, ModuleStatus status, float f)
+    void Refresh(int shipID, int moduleID, ModuleStatus status, float val)
     {
-        if (i == ShipID && j == ID && status == ModuleStatus.ready)
+        if (shipID == ShipID && moduleID == ID && status == ModuleStatus.ready)
             shootCoroutine = null;
     }
 

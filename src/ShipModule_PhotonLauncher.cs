@@ -53,9 +53,9 @@ public class ShipModule_PhotonLauncher : ShipModule_Base
         UIController.Action_SetModuleStatus -= Refresh;
     }
 
-    void Refresh(int i, int j, ModuleStatus status, float f)
+    void Refresh(int shipID, int moduleID, ModuleStatus status, float val)
     {
-        if (i == ShipID && j == ID && status == ModuleStatus.ready)
+        if (shipID == ShipID && moduleID == ID && status == ModuleStatus.ready)
             shootCoroutine = null;
     }
 

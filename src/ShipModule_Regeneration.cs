@@ -111,12 +111,12 @@ public class ShipModule_Regeneration : ShipModule_Base
             inActionTimer = m_RegenerationTime;
         }
 
-        GameObject_Base obj = transform.root.gameObject.GetComponent<GameObject_Base> ();
+        GameObject_Base ship = transform.root.gameObject.GetComponent<GameObject_Base> ();
 
         switch (m_RegenerateTarget)
         {
             case RegenerationTarget.Shield:
-                obj.ShieldChargeBonus.Add (m_Regeneration);
+                ship.ShieldChargeBonus.Add (m_Regeneration);
                 break;
         }
 
@@ -132,7 +132,7 @@ public class ShipModule_Regeneration : ShipModule_Base
         switch (m_RegenerateTarget)
         {
             case RegenerationTarget.Shield:
-                obj.ShieldChargeBonus.Remove (m_Regeneration);
+                ship.ShieldChargeBonus.Remove (m_Regeneration);
                 break;
         }
 		

@@ -120,12 +120,12 @@ public class ShipModule_Regenerator : ShipModule_Base
         
         while (inActionTimer > 0)
         {
-            GameObject_Base obj = transform.root.gameObject.GetComponent<GameObject_Base> ();
+            GameObject_Base ship = transform.root.gameObject.GetComponent<GameObject_Base> ();
 
             UIController.Action_SetModuleStatus(ShipID, ID,  CurrentStatus, inActionTimer);
 
-            obj.Crew = Mathf.Max (0, (int)(obj.Crew - m_crewLoose));
-            obj.HP = Mathf.Min(obj.MaxHP, obj.HP + m_hpRegen)	;
+            ship.Crew = Mathf.Max (0, (int)(ship.Crew - m_crewLoose));
+            ship.HP = Mathf.Min(ship.MaxHP, ship.HP + m_hpRegen)	;
 
             inActionTimer--;
 

@@ -324,8 +324,8 @@ public class ShipModule_ShieldChangingTarget : ShipModule_Base
             if (cell == null && hit.collider != null)
             {
                 ShipObject ship = hit.collider.gameObject.GetComponentInParent<ShipObject>();
-                Vector2 vec = ship.GetComponent<SpaceshipBridge_Base>().CellsCoordinate;
-                cell = GameField.GetNearestCell(vec);
+                Vector2 shipCoordinates = ship.GetComponent<SpaceshipBridge_Base>().CellsCoordinate;
+                cell = GameField.GetNearestCell(shipCoordinates);
             }
             if (cell != null)
             {
