@@ -88,15 +88,15 @@ public class ShipObject_Mothership : ShipObject
                     Transform drawRect = lb.transform.Find("Background");
                     if (drawRect != null)
                     {
-                        Sprite s = DataLoader.LoadSprite(module.ModuleIcon, AssetBundleType.ships);
-                        if (s != null)
+                        Sprite sprite = DataLoader.LoadSprite(module.ModuleIcon, AssetBundleType.ships);
+                        if (sprite != null)
                         {
                             Transform drawPlace = drawRect.Find("DamageEffects");
                             // Each passive module matching a known icon adds one icon to the life
                             // bar's damage effects area.
-                            Image i = Instantiate(lb.m_DamageEffectImage, drawPlace);
-                            i.gameObject.SetActive(true);
-                            i.GetComponent<Image>().sprite = s;
+                            Image moduleImage = Instantiate(lb.m_DamageEffectImage, drawPlace);
+                            moduleImage.gameObject.SetActive(true);
+                            moduleImage.GetComponent<Image>().sprite = sprite;
                         }
                     }
                 }
