@@ -50,7 +50,7 @@ public class ShipObject_Mothership : ShipObject
 
     public override void InitializeObject()
     {
-        res = DataLoader.LoadGameObject(DestroyEffect, AssetBundleType.effects);
+        destroyEffectPrefab = DataLoader.LoadGameObject(DestroyEffect, AssetBundleType.effects);
         maxCrew = Profile.SaveGameData.PlayerShipsData.MotherShip.Crew;
         // Max shield is ShieldUpgradeHPStep per shield unit; with level 2 and a step of 10 it is
         // 20.
@@ -88,15 +88,15 @@ public class ShipObject_Mothership : ShipObject
                     Transform drawRect = lb.transform.Find("Background");
                     if (drawRect != null)
                     {
-                        Sprite s = DataLoader.LoadSprite(module.ModuleIcon, AssetBundleType.ships);
-                        if (s != null)
+                        Sprite sprite = DataLoader.LoadSprite(module.ModuleIcon, AssetBundleType.ships);
+                        if (sprite != null)
                         {
                             Transform drawPlace = drawRect.Find("DamageEffects");
                             // Each passive module matching a known icon adds one icon to the life
                             // bar's damage effects area.
-                            Image i = Instantiate(lb.m_DamageEffectImage, drawPlace);
-                            i.gameObject.SetActive(true);
-                            i.GetComponent<Image>().sprite = s;
+                            Image moduleImage = Instantiate(lb.m_DamageEffectImage, drawPlace);
+                            moduleImage.gameObject.SetActive(true);
+                            moduleImage.GetComponent<Image>().sprite = sprite;
                         }
                     }
                 }
