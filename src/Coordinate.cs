@@ -1,57 +1,53 @@
-using System.Collections.Generic;
-using System.Linq;
-using System.Text;
+using System;
 
-public static class CellIdExtentions
+/// <summary>
+/// Column/row position of a battle grid cell. The grid is 20 columns by 10 rows and
+/// CellId = row * 20 + column, so x = id % 20 (column) and y = id / 20 (row). The fields are floats
+/// because callers shift x by half a cell to get the centre of a multi-cell ship.
+/// </summary>
+[Serializable]
+public class Coordinate
 {
-    //Строим поле ячеек. Пустые, заполненные и маршрутные ячейки
-    public static string GetFieldView(this IEnumerable<CellId> routeCells, IEnumerable<CellId> filledCells)
+    public const int Columns = 20;
+    public const int Rows = 10;
+
+    public float x;
+    public float y;
+
+    public Coordinate(CellId cellId)
     {
-        var result = new StringBuilder();
-        // A null filled set is treated as empty.
-        filledCells = filledCells ?? new List<CellId>();
+        var id = (int)cellId;
+        x = id % Columns;
+        y = id / Columns;
+    }
 
-        var liters = new[] { "A", "B", "C", "D", "E", "F", "G", "H", "I", "J" };
+    /// <summary>
+    /// Cell under this coordinate; fractional values are truncated. Outside the grid gives
+    /// CellId.Unattainable.
+    /// </summary>
+    public CellId GetCellId()
+    {
+        return GetCellId((int)x, (int)y);
+    }
 
-        for (var i = 1; i <= 20; i++) result.AppendFormat("\t{0}\t", i.ToString("00"));
-
-        result.AppendLine();
-        //Перебираем строки поля
-        for (var row = 9; row >= 0; row--)
+    /// <summary>
+    /// Cell at the given column and row, or CellId.Unattainable outside the 20x10 grid.
+    /// </summary>
+    public static CellId GetCellId(int x, int y)
+    {
+        if (x < 0 || x >= Columns || y < 0 || y >= Rows)
         {
-            //Перебираем элементы строки
-            for (var column = 0; column < 20; column++)
-            {
-                var cell = (CellId)(row * 20 + column);
-
-                //Формируем информацию для текущей ячейки
-                var cellString = "...";
-                // A route cell takes precedence over a filled cell when a cell is in both sets.
-                if (routeCells.Contains(cell))
-                    cellString = ".'.";
-                else if (filledCells.Contains(cell)) cellString = ".|.";
-
-                result.AppendFormat("\t{0}\t", cellString);
-            }
-
-            // Each row ends with its letter; row r uses liters[r], so only ten rows are labelled.
-            result.AppendFormat("{0,10}\n", liters[row]);
+            return CellId.Unattainable;
         }
-
-        return result.ToString();
-    }
-}
-
-//Этот класс для соответствия координат клеткам в игре.
-public static class CoordinateExtension
-{
-    public static Coordinate ToCoordinate(this CellId cellId)
-    {
-        return new Coordinate(cellId);
+        return (CellId)(byte)(y * Columns + x);
     }
 
-    public static CellId ToCellId(this Coordinate coordinate)
+    /// <summary>
+    /// Number of single-cell steps between the two coordinates on the grid, where ships move only
+    /// along rows and columns: the Manhattan distance |dx| + |dy|.
+    /// </summary>
+    public static int GetRelativeDistance(Coordinate first, Coordinate second)
     {
-        return coordinate.GetCellId();
+        return (int)(Math.Abs(first.x - second.x) + Math.Abs(first.y - second.y));
     }
 }
