@@ -9,14 +9,14 @@ public class AI_FollowTarget : AI_Behaviour
         stateMachine = GetComponent<AI_BaseMachine>();
     }
     /// <summary>
-    /// Re-plans when the ship sits under an asteroid, when a cell among the first five of the
-    /// target route is occupied, or when that route is empty and the parent cannot be targeted;
+    /// Re-plans when the ship sits under an asteroid, when a cell among the first five of its
+    /// route is occupied, or when that route is empty and the followed ship cannot be targeted;
     /// otherwise it keeps the current state.
     /// </summary>
     public override void Do<T>(T param, T param2)
     {
-        SpaceshipBridge_Base targetBridge = param as SpaceshipBridge_Base;
-        SpaceshipBridge_Base parentBridge = param2 as SpaceshipBridge_Base;
+        SpaceshipBridge_Base bridge = param as SpaceshipBridge_Base;
+        SpaceshipBridge_Base targetBridge = param2 as SpaceshipBridge_Base;
 
         //Под астероидом?
         if (GameField.IsUnderAsteroid(gameObject))
@@ -26,16 +26,16 @@ public class AI_FollowTarget : AI_Behaviour
         }
 
         //Есть препядствия на пути?
-        List<CellId> route = targetBridge.Route;
+        List<CellId> route = bridge.Route;
         for (int i = 0; i < route.Count; i++)
         {
-            CellId CellId = route[i];
+            CellId cellId = route[i];
             // Index 5 and beyond is not checked, so only route cells 0 to 4 can trigger a re-plan.
             if (i > 4)//В радиусе 2 хода
             {
                 break;
             }
-            if (GameField.GetCell(CellId).RoutedObject)
+            if (GameField.GetCell(cellId).RoutedObject)
             {
                 stateMachine.ChangeState(AIState.StartCalculateRoute);
                 return;
@@ -43,7 +43,7 @@ public class AI_FollowTarget : AI_Behaviour
         }
 
         //Закончен маршрут?
-        if (targetBridge.Route.Count == 0 && !targetBridge.IsTargetIsPossible(parentBridge.GetComponent<GameObject_Base>()))
+        if (bridge.Route.Count == 0 && !bridge.IsTargetIsPossible(targetBridge.GetComponent<GameObject_Base>()))
         {
             stateMachine.ChangeState(AIState.StartCalculateRoute);
             return;
