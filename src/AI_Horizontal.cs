@@ -57,11 +57,11 @@ public class AI_Horizontal : AI_Behaviour
             return;
         }
 
-        // The cell id is read as one letter followed by a number, so "B7" gives y = 7.
-        int y = int.Parse(stepCell.ToString().Substring(1));
+        // The cell id is read as one letter followed by a number, so "B7" gives column = 7.
+        int column = int.Parse(stepCell.ToString().Substring(1));
         // Reaching an edge column reverses the direction for the next step, but this step is still
         // taken.
-        if (y == 1 || y == 20)
+        if (column == 1 || column == Coordinate.Columns)
         {
             isLeft = !isLeft;
             path.Clear();
@@ -85,15 +85,15 @@ public class AI_Horizontal : AI_Behaviour
     {
         MapCell_Base current = GameField.GetNearestCell(new Vector2(transform.position.x, transform.position.y));
 
-        string x = current.Id.ToString().Substring(0, 1);
-        int y = int.Parse(current.Id.ToString().Substring(1));
+        string row = current.Id.ToString().Substring(0, 1);
+        int column = int.Parse(current.Id.ToString().Substring(1));
 
         CellId possibleStep;
         try
         {
             // For a ship on "B1" this builds "B0"; when that name is not in the enum, Parse throws
             // and the catch turns it into Unattainable.
-            possibleStep = (CellId)(Enum.Parse(typeof(CellId), x + (y - 1).ToString(), true));
+            possibleStep = (CellId)(Enum.Parse(typeof(CellId), row + (column - 1).ToString(), true));
         }
         catch (Exception e)
         {
@@ -113,13 +113,13 @@ public class AI_Horizontal : AI_Behaviour
     {
         MapCell_Base current = GameField.GetNearestCell(new Vector2(transform.position.x, transform.position.y));
 
-        string x = current.Id.ToString().Substring(0, 1);
-        int y = int.Parse(current.Id.ToString().Substring(1));
+        string row = current.Id.ToString().Substring(0, 1);
+        int column = int.Parse(current.Id.ToString().Substring(1));
 
         CellId possibleStep;
         try
         {
-            possibleStep = (CellId)(Enum.Parse(typeof(CellId), x + (y + 1).ToString(), true));
+            possibleStep = (CellId)(Enum.Parse(typeof(CellId), row + (column + 1).ToString(), true));
         }
         catch (Exception e)
         {

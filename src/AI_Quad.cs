@@ -163,13 +163,13 @@ public class AI_Quad : AI_Behaviour
     {
         MapCell_Base current = GameField.GetNearestCell(new Vector2(transform.position.x, transform.position.y));
 
-        string x = current.Id.ToString().Substring(0, 1);
-        int y = int.Parse(current.Id.ToString().Substring(1));
+        string row = current.Id.ToString().Substring(0, 1);
+        int column = int.Parse(current.Id.ToString().Substring(1));
 
         CellId possibleStep;
         try
         {
-            possibleStep = (CellId)(Enum.Parse(typeof(CellId), x + (y - 1).ToString(), true));
+            possibleStep = (CellId)(Enum.Parse(typeof(CellId), row + (column - 1).ToString(), true));
         }
         catch (Exception e)
         {
@@ -189,13 +189,13 @@ public class AI_Quad : AI_Behaviour
     {
         MapCell_Base current = GameField.GetNearestCell(new Vector2(transform.position.x, transform.position.y));
 
-        string x = current.Id.ToString().Substring(0, 1);
-        int y = int.Parse(current.Id.ToString().Substring(1));
+        string row = current.Id.ToString().Substring(0, 1);
+        int column = int.Parse(current.Id.ToString().Substring(1));
 
         CellId possibleStep;
         try
         {
-            possibleStep = (CellId)(Enum.Parse(typeof(CellId), x + (y + 1).ToString(), true));
+            possibleStep = (CellId)(Enum.Parse(typeof(CellId), row + (column + 1).ToString(), true));
         }
         catch (Exception e)
         {
@@ -216,12 +216,12 @@ public class AI_Quad : AI_Behaviour
 
         // The enum's underlying value is treated as a number in a grid 20 cells wide, so one row
         // up is +20 and one row down is -20.
-        int y = (byte)current.Id;
-        byte dY = (byte)20;
+        int cellNumber = (byte)current.Id;
+        byte rowStep = Coordinate.Columns;
 
         // The byte arithmetic is carried out in int before the cast, so results above 255 or below
         // zero still become CellId values, and GetCell decides whether they exist.
-        CellId possibleStep = (CellId)((byte)y + (byte)dY);
+        CellId possibleStep = (CellId)((byte)cellNumber + rowStep);
 
         MapCell_Base nextStep = GameField.GetCell(possibleStep);
 
@@ -235,10 +235,10 @@ public class AI_Quad : AI_Behaviour
     {
         MapCell_Base current = GameField.GetNearestCell(new Vector2(transform.position.x, transform.position.y));
 
-        int y = (byte)current.Id;
-        byte dY = (byte)20;
+        int cellNumber = (byte)current.Id;
+        byte rowStep = Coordinate.Columns;
 
-        CellId possibleStep = (CellId)((byte)y - (byte)dY);
+        CellId possibleStep = (CellId)((byte)cellNumber - rowStep);
 
         MapCell_Base nextStep = GameField.GetCell(possibleStep);
 

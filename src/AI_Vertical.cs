@@ -78,10 +78,10 @@ public class AI_Vertical : AI_Behaviour
     {
         MapCell_Base current = GameField.GetNearestCell(new Vector2(transform.position.x, transform.position.y));
 
-        int y = (byte)current.Id;
-        byte dY = (byte)20;
+        int cellNumber = (byte)current.Id;
+        byte rowStep = Coordinate.Columns;
 
-        CellId possibleStep = (CellId)((byte)y + (byte)dY);
+        CellId possibleStep = (CellId)((byte)cellNumber + rowStep);
 
         MapCell_Base nextStep = GameField.GetCell(possibleStep);
 
@@ -95,10 +95,10 @@ public class AI_Vertical : AI_Behaviour
     {
         MapCell_Base current = GameField.GetNearestCell(new Vector2(transform.position.x, transform.position.y));
 
-        int y = (byte)current.Id;
-        byte dY = (byte)20;
+        int cellNumber = (byte)current.Id;
+        byte rowStep = Coordinate.Columns;
 
-        CellId possibleStep = (CellId)((byte)y - (byte)dY);
+        CellId possibleStep = (CellId)((byte)cellNumber - rowStep);
 
         MapCell_Base nextStep = GameField.GetCell(possibleStep);
 
