@@ -44,11 +44,11 @@ public class AI_StationaryMachine : EnemyController
 				continue;
 
 
-            GameObject_Base targetBridge = Target.GetComponent<GameObject_Base>();
+            GameObject_Base targetShip = Target.GetComponent<GameObject_Base>();
 
-			if(Target && bridge.IsTargetIsPossible(targetBridge, 0))
+			if(Target && bridge.IsTargetIsPossible(targetShip, 0))
 			{
-				bridge.Shoot(targetBridge, 0, 0);
+				bridge.Shoot(targetShip, 0, 0);
 			}
 			else
 			{
