@@ -57,7 +57,7 @@ public class AI_CommanderRetreat : MonoBehaviour {
             }
             if (isEscape)
             {
-                go = Object.Instantiate(Resources.Load("EscapeCanvas") as GameObject) as GameObject;
+                go = Object.Instantiate(Resources.Load("EscapeCanvas") as GameObject);
                 go.name = "EscapeCanvas";
                 if (timer > 0)
                 {
@@ -67,7 +67,7 @@ public class AI_CommanderRetreat : MonoBehaviour {
             }
             else
             {
-                go = Object.Instantiate(Resources.Load("Quests/QuestCanvas") as GameObject) as GameObject;
+                go = Object.Instantiate(Resources.Load("Quests/QuestCanvas") as GameObject);
                 QuestCanvas quest = go.GetComponent<QuestCanvas>();
                 quest.StartQuest("Quest_Sector1_Evadebattle", 1);
             }
