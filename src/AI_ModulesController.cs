@@ -28,8 +28,8 @@ public class AI_ModulesController : MonoBehaviour
         if (inited)
             return;
 
-        var cmodules = GetComponentsInChildren<ShipModule_Base>().ToList();
-        foreach (var mod in cmodules)
+        var childModules = GetComponentsInChildren<ShipModule_Base>().ToList();
+        foreach (var mod in childModules)
         {
             if (mod is ShipModuleStealth ||
                 mod is ShipModule_ShieldChangingTarget ||
@@ -51,7 +51,7 @@ public class AI_ModulesController : MonoBehaviour
             }
         }
 
-        foreach (var component in cmodules)
+        foreach (var component in childModules)
         {
             foreach (var item in ModulesIcons.Instance.Icons)
             {
@@ -154,10 +154,10 @@ public class AI_ModulesController : MonoBehaviour
                 {
                     // Regenerates only when HP is at or below half and crew is at or above half;
                     // with MaxHP 100 and MaxCrew 10, HP 50 and crew 5 qualify.
-                    var hpPercentage = state.HP <= state.MaxHP * 0.5f;
-                    var crewPercentage = state.Crew >= state.MaxCrew * 0.5f;
+                    var isHpLow = state.HP <= state.MaxHP * 0.5f;
+                    var hasCrew = state.Crew >= state.MaxCrew * 0.5f;
 
-                    if (hpPercentage && crewPercentage)
+                    if (isHpLow && hasCrew)
                     {
                         regeneration.ActivateModule();
                     }
@@ -183,9 +183,9 @@ public class AI_ModulesController : MonoBehaviour
                         var state = activationObj.GetComponent<ShipObject>();
                         if (state != null)
                         {
-                            var shieldPercentage = state.Shield <= state.MaxShield * 0.6f;
+                            var isShieldLow = state.Shield <= state.MaxShield * 0.6f;
 
-                            if (shieldPercentage)
+                            if (isShieldLow)
                             {
                                 var cell = GameField.GetNearestCell(state.transform.position);
 
