@@ -32,7 +32,7 @@ public class PlayerShipUiSelection : MonoBehaviour
     /// Select compares the global current selection with m_ID; Highlight compares the ID of the
     /// highlighted object's PlayerController_Base.
     /// </summary>
-    private void setSelection(InputController.InputGameAction act, MapCell_Base cell, GameObject obj, bool arg4)
+    private void setSelection(InputController.InputGameAction act, MapCell_Base cell, GameObject obj, bool isHorizontal)
     {
         if (act == InputController.InputGameAction.Select)
         {
@@ -44,9 +44,9 @@ public class PlayerShipUiSelection : MonoBehaviour
         {
             if (obj)
             {
-                var bride = obj.GetComponent<PlayerController_Base>();
+                var player = obj.GetComponent<PlayerController_Base>();
 
-                if (bride && bride.ID == m_ID)
+                if (player && player.ID == m_ID)
                 {
                     buttonBase.OnMouseEnter();
                     isSelected = true;
