@@ -47,11 +47,11 @@ public class PlayerShipSelection : MonoBehaviour
         RectTransform rectTransform = m_SelectionObject.transform as RectTransform;
         // The box covers the ship's cell footprint, e.g. a 3x2 ship gives 3*CellSize by
         // 2*CellSize.
-        Vector2 vect2 = new Vector2(GameConstants.CellSize * parentBridge.CellsCoordinate.x,
+        Vector2 footprintSize = new Vector2(GameConstants.CellSize * parentBridge.CellsCoordinate.x,
             GameConstants.CellSize * parentBridge.CellsCoordinate.y);
-        rectTransform.sizeDelta = vect2;
+        rectTransform.sizeDelta = footprintSize;
         rectTransform = m_SelectionButton.transform as RectTransform;
-        rectTransform.sizeDelta = vect2;
+        rectTransform.sizeDelta = footprintSize;
 
         m_SelectionObject.AddComponent<BoxCollider2D>();
         // All box colliders get the button's size and the "shipBound" trigger tag, including any
