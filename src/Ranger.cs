@@ -61,13 +61,13 @@ public static class Ranger
     {
         if (verifiableCoordinate.x == startCoordinate.x)
         {
-            var dx = Math.Abs(verifiableCoordinate.y - startCoordinate.y) - 0.5f;
-            if (dx <= radius) return true;
+            var dy = Math.Abs(verifiableCoordinate.y - startCoordinate.y) - 0.5f;
+            if (dy <= radius) return true;
         }
         else if (verifiableCoordinate.y == startCoordinate.y)
         {
-            var dy = Math.Abs(verifiableCoordinate.x - startCoordinate.x) - 0.5f;
-            if (dy <= radius) return true;
+            var dx = Math.Abs(verifiableCoordinate.x - startCoordinate.x) - 0.5f;
+            if (dx <= radius) return true;
         }
         else if (DoesEdgeInRange(startCoordinate, verifiableCoordinate, radius, 1, 1) ||
                 DoesEdgeInRange(startCoordinate, verifiableCoordinate, radius, 1, -1)  ||
