@@ -92,17 +92,17 @@ public class LifeBar_BattleUI : LifeBar
 
             // This is the shield generator level used when there is no PlayerGenerator. The
             // maximum shield is level × ShieldUpgradeHPStep; for example, a step of 50 gives 100.
-            int maxShp = 2;
+            int shieldLevel = 2;
             //Player, not tutorial
             if (ID == 0 && !TutorialShipData.Instance.IsThisTutorial)
             {
                 if (PlayerGenerator.Instance)
-                    maxShp = PlayerGenerator.Instance.GetGeneratorValue(GeneratorType.shield);
+                    shieldLevel = PlayerGenerator.Instance.GetGeneratorValue(GeneratorType.shield);
 
                 m_HealthText.text = (int)(maxHp * hp) + "/" + maxHp;
                 // A negative shield fraction is shown as 0.
-                float maxShTest = Mathf.Clamp((int)(maxShp * GameConstants.ShieldUpgradeHPStep * sh),0,float.MaxValue);
-                m_ShieldText.text = maxShTest + "/" + maxShp * GameConstants.ShieldUpgradeHPStep;
+                float shownShield = Mathf.Clamp((int)(shieldLevel * GameConstants.ShieldUpgradeHPStep * sh),0,float.MaxValue);
+                m_ShieldText.text = shownShield + "/" + shieldLevel * GameConstants.ShieldUpgradeHPStep;
                 m_CrewText.text = (int)(maxCr * cr) + "/" + maxCr;
             }
             else
