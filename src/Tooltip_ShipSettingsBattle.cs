@@ -73,9 +73,9 @@ public class Tooltip_ShipSettingsBattle : MonoBehaviour
             return Localize("EngineSystem_OFF");
         }
 
-        int t1, evasion;
+        int jumperReloadSpeed, evasion;
         float speed;
-        PlayerUpgrade.GetEngineUpgrade(level, out t1, out evasion, out speed);
+        PlayerUpgrade.GetEngineUpgrade(level, out jumperReloadSpeed, out evasion, out speed);
         // The mothership's base evasion is added to the upgrade bonus. EvasionViewModifier is
         // added only to the displayed figure.
         evasion+= Profile.SaveGameData.PlayerShipsData.MotherShip.Evasion;
@@ -94,12 +94,12 @@ public class Tooltip_ShipSettingsBattle : MonoBehaviour
             return Localize("TargetingSystem_OFF");
         }
 
-        int t1, t2;
-        PlayerUpgrade.GetSensorUpgrade(level, out t1, out t2);
+        int accuracyBonus, radiusBonus;
+        PlayerUpgrade.GetSensorUpgrade(level, out accuracyBonus, out radiusBonus);
 
         res += Localize("ShipSystem_Level") + " " + level + ":\n";
-        res += Localize("ShipSystem_ShootRadius") + ": +" + t2 + "%\n";
-        res += Localize("ShipSystem_Accuracy") + ": +" + t1 + "%\n";
+        res += Localize("ShipSystem_ShootRadius") + ": +" + radiusBonus + "%\n";
+        res += Localize("ShipSystem_Accuracy") + ": +" + accuracyBonus + "%\n";
 
         return res;
     }
