@@ -59,11 +59,11 @@ public class JumpEngineUI : MonoBehaviour
 
         if (PlayerGenerator.Instance)
         {
-            int upgradeLevel;
-            float upgradeValue;
+            int evasion;
+            float speed;
             // Replaces the default charge of 3 per tick with the value derived from the engine
             // generator level.
-            PlayerUpgrade.GetEngineUpgrade(PlayerGenerator.Instance.GetGeneratorValue(GeneratorType.engine), out charge, out upgradeLevel, out upgradeValue);
+            PlayerUpgrade.GetEngineUpgrade(PlayerGenerator.Instance.GetGeneratorValue(GeneratorType.engine), out charge, out evasion, out speed);
         }
 
         // Only reached with fuel above zero, so the coroutine handle is set whenever charging is
@@ -101,9 +101,9 @@ public class JumpEngineUI : MonoBehaviour
             return;
         }
 
-        int upgradeLevel;
-        float upgradeValue;
-        PlayerUpgrade.GetEngineUpgrade(val, out charge, out upgradeLevel, out upgradeValue);
+        int evasion;
+        float speed;
+        PlayerUpgrade.GetEngineUpgrade(val, out charge, out evasion, out speed);
 
         // Power removed or fuel gone: charging halts but currentCharge is kept, so restoring power
         // resumes from the same fill.
