@@ -36,12 +36,12 @@ public class MapObstacle : GameObject_Base
     [HideInInspector] public bool[] CellsMask;
     bool ImDying;
     public Vector3[] DamagePoints;
-    GameObject res;
+    GameObject destroyEffectPrefab;
 
     protected override void Start ()
     {
         base.Start();
-        res = DataLoader.LoadGameObject(DestroyEffect, AssetBundleType.effects);
+        destroyEffectPrefab = DataLoader.LoadGameObject(DestroyEffect, AssetBundleType.effects);
     }
 
     public virtual void Update()
@@ -94,9 +94,9 @@ public class MapObstacle : GameObject_Base
             return;
         // Cells are freed at once, before the object itself is removed.
         GameField.ClearCells(gameObject);
-        if (res != null)
+        if (destroyEffectPrefab != null)
         {
-            GameObject vfx = Instantiate(res, Graphics.transform.position, Graphics.transform.rotation);
+            GameObject vfx = Instantiate(destroyEffectPrefab, Graphics.transform.position, Graphics.transform.rotation);
             vfx.AddComponent<SoundObject>();
             List<ParticleSystem> allVfx = new List<ParticleSystem>();
             allVfx.Add(vfx.GetComponent<ParticleSystem>());
