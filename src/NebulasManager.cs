@@ -48,21 +48,21 @@ public class NebulasManager : CreateSingletonGameObject<NebulasManager>
     /// </summary>
     public MapCell_Base FindSafeCell(Vector2 shipCoordinate)
     {
-        foreach (MapCell_Base NeedCell in normalNebulaCells)
+        foreach (MapCell_Base cell in normalNebulaCells)
         {
-            if (NeedCell.CurrentObject != null)
+            if (cell.CurrentObject != null)
             {
                 continue;
             }
-            List<MapCell_Base> shipMapCells = GameField.GetShipMapCells(NeedCell.Id, shipCoordinate);
-            if (shipMapCells.Any(needCell2 => needCell2.CurrentObject != null))
+            List<MapCell_Base> shipMapCells = GameField.GetShipMapCells(cell.Id, shipCoordinate);
+            if (shipMapCells.Any(shipCell => shipCell.CurrentObject != null))
             {
                 continue;
             }
             // Is true whenever some nebula cell lies outside the ship footprint.
             if (normalNebulaCells.Except(shipMapCells).Any())
             {
-                return NeedCell;
+                return cell;
             }
         }
         return null;
