@@ -96,24 +96,24 @@ public class PlayerGenerator : MonoBehaviour
 
     void RerolWeapon()
     {
-        List<Button_Weapon> allModules = FindObjectsOfType<Button_Weapon>().ToList().OrderByDescending(x => x.m_ID).ToList();
+        List<Button_Weapon> weaponButtons = FindObjectsOfType<Button_Weapon>().ToList().OrderByDescending(x => x.m_ID).ToList();
 
-        foreach (Button_Weapon wp in allModules)
+        foreach (Button_Weapon wp in weaponButtons)
         {
             wp.RightClick();
         }
 
-        allModules.Reverse();
-        for (int i = 0; i < allModules.Count; i++)
+        weaponButtons.Reverse();
+        for (int i = 0; i < weaponButtons.Count; i++)
         {
             PointerEventData data = new PointerEventData(EventSystem.current);
             data.button = PointerEventData.InputButton.Left;
-            AudioSource source = allModules[i].gameObject.GetComponent<AudioSource>();
+            AudioSource source = weaponButtons[i].gameObject.GetComponent<AudioSource>();
             if (source != null)
             {
                 source.enabled = false;
             }
-            ExecuteEvents.Execute(allModules[i].gameObject, data, ExecuteEvents.pointerClickHandler);
+            ExecuteEvents.Execute(weaponButtons[i].gameObject, data, ExecuteEvents.pointerClickHandler);
             if (source != null)
             {
                 source.enabled = true;
