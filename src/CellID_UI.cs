@@ -13,14 +13,14 @@ public class CellID_UI : MonoBehaviour {
     public void Init()
     {
         // The prefab copy is a child of this cell; only its text is kept.
-        GameObject obj = Resources.Load("CellIDCanvas") as GameObject;
-        GameObject go = Instantiate(obj, transform.position, Quaternion.identity, transform) as GameObject;
-        var iD_UI = go.GetComponent<CellID_UI>();
+        GameObject prefab = Resources.Load("CellIDCanvas") as GameObject;
+        GameObject copy = Instantiate(prefab, transform.position, Quaternion.identity, transform);
+        var iD_UI = copy.GetComponent<CellID_UI>();
         m_text = (iD_UI).m_text;
 
         // The copy's own CellID_UI is removed so that only this instance drives the text.
         Destroy(iD_UI);
-        obj = null;
+        prefab = null;
 
 
     }
