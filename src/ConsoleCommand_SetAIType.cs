@@ -39,9 +39,9 @@ public class ConsoleCommand_SetAIType : ConsoleCommandBase
 /// </summary>
 public class ConsoleCommand_SetAiDefenceTarget : ConsoleCommandBase
 {
-    public override void StartCommand(int Nm)
+    public override void StartCommand(int cellNumber)
     {
-        var cell = GameField.GetCell((CellId)Nm);
+        var cell = GameField.GetCell((CellId)cellNumber);
         // An empty cell changes nothing and only reports.
         if (cell.CurrentObject)
         {
