@@ -86,7 +86,7 @@ public class ShipButton : MonoBehaviour
         }
     }
 
-    void UpdateShips(bool obj)
+    void UpdateShips(bool isCloseShop)
     {
         if (m_characterIndex > 0 && Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsHP[m_characterIndex - 1] <= 0)
         {
