@@ -276,9 +276,9 @@ public class PauseUI : MonoBehaviour
         PlayerPrefs.SetInt("IsRestarted", 0);
     }
 
-    public void HideAndShowAreYouSurePanel(bool flag)
+    public void HideAndShowAreYouSurePanel(bool isVisible)
     {
-        _areYouSurePanel.gameObject.SetActive(flag);
+        _areYouSurePanel.gameObject.SetActive(isVisible);
     }
 
     /// <summary>
