@@ -107,9 +107,9 @@ public class TutorialWaitWhile : TutorialBaseAction {
 		bool workFlag = false;
 		if (m_target == Target.Button) {
 			foreach (string objName in m_objects) {
-				GameObject g = GameObject.Find(objName);
-				if (g && g.GetComponent<Button>()) {
-                    g.GetComponent<Button>().onClick.AddListener(enableNextStageButton);
+				GameObject buttonObject = GameObject.Find(objName);
+				if (buttonObject && buttonObject.GetComponent<Button>()) {
+                    buttonObject.GetComponent<Button>().onClick.AddListener(enableNextStageButton);
 					workFlag = true;
 				}
 			}
