@@ -43,9 +43,9 @@ public class SpawnEnemiesController : MonoBehaviour
         {
             // One shared index keeps the ship and its behaviour paired, so both lists must stay
             // the same length.
-            var _randomId = Random.Range(0, DATA.GenericSpawnShips.Count);
-            var ShipData = DATA.GenericSpawnShips[_randomId];
-            var ship_behaviour = DATA.GenericSpawnBehaviour[_randomId];
+            var randomIndex = Random.Range(0, DATA.GenericSpawnShips.Count);
+            var shipData = DATA.GenericSpawnShips[randomIndex];
+            var shipBehaviour = DATA.GenericSpawnBehaviour[randomIndex];
             var cellList = GetSpawnPositions();
             if (cellList.Count > 0)
             {
@@ -54,7 +54,7 @@ public class SpawnEnemiesController : MonoBehaviour
                 var spawnCell = cellList[Random.Range(0, cellList.Count - 1)];
                 var spawnEffect = DataLoader.LoadGameObject(DATA.SpawnEffect, AssetBundleType.effects);
 
-                MapBuilder.BuildEnemyShip(ShipData, spawnCell, -1, ship_behaviour, out var result, spawnEffect);
+                MapBuilder.BuildEnemyShip(shipData, spawnCell, -1, shipBehaviour, out var result, spawnEffect);
                 var currentShip = result.GetComponent<ShipObject>();
                 var shipCells = currentShip.shipData.Cells;
                 // Cells are numbered row * 20 + column, so -1 is the column to the left and -20 is
@@ -69,8 +69,8 @@ public class SpawnEnemiesController : MonoBehaviour
 
             // The entry is used up even when no free cell was found, so that ship is never
             // spawned.
-            DATA.GenericSpawnShips.RemoveAt(_randomId);
-            DATA.GenericSpawnBehaviour.RemoveAt(_randomId);
+            DATA.GenericSpawnShips.RemoveAt(randomIndex);
+            DATA.GenericSpawnBehaviour.RemoveAt(randomIndex);
         }
     }
 
