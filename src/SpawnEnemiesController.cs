@@ -62,9 +62,9 @@ public class SpawnEnemiesController : MonoBehaviour
                 if (shipCells.x >= 1) GameField.GetCell(spawnCell).CurrentObject = result;
                 if (shipCells.x >= 2) GameField.GetCell((CellId)((byte)spawnCell - 1)).CurrentObject = result;
                 if (shipCells.x >= 3) GameField.GetCell((CellId)((byte)spawnCell - 2)).CurrentObject = result;
-                if (shipCells.x >= 1 && shipCells.y > 1) GameField.GetCell((CellId)((byte)spawnCell - 20)).CurrentObject = result;
-                if (shipCells.x >= 2 && shipCells.y > 1) GameField.GetCell((CellId)((byte)spawnCell - 1 - 20)).CurrentObject = result;
-                if (shipCells.x >= 3 && shipCells.y > 1) GameField.GetCell((CellId)((byte)spawnCell - 2 - 20)).CurrentObject = result;
+                if (shipCells.x >= 1 && shipCells.y > 1) GameField.GetCell((CellId)((byte)spawnCell - Coordinate.Columns)).CurrentObject = result;
+                if (shipCells.x >= 2 && shipCells.y > 1) GameField.GetCell((CellId)((byte)spawnCell - 1 - Coordinate.Columns)).CurrentObject = result;
+                if (shipCells.x >= 3 && shipCells.y > 1) GameField.GetCell((CellId)((byte)spawnCell - 2 - Coordinate.Columns)).CurrentObject = result;
             }
 
             // The entry is used up even when no free cell was found, so that ship is never
@@ -119,12 +119,12 @@ public class SpawnEnemiesController : MonoBehaviour
             var cell00 = GameField.GetCell((CellId)i);
             var cell01 = GameField.GetCell((CellId)((byte)i - 1));
             var cell02 = GameField.GetCell((CellId)((byte)i - 2));
-            var cell10 = GameField.GetCell((CellId)((byte)i + 20));
-            var cell11 = GameField.GetCell((CellId)(((byte)i - 1) + 20));
-            var cell12 = GameField.GetCell((CellId)(((byte)i - 2) + 20));
-            var cell20 = GameField.GetCell((CellId)((byte)i - 20));
-            var cell21 = GameField.GetCell((CellId)(((byte)i - 1) - 20));
-            var cell22 = GameField.GetCell((CellId)(((byte)i - 2) - 20));
+            var cell10 = GameField.GetCell((CellId)((byte)i + Coordinate.Columns));
+            var cell11 = GameField.GetCell((CellId)(((byte)i - 1) + Coordinate.Columns));
+            var cell12 = GameField.GetCell((CellId)(((byte)i - 2) + Coordinate.Columns));
+            var cell20 = GameField.GetCell((CellId)((byte)i - Coordinate.Columns));
+            var cell21 = GameField.GetCell((CellId)(((byte)i - 1) - Coordinate.Columns));
+            var cell22 = GameField.GetCell((CellId)(((byte)i - 2) - Coordinate.Columns));
             if (cell00 != null && cell01 != null && cell02 != null &&
                 cell10 != null && cell11 != null && cell12 != null && 
                 cell20 != null && cell21 != null && cell22 != null)
