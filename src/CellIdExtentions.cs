@@ -13,16 +13,16 @@ public static class CellIdExtentions
 
         var liters = new[] { "A", "B", "C", "D", "E", "F", "G", "H", "I", "J" };
 
-        for (var i = 1; i <= 20; i++) result.AppendFormat("\t{0}\t", i.ToString("00"));
+        for (var i = 1; i <= Coordinate.Columns; i++) result.AppendFormat("\t{0}\t", i.ToString("00"));
 
         result.AppendLine();
         //Перебираем строки поля
         for (var row = 9; row >= 0; row--)
         {
             //Перебираем элементы строки
-            for (var column = 0; column < 20; column++)
+            for (var column = 0; column < Coordinate.Columns; column++)
             {
-                var cell = (CellId)(row * 20 + column);
+                var cell = (CellId)(row * Coordinate.Columns + column);
 
                 //Формируем информацию для текущей ячейки
                 var cellString = "...";
