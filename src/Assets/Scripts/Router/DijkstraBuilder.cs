@@ -110,22 +110,22 @@ namespace Assets.Scripts.Router
         private void InitializeAllEdges()
         {
             edges = new HashSet<Edge>();
-            for (int y = 0; y < 10; y++)
+            for (int y = 0; y < Coordinate.Rows; y++)
             {
-                for (int x = 0; x < 20; x++)
+                for (int x = 0; x < Coordinate.Columns; x++)
                 {
-                    var leftId = x + y * 20;
+                    var leftId = x + y * Coordinate.Columns;
                     // A filled cell gets no outgoing edges, and AddEdgeToList also skips edges
                     // into filled cells, so filled cells end up isolated.
                     if (filledCells.Contains((CellId)(byte)leftId)) continue;
                     if (x > 0)
-                        AddEdgeToList(leftId, x - 1 + y * 20);
+                        AddEdgeToList(leftId, x - 1 + y * Coordinate.Columns);
                     if (y > 0)
-                        AddEdgeToList(leftId, x + (y - 1) * 20);
+                        AddEdgeToList(leftId, x + (y - 1) * Coordinate.Columns);
                     if (x < 19)
-                        AddEdgeToList(leftId, x + 1 + y * 20);
+                        AddEdgeToList(leftId, x + 1 + y * Coordinate.Columns);
                     if (y < 9)
-                        AddEdgeToList(leftId, x + (y + 1) * 20);
+                        AddEdgeToList(leftId, x + (y + 1) * Coordinate.Columns);
                 }
             }
         }
