@@ -15,9 +15,9 @@ namespace Assets.Scripts.Router
 
         public Point previosPoint;
 
-        public Point(byte value, bool ischecked, CellId name)
+        public Point(byte value, bool ischecked, CellId id)
         {
-            Id = name;
+            Id = id;
             IsChecked = ischecked;
             ValueLabel = value;
             // Each new point gets a fresh unreachable point as its predecessor, so the link is
