@@ -87,8 +87,7 @@ public static class Router
         // the ship's size covers. Otherwise the Dijkstra search is used.
         if (!CheckingMovement.CheckRoute(streightRoute, ship) || !CalculateSimpleCoRoutes(startCell, endCell, cellsCoordinates, ship))
         {
-            List<CellId> DijkstraRoute = CalculateDijkstraRoute(startCell, endCell, cellsCoordinates);
-            return DijkstraRoute;
+            return CalculateDijkstraRoute(startCell, endCell, cellsCoordinates);
         }
 
         return streightRoute;
@@ -148,8 +147,7 @@ public static class Router
         CellId[] filledCells = GetFilledCells(startCell, cellsCoordinates);
         DijkstraBuilder dijkstraBuilder = new DijkstraBuilder();
         dijkstraBuilder.CreateAlgorithm(filledCells);
-        List<CellId> res = dijkstraBuilder.GetRoute(startCell, endCell);
-        return res;
+        return dijkstraBuilder.GetRoute(startCell, endCell);
     }
 
     // инициализирует занятые и запрещенные клетки для заданного размера сетки навигации
