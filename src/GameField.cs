@@ -18,8 +18,7 @@ public static class GameField
             if (cells.Count == 0 || !cells[0])
             {
                 cells = new List<MapCell_Base>();
-                var temp = Object.FindObjectsOfType(typeof(MapCell_Base)) as MapCell_Base[];
-                cells = temp.ToList();
+                cells = (Object.FindObjectsOfType(typeof(MapCell_Base)) as MapCell_Base[]).ToList();
             }
             return cells;
         }
@@ -99,12 +98,12 @@ public static class GameField
 
         for (int i = 0; i < cells.Count; i++)
         {
-            var temp = GetCell(cells[i]);
-            if (!temp)
+            var cell = GetCell(cells[i]);
+            if (!cell)
             {
                 return;
             }
-            temp.RoutedObject = obj;
+            cell.RoutedObject = obj;
         }
     }
 
@@ -135,19 +134,19 @@ public static class GameField
     {
         for (int i = 0; i < cells.Count; i++)
         {
-            var temp = GetCell(cells[i]);
-            if (!temp)
+            var cell = GetCell(cells[i]);
+            if (!cell)
             {
                 return;
             }
             if (checkEmpty)
             {
-                if (temp.CurrentObject != null)
+                if (cell.CurrentObject != null)
                 {
                     continue;
                 }
             }
-            temp.CurrentObject = obj;
+            cell.CurrentObject = obj;
         }
     }
 
@@ -253,8 +252,7 @@ public static class GameField
 
     public static List<CellId> GetCellsLine(CellId startCell, Direction direction, int count)
     {
-        var temp = GetCell(startCell);
-        return GetCellsLine(temp, direction, count);
+        return GetCellsLine(GetCell(startCell), direction, count);
     }
 
     /// <summary>
@@ -263,25 +261,25 @@ public static class GameField
     /// </summary>
     public static List<CellId> GetShipCells(CellId startCell, Vector2 cells)
     {
-        var temp = new List<CellId>();
+        var result = new List<CellId>();
         var cell = GetCell(startCell);
         for (int i = 0; cell && i < (int)cells.y; i++)
         {
-            temp.AddRange(GetCellsLine(cell, Direction.Left, (int)cells.x));
+            result.AddRange(GetCellsLine(cell, Direction.Left, (int)cells.x));
             cell = cell.GetCell(Direction.Down);
             if (!cell)
             {
                 break;
             }
         }
-        return temp;
+        return result;
     }
 
     public static List<MapCell_Base> GetShipMapCells(CellId startCell, Vector2 cells)
     {
-        var temp = GetShipCells(startCell, cells);
+        var cellIds = GetShipCells(startCell, cells);
         var result = new List<MapCell_Base>();
-        foreach (var item in temp)
+        foreach (var item in cellIds)
         {
             result.Add(GetCell(item));
         }
@@ -311,9 +309,9 @@ public static class GameField
 
     public static List<MapCell_Base> GetMapCellsArroundCell(MapCell_Base _cell, int count)
     {
-        var temp = GetCellsArroundCell(_cell.Id, count);
+        var cellIds = GetCellsArroundCell(_cell.Id, count);
         var result = new List<MapCell_Base>();
-        foreach (var item in temp)
+        foreach (var item in cellIds)
         {
             result.Add(GetCell(item));
         }
@@ -326,13 +324,13 @@ public static class GameField
     /// </summary>
     public static Direction GetClosestTargetDirection(List<MapCell_Base> cells, GameObject target)
     {
-        var temp = Direction.Current;
+        var direction = Direction.Current;
         foreach (var cell in cells)
         {
-            temp = checkTargetArroundCell(cell, target);
-            if (temp != Direction.Current)
+            direction = checkTargetArroundCell(cell, target);
+            if (direction != Direction.Current)
             {
-                return temp;
+                return direction;
             }
         }
         return Direction.Current;
