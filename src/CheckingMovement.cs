@@ -60,8 +60,8 @@ public class CheckingMovement : MonoBehaviour
     {
         foreach(CellId id in route)
         {
-            MapCell_Base tmp = GameField.GetCell(id);
-            if (tmp.CurrentObject != null && tmp.CurrentObject != ship)
+            MapCell_Base cell = GameField.GetCell(id);
+            if (cell.CurrentObject != null && cell.CurrentObject != ship)
                 return false;
         }
         return true;
