@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The enemy AI and the field hazards (J32, J33): the main menu first, as the start has it,
+    /// The enemy AI and the field hazards: the main menu first, as the start has it,
     /// then an AI map handed to MapBuilder as the console's loadmap does.
     /// </summary>
     public class AiTests : BattleTest
@@ -56,7 +56,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J32_EnemiesOfEachClassMoveAsTheirClassSaysAndFire()
+        public void EnemiesOfEachClassMoveAsTheirClassSaysAndFire()
         {
             Start();
             StartBattle("BattleMap_AI_Classes");
@@ -266,7 +266,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J32_AnEnemyShipUsesItsModules()
+        public void AnEnemyShipUsesItsModules()
         {
             Start();
             StartBattle("BattleMap_AI_Modules");
@@ -295,7 +295,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J33_ReinforcementsAsteroidsAndNebulas()
+        public void ReinforcementsAsteroidsAndNebulas()
         {
             Start();
             StartBattle("BattleMap_AI_Hazards");

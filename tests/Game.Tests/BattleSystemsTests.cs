@@ -10,7 +10,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The battle's systems (J29 weapons panel, J30 energy, J31 modules and boarding, J35 jump
+    /// The battle's systems (the weapons panel, energy, modules and boarding, the jump
     /// drive), entered as BattleTests enter a battle.
     /// </summary>
     public class BattleSystemsTests : BattleTest
@@ -31,7 +31,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J29_WeaponsSwitchOnAndOffWithinTheWeaponBudgetAreSelectedAndShowTheirReload()
+        public void WeaponsSwitchOnAndOffWithinTheWeaponBudgetAreSelectedAndShowTheirReload()
         {
             Profile.SaveGameData.Upgrades.WeaponLevel = 4;
             Profile.SaveGameData.Upgrades.ShieldLevel = 4;
@@ -87,7 +87,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J30_EnergyMovesBetweenTheSystemsWithinTheGeneratorAndAnOverheatedSlotIsHeldAtThree()
+        public void EnergyMovesBetweenTheSystemsWithinTheGeneratorAndAnOverheatedSlotIsHeldAtThree()
         {
             var upgrades = Profile.SaveGameData.Upgrades;
             upgrades.EngineLevel = upgrades.SensorLevel = upgrades.ShieldLevel = 8;
@@ -147,7 +147,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J35_TheJumpDriveChargesWithItsBeaconAndJumpLeavesForGeneralMapForOneFuel()
+        public void TheJumpDriveChargesWithItsBeaconAndJumpLeavesForGeneralMapForOneFuel()
         {
             GameConstants.EngineUpgradeJumperMaxCount = 12;
             Profile.SaveGameData.PlayerShipsData.MotherShip.PassiveModules[1].ModuleName = "Module_JumpBeacon";
@@ -193,7 +193,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J31_ActiveModulesWorkForTheirTimeAndRechargeForTwoUsesAndPassiveOnesApplyAtSpawn()
+        public void ActiveModulesWorkForTheirTimeAndRechargeForTwoUsesAndPassiveOnesApplyAtSpawn()
         {
             var fleet = Profile.SaveGameData.PlayerShipsData;
             fleet.MotherShip.ActiveModules[0].ModuleName = "Module_Stealth";

@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The battle (J26, J27, J28, J34, J36): a new profile, then a map handed to MapBuilder as a
+    /// The battle: a new profile, then a map handed to MapBuilder as a
     /// quest's battle mood or the console's loadmap does; LoaderScene loads MapTemplate after a second.
     /// </summary>
     public class BattleTests : BattleTest

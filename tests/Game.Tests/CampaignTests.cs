@@ -63,7 +63,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J2_NewGameBuildsTheProfileTheStarMapAndTheHud()
+        public void NewGameBuildsTheProfileTheStarMapAndTheHud()
         {
             NewGame();
 
@@ -91,7 +91,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J2_WithASaveNewGameAsksFirstAndTheIntrosEndStartsAFreshGame()
+        public void WithASaveNewGameAsksFirstAndTheIntrosEndStartsAFreshGame()
         {
             NewGame();
             Fly(Reachable());
@@ -109,7 +109,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J3_ContinueLoadsTheLastSaveWithItsMapProfileAndSector()
+        public void ContinueLoadsTheLastSaveWithItsMapProfileAndSector()
         {
             NewGame();
             SavedYesterday("w3");
@@ -176,7 +176,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J4_TheLoadListShowsTheSlotsAndYesLoadsTheChosenOne()
+        public void TheLoadListShowsTheSlotsAndYesLoadsTheChosenOne()
         {
             NewGame();
             var start = Travel.CurrentPoint.Id;
@@ -197,7 +197,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J10_TheNewMapHasAStartAFinishWithABossAndEveryEventOfTheSector()
+        public void TheNewMapHasAStartAFinishWithABossAndEveryEventOfTheSector()
         {
             NewGame();
 
@@ -221,7 +221,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J10_TheStoredMapIsRestoredWhenGeneralMapLoadsAgain()
+        public void TheStoredMapIsRestoredWhenGeneralMapLoadsAgain()
         {
             NewGame();
             var before = StarPoint.GetAllPoints().ToDictionary(p => p.Id, p => (p.Event, p.Status, p.IsHidden, p.transform.position));
@@ -235,7 +235,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J11_TravelToAReachablePointSpendsFuelStartsItsEventAndSavesTheMap()
+        public void TravelToAReachablePointSpendsFuelStartsItsEventAndSavesTheMap()
         {
             NewGame();
             var target = Reachable();
@@ -256,7 +256,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J11_AnUnreachablePointOrNoFuelLeavesTheFleetWhereItIs()
+        public void AnUnreachablePointOrNoFuelLeavesTheFleetWhereItIs()
         {
             NewGame();
             var start = Travel.CurrentPoint;
@@ -272,7 +272,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J11_BackOnACompletePointNoEventRunsAndItsNeighboursAreRevealed()
+        public void BackOnACompletePointNoEventRunsAndItsNeighboursAreRevealed()
         {
             NewGame();
             var start = Travel.CurrentPoint;
@@ -301,7 +301,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J14_NextSectorThenTheGalaxyMapAndJumpBuildTheNextSector()
+        public void NextSectorThenTheGalaxyMapAndJumpBuildTheNextSector()
         {
             NewGame();
             StandOnTheFinish();
@@ -325,7 +325,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J14_TheGalaxyMapKnowsTheFleetsSectorAfterGeneralMapLoadsAgain()
+        public void TheGalaxyMapKnowsTheFleetsSectorAfterGeneralMapLoadsAgain()
         {
             NewGame();
             SceneManager.LoadScene("GeneralMap");
@@ -363,7 +363,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J15_AtFuelZeroTheSosPanelOffersARescueEvent()
+        public void AtFuelZeroTheSosPanelOffersARescueEvent()
         {
             NewGame();
             Profile.SaveGameData.Fuel = 1;
@@ -382,7 +382,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J16_EscapeOpensThePauseMenuAndItsButtonsWork()
+        public void EscapeOpensThePauseMenuAndItsButtonsWork()
         {
             NewGame();
 
@@ -435,7 +435,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J17_TheMixerCrossfadesExplorationAndBattleAndTheShopPlaysItsNewsTrack()
+        public void TheMixerCrossfadesExplorationAndBattleAndTheShopPlaysItsNewsTrack()
         {
             Profile.PlayerSettings.MusicVolume = 0.4f;
             NewGame();

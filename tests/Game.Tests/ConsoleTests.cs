@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The debug console (J37): opened and closed by its key (InputController), a line typed into its
+    /// The debug console: opened and closed by its key (InputController), a line typed into its
     /// field runs the command its first word names. A command closes the console; `?` and a wrong line
     /// leave it open.
     /// </summary>
@@ -32,7 +32,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J37_TheConsoleKeyOpensItAndItsCommandsRunInTheBattle()
+        public void TheConsoleKeyOpensItAndItsCommandsRunInTheBattle()
         {
             StartBattle();
 

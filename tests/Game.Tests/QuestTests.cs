@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Quests (J12) and global events (J13). A quest opens as the game opens one: a StartQuest (or
+    /// Quests and global events. A quest opens as the game opens one: a StartQuest (or
     /// ContinueQuest) event queued in the profile runs when its type starts; here the type is
     /// StartMainMenu, raised by the main menu.
     /// </summary>
@@ -36,7 +36,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J12_QuestWindowWalksTheDialogueAppliesMoodsAndClosesToTheMap()
+        public void QuestWindowWalksTheDialogueAppliesMoodsAndClosesToTheMap()
         {
             var profile = Profile_(OnMenu(GlobalEventKey.StartQuest, "Quest_Sector1_Point"));
             Start();
@@ -112,7 +112,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J13_QueuedEventsOfTheStartedTypeRunAndAreRemoved()
+        public void QueuedEventsOfTheStartedTypeRunAndAreRemoved()
         {
             var profile = Profile_(
                 OnMenu(GlobalEventKey.ContinueQuest, "Quest_Sector1_Point"),

@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The shop (J18..J25), opened on GeneralMap: the fleet flies to a market point, or the cargo
+    /// The shop, opened on GeneralMap: the fleet flies to a market point, or the cargo
     /// button; the star panel's Market button opens the market of the point again.
     /// </summary>
     public class ShopTests : GameTest
@@ -59,7 +59,7 @@ namespace Game.Tests
         static bool ShopLoaded { get { return SceneManager.GetSceneByName("Shop").IsValid(); } }
 
         [Fact]
-        public void J18_MarketFillsFromItsFileThenFromItsSavedStock()
+        public void MarketFillsFromItsFileThenFromItsSavedStock()
         {
             // The ship models lose their battle components before these start: opening logs no exception.
             int exceptions = 0;
@@ -88,7 +88,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J19_BuyAndSellItems()
+        public void BuyAndSellItems()
         {
             OpenMarket();
             Run("drag MarketCell1/ItemWeapon_Gun_lvl1 CargoCell1");
@@ -143,7 +143,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J20_FitWeaponsAndModulesOnTheShownShip()
+        public void FitWeaponsAndModulesOnTheShownShip()
         {
             OpenMarket();
             ShipData mothership = InventoryManager.Instance.MotherShip;
@@ -173,7 +173,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J20_MothershipOnlyModulesFitTheMothershipAlone()
+        public void MothershipOnlyModulesFitTheMothershipAlone()
         {
             OpenMarket("Market_Sector1_2");
             // the shipyard also sells modules no other sector 1 market has; Regeneration tells what its module restores
@@ -189,7 +189,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J21_SellAnEscortAndBuyTheMarketShip()
+        public void SellAnEscortAndBuyTheMarketShip()
         {
             OpenMarket();
             Run("click BuyShip");
@@ -209,7 +209,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J21_ASoldEscortsPanelAndSellButtonStayHiddenWhenTheShopOpensAgain()
+        public void ASoldEscortsPanelAndSellButtonStayHiddenWhenTheShopOpensAgain()
         {
             OpenMarket();
             Run("click SellShip2", "click SellShipYes", "wait 0.2", "click ShipTab2");
@@ -226,7 +226,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J22_RepairCrewAndFuel()
+        public void RepairCrewAndFuel()
         {
             NewGame();
             var ships = Profile.SaveGameData.PlayerShipsData;
@@ -251,7 +251,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J23_UpgradeLevelsBoughtAndRefunded()
+        public void UpgradeLevelsBoughtAndRefunded()
         {
             OpenMarket();
             Run("click Upgrades", "wait 0.1", "click Upgrade_engine", "wait 0.1");
@@ -277,7 +277,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J24_CloseSavesAndOpenCargoShowsTheSameFleet()
+        public void CloseSavesAndOpenCargoShowsTheSameFleet()
         {
             OpenMarket();
             Run("drag MarketCell1/ItemWeapon_Gun_lvl1 CargoCell1", "click ShipTab1", "click ShipName1");
@@ -314,7 +314,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J25_CrowdedCargoKeepsEightAndResumesTime()
+        public void CrowdedCargoKeepsEightAndResumesTime()
         {
             NewGame();
             var cargo = Profile.SaveGameData.PlayerInventory.Cargo;

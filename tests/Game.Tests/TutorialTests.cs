@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The tutorial (J9): the main menu's Tutorial queues the canvas and the way back, and loads the
+    /// The tutorial: the main menu's Tutorial queues the canvas and the way back, and loads the
     /// tutorial battle; its stages (Tutorial/TutorialCanvas) wait for the player's actions.
     /// </summary>
     public class TutorialTests : BattleTest
@@ -33,7 +33,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J9_TheTutorialStagesWaitForTheirActionsAndItsEndReturnsToTheMainMenu()
+        public void TheTutorialStagesWaitForTheirActionsAndItsEndReturnsToTheMainMenu()
         {
             Start();
             Run("click Tutorial");
