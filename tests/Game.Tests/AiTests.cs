@@ -24,8 +24,8 @@ namespace Game.Tests
             return ship.GetComponent<SpaceshipBridge_Base>().CurrentCell.Id;
         }
 
-        static int Row(CellId id) { return (int)id / 20; }
-        static int Column(CellId id) { return (int)id % 20; }
+        static int Row(CellId id) { return (int)id / Coordinate.Columns; }
+        static int Column(CellId id) { return (int)id % Coordinate.Columns; }
 
         static ShipObject Player(int id)
         {

@@ -141,13 +141,13 @@ namespace Game.Tests
         {
             StartBattle("TestMap");
             var wall = new GameObject("Wall");
-            GameField.SetObjectCells(Enumerable.Range(0, 10).Select(row => (CellId)(12 + row * 20)).ToList(), wall);
+            GameField.SetObjectCells(Enumerable.Range(0, Coordinate.Rows).Select(row => (CellId)(12 + row * Coordinate.Columns)).ToList(), wall);
             var escort = BattleController.Instance.GetPlayerBridge(1);
 
             var route = Router.GetBestRoute(escort.CurrentCell.Id, CellId.H16, escort.CellsCoordinate, escort.gameObject);
 
             Assert.NotEmpty(route);
-            Assert.Equal(11, (int)route.Last() % 20);
+            Assert.Equal(11, (int)route.Last() % Coordinate.Columns);
         }
 
         [Fact]
