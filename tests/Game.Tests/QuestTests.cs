@@ -16,7 +16,7 @@ namespace Game.Tests
     public class QuestTests : GameTest
     {
         /// <summary>A saved profile: 80 credits, 7 fuel, no glory, a mothership of 500 HP and escorts of 100 and 200.</summary>
-        static SaveGameData Profile_(params GlobalEvent[] events)
+        static SaveGameData SavedProfile(params GlobalEvent[] events)
         {
             var data = new SaveGameData { PlayerMoney = 80, Fuel = 7 };
             data.PlayerShipsData.MotherShip.HP = 500;
@@ -38,7 +38,7 @@ namespace Game.Tests
         [Fact]
         public void QuestWindowWalksTheDialogueAppliesMoodsAndClosesToTheMap()
         {
-            var profile = Profile_(OnMenu(GlobalEventKey.StartQuest, "Quest_Sector1_Point"));
+            var profile = SavedProfile(OnMenu(GlobalEventKey.StartQuest, "Quest_Sector1_Point"));
             Start();
 
             string screen = Screen();
@@ -82,7 +82,7 @@ namespace Game.Tests
         public void TheChosenAnswerStaysShownWhenTheHiddenFirstAnswerWasNotChosen()
         {
             // 100 credits needed: the first answer is hidden; glory above 10: the toll is offered.
-            var profile = Profile_(OnMenu(GlobalEventKey.StartQuest, "Quest_Sector1_Point"));
+            var profile = SavedProfile(OnMenu(GlobalEventKey.StartQuest, "Quest_Sector1_Point"));
             profile.PlayerReputation = 11;
             Start();
             Assert.DoesNotContain("1. Buy their spare fuel", Screen());
@@ -97,7 +97,7 @@ namespace Game.Tests
         [Fact]
         public void DisableEnemiesOutsideABattleOnlyEndsTheQuest()
         {
-            Profile_(OnMenu(GlobalEventKey.StartQuest, "Quest_Sector1_Evadebattle"));
+            SavedProfile(OnMenu(GlobalEventKey.StartQuest, "Quest_Sector1_Evadebattle"));
             Start();
             // the ransom taken, the enemies would leave the battle
             Run("click Answer");
@@ -114,7 +114,7 @@ namespace Game.Tests
         [Fact]
         public void QueuedEventsOfTheStartedTypeRunAndAreRemoved()
         {
-            var profile = Profile_(
+            var profile = SavedProfile(
                 OnMenu(GlobalEventKey.ContinueQuest, "Quest_Sector1_Point"),
                 OnMenu(GlobalEventKey.LoadResource, MainMenuScene.SettingsWindow),
                 OnMenu(GlobalEventKey.AddInventoryItem, "ItemModule_JumpBeacon"),
@@ -137,7 +137,7 @@ namespace Game.Tests
         [Fact]
         public void ClearEventsDropsTheEventsOfATypeUnrun()
         {
-            var profile = Profile_(
+            var profile = SavedProfile(
                 new GlobalEvent(GlobalEventType.ExitBattle, GlobalEventKey.StartQuest, "Quest_Sector1_Point"),
                 new GlobalEvent(GlobalEventType.ExitBattle, GlobalEventKey.ContinueQuest, "Quest_Sector1_Start"),
                 new GlobalEvent(GlobalEventType.StartBattle, GlobalEventKey.LoadResource, "Tutorial/TutorialCanvas"));
@@ -152,7 +152,7 @@ namespace Game.Tests
         [Fact]
         public void SuspendSavesTheQuestAndItsEventAndContinueResumesIt()
         {
-            var profile = Profile_(OnMenu(GlobalEventKey.StartQuest, "Quest_Sector1_Point"));
+            var profile = SavedProfile(OnMenu(GlobalEventKey.StartQuest, "Quest_Sector1_Point"));
             profile.PlayerMoney = 100;
             Start();
             Run("click Answer(Clone)[2]", "click Answer(Clone)");
@@ -182,7 +182,7 @@ namespace Game.Tests
         [Fact]
         public void AnswersWhoseConditionsHoldAreShownAndTheirMoodsPay()
         {
-            var profile = Profile_(OnMenu(GlobalEventKey.StartQuest, "Quest_Sector1_Point"));
+            var profile = SavedProfile(OnMenu(GlobalEventKey.StartQuest, "Quest_Sector1_Point"));
             profile.PlayerMoney = 100;
             profile.PlayerReputation = 11;
             Start();
@@ -199,7 +199,7 @@ namespace Game.Tests
         [Fact]
         public void TheBriefingAnswerPlaysItsVideoAndTheEndingAnswerLeadsToTheCredits()
         {
-            var profile = Profile_(OnMenu(GlobalEventKey.StartQuest, "Quest_Sector1_Start"));
+            var profile = SavedProfile(OnMenu(GlobalEventKey.StartQuest, "Quest_Sector1_Start"));
             Start();
             Run("click Answer");
             var video = VideoController.Instance._videoPlayer;
