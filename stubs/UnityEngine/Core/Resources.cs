@@ -132,7 +132,7 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, object> values;
-        static string File_ { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
+        static string PrefsFile { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
 
         static Dictionary<string, object> Values
         {
@@ -141,9 +141,9 @@ namespace UnityEngine
                 if (values == null)
                 {
                     values = new Dictionary<string, object>();
-                    if (File.Exists(File_))
+                    if (File.Exists(PrefsFile))
                     {
-                        var saved = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(File_));
+                        var saved = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(PrefsFile));
                         foreach (var pair in saved)
                             values[pair.Key] = pair.Value is long l ? (object)(int)l : pair.Value is double d ? (object)(float)d : pair.Value;
                     }
@@ -154,7 +154,7 @@ namespace UnityEngine
         /// <summary>Forgets the values read, so the next read comes from the file (for tests).</summary>
         public static void Reload() { values = null; }
 
-        public static void Save() { File.WriteAllText(File_, Newtonsoft.Json.JsonConvert.SerializeObject(Values)); }
+        public static void Save() { File.WriteAllText(PrefsFile, Newtonsoft.Json.JsonConvert.SerializeObject(Values)); }
         static void Set(string key, object value) { Values[key] = value; Save(); }
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
