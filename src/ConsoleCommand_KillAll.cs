@@ -56,9 +56,9 @@ public class ConsoleCommand_KillAll : ConsoleCommandBase
         }
         if (players)
         {
-            foreach (var enemy in BattleController.Instance.Players)
+            foreach (var player in BattleController.Instance.Players)
             {
-                var target = enemy.GetComponent<GameObject_Base>();
+                var target = player.GetComponent<GameObject_Base>();
                 if (target)
                 {
                     target.SetDamage(99999, 99999, 99999);
