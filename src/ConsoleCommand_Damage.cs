@@ -98,9 +98,7 @@ public class ConsoleCommand_Damage : ConsoleCommandBase
                 return null;
             }
 
-            var obj = owner.gameObject;
-
-            target = obj.gameObject.GetComponent<GameObject_Base>();
+            target = owner.gameObject.GetComponent<GameObject_Base>();
         }
 
         return target;

@@ -93,9 +93,7 @@ public class ConsoleCommand_Surrender : ConsoleCommandBase
                 return null;
             }
 
-            var obj = owner.gameObject;
-
-            target = obj.gameObject.GetComponent<GameObject_Base>();
+            target = owner.gameObject.GetComponent<GameObject_Base>();
         }
 
         return target;
