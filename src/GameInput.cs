@@ -82,10 +82,10 @@ public static class GameInput
         if (obj && CreateSingletonGameObject<GlobalGameController>.Instance != null)
         {
             CreateSingletonGameObject<GlobalGameController>.Instance.CurrentSelectedGameObject = obj;
-            var temp = obj.GetComponent<PlayerController_Base>();
-            if (temp && action == InputController.InputGameAction.Select)
+            var playerController = obj.GetComponent<PlayerController_Base>();
+            if (playerController && action == InputController.InputGameAction.Select)
             {
-                CreateSingletonGameObject<GlobalGameController>.Instance.CurrentSelectedPlayer = temp.ID;
+                CreateSingletonGameObject<GlobalGameController>.Instance.CurrentSelectedPlayer = playerController.ID;
             }
         }
         // Selecting empty space clears the selected player, using -1 for none.
