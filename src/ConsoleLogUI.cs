@@ -24,7 +24,7 @@ public class ConsoleLogUI : MonoBehaviour
             if (!s_instance)
             {
                 var console = Resources.Load("ConsoleLogCanvas") as GameObject;
-                var consoleObj = Instantiate(console) as GameObject;
+                var consoleObj = Instantiate(console);
                 s_instance = consoleObj.GetComponent<ConsoleLogUI>();
             }
             return s_instance;

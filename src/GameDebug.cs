@@ -7,7 +7,7 @@ public class GameDebug : MonoBehaviour
     /// </summary>
     public static void Message(string text)
     {
-        GameObject message = Instantiate(Resources.Load("DebugMessageCanvas") as GameObject) as GameObject;
+        GameObject message = Instantiate(Resources.Load("DebugMessageCanvas") as GameObject);
         DebugMessage mes = message.GetComponent<DebugMessage>();
         mes.SetMessage(text);
     }
