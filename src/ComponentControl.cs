@@ -6,8 +6,8 @@ public class ComponentControl : MonoBehaviour
     /// Looks up the component by the string form of the argument, so either a Type or a component
     /// whose ToString gives its type name can be passed.
     /// </summary>
-    public static void DestroyComponent<T>(GameObject obj, T component)
+    public static void DestroyComponent<T>(GameObject target, T component)
     {
-        Destroy(obj.GetComponent(component.ToString()));
+        Destroy(target.GetComponent(component.ToString()));
     }
 }

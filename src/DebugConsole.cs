@@ -36,9 +36,9 @@ public class DebugConsole : MonoBehaviour
         {
             if (s_instance == null)
             {
-                var obj = Instantiate(Resources.Load("ConsoleCanvas", typeof(GameObject))) as GameObject;
+                var console = Instantiate(Resources.Load("ConsoleCanvas", typeof(GameObject))) as GameObject;
 
-                s_instance = obj.AddComponent<DebugConsole>();
+                s_instance = console.AddComponent<DebugConsole>();
             }
             return s_instance;
         }

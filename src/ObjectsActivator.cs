@@ -4,8 +4,8 @@ public class ObjectsActivator : MonoBehaviour {
 	public float Timer;
 	GameObject ActivatedObject;
 
-	public void ActivateObject(GameObject obj) {
-		ActivatedObject = obj;
+	public void ActivateObject(GameObject target) {
+		ActivatedObject = target;
 		ActivateObject();
 	}
 
