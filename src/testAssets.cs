@@ -14,8 +14,8 @@ public class testAssets : MonoBehaviour
             Debug.Log("Failed to load AssetBundle!");
             return;
         }
-        Sprite prefab = myLoadedAssetBundle.LoadAsset<Sprite>("1x1_FlyingAsteroid_01");
-        print(prefab.name);
+        Sprite sprite = myLoadedAssetBundle.LoadAsset<Sprite>("1x1_FlyingAsteroid_01");
+        print(sprite.name);
         // Unload(false) frees the bundle but keeps assets already loaded from it alive.
         myLoadedAssetBundle.Unload(false);
     }
