@@ -65,20 +65,20 @@ public class DebugConsole : MonoBehaviour
     /// runs with no argument, two words try int, then float, then string, and three words pass two
     /// strings. Four or more words fall through to "Incorrect command!".
     /// </summary>
-    private void ConsoleCommand(ConsoleCanvas consoleCanvas, string String)
+    private void ConsoleCommand(ConsoleCanvas consoleCanvas, string line)
     {
-        var tempArray = String.Split(' ');
+        var words = line.Split(' ');
 
-        PrintCommand(consoleCanvas, String);
+        PrintCommand(consoleCanvas, line);
 
         // Commas are rejected before matching, so no command ever receives one.
-        if (String.Contains(","))
+        if (line.Contains(","))
         {
             PrintCommand(consoleCanvas, "Incorrect command. You can't use ','");
             return;
         }
 
-        if (tempArray[0] == "?" && tempArray.Length == 1)
+        if (words[0] == "?" && words.Length == 1)
         {
             ShowAvailableCommands(consoleCanvas);
             return;
@@ -86,13 +86,13 @@ public class DebugConsole : MonoBehaviour
 
         foreach (var c in Commands)
         {
-            if (tempArray[0] == c.CommandName)
+            if (words[0] == c.CommandName)
             {
                 // Segments that are empty or, spaces aside, equal to "startmood" are dropped; the rest
                 // get their '#' prefix back, so "cmd #a #b" gives ["#cmd ", "#a ", "#b"].
-                if (String.Contains("#"))
+                if (line.Contains("#"))
                 {
-                    var _strSplit = String.Split('#');
+                    var _strSplit = line.Split('#');
                     List<string> _strResult = new List<string>();
                     foreach (var str in _strSplit)
                     {
@@ -104,37 +104,37 @@ public class DebugConsole : MonoBehaviour
                     return;
                 }
 
-                if (tempArray.Length == 1)
+                if (words.Length == 1)
                 {
                     c.StartCommand();
                     return;
                 }
 
-                if (tempArray.Length == 2)
+                if (words.Length == 2)
                 {
                     int intTemp = 0;
                     // "5" runs as int, "5.0" as float; without a '.' a float-looking value such as
                     // "1e3" ends up as a string.
-                    if (int.TryParse(tempArray[1], out intTemp) && !String.Contains("."))
+                    if (int.TryParse(words[1], out intTemp) && !line.Contains("."))
                     {
                         c.StartCommand(intTemp);
                         return;
                     }
 
                     float floatTemp = 0;
-                    if (float.TryParse(tempArray[1], out floatTemp) && String.Contains("."))
+                    if (float.TryParse(words[1], out floatTemp) && line.Contains("."))
                     {
                         c.StartCommand(floatTemp);
                         return;
                     }
 
-                    c.StartCommand(tempArray[1]);
+                    c.StartCommand(words[1]);
                     return;
                 }
 
-                if (tempArray.Length == 3)
+                if (words.Length == 3)
                 {
-                    c.StartCommand(tempArray[1], tempArray[2]);
+                    c.StartCommand(words[1], words[2]);
                     return;
                 }
             }
