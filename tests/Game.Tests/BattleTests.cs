@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The battle (J26, J27, J28, J34, J36): a new profile, then a map handed to MapBuilder as a
+    /// The battle: a new profile, then a map handed to MapBuilder as a
     /// quest's battle mood or the console's loadmap does; LoaderScene loads MapTemplate after a second.
     /// </summary>
     public class BattleTests : BattleTest
@@ -141,13 +141,13 @@ namespace Game.Tests
         {
             StartBattle("TestMap");
             var wall = new GameObject("Wall");
-            GameField.SetObjectCells(Enumerable.Range(0, 10).Select(row => (CellId)(12 + row * 20)).ToList(), wall);
+            GameField.SetObjectCells(Enumerable.Range(0, Coordinate.Rows).Select(row => (CellId)(12 + row * Coordinate.Columns)).ToList(), wall);
             var escort = BattleController.Instance.GetPlayerBridge(1);
 
             var route = Router.GetBestRoute(escort.CurrentCell.Id, CellId.H16, escort.CellsCoordinate, escort.gameObject);
 
             Assert.NotEmpty(route);
-            Assert.Equal(11, (int)route.Last() % 20);
+            Assert.Equal(11, (int)route.Last() % Coordinate.Columns);
         }
 
         [Fact]
