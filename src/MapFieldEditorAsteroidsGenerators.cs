@@ -36,7 +36,7 @@ public class MapFieldEditorAsteroidsGenerators : MonoBehaviour
             if (string.IsNullOrEmpty(obstacleData.ObstacleName))
                 continue;
 
-            GameObject _button = Instantiate(_prefab, ui_parent) as GameObject;
+            GameObject _button = Instantiate(_prefab, ui_parent);
             _button.transform.localScale = Vector3.one;
             _button.transform.GetChild(0).gameObject.GetComponent<Text>().text = a;
         }
@@ -127,7 +127,7 @@ public class MapFieldEditorAsteroidsGenerators : MonoBehaviour
 
         foreach (var a in currentObj.Objects)
         {
-            GameObject _button = Instantiate(_prefab, ui_parent) as GameObject;
+            GameObject _button = Instantiate(_prefab, ui_parent);
             _button.transform.localScale = Vector3.one;
             _button.transform.GetChild(0).gameObject.GetComponent<Text>().text = a;
             _button.SetActive(true);

@@ -20,7 +20,7 @@ public class MapFieldEditorBackgrounds : MonoBehaviour {
 
         foreach (var a in MapFieldEditorController.Instance.BundlesList.Backgrounds)
         {
-            GameObject _button = Instantiate(_prefab, MapFieldEditorController.Instance.BackgroundUIButtonsParent) as GameObject;
+            GameObject _button = Instantiate(_prefab, MapFieldEditorController.Instance.BackgroundUIButtonsParent);
             _button.transform.localScale = Vector3.one;
             _button.transform.GetChild(0).gameObject.GetComponent<Text>().text = a;
         }

@@ -43,7 +43,7 @@ public class MapFieldEditorController : MonoBehaviour {
 		Instance = this;
 		string bundlesListPath = Path.Combine(Application.dataPath, @"AssetBundlesList.json");
 		// Loads the bundle list from AssetBundlesList.json in the data folder.
-		BundlesList = (SavedAssetBundlesList)JsonBuilder.LoadData(BundlesList, bundlesListPath);
+		BundlesList = JsonBuilder.LoadData(BundlesList, bundlesListPath);
 	}
 
 	IEnumerator Start() {

@@ -15,7 +15,7 @@ public class MapFieldEditorEnemies : MonoBehaviour {
 		MapFieldData mapData = MapFieldEditorController.Instance.MapData;
 		foreach (string name in MapFieldEditorController.Instance.BundlesList.EnemiesShips) {
 			TextAsset ta = DataLoader.LoadDataFile(name, AssetBundleType.ships);
-			ShipData data = (ShipData)JsonBuilder.LoadData(new ShipData(), ta);
+			ShipData data = JsonBuilder.LoadData(new ShipData(), ta);
 
 			if (string.IsNullOrEmpty(data.ShipName) || data.isPlayer || data.isMotherShip) continue;
 
@@ -30,7 +30,7 @@ public class MapFieldEditorEnemies : MonoBehaviour {
 	public static void SetShip(DragFieldEditorObject currentShipObj, string newName) {
 		currentShipObj.ObjectName = newName;
 		TextAsset ta = DataLoader.LoadDataFile(newName, AssetBundleType.ships);
-		ShipData data = (ShipData)JsonBuilder.LoadData(new ShipData(), ta);
+		ShipData data = JsonBuilder.LoadData(new ShipData(), ta);
 
 		GameObject shipObj = currentShipObj.transform.GetChild(0).gameObject;
 		// Graphics are sized by the ship's cell footprint.

@@ -15,7 +15,7 @@ public class MapFieldEditorObstacles : MonoBehaviour {
 		MapFieldData mapData = MapFieldEditorController.Instance.MapData;
 		foreach (string name in MapFieldEditorController.Instance.BundlesList.Obstacles) {
 			TextAsset ta = DataLoader.LoadDataFile(name, AssetBundleType.obstacles);
-			ObstacleData data = (ObstacleData)JsonBuilder.LoadData(new ObstacleData(), ta);
+			ObstacleData data = JsonBuilder.LoadData(new ObstacleData(), ta);
 
 			if (string.IsNullOrEmpty(data.ObstacleName)) continue;
 
@@ -31,7 +31,7 @@ public class MapFieldEditorObstacles : MonoBehaviour {
 	public static void SetObstacle(DragFieldEditorObject currentObj, string newName, bool isUpdate = true) {
 		currentObj.ObjectName = newName;
 		TextAsset ta = DataLoader.LoadDataFile(newName, AssetBundleType.obstacles);
-		ObstacleData data = (ObstacleData)JsonBuilder.LoadData(new ObstacleData(), ta);
+		ObstacleData data = JsonBuilder.LoadData(new ObstacleData(), ta);
 
 		// The sprite sits two children deep. The first child holds the rotation animator.
 		GameObject obstaclObj = currentObj.transform.GetChild(0).transform.GetChild(0).gameObject;
