@@ -82,7 +82,7 @@ public class MapBuilder : MonoBehaviour
             if(MapDataToLoad.MapTimer > 0)
             {
                 var timerCanvas = Instantiate(Resources.Load("EndGameTimerCanvas")) as GameObject;
-                var timerScript = timerCanvas.GetComponent<EnemyController_Timer>() as EnemyController_Timer;
+                var timerScript = timerCanvas.GetComponent<EnemyController_Timer>();
                 timerScript.EndGameTimer = MapDataToLoad.MapTimer;
             }
 
@@ -571,7 +571,7 @@ public class MapBuilder : MonoBehaviour
             // Damage points are optional. Without them, no TargetRandomPoints component is added.
             if (_data.DamagePoints != null && _data.DamagePoints.Length > 0)
             {
-                var part = ((Component)mapObstacle).gameObject.AddComponent<TargetRandomPoints>();
+                var part = mapObstacle.gameObject.AddComponent<TargetRandomPoints>();
                 part.Points = _data.DamagePoints;
             }
 
@@ -620,7 +620,7 @@ public class MapBuilder : MonoBehaviour
             var point = (Vector3)cell.GetCellPosition();
             obj.transform.position = point;
 
-            var collider = ((Component)mapObstacle.Graphics).gameObject.AddComponent<PolygonCollider2D>();
+            var collider = mapObstacle.Graphics.gameObject.AddComponent<PolygonCollider2D>();
             collider.isTrigger = isAsteroid;
 
             Vector2 offset;
@@ -629,7 +629,7 @@ public class MapBuilder : MonoBehaviour
             // the left.
             offset.x = Mathf.Abs(_data.Cells.x - 1f) * GameConstants.CellSize * -0.5f;
             offset.y = Mathf.Abs(_data.Cells.y - 1f) * GameConstants.CellSize * -0.5f;
-            ((Component)mapObstacle.Graphics).transform.Translate(offset);
+            mapObstacle.Graphics.transform.Translate(offset);
         }
 
         return obj;
@@ -656,7 +656,7 @@ public class MapBuilder : MonoBehaviour
             }
             else
             {
-                Destroy(((Component)obstacle).gameObject);
+                Destroy(obstacle.gameObject);
             }
         }
 
@@ -797,7 +797,7 @@ public class MapBuilder : MonoBehaviour
                 var timerCanvas = GameObject.Find("EndGameTimerCanvas(Clone)");
                 timerCanvas.GetComponent<Canvas>().worldCamera = Camera.main;
                 timerCanvas.GetComponent<Canvas>().sortingOrder = 4;
-                var timerScript = timerCanvas.GetComponent<EnemyController_Timer>() as EnemyController_Timer;
+                var timerScript = timerCanvas.GetComponent<EnemyController_Timer>();
                 timerScript.EndGameTimer = Profile.SaveGameData.SavedBattleData.MapData.MapTimer;
             }
 
