@@ -326,7 +326,7 @@ public class ShipTravelController : MonoBehaviour {
                 string[] parts = evt.Split(' ');
                 if (parts != null && parts.Length > 1) {
                     if (parts[0] == "StartMarket") {
-                        GameObject market = Instantiate(ShopPrefab, _avialablePoints[i].transform.position, Quaternion.identity) as GameObject;
+                        GameObject market = Instantiate(ShopPrefab, _avialablePoints[i].transform.position, Quaternion.identity);
                         market.transform.parent = _avialablePoints[i].transform;
                         _avialablePoints[i].AdditionalTooltip = market;
                         _avialablePoints[i].Status = PointStatus.Market;
@@ -384,11 +384,11 @@ public class ShipTravelController : MonoBehaviour {
         // Labels sit 0.45 units above their points and are parented to them, so they are destroyed
         // with the points.
         var startPosition = new Vector3(startPoint.transform.position.x, startPoint.transform.position.y + 0.45f, textLayout);
-        GameObject text = Instantiate(m_StartTextPrefab, startPosition, Quaternion.identity, startPoint.transform) as GameObject;
+        GameObject text = Instantiate(m_StartTextPrefab, startPosition, Quaternion.identity, startPoint.transform);
         text.SetActive(true);
         var finishPoint = StarPoint.GetPointWithStatus(PointType.Finish);
         var finishPosition = new Vector3(finishPoint.transform.position.x, finishPoint.transform.position.y + 0.45f, textLayout);
-        text = Instantiate(m_FinishTextPrefab, finishPosition, Quaternion.identity, finishPoint.transform) as GameObject;
+        text = Instantiate(m_FinishTextPrefab, finishPosition, Quaternion.identity, finishPoint.transform);
         text.SetActive(true);
     }
 }
