@@ -85,7 +85,7 @@ public class LocalizationManager : MonoBehaviour
         }
         catch (System.Exception)
         {
-            Debug.LogError($"Localization Key not found key: {(object) key}");
+            Debug.LogError($"Localization Key not found key: {key}");
             return "keyNotFound";
         }
     }
