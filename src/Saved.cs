@@ -48,12 +48,12 @@ public class SaveGameReflection : MonoBehaviour
     public static void SetData(MonoBehaviour script, ScriptSavedData saveData)
     {
         var variables = saveData.ScriptVariables;
-        foreach (var field in variables)
+        foreach (var variable in variables)
         {
-            var temp = script.GetType().GetField(field.Name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+            var field = script.GetType().GetField(variable.Name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
             // Throws if a saved name no longer matches a field. Unsupported types parse to null,
             // which fails for value-type fields.
-            temp.SetValue(script, ParseFieldValue(temp, field.Value));
+            field.SetValue(script, ParseFieldValue(field, variable.Value));
         }
     }
 
