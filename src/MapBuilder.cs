@@ -98,8 +98,8 @@ public class MapBuilder : MonoBehaviour
             for (var i = 0; i < MapDataToLoad.ObstaclesStartPoints.Count; i++)
             {
                 var obstacle = MapDataToLoad.ObstaclesStartPoints[i];
-                var type = DataLoader.LoadDataFile(obstacle.ObjectName, AssetBundleType.obstacles, "Obstacles/BaseObstacle");
-                var obstacleScriptObject = JsonBuilder.LoadData(new ObstacleData(), type);
+                var obstacleFile = DataLoader.LoadDataFile(obstacle.ObjectName, AssetBundleType.obstacles, "Obstacles/BaseObstacle");
+                var obstacleScriptObject = JsonBuilder.LoadData(new ObstacleData(), obstacleFile);
                 BuildObstacle(obstacleScriptObject, obstacle.StartPoint, obstacle.RotationSpeed, false, i);
             }
 
@@ -666,8 +666,8 @@ public class MapBuilder : MonoBehaviour
         {
             var asteroidSaveData = Profile.SaveGameData.SavedBattleData.Asteroids[i];
 
-            var type = DataLoader.LoadDataFile(asteroidSaveData.GameObjectName, AssetBundleType.obstacles, "Obstacles/BaseObstacle");
-            var obstacleScriptObject = JsonBuilder.LoadData(new ObstacleData(), type);
+            var obstacleFile = DataLoader.LoadDataFile(asteroidSaveData.GameObjectName, AssetBundleType.obstacles, "Obstacles/BaseObstacle");
+            var obstacleScriptObject = JsonBuilder.LoadData(new ObstacleData(), obstacleFile);
 
             var asteroidGo = BuildObstacle(obstacleScriptObject, GameField.GetNearestCell(asteroidSaveData.Position).Id, 1, true, i);
             var asteroidScript = asteroidGo.GetComponent<Asteroid>();
@@ -829,11 +829,11 @@ public class MapBuilder : MonoBehaviour
                     }
                 }
 
-                var transform = shipObject.gameObject.GetComponent<SpaceshipBridge_Base>();
-                transform.Graphics.transform.localEulerAngles = shipData.Rotation;
+                var bridge = shipObject.gameObject.GetComponent<SpaceshipBridge_Base>();
+                bridge.Graphics.transform.localEulerAngles = shipData.Rotation;
                 shipObject.transform.position = shipData.Position;
 
-                transform.Route = shipData.Route.Select(x => (CellId)(byte)x).ToList();
+                bridge.Route = shipData.Route.Select(x => (CellId)(byte)x).ToList();
 
                 if (shipData.Targets.Count > 0)
                 {
@@ -870,19 +870,19 @@ public class MapBuilder : MonoBehaviour
     /// </summary>
     static void GetObjectSavedData(MonoBehaviour script, List<GameObjectSavedData> data, out GameObjectSavedData savedData, out ScriptSavedData scriptData)
     {
-        foreach (var obstacleSave in data)
+        foreach (var objectSave in data)
         {
             string name = script.gameObject.name;
 
-            if (obstacleSave.GameObjectName != name)
+            if (objectSave.GameObjectName != name)
                 continue;
 
-            foreach (var scriptSave in obstacleSave.ScriptsData)
+            foreach (var scriptSave in objectSave.ScriptsData)
             {
                 if (scriptSave.ScriptType != script.GetType().ToString())
                     continue;
 
-                savedData = obstacleSave;
+                savedData = objectSave;
                 scriptData = scriptSave;
                 return;
             }
