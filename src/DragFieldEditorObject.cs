@@ -87,10 +87,10 @@ public class DragFieldEditorObject : MonoBehaviour
         // from the palette does the copy get a new number.
         if (Type == FieldEditorObjectType.generator)
         {
-            int nm = Number;
+            int number = Number;
             if (transform.position.y < -1)
-                nm = Number + 1;
-            BuildNextObj(nm);
+                number = Number + 1;
+            BuildNextObj(number);
         }
     }
 
@@ -219,25 +219,25 @@ public class DragFieldEditorObject : MonoBehaviour
         return false;
     }
 
-    public GameObject BuilNewObject(int nm)
+    public GameObject BuilNewObject(int number)
     {
-        GameObject temp = Instantiate(gameObject, transform.position, transform.rotation);
-        SetObjectData(temp, nm);
-        return temp;
+        GameObject newObject = Instantiate(gameObject, transform.position, transform.rotation);
+        SetObjectData(newObject, number);
+        return newObject;
     }
 
-    private void BuildNextObj(int nm)
+    private void BuildNextObj(int number)
     {
         MapFieldEditorController.Instance.FieldObjects.Add(this);
         nextObject = Instantiate(gameObject);
-        SetObjectData(nextObject, nm);
+        SetObjectData(nextObject, number);
     }
 
-    private void SetObjectData(GameObject obj, int nm)
+    private void SetObjectData(GameObject obj, int number)
     {
         var dragObj = obj.GetComponent<DragFieldEditorObject>();
         // Number is kept in 0..999999, so Number - 1 calls can never drop below zero.
-        dragObj.Number = Mathf.Clamp(nm, 0, 999999);
+        dragObj.Number = Mathf.Clamp(number, 0, 999999);
         dragObj.nextObject = null;
 
         if (Type == FieldEditorObjectType.generator)
@@ -247,12 +247,12 @@ public class DragFieldEditorObject : MonoBehaviour
         }
     }
 
-    private void ChangeNumber(int nm, FieldEditorObjectType type)
+    private void ChangeNumber(int destroyedNumber, FieldEditorObjectType type)
     {
         // When an object with a lower number of the same type is destroyed, higher numbers shift
         // down by one to stay contiguous. Generators are skipped, since several can share one
         // number, and so are nebulas, whose number is their type.
-        if (type == Type && Number > nm)
+        if (type == Type && Number > destroyedNumber)
         {
             if (Type == FieldEditorObjectType.generator || Type == FieldEditorObjectType.nebula)
                 return;

@@ -207,7 +207,7 @@ public class MapBuilder : MonoBehaviour
     /// <param name="name">Ship Json Data</param>
     /// <param name="startCell"></param>
     /// <returns></returns>
-    public static bool BuildEnemyShip(string name, CellId startCell, int nm, AI_BaseBehaviourClass AIclass, out GameObject ship, GameObject res = null)
+    public static bool BuildEnemyShip(string name, CellId startCell, int number, AI_BaseBehaviourClass AIclass, out GameObject ship, GameObject res = null)
     {
         var obj = Instantiate(Resources.Load("Ships/ShipTemplate") as GameObject);
         ship = null;
@@ -241,7 +241,7 @@ public class MapBuilder : MonoBehaviour
             var point = (Vector3)cell.GetCellPosition();
 
             obj.transform.position = point;
-            obj.name = "Enemy_" + nm + "_" + obj.name;
+            obj.name = "Enemy_" + number + "_" + obj.name;
 
             BuildShipModules(data, obj);
 
@@ -551,7 +551,7 @@ public class MapBuilder : MonoBehaviour
     /// <param name="_data"></param>
     /// <param name="_cell"></param>
     /// <returns></returns>
-    public static GameObject BuildObstacle(ObstacleData _data, CellId _cell, float rotation, bool isAsteroid = false, int nm = 0)
+    public static GameObject BuildObstacle(ObstacleData _data, CellId _cell, float rotation, bool isAsteroid = false, int number = 0)
     {
         var templateName = isAsteroid ? "ObstaclesTemplate_Flying" : "ObstaclesTemplate_Static";
 
@@ -559,7 +559,7 @@ public class MapBuilder : MonoBehaviour
 
         if (obj)
         {
-            obj.name += nm;
+            obj.name += number;
 
             var mapObstacle = obj.GetComponent<MapObstacle>();
 

@@ -10,10 +10,10 @@ public class MapFieldEditorAsteroidsGenerators : MonoBehaviour
     /// </summary>
     private static List<Color> Colors = new List<Color>() { Color.red, Color.black, Color.blue, Color.cyan, Color.gray, Color.green, Color.magenta, Color.white, Color.yellow };
 
-    public static Color GetColor(int nm)
+    public static Color GetColor(int number)
     {
-        nm = Mathf.Clamp(nm, 0, Colors.Count - 1);
-        return Colors[nm];
+        number = Mathf.Clamp(number, 0, Colors.Count - 1);
+        return Colors[number];
     }
 
     public static int GetMaxColorsCount()

@@ -26,7 +26,7 @@ public class MapFieldEditorController : MonoBehaviour {
 		}
 	}
 
-	public static Action<int, FieldEditorObjectType> Action_DestroyObject = (int nm, FieldEditorObjectType type) => { };
+	public static Action<int, FieldEditorObjectType> Action_DestroyObject = (int destroyedNumber, FieldEditorObjectType type) => { };
 
 	public SavedAssetBundlesList BundlesList;
 
