@@ -182,8 +182,7 @@ public class MapFieldEditorController : MonoBehaviour {
 		// A zero direction tests only the point under the mouse, limited to the Mask layers.
 		RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero, Mathf.Infinity, Mask);
 		if (hit.collider != null) {
-			MapCell_Base GO = hit.transform.gameObject.GetComponent<MapCell_Base>();
-			return GO;
+			return hit.transform.gameObject.GetComponent<MapCell_Base>();
 		}
 		return null;
 	}
@@ -191,8 +190,7 @@ public class MapFieldEditorController : MonoBehaviour {
 		// Has no layer mask, so any 2D collider under the mouse can be hit.
 		RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
 		if (hit.collider != null) {
-			DragFieldEditorObject GO = hit.transform.gameObject.GetComponent<DragFieldEditorObject>();
-			return GO;
+			return hit.transform.gameObject.GetComponent<DragFieldEditorObject>();
 		}
 		return null;
 	}
@@ -202,8 +200,8 @@ public class MapFieldEditorController : MonoBehaviour {
 	}
 	void SetCurrentBackground(string text) {
 		// The sprite is only applied if the name is among the level's backgrounds.
-		foreach (string gr in mapData.Backgrounds) {
-			if (gr == text) {
+		foreach (string background in mapData.Backgrounds) {
+			if (background == text) {
 				Background.sprite = DataLoader.LoadSprite(text, AssetBundleType.background);
 				break;
 			}
