@@ -29,16 +29,16 @@ public class MapFieldEditorAsteroidsGenerators : MonoBehaviour
 
         // Child 0 of the parent is the template button. Obstacles with an empty name get no
         // button.
-        foreach (var a in MapFieldEditorController.Instance.BundlesList.Obstacles)
+        foreach (var obstacleName in MapFieldEditorController.Instance.BundlesList.Obstacles)
         {
-            var obstacle = DataLoader.LoadDataFile(a, AssetBundleType.obstacles);
+            var obstacle = DataLoader.LoadDataFile(obstacleName, AssetBundleType.obstacles);
             ObstacleData obstacleData = JsonBuilder.LoadData<ObstacleData>(new ObstacleData(), obstacle);
             if (string.IsNullOrEmpty(obstacleData.ObstacleName))
                 continue;
 
             GameObject _button = Instantiate(_prefab, ui_parent);
             _button.transform.localScale = Vector3.one;
-            _button.transform.GetChild(0).gameObject.GetComponent<Text>().text = a;
+            _button.transform.GetChild(0).gameObject.GetComponent<Text>().text = obstacleName;
         }
         _prefab.SetActive(false);
         ui_parent.parent.gameObject.SetActive(false);
@@ -64,11 +64,11 @@ public class MapFieldEditorAsteroidsGenerators : MonoBehaviour
         UpdateAsteroidsData(currentObj);
     }
 
-    public static void RemoveAsteroid(DragFieldEditorObject currentObj, string newName)
+    public static void RemoveAsteroid(DragFieldEditorObject currentObj, string asteroidName)
     {
         List<string> asteroids = currentObj.Objects.ToList();
         // Removes only the first match of the name.
-        asteroids.Remove(newName);
+        asteroids.Remove(asteroidName);
 
         foreach (var obj in MapFieldEditorController.Instance.FieldObjects)
         {
@@ -125,11 +125,11 @@ public class MapFieldEditorAsteroidsGenerators : MonoBehaviour
             Destroy(child.gameObject);
         }
 
-        foreach (var a in currentObj.Objects)
+        foreach (var asteroidName in currentObj.Objects)
         {
             GameObject _button = Instantiate(_prefab, ui_parent);
             _button.transform.localScale = Vector3.one;
-            _button.transform.GetChild(0).gameObject.GetComponent<Text>().text = a;
+            _button.transform.GetChild(0).gameObject.GetComponent<Text>().text = asteroidName;
             _button.SetActive(true);
         }
         _prefab.SetActive(false);
@@ -183,10 +183,10 @@ public class MapFieldEditorAsteroidsGenerators : MonoBehaviour
         for (int i = 0; i < MapDataToLoad.AsteroidsGenerators.Count; i++)
         {
             var asteroidsData = MapDataToLoad.AsteroidsGenerators[i];
-            GameObject asteroid = Instantiate(Resources.Load("Obstacles/AsteroidsGenerator")) as GameObject;
+            GameObject generatorObject = Instantiate(Resources.Load("Obstacles/AsteroidsGenerator")) as GameObject;
             // Appends the index so each generator instance has its own name.
-            asteroid.name += i;
-            AsteroidGenerator generator = asteroid.GetComponent<AsteroidGenerator>();
+            generatorObject.name += i;
+            AsteroidGenerator generator = generatorObject.GetComponent<AsteroidGenerator>();
             generator.Init(asteroidsData.Direction,
                 asteroidsData.Asteroids,
                 asteroidsData.Cells,
@@ -199,10 +199,10 @@ public class MapFieldEditorAsteroidsGenerators : MonoBehaviour
     {
         // Finds every AsteroidGenerator in the scene, whether or not Simulate created it.
         var generators = FindObjectsOfType<AsteroidGenerator>();
-        foreach (var a in generators)
+        foreach (var generator in generators)
         {
-            a.DestroyAllAsteroids();
-            Destroy(a.gameObject);
+            generator.DestroyAllAsteroids();
+            Destroy(generator.gameObject);
         }
     }
 }

@@ -18,11 +18,11 @@ public class MapFieldEditorBackgrounds : MonoBehaviour {
 
         GameObject _prefab = MapFieldEditorController.Instance.BackgroundUIButtonsParent.GetChild(0).gameObject;
 
-        foreach (var a in MapFieldEditorController.Instance.BundlesList.Backgrounds)
+        foreach (var backgroundName in MapFieldEditorController.Instance.BundlesList.Backgrounds)
         {
             GameObject _button = Instantiate(_prefab, MapFieldEditorController.Instance.BackgroundUIButtonsParent);
             _button.transform.localScale = Vector3.one;
-            _button.transform.GetChild(0).gameObject.GetComponent<Text>().text = a;
+            _button.transform.GetChild(0).gameObject.GetComponent<Text>().text = backgroundName;
         }
         _prefab.SetActive(false);
         MapFieldEditorController.Instance.BackgroundUIButtonsParent.gameObject.SetActive(false);
