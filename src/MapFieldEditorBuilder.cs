@@ -155,36 +155,36 @@ public class MapFieldEditorBuilder : MonoBehaviour {
 		if (genNumbers.Count > 0) {
 			for (int i = 0; i < genNumbers.Count; i++) {
 				_data.AsteroidsGenerators[i].Cells = new List<CellId>();
-				foreach (DragFieldEditorObject g in Generators) {
-					if (g.Number == genNumbers[i]) {
-						_data.AsteroidsGenerators[i].Name = g.ObjectName;
-						_data.AsteroidsGenerators[i].Direction = g.Direction;
-						_data.AsteroidsGenerators[i].MinMaxSpeed = g.MinMaxSpeed;
-						_data.AsteroidsGenerators[i].MinMaxTimePeriod = g.MinMaxTime;
-						_data.AsteroidsGenerators[i].Cells.Add(g.CurrentCell);
-						_data.AsteroidsGenerators[i].Asteroids = g.Objects.ToList();
+				foreach (DragFieldEditorObject generator in Generators) {
+					if (generator.Number == genNumbers[i]) {
+						_data.AsteroidsGenerators[i].Name = generator.ObjectName;
+						_data.AsteroidsGenerators[i].Direction = generator.Direction;
+						_data.AsteroidsGenerators[i].MinMaxSpeed = generator.MinMaxSpeed;
+						_data.AsteroidsGenerators[i].MinMaxTimePeriod = generator.MinMaxTime;
+						_data.AsteroidsGenerators[i].Cells.Add(generator.CurrentCell);
+						_data.AsteroidsGenerators[i].Asteroids = generator.Objects.ToList();
 					}
 				}
 			}
 		}
 
-		List<MapNebulaData> maps = new List<MapNebulaData>();
+		List<MapNebulaData> nebulaData = new List<MapNebulaData>();
 		for (int i = 0; i < Nebula.Count(); i++) {
-			if (maps.Count == 0) {
-				maps.Add(new MapNebulaData() { Cells = new List<CellId>()});
+			if (nebulaData.Count == 0) {
+				nebulaData.Add(new MapNebulaData() { Cells = new List<CellId>()});
 			}
 			var neb = Nebula[i];
 			// Pads the list so the nebula number can be used as an index. For example, a dangerous
 			// nebula (number 1) alone still yields an empty entry at 0.
-			while (neb.Number >= maps.Count()) {
-				maps.Add(new MapNebulaData() { Cells = new List<CellId>() });
+			while (neb.Number >= nebulaData.Count()) {
+				nebulaData.Add(new MapNebulaData() { Cells = new List<CellId>() });
 			}
-			maps[neb.Number].Cells.Add(neb.CurrentCell);
-			maps[neb.Number].NebulaObject = neb.ObjectName;
+			nebulaData[neb.Number].Cells.Add(neb.CurrentCell);
+			nebulaData[neb.Number].NebulaObject = neb.ObjectName;
 			// A nebula's number is its type value, as set in MapFieldEditorNebulas.Build.
-			maps[neb.Number].Type = (NebulasManager.NebulaType)neb.Number;
+			nebulaData[neb.Number].Type = (NebulasManager.NebulaType)neb.Number;
 		}
-		_data.Nebulas = maps.ToArray();
+		_data.Nebulas = nebulaData.ToArray();
 	}
 
 	/// <summary>
