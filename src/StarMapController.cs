@@ -51,9 +51,9 @@ public class StarMapController : MonoBehaviour
     /// Adds the delta to the saved fuel; changeFuel is appended in Start to refresh the display
     /// after each change.
     /// </summary>
-    public static Action<int> OnChangeFuel = delegate (int nm)
+    public static Action<int> OnChangeFuel = delegate (int delta)
     {
-        Profile.SaveGameData.Fuel += nm;
+        Profile.SaveGameData.Fuel += delta;
     };
 
     private void Awake()
@@ -147,9 +147,9 @@ public class StarMapController : MonoBehaviour
 
     public void StarMap()
     {
-        foreach (var _point in FindObjectsOfType<GalaxyPoint>())
+        foreach (var point in FindObjectsOfType<GalaxyPoint>())
         {
-            _point.ResetView();
+            point.ResetView();
         }
 
         StoryMapController.Instance.Reset();
@@ -216,19 +216,19 @@ public class StarMapController : MonoBehaviour
     /// At zero or negative fuel the fuel-out event fires and the SOS panel opens; otherwise the
     /// panel is hidden.
     /// </summary>
-    private void changeFuel(int nm)
+    private void changeFuel(int delta)
     {
-        int FuelNM = Profile.SaveGameData.Fuel;
+        int fuel = Profile.SaveGameData.Fuel;
 
-        if (FuelNM <= 0 && Action_OnFuelOut != null)
+        if (fuel <= 0 && Action_OnFuelOut != null)
             Action_OnFuelOut();
 
-        if (FuelNM <= 0)
+        if (fuel <= 0)
             m_SOS_Panel.SetActive(true);
         else
             m_SOS_Panel.SetActive(false);
 
-        m_FuelText.text = "FUEL " + FuelNM.ToString();
+        m_FuelText.text = "FUEL " + fuel.ToString();
     }
 
     public void StartSOSEvent()
@@ -240,8 +240,8 @@ public class StarMapController : MonoBehaviour
         m_SOS_Panel.SetActive(false);
         // Picks a random no-fuel event for the current sector; the sector index must exist in the
         // events data and its list must be non-empty.
-        int RNDID = UnityEngine.Random.Range(0, events.Sectors[currentSector].NoFuelEvents.Count);
-        StartQuest(events.Sectors[currentSector].NoFuelEvents[RNDID]);
+        int eventIndex = UnityEngine.Random.Range(0, events.Sectors[currentSector].NoFuelEvents.Count);
+        StartQuest(events.Sectors[currentSector].NoFuelEvents[eventIndex]);
     }
 
     public void StartMarket()
