@@ -86,10 +86,10 @@ public class FleetJumperBehaviour : MonoBehaviour {
                 if (!sr) { continue; }
                 sr.color = newColor;
 
-                int _param = isEnemies ? -1 : 1;
+                int direction = isEnemies ? -1 : 1;
 
                 // The step grows as timer falls, from 0 up to about 5 units per tick.
-                sr.gameObject.transform.Translate(sr.gameObject.transform.right * _param * (1f - timer) * 5, Space.World);
+                sr.gameObject.transform.Translate(sr.gameObject.transform.right * direction * (1f - timer) * 5, Space.World);
             }
 
             foreach (SpriteRenderer sr in additionalSprites) {
