@@ -157,8 +157,8 @@ public class MainMapController : MonoBehaviour
         Profile.SaveGame();
 
         var _orderPanel = Instantiate(Resources.Load("GeneralMap/OrderCanvas") as GameObject);
-        var orderscene = _orderPanel.GetComponent<Canvas>();
-        orderscene.worldCamera = Camera.main;
+        var orderCanvas = _orderPanel.GetComponent<Canvas>();
+        orderCanvas.worldCamera = Camera.main;
 
         GalaxyMapLoader.Instance.SaveMap();
 
