@@ -115,16 +115,16 @@ public class MusicObjectMixer : MusicObject
 		InventoryManager.OnShopShowed += DelayChangeShopMusicVolumes;
     }
 
-    private void ChangeShopMusicVolumes(bool flag)
+    private void ChangeShopMusicVolumes(bool isShopShown)
 	{
-		if (flag && m_ExplorationMusicSource != null && m_shopMusic != null)
+		if (isShopShown && m_ExplorationMusicSource != null && m_shopMusic != null)
 		{
 			_shopClipTime = 0f;
 			// The shop clip is chosen by matching its name to the current news label; if nothing
 			// matches the clip is null.
-			var market = _shopTracks.FirstOrDefault(x => x.name == ScrollingText.NewsLabel);
+			var shopTrack = _shopTracks.FirstOrDefault(x => x.name == ScrollingText.NewsLabel);
 			m_ExplorationMusicSource.volume = 0f;
-			m_shopMusic.clip = market;
+			m_shopMusic.clip = shopTrack;
 			m_shopMusic.volume = Profile.PlayerSettings.MusicVolume;
 			m_shopMusic.loop = false;
 			m_shopMusic.Play();
@@ -136,13 +136,13 @@ public class MusicObjectMixer : MusicObject
 		}
 	}
 
-    private void DelayChangeShopMusicVolumes(bool flag)
+    private void DelayChangeShopMusicVolumes(bool isShopShown)
 	{
 	    // Unity's overloaded != reports a destroyed mixer as null, so a stale event subscription
 	    // is ignored here.
 	    if (this != null)
 	    {
-            if (flag)
+            if (isShopShown)
                 Invoke("WithTrue", 0.1f);
             else
                 Invoke("WithFalse", 0.1f);
