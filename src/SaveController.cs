@@ -259,7 +259,7 @@ public class SaveController : MonoBehaviour
     }
 
     //меняет видимость компонента
-    public void ControllerVisibility(bool flag)
+    public void ControllerVisibility(bool isVisible)
     {
         // While the confirmation panel is open, visibility changes are ignored. This includes the
         // reload of saves.
@@ -272,7 +272,7 @@ public class SaveController : MonoBehaviour
         {
             Canvas = GetComponent<Canvas>();
         }
-        Canvas.enabled = flag;
+        Canvas.enabled = isVisible;
 
         LoadSaves();
     }
@@ -473,13 +473,13 @@ public class SaveController : MonoBehaviour
         }
 
         //получаем имя файла с сохранением
-        string m_path = Application.persistentDataPath + "/SavedGames/" + path + ".json";
+        string savePath = Application.persistentDataPath + "/SavedGames/" + path + ".json";
 
         //проверяем, что путь не невалиден
-        if (!String.IsNullOrEmpty(m_path))
+        if (!String.IsNullOrEmpty(savePath))
         {
-            var saveBlock = JsonUtility.ToJson(block);
-            File.WriteAllText(m_path, saveBlock);
+            var blockJson = JsonUtility.ToJson(block);
+            File.WriteAllText(savePath, blockJson);
         }
 
         // SaveType.none still writes none.json but fills no slot in memory.
