@@ -193,9 +193,8 @@ public class StarMapLoader : MonoBehaviour
         if (SaveController._lastSaveLoaded != null)
         {
             var data = File.ReadAllText(SaveController._lastSaveLoaded.DataPath);
-            SaveGameData gd = JsonUtility.FromJson<SaveGameData>(data);
 
-            Profile.saveGameData = gd; 
+            Profile.saveGameData = JsonUtility.FromJson<SaveGameData>(data);
             SectorMapBackground.Instance.SetBackground();
 
             GalaxyMapController.Instance.SetAsCurrentPoint(SaveController._lastSaveLoaded.GalaxyMap.GalaxyMapPositionId);
