@@ -487,7 +487,7 @@ public class MapBuilder : MonoBehaviour
                     continue;
                 }
 
-                var moduleScript = Instantiate(moduleObj, shipObject.transform.position, Quaternion.identity, shipObject.transform);
+                var moduleObjOnScene = Instantiate(moduleObj, shipObject.transform.position, Quaternion.identity, shipObject.transform);
             }
         }
     }
