@@ -106,11 +106,11 @@ public static class GameConstants
         reader = new StreamReader(path);
         if (reader == null)
             return;
-        string tmp = reader.ReadLine();
-        while(!string.IsNullOrEmpty(tmp))
+        string line = reader.ReadLine();
+        while(!string.IsNullOrEmpty(line))
         {
-            SetValue(tmp);
-            tmp = reader.ReadLine();
+            SetValue(line);
+            line = reader.ReadLine();
         }
         reader.Close();
     }
@@ -119,16 +119,16 @@ public static class GameConstants
     /// All spaces are removed before splitting, so string values cannot contain spaces. Lines that
     /// do not split into exactly two parts, or that name an unknown field, are ignored.
     /// </summary>
-    private static void SetValue(string _string)
+    private static void SetValue(string line)
     {
-        _string = _string.Replace(" ", string.Empty);
-        string[] tmp = _string.Split('=');
-        if (tmp.Length != 2)
+        line = line.Replace(" ", string.Empty);
+        string[] parts = line.Split('=');
+        if (parts.Length != 2)
             return;
         var type = typeof(GameConstants);
-        FieldInfo field = type.GetField(tmp[0], BindingFlags.Public | BindingFlags.Static);
+        FieldInfo field = type.GetField(parts[0], BindingFlags.Public | BindingFlags.Static);
         if (field == null)
             return;
-        field.SetValue(type, SaveGameReflection.ParseFieldValue(field, tmp[1]));
+        field.SetValue(type, SaveGameReflection.ParseFieldValue(field, parts[1]));
     }
 }
