@@ -138,11 +138,11 @@ public static class EditorScenes
     {
         float size = GameConstants.CellSize;
         var field = new GameObject("GameField");
-        var cells = new MapCell_Base[10, 20];
-        for (int row = 0; row < 10; row++)
-            for (int col = 0; col < 20; col++)
+        var cells = new MapCell_Base[Coordinate.Rows, Coordinate.Columns];
+        for (int row = 0; row < Coordinate.Rows; row++)
+            for (int col = 0; col < Coordinate.Columns; col++)
             {
-                var id = (CellId)(row * 20 + col);
+                var id = (CellId)(row * Coordinate.Columns + col);
                 var go = new GameObject(id.ToString());
                 go.layer = CellsLayer;
                 go.transform.SetParent(field.transform);
@@ -154,14 +154,14 @@ public static class EditorScenes
                 EditorPrefabs.SetField(cell, "_hightlighter", Resources.Load<Sprite>("CellHighlighter"));
                 cells[row, col] = cell;
             }
-        for (int row = 0; row < 10; row++)
-            for (int col = 0; col < 20; col++)
+        for (int row = 0; row < Coordinate.Rows; row++)
+            for (int col = 0; col < Coordinate.Columns; col++)
             {
                 MapCell_Base cell = cells[row, col];
                 cell.SetCell(Direction.Current, cell);
-                if (col < 19) cell.SetCell(Direction.Right, cells[row, col + 1]);
+                if (col < Coordinate.Columns - 1) cell.SetCell(Direction.Right, cells[row, col + 1]);
                 if (col > 0) cell.SetCell(Direction.Left, cells[row, col - 1]);
-                if (row < 9) cell.SetCell(Direction.Up, cells[row + 1, col]);
+                if (row < Coordinate.Rows - 1) cell.SetCell(Direction.Up, cells[row + 1, col]);
                 if (row > 0) cell.SetCell(Direction.Down, cells[row - 1, col]);
             }
     }
