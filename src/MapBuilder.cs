@@ -82,7 +82,7 @@ public class MapBuilder : MonoBehaviour
             if(MapDataToLoad.MapTimer > 0)
             {
                 var timerCanvas = Instantiate(Resources.Load("EndGameTimerCanvas")) as GameObject;
-                var timerScript = timerCanvas.GetComponent<EnemyController_Timer>() as EnemyController_Timer;
+                var timerScript = timerCanvas.GetComponent<EnemyController_Timer>();
                 timerScript.EndGameTimer = MapDataToLoad.MapTimer;
             }
 
@@ -98,8 +98,8 @@ public class MapBuilder : MonoBehaviour
             for (var i = 0; i < MapDataToLoad.ObstaclesStartPoints.Count; i++)
             {
                 var obstacle = MapDataToLoad.ObstaclesStartPoints[i];
-                var type = DataLoader.LoadDataFile(obstacle.ObjectName, AssetBundleType.obstacles, "Obstacles/BaseObstacle");
-                var obstacleScriptObject = JsonBuilder.LoadData(new ObstacleData(), type);
+                var obstacleFile = DataLoader.LoadDataFile(obstacle.ObjectName, AssetBundleType.obstacles, "Obstacles/BaseObstacle");
+                var obstacleScriptObject = JsonBuilder.LoadData(new ObstacleData(), obstacleFile);
                 BuildObstacle(obstacleScriptObject, obstacle.StartPoint, obstacle.RotationSpeed, false, i);
             }
 
@@ -207,7 +207,7 @@ public class MapBuilder : MonoBehaviour
     /// <param name="name">Ship Json Data</param>
     /// <param name="startCell"></param>
     /// <returns></returns>
-    public static bool BuildEnemyShip(string name, CellId startCell, int nm, AI_BaseBehaviourClass AIclass, out GameObject ship, GameObject res = null)
+    public static bool BuildEnemyShip(string name, CellId startCell, int number, AI_BaseBehaviourClass AIclass, out GameObject ship, GameObject res = null)
     {
         var obj = Instantiate(Resources.Load("Ships/ShipTemplate") as GameObject);
         ship = null;
@@ -241,7 +241,7 @@ public class MapBuilder : MonoBehaviour
             var point = (Vector3)cell.GetCellPosition();
 
             obj.transform.position = point;
-            obj.name = "Enemy_" + nm + "_" + obj.name;
+            obj.name = "Enemy_" + number + "_" + obj.name;
 
             BuildShipModules(data, obj);
 
@@ -487,7 +487,7 @@ public class MapBuilder : MonoBehaviour
                     continue;
                 }
 
-                var moduleScript = Instantiate(moduleObj, shipObject.transform.position, Quaternion.identity, shipObject.transform);
+                var moduleObjOnScene = Instantiate(moduleObj, shipObject.transform.position, Quaternion.identity, shipObject.transform);
             }
         }
     }
@@ -551,7 +551,7 @@ public class MapBuilder : MonoBehaviour
     /// <param name="_data"></param>
     /// <param name="_cell"></param>
     /// <returns></returns>
-    public static GameObject BuildObstacle(ObstacleData _data, CellId _cell, float rotation, bool isAsteroid = false, int nm = 0)
+    public static GameObject BuildObstacle(ObstacleData _data, CellId _cell, float rotation, bool isAsteroid = false, int number = 0)
     {
         var templateName = isAsteroid ? "ObstaclesTemplate_Flying" : "ObstaclesTemplate_Static";
 
@@ -559,7 +559,7 @@ public class MapBuilder : MonoBehaviour
 
         if (obj)
         {
-            obj.name += nm;
+            obj.name += number;
 
             var mapObstacle = obj.GetComponent<MapObstacle>();
 
@@ -571,7 +571,7 @@ public class MapBuilder : MonoBehaviour
             // Damage points are optional. Without them, no TargetRandomPoints component is added.
             if (_data.DamagePoints != null && _data.DamagePoints.Length > 0)
             {
-                var part = ((Component)mapObstacle).gameObject.AddComponent<TargetRandomPoints>();
+                var part = mapObstacle.gameObject.AddComponent<TargetRandomPoints>();
                 part.Points = _data.DamagePoints;
             }
 
@@ -620,7 +620,7 @@ public class MapBuilder : MonoBehaviour
             var point = (Vector3)cell.GetCellPosition();
             obj.transform.position = point;
 
-            var collider = ((Component)mapObstacle.Graphics).gameObject.AddComponent<PolygonCollider2D>();
+            var collider = mapObstacle.Graphics.gameObject.AddComponent<PolygonCollider2D>();
             collider.isTrigger = isAsteroid;
 
             Vector2 offset;
@@ -629,7 +629,7 @@ public class MapBuilder : MonoBehaviour
             // the left.
             offset.x = Mathf.Abs(_data.Cells.x - 1f) * GameConstants.CellSize * -0.5f;
             offset.y = Mathf.Abs(_data.Cells.y - 1f) * GameConstants.CellSize * -0.5f;
-            ((Component)mapObstacle.Graphics).transform.Translate(offset);
+            mapObstacle.Graphics.transform.Translate(offset);
         }
 
         return obj;
@@ -656,7 +656,7 @@ public class MapBuilder : MonoBehaviour
             }
             else
             {
-                Destroy(((Component)obstacle).gameObject);
+                Destroy(obstacle.gameObject);
             }
         }
 
@@ -666,8 +666,8 @@ public class MapBuilder : MonoBehaviour
         {
             var asteroidSaveData = Profile.SaveGameData.SavedBattleData.Asteroids[i];
 
-            var type = DataLoader.LoadDataFile(asteroidSaveData.GameObjectName, AssetBundleType.obstacles, "Obstacles/BaseObstacle");
-            var obstacleScriptObject = JsonBuilder.LoadData(new ObstacleData(), type);
+            var obstacleFile = DataLoader.LoadDataFile(asteroidSaveData.GameObjectName, AssetBundleType.obstacles, "Obstacles/BaseObstacle");
+            var obstacleScriptObject = JsonBuilder.LoadData(new ObstacleData(), obstacleFile);
 
             var asteroidGo = BuildObstacle(obstacleScriptObject, GameField.GetNearestCell(asteroidSaveData.Position).Id, 1, true, i);
             var asteroidScript = asteroidGo.GetComponent<Asteroid>();
@@ -797,7 +797,7 @@ public class MapBuilder : MonoBehaviour
                 var timerCanvas = GameObject.Find("EndGameTimerCanvas(Clone)");
                 timerCanvas.GetComponent<Canvas>().worldCamera = Camera.main;
                 timerCanvas.GetComponent<Canvas>().sortingOrder = 4;
-                var timerScript = timerCanvas.GetComponent<EnemyController_Timer>() as EnemyController_Timer;
+                var timerScript = timerCanvas.GetComponent<EnemyController_Timer>();
                 timerScript.EndGameTimer = Profile.SaveGameData.SavedBattleData.MapData.MapTimer;
             }
 
@@ -829,11 +829,11 @@ public class MapBuilder : MonoBehaviour
                     }
                 }
 
-                var transform = shipObject.gameObject.GetComponent<SpaceshipBridge_Base>();
-                transform.Graphics.transform.localEulerAngles = shipData.Rotation;
+                var bridge = shipObject.gameObject.GetComponent<SpaceshipBridge_Base>();
+                bridge.Graphics.transform.localEulerAngles = shipData.Rotation;
                 shipObject.transform.position = shipData.Position;
 
-                transform.Route = shipData.Route.Select(x => (CellId)(byte)x).ToList();
+                bridge.Route = shipData.Route.Select(x => (CellId)(byte)x).ToList();
 
                 if (shipData.Targets.Count > 0)
                 {
@@ -870,19 +870,19 @@ public class MapBuilder : MonoBehaviour
     /// </summary>
     static void GetObjectSavedData(MonoBehaviour script, List<GameObjectSavedData> data, out GameObjectSavedData savedData, out ScriptSavedData scriptData)
     {
-        foreach (var obstacleSave in data)
+        foreach (var objectSave in data)
         {
             string name = script.gameObject.name;
 
-            if (obstacleSave.GameObjectName != name)
+            if (objectSave.GameObjectName != name)
                 continue;
 
-            foreach (var scriptSave in obstacleSave.ScriptsData)
+            foreach (var scriptSave in objectSave.ScriptsData)
             {
                 if (scriptSave.ScriptType != script.GetType().ToString())
                     continue;
 
-                savedData = obstacleSave;
+                savedData = objectSave;
                 scriptData = scriptSave;
                 return;
             }
