@@ -30,7 +30,7 @@ public class CrowdedCargo : CreateSingletonGameObject<CrowdedCargo>
         if (CargoCanvasObject)
             return;
 
-        CargoCanvasObject = Instantiate(Resources.Load("CrowdedCargoCanvas") as GameObject) as GameObject;
+        CargoCanvasObject = Instantiate(Resources.Load("CrowdedCargoCanvas") as GameObject);
         //Если присутствует больше одной сцены, то объект перемещается во вторую
         if (UnityEngine.SceneManagement.SceneManager.sceneCount > 1)
         {

@@ -51,7 +51,7 @@ public class DraggableInventoryItemObject : MonoBehaviour,
 		{
 			// Removes this item from the old cell's list before reparenting, so it is never listed
 			// in two cells.
-			if ((bool)currentCell)
+			if (currentCell)
 			{
 				currentCell.Items.Remove(this);
 			}
@@ -117,7 +117,7 @@ public class DraggableInventoryItemObject : MonoBehaviour,
 	{
 		_image = GetComponent<Image>();
 		// The collider is added at runtime, so the prefab must not already carry one.
-		_collider2d = gameObject.AddComponent<BoxCollider2D>() as BoxCollider2D;
+		_collider2d = gameObject.AddComponent<BoxCollider2D>();
 		_collider2d.size = new Vector2(170, 120);
 
 		mainCamera = Camera.main;
@@ -129,7 +129,7 @@ public class DraggableInventoryItemObject : MonoBehaviour,
 	private void OnDestroy()
 	{
 		InventoryDataController.Action_ChangeCharacter -= activate;
-		if ((bool)CurrentCell)
+		if (CurrentCell)
 		{
 			currentCell.Items.Remove(this);
 		}
