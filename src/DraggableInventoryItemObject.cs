@@ -82,7 +82,7 @@ public class DraggableInventoryItemObject : MonoBehaviour,
 	public Text NameText { get { return m_NameText; } }
 
 
-	bool MouseDown;
+	bool isSellPanelOpen;
 	protected float timer;
 	private int count;
 	public int Count
@@ -167,7 +167,8 @@ public class DraggableInventoryItemObject : MonoBehaviour,
 
 	public virtual void OnBeginDrag(PointerEventData eventData)
 	{
-		// A right button drag is ignored, because the right button opens the sell panel in Up.
+		// A right button drag is ignored, because the right button opens the sell panel in
+		// TryOpenSellPanel.
 		if (IsLocked || Input.GetKey(KeyCode.Mouse1)) { return; }
 
 		PanelWorking(false);
@@ -197,7 +198,7 @@ public class DraggableInventoryItemObject : MonoBehaviour,
 		_isSwapped = false;
 		if (isLocked) { return; }
 
-		bool selling = Up();
+		bool selling = TryOpenSellPanel();
 		if (!selling)
 		{
 			_startPos = transform.position;
@@ -255,7 +256,7 @@ public class DraggableInventoryItemObject : MonoBehaviour,
 		}
 
 		var _overCell = eventData.pointerEnter.GetComponent<InventoryCell>();
-		var _overIteim = eventData.pointerEnter.GetComponent<InventoryModulCell>();
+		var _overModulCell = eventData.pointerEnter.GetComponent<InventoryModulCell>();
 		var shipCell = eventData.pointerEnter.GetComponent<InventoryShipCell>();
 
 		// A mothership-only item can be dropped only while ship index 0 is selected; otherwise it
@@ -350,13 +351,13 @@ public class DraggableInventoryItemObject : MonoBehaviour,
 				}
 				_image.raycastTarget = true;
 			}
-			else if (_overIteim != null && _overIteim.ItemType == item.Type)
+			else if (_overModulCell != null && _overModulCell.ItemType == item.Type)
 			{
 				if (_startParent.GetComponent<InventoryCell>().type == CellType.market)
 				{
-					MoveItemToShip(_overIteim);
+					MoveItemToShip(_overModulCell);
 				}
-				CurrentCell = _overIteim;
+				CurrentCell = _overModulCell;
 				_image.raycastTarget = true;
 			}
 			else if (shipCell != null && shipCell.ItemType == Item.Type)
@@ -368,13 +369,13 @@ public class DraggableInventoryItemObject : MonoBehaviour,
 				CurrentCell = shipCell;
 				_image.raycastTarget = true;
 			}
-			else if (_overIteim != null && _overIteim.ItemType == item.Type)
+			else if (_overModulCell != null && _overModulCell.ItemType == item.Type)
 			{
 				if (_startParent.GetComponent<InventoryCell>().type == CellType.market)
 				{
-					MoveItemToShip(_overIteim);
+					MoveItemToShip(_overModulCell);
 				}
-				CurrentCell = _overIteim;
+				CurrentCell = _overModulCell;
 				_image.raycastTarget = true;
 			}
 			else if (_overCell == null || _overCell.gameObject == null)
@@ -472,7 +473,7 @@ public class DraggableInventoryItemObject : MonoBehaviour,
 		}
 
 		// Set while the sell panel is open, so a release cannot start a second action.
-		if (MouseDown) { return; };
+		if (isSellPanelOpen) { return; };
 
 		if (isLocked) { return; };
 
@@ -543,20 +544,19 @@ public class DraggableInventoryItemObject : MonoBehaviour,
 			_image.raycastTarget = true;
 			return;
 		}
-		GameObject obj = eventData.pointerEnter;
-		DraggableInventoryItemObject item2 = (obj.GetComponent<DraggableInventoryItemObject>());
+		DraggableInventoryItemObject anotherItem = eventData.pointerEnter.GetComponent<DraggableInventoryItemObject>();
 		DraggableInventoryItemObject me = this;
-		if (item2 != null)
+		if (anotherItem != null)
 		{
 			// Swaps are never allowed with market cells. A mothership-only item can be swapped
 			// only while ship index 0 is selected.
-			if (CurrentCell.type == CellType.market || item2.CurrentCell.type == CellType.market)
+			if (CurrentCell.type == CellType.market || anotherItem.CurrentCell.type == CellType.market)
 			{
 				return;
 			}
 			else
 			{
-				if (me.Item.isMatherShipOnly || item2.Item.isMatherShipOnly)
+				if (me.Item.isMatherShipOnly || anotherItem.Item.isMatherShipOnly)
 				{
 					if (InventoryManager.Instance.CurrentSelectedShipIndex != 0)
 					{
@@ -566,24 +566,24 @@ public class DraggableInventoryItemObject : MonoBehaviour,
 			}
 
 
-			if (item2.Item.Type == Item.Type && !item2.IsLocked)
+			if (anotherItem.Item.Type == Item.Type && !anotherItem.IsLocked)
 			{
 				_itemOneCell = CurrentCell;
-				_itemTwoCell = item2.CurrentCell;
+				_itemTwoCell = anotherItem.CurrentCell;
 				
 				GameObject cellCur = CurrentCell.gameObject;
-				GameObject cellOv = item2.CurrentCell.gameObject;
+				GameObject cellOv = anotherItem.CurrentCell.gameObject;
 				// Both items are removed from their lists before the cross moves, so neither cell
 				// ends up holding both items.
 				CurrentCell.Items.Remove(me);
-				item2.CurrentCell.Items.Remove(item2);
+				anotherItem.CurrentCell.Items.Remove(anotherItem);
 
 				// The character indices are saved first, because each move may change them.
 				int charIndex = characterIndex;
-				int itemInd = item2.characterIndex;
+				int itemInd = anotherItem.characterIndex;
 
 				InventoryDataController.MoveItemToCell(me, _itemTwoCell, itemInd);
-				InventoryDataController.MoveItemToCell(item2, _itemOneCell, charIndex);
+				InventoryDataController.MoveItemToCell(anotherItem, _itemOneCell, charIndex);
 
 				CurrentDraggedObject = null;
 				_image.raycastTarget = true;
@@ -615,13 +615,13 @@ public class DraggableInventoryItemObject : MonoBehaviour,
 	{
 		InventoryManager.Instance.PlaySound(_audio[id]);
 	}
-	bool Up()
+	bool TryOpenSellPanel()
 	{
 		// A right click outside a market cell opens a sell confirmation. Confirming pays the sell
-		// price and destroys the item; cancelling only clears MouseDown.
+		// price and destroys the item; cancelling only clears isSellPanelOpen.
 		if (InventoryDataController.CurrentMarket != null && Input.GetKey(KeyCode.Mouse1) && !isLocked && transform.parent.GetComponent<InventoryMarketCell>() == null)
 		{
-			MouseDown = true;
+			isSellPanelOpen = true;
 			SellItemPanel.SellItemPanelObj.Init(() =>
 			{
 				int costItem = InventoryDataController.GetItemCost(item.ItemName, true);
@@ -630,13 +630,13 @@ public class DraggableInventoryItemObject : MonoBehaviour,
 				InventoryDataController.Action_UpdatePlayerMoney(Profile.SaveGameData.PlayerMoney);
 				characterIndex = -1;
 				InventoryDataController.Action_UpdateShips(false);
-				MouseDown = false;
+				isSellPanelOpen = false;
 				PlaySound(0);
 				Destroy(gameObject);
 
 			}, () =>
 			{
-				MouseDown = false;
+				isSellPanelOpen = false;
 				_image.raycastTarget = true;
 			});
 			return true;
