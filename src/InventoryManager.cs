@@ -193,10 +193,10 @@ public class InventoryManager : MonoBehaviour
         else
         {
             m_MarketShipUI.gameObject.SetActive(false);
-            foreach (var item in m_MarketInventoryCells)
+            foreach (var cell in m_MarketInventoryCells)
             {
                 // This destroys the InventoryCell components only, not their GameObjects.
-                Destroy(item);
+                Destroy(cell);
             }
 
             m_MarketInventoryCells = new List<InventoryCell>();
@@ -291,14 +291,14 @@ public class InventoryManager : MonoBehaviour
         
 
         int maxHp = Profile.SaveGameData.PlayerShipsData.MotherShip.HP;
-        int minHp = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.MotherShipHP;
+        int currentHp = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.MotherShipHP;
         int newHp = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.MotherShipHP + GameConstants.HPAddInMarket;
         
         // Index 0 uses the mother ship values already read above; other indices read Ships and
         // ShipsHP at index - 1.
         if (CurrentSelectedShipIndex == 0)
         {
-            if (minHp >= maxHp)
+            if (currentHp >= maxHp)
             {
                 PlaySound(1);
                 return;
@@ -317,11 +317,11 @@ public class InventoryManager : MonoBehaviour
         if (CurrentSelectedShipIndex != 0)
         {
             maxHp = Profile.SaveGameData.PlayerShipsData.Ships[CurrentSelectedShipIndex - 1].HP;
-            minHp = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsHP[CurrentSelectedShipIndex - 1];
+            currentHp = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsHP[CurrentSelectedShipIndex - 1];
             newHp = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsHP[CurrentSelectedShipIndex - 1] + GameConstants.HPAddInMarket;
 
 
-            if (minHp >= maxHp)
+            if (currentHp >= maxHp)
             {
                 PlaySound(1);
                 return;
@@ -350,12 +350,12 @@ public class InventoryManager : MonoBehaviour
         }
 
         int maxCrew = Profile.SaveGameData.PlayerShipsData.MotherShip.Crew;
-        int minCrew = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.MotherShipCrew;
+        int currentCrew = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.MotherShipCrew;
         int newCrew = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.MotherShipCrew + GameConstants.CrewAddInMarket;
 
         if (CurrentSelectedShipIndex == 0)
         {
-            if (minCrew >= maxCrew)
+            if (currentCrew >= maxCrew)
             {
                 return;
             }
@@ -370,10 +370,10 @@ public class InventoryManager : MonoBehaviour
         if (CurrentSelectedShipIndex != 0)
         {
             maxCrew = Profile.SaveGameData.PlayerShipsData.Ships[CurrentSelectedShipIndex - 1].Crew;
-            minCrew = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsCrew[CurrentSelectedShipIndex - 1];
+            currentCrew = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsCrew[CurrentSelectedShipIndex - 1];
             newCrew = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsCrew[CurrentSelectedShipIndex - 1] + GameConstants.CrewAddInMarket;
 
-            if (minCrew >= maxCrew)
+            if (currentCrew >= maxCrew)
             {
                 return;
             }
@@ -435,11 +435,11 @@ public class InventoryManager : MonoBehaviour
         // Collects the empty cargo cells; weapons still on the ship fill them in order, and any
         // that do not fit stay on the ship.
         List<InventoryCell> cargoCell = new List<InventoryCell>();
-        foreach (InventoryCell item in m_CargoInventoryCells)
+        foreach (InventoryCell cell in m_CargoInventoryCells)
         {
-            if (item.Items == null || item.Items.Count == 0)
+            if (cell.Items == null || cell.Items.Count == 0)
             {
-                cargoCell.Add(item);
+                cargoCell.Add(cell);
             }
         }
 
@@ -673,12 +673,12 @@ public class InventoryManager : MonoBehaviour
             // Input field i + 1 belongs to ships[i]; field 0 is the mother ship.
             ships[i].ShipName = m_ShipNames[i + 1].text;            
         }
-        var modules = FindObjectsOfType<ShipButton>();
-        foreach (ShipButton item in modules)
+        var shipButtons = FindObjectsOfType<ShipButton>();
+        foreach (ShipButton shipButton in shipButtons)
         {
             // A sold escort's tab is not interactable and its ship is null.
-            if (!item.GetComponent<Button>().interactable) continue;
-            item.SetShip();
+            if (!shipButton.GetComponent<Button>().interactable) continue;
+            shipButton.SetShip();
             CheckActiveModules();
             CheckPassiveModules();
             CheckWeapons();
@@ -1028,16 +1028,16 @@ public class InventoryManager : MonoBehaviour
     /// </summary>
     public bool isPossibleToMoveItemToShip(DraggableInventoryItemObject movedItem)
     {
-        foreach (var item in m_ShipsInventoryCells)
+        foreach (var cell in m_ShipsInventoryCells)
         {            
-            if (item.ItemType != movedItem.Item.Type || !item.gameObject.activeSelf)
+            if (cell.ItemType != movedItem.Item.Type || !cell.gameObject.activeSelf)
             {                
                 continue;
             }
             bool result = true;
-            foreach (var i in item.Items)
+            foreach (var item in cell.Items)
             {
-                if(i.characterIndex == CurrentSelectedShipIndex)
+                if(item.characterIndex == CurrentSelectedShipIndex)
                 {
                     result = false;
                     break;
