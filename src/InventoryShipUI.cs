@@ -62,7 +62,7 @@ public class InventoryShipUI : MonoBehaviour
     private void updateLifeBar()
     {
         int _maxHP = Profile.SaveGameData.PlayerShipsData.MotherShip.HP;
-        int _MotherCurrentHP = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.MotherShipHP;
+        int _currentHP = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.MotherShipHP;
 
         int _maxCrew = Profile.SaveGameData.PlayerShipsData.MotherShip.Crew;
         int _crewPower = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.MotherShipCrew;
@@ -72,7 +72,7 @@ public class InventoryShipUI : MonoBehaviour
         if (m_ID != 0)
         {
             _maxHP = Profile.SaveGameData.PlayerShipsData.Ships[m_ID - 1].HP;
-            _MotherCurrentHP = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsHP[m_ID - 1];
+            _currentHP = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsHP[m_ID - 1];
 
             _maxCrew = Profile.SaveGameData.PlayerShipsData.Ships[m_ID - 1].Crew;
             _crewPower = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsCrew[m_ID - 1];
@@ -83,10 +83,10 @@ public class InventoryShipUI : MonoBehaviour
         if (!m_HPText || !m_HPSlider || !m_CrewText || !m_CrewSlider)
             return;
 
-        m_HPText.text = _MotherCurrentHP.ToString() + "/" + _maxHP.ToString();
+        m_HPText.text = _currentHP.ToString() + "/" + _maxHP.ToString();
         // A max of 0 makes the slider value NaN or infinity. For example, 30 current of 60 max
         // gives 0.5.
-        m_HPSlider.value = (float)_MotherCurrentHP/(float)_maxHP;
+        m_HPSlider.value = (float)_currentHP/(float)_maxHP;
 
         m_CrewText.text = _crewPower.ToString() + "/" + _maxCrew.ToString();
         m_CrewSlider.value = (float)_crewPower/(float)_maxCrew;
