@@ -158,7 +158,7 @@ public class RewardsController : MonoBehaviour
 
         if (InventoryManager.Instance != null)
         {
-            var tmp = false;
+            var hasJumpBeacon = false;
             // The mothership and the escorts are checked once the shop has taken the fleet.
             if (InventoryManager.Instance.MotherShip != null)
             {
@@ -171,7 +171,7 @@ public class RewardsController : MonoBehaviour
                         {
                             if (module.ModuleName == "Module_JumpBeacon")
                             {
-                                tmp = true;
+                                hasJumpBeacon = true;
                                 break;
                             }
                         }
@@ -183,7 +183,7 @@ public class RewardsController : MonoBehaviour
                         {
                             if (module.ModuleName == "Module_JumpBeacon")
                             {
-                                tmp = true;
+                                hasJumpBeacon = true;
                                 break;
                             }
                         }
@@ -194,7 +194,7 @@ public class RewardsController : MonoBehaviour
                 {
                     if (ms.ModuleName == "Module_JumpBeacon")
                     {
-                        tmp = true;
+                        hasJumpBeacon = true;
                     }
                 }
 
@@ -202,7 +202,7 @@ public class RewardsController : MonoBehaviour
                 {
                     if (ms.ModuleName == "Module_JumpBeacon")
                     {
-                        tmp = true;
+                        hasJumpBeacon = true;
                         break;
                     }
                 }
@@ -210,7 +210,7 @@ public class RewardsController : MonoBehaviour
 
             // Stored each frame as 1 or 0 so other code can read whether any ship carries a jump
             // beacon.
-            PlayerPrefs.SetInt("jumpBeacon", tmp ? 1 : 0);
+            PlayerPrefs.SetInt("jumpBeacon", hasJumpBeacon ? 1 : 0);
         }
     }
 }
