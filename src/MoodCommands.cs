@@ -15,18 +15,18 @@ public class MoodCommands : MonoBehaviour {
 	/// Non-empty results are shown as reward text, and the return value is the next node, which a
 	/// randomNode command can change.
 	/// </summary>
-	public static int ExecuteMoodCommands(string _string, int currentNode)
+	public static int ExecuteMoodCommands(string mood, int currentNode)
 	{
-		if(string.IsNullOrEmpty(_string))
+		if(string.IsNullOrEmpty(mood))
 		{ 
-			return checkRandomNodes(_string, currentNode);
+			return checkRandomNodes(mood, currentNode);
 		}
 		
-		string[] commands = _string.Split(new[]{'#'});
+		string[] commands = mood.Split(new[]{'#'});
 
-		if(string.IsNullOrEmpty(_string) || commands.Length < 2)
+		if(string.IsNullOrEmpty(mood) || commands.Length < 2)
 		{ 
-			return checkRandomNodes(_string, currentNode);
+			return checkRandomNodes(mood, currentNode);
 		}
 		
 		List<string> result = new List<string>();
@@ -40,13 +40,13 @@ public class MoodCommands : MonoBehaviour {
 				continue;
 			}
 
-			string[] temp = item.Split(new[]{' '});
-			string command = temp[0];
+			string[] parts = item.Split(new[]{' '});
+			string command = parts[0];
 			string data = string.Empty;
 			
-			if (temp.Length > 1)
+			if (parts.Length > 1)
 			{
-				data = temp[1];
+				data = parts[1];
 			}
 			var res = executeCommand(command, data);
 			result.Add(res);
@@ -54,20 +54,20 @@ public class MoodCommands : MonoBehaviour {
 
 		if(result.Count ==0 || !QuestCanvas.Instance)
 		{ 
-			return checkRandomNodes(_string, currentNode);
+			return checkRandomNodes(mood, currentNode);
 		}
 		
 		string totalPopUp = string.Empty;
-		foreach (var i in result)
+		foreach (var text in result)
 		{
-			if (string.IsNullOrEmpty(i))
+			if (string.IsNullOrEmpty(text))
 				continue;
-			totalPopUp += "\n" + i;
+			totalPopUp += "\n" + text;
 		}
 		QuestCanvas.Instance.AddRewardText(totalPopUp);
 
 
-		return checkRandomNodes(_string, currentNode);
+		return checkRandomNodes(mood, currentNode);
 	}
 
 	/// <summary>
@@ -185,10 +185,10 @@ public class MoodCommands : MonoBehaviour {
 				return  string.Empty;
 			
 			case "continue":
-				var tmp = Instantiate(Resources.Load("Quests/QuestCanvas")) as GameObject;
-				var go = tmp.GetComponent<QuestCanvas>();
+				var quest = Instantiate(Resources.Load("Quests/QuestCanvas")) as GameObject;
+				var questCanvas = quest.GetComponent<QuestCanvas>();
 				int questNodeId = Profile.GetSuspendedQuestId(data);
-				go.StartQuest(data, questNodeId);
+				questCanvas.StartQuest(data, questNodeId);
 				return string.Empty;
 			
 			case "money":
@@ -343,14 +343,14 @@ public class MoodCommands : MonoBehaviour {
 	/// Format "randomNode 3!40 5!60" means node!percent pairs. A pair that is malformed or negative
 	/// leaves the node unchanged.
 	/// </summary>
-	private static int checkRandomNodes(string _string, int currentNode)
+	private static int checkRandomNodes(string mood, int currentNode)
 	{
-		if(string.IsNullOrEmpty(_string))
+		if(string.IsNullOrEmpty(mood))
 		{
 			return currentNode;
 		}
 		
-		string[] commands = _string.Split(new[]{'#'});
+		string[] commands = mood.Split(new[]{'#'});
 		
 		for (int index = 1; index < commands.Length; index++)
 		{
@@ -456,14 +456,14 @@ public class MoodCommands : MonoBehaviour {
 			// Если рандомный урон
 			else
 			{
-				int ship = UnityEngine.Random.Range(0, BattleController.Instance.PlayersShips.Count);
+				int shipIndex = UnityEngine.Random.Range(0, BattleController.Instance.PlayersShips.Count);
 				if (hpDamage > 0)
 				{
-					BattleController.Instance.PlayersShips[ship].Heal(hpDamage, 0, crewDamage);
+					BattleController.Instance.PlayersShips[shipIndex].Heal(hpDamage, 0, crewDamage);
 				}
 				else
 				{
-					BattleController.Instance.PlayersShips[ship].SetDamage(hpDamage * -1, 0, crewDamage * -1);
+					BattleController.Instance.PlayersShips[shipIndex].SetDamage(hpDamage * -1, 0, crewDamage * -1);
 				}
 			}
 		}
@@ -472,10 +472,10 @@ public class MoodCommands : MonoBehaviour {
 		{
 			if (!isRandom)
 			{
-				int baseDamage = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.MotherShipHP + hpDamage;
-				baseDamage = Mathf.Clamp(baseDamage, 0, Profile.SaveGameData.PlayerShipsData.MotherShip.HP);
+				int newHp = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.MotherShipHP + hpDamage;
+				newHp = Mathf.Clamp(newHp, 0, Profile.SaveGameData.PlayerShipsData.MotherShip.HP);
 
-				Profile.SaveGameData.PlayerShipsData.ActiveShipsData.MotherShipHP = baseDamage;
+				Profile.SaveGameData.PlayerShipsData.ActiveShipsData.MotherShipHP = newHp;
 				// If the flagship dies the game is over and the escorts are not changed.
 				if(checkDied())
 					return;
@@ -486,10 +486,10 @@ public class MoodCommands : MonoBehaviour {
 					if (Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsHP[i] <= 0)
 						continue;
 
-					baseDamage = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsHP[i] + hpDamage;
-					baseDamage = Mathf.Clamp(baseDamage, 0, Profile.SaveGameData.PlayerShipsData.Ships[i].HP);
+					newHp = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsHP[i] + hpDamage;
+					newHp = Mathf.Clamp(newHp, 0, Profile.SaveGameData.PlayerShipsData.Ships[i].HP);
 
-					Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsHP[i] = baseDamage;
+					Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsHP[i] = newHp;
 				}
 				
 				Profile.SaveGame();
@@ -514,20 +514,20 @@ public class MoodCommands : MonoBehaviour {
 				// Ид главной флагмана
 				if (index == 0)
 				{
-					int baseDamage = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.MotherShipHP + hpDamage;
-					baseDamage = Mathf.Clamp(baseDamage, 0, Profile.SaveGameData.PlayerShipsData.MotherShip.HP);
+					int newHp = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.MotherShipHP + hpDamage;
+					newHp = Mathf.Clamp(newHp, 0, Profile.SaveGameData.PlayerShipsData.MotherShip.HP);
 
-					Profile.SaveGameData.PlayerShipsData.ActiveShipsData.MotherShipHP = baseDamage;
+					Profile.SaveGameData.PlayerShipsData.ActiveShipsData.MotherShipHP = newHp;
 					checkDied();
 					return;
 				}
 				else
 				{ 
 					// Random picks other than 0 go to an escort taken from the alive list.
-					int baseDamage = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsHP[aliveShipsIndexes[index]] + hpDamage;
-					baseDamage = Mathf.Clamp(baseDamage, 0, Profile.SaveGameData.PlayerShipsData.Ships[aliveShipsIndexes[index]].HP);
+					int newHp = Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsHP[aliveShipsIndexes[index]] + hpDamage;
+					newHp = Mathf.Clamp(newHp, 0, Profile.SaveGameData.PlayerShipsData.Ships[aliveShipsIndexes[index]].HP);
 
-					Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsHP[aliveShipsIndexes[index]] = baseDamage;
+					Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsHP[aliveShipsIndexes[index]] = newHp;
 				}
 				
 				Profile.SaveGame();
