@@ -390,30 +390,30 @@ public class PlayerUpgradeButton : MonoBehaviour, IPointerEnterHandler
                 }
                 break;
             case PlayerUpgradeType.health:
-                int num = 0;
+                int direction = 0;
 
                 if (ID == 0)
                 {
                     // Mothership health changes both the stored and the active HP by a fixed step
                     // in the direction of the level change.
-                    num = val > Profile.SaveGameData.Upgrades.HPLevel ? 1 : -1;
+                    direction = val > Profile.SaveGameData.Upgrades.HPLevel ? 1 : -1;
 
-                    Profile.SaveGameData.PlayerShipsData.MotherShip.HP += GameConstants.HPUpgradeStep * num;
+                    Profile.SaveGameData.PlayerShipsData.MotherShip.HP += GameConstants.HPUpgradeStep * direction;
                     Profile.SaveGameData.PlayerShipsData.ActiveShipsData.MotherShipHP += GameConstants.HPUpgradeStep
-                                                                                        * num;
+                                                                                        * direction;
                     Profile.SaveGameData.Upgrades.HPLevel = val;
 
                 }
                 else
                 {
-                    num = val > Profile.SaveGameData.Upgrades.ShipsHpLevel[ID - 1] ? 1 : -1;
+                    direction = val > Profile.SaveGameData.Upgrades.ShipsHpLevel[ID - 1] ? 1 : -1;
 
                     // Fleet HP per level depends on ship level: HPFleetUpgradeStart + ShipLevel *
                     // HPFleetUpgradeStep.
                     int hp = GameConstants.HPFleetUpgradeStart + Profile.SaveGameData.PlayerShipsData.Ships[ID - 1].ShipLevel * GameConstants.HPFleetUpgradeStep;
 
-                    Profile.SaveGameData.PlayerShipsData.Ships[ID - 1].HP += hp * num;
-                    Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsHP[ID - 1] += hp * num;
+                    Profile.SaveGameData.PlayerShipsData.Ships[ID - 1].HP += hp * direction;
+                    Profile.SaveGameData.PlayerShipsData.ActiveShipsData.ShipsHP[ID - 1] += hp * direction;
                     Profile.SaveGameData.Upgrades.ShipsHpLevel[ID - 1] = val;
                 }
 
