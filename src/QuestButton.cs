@@ -27,10 +27,10 @@ public class QuestButton : MonoBehaviour
     public void PressQuestButton()
     {
 
-        var tmp = GetComponent<EventTrigger>();
-        if (tmp)
+        var trigger = GetComponent<EventTrigger>();
+        if (trigger)
         {
-            Destroy(tmp);
+            Destroy(trigger);
         }
         var imgs = GetComponentsInChildren<Image>();
         foreach (var img in imgs)
@@ -43,10 +43,10 @@ public class QuestButton : MonoBehaviour
             break;
         }
 
-        var texts = GetComponentInChildren<Text>();
-        if (texts)
+        var text = GetComponentInChildren<Text>();
+        if (text)
         {
-            texts.color = new Color(0.6f, 0.6f, 0.6f);
+            text.color = new Color(0.6f, 0.6f, 0.6f);
             m_back.enabled = false;
         }
 
