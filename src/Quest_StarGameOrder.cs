@@ -7,9 +7,9 @@ public class Quest_StarGameOrder : MonoBehaviour
         // Tutorial quests are skipped when tutorials are switched off.
         if(Profile.PlayerSettings.isDisableTutorial) return;
             
-        GameObject obj = Instantiate(Resources.Load("Quests/QuestCanvas") as GameObject);
-        QuestCanvas qc = obj.GetComponent<QuestCanvas>();
-        qc.StartQuest(quest);
+        GameObject questObject = Instantiate(Resources.Load("Quests/QuestCanvas") as GameObject);
+        QuestCanvas questCanvas = questObject.GetComponent<QuestCanvas>();
+        questCanvas.StartQuest(quest);
     }
 
 }
