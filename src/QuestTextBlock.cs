@@ -61,14 +61,14 @@ public class QuestTextBlock : MonoBehaviour
         for (int i = 0; i < buttonsText.Length; i++)
         {
             // The description must have an entry for each answer, or indexing throws.
-            var res = TestDescription(descriptions[i]);
+            var isAvailable = TestDescription(descriptions[i]);
             if (i == 0)
             {
                 // The first answer reuses the block's own button; the others are clones of it.
                 m_Button.gameObject.GetComponentInChildren<Text>().text = (i+1) + ". " + buttonsText[i];
                 m_Button.gameObject.GetComponent<QuestButton>().Number = i;
                 buttons.Add(m_Button.gameObject);
-                if (!res)
+                if (!isAvailable)
                 {
                 
                     // An unaffordable first answer is hidden, but later ones are greyed out and
@@ -93,7 +93,7 @@ public class QuestTextBlock : MonoBehaviour
                 btn.gameObject.GetComponentInChildren<Text>().text = (i+1) + ". " +  buttonsText[i];
                 button.GetComponent<QuestButton>().Number = i;
                 buttons.Add(btn.gameObject);
-                if (!res)
+                if (!isAvailable)
                 {
                     btn.interactable = false;
                     btn.gameObject.GetComponentInChildren<Text>().color = new Color(161/255f, 161/255f,161/255f, 1);
@@ -113,18 +113,18 @@ public class QuestTextBlock : MonoBehaviour
         string[] desctiptors = str.Split(';');
         foreach (var descript in desctiptors)
         {
-            string[] n = descript.Split(':');
-            switch (n[0])
+            string[] parts = descript.Split(':');
+            switch (parts[0])
             {
                 case "Credits":
-                    if (Profile.SaveGameData.PlayerMoney < Int32.Parse(n[1]))
+                    if (Profile.SaveGameData.PlayerMoney < Int32.Parse(parts[1]))
                     {
                         return false;
                     }
                     
                     break;
                 case "Fuel":
-                    if (Profile.SaveGameData.Fuel < Int32.Parse(n[1]))
+                    if (Profile.SaveGameData.Fuel < Int32.Parse(parts[1]))
                     {
                         return false;
                     }
@@ -133,16 +133,16 @@ public class QuestTextBlock : MonoBehaviour
                     // A positive value requires reputation above it, and a negative value requires
                     // reputation below it. For 10, reputation 10 fails and 11 passes; zero always
                     // passes.
-                    if (Int32.Parse(n[1]) > 0)
+                    if (Int32.Parse(parts[1]) > 0)
                     {
-                        if (Profile.SaveGameData.PlayerReputation <= Int32.Parse(n[1]))
+                        if (Profile.SaveGameData.PlayerReputation <= Int32.Parse(parts[1]))
                         {
                             return false;
                         }
                     }
-                    else if (Int32.Parse(n[1]) < 0)
+                    else if (Int32.Parse(parts[1]) < 0)
                     {
-                        if (Profile.SaveGameData.PlayerReputation >= Int32.Parse(n[1]))
+                        if (Profile.SaveGameData.PlayerReputation >= Int32.Parse(parts[1]))
                         {
                             return false;
                         }
