@@ -23,9 +23,9 @@ public class InventoryItemDescriptionCanvas : MonoBehaviour {
 		
 		sim.GetPointerDataPublic(-1, out PointerEventData ped, true);
 		if (Input.touchCount > 0) {
-			Vector2 fi = Input.GetTouch(0).position;
+			Vector2 point = Input.GetTouch(0).position;
 			// Touching outside the description panel hides it, using the first touch only.
-			if (!RectTransformUtility.RectangleContainsScreenPoint(m_DescriptionPanel, fi, cam)) gameObject.SetActive(false);
+			if (!RectTransformUtility.RectangleContainsScreenPoint(m_DescriptionPanel, point, cam)) gameObject.SetActive(false);
 		}
 	}
 
