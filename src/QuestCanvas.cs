@@ -258,23 +258,23 @@ public class QuestCanvas : MonoBehaviour
         // button.
         if (!isStart)
         {
-            var v = currentTextBlock.Button.gameObject.transform.position;
-            v.y -= 0.75f;
-            newBlock.transform.position = v;
+            var position = currentTextBlock.Button.gameObject.transform.position;
+            position.y -= 0.75f;
+            newBlock.transform.position = position;
         }
         currentTextBlock = newBlock.GetComponent<QuestTextBlock>();
         
         
         string text = loadQuestText(currentNodeID);
 
-        int tempID = currentNodeID;
+        int answersNodeID = currentNodeID;
         // Answers come from the node the first link points to; the current node must have at least
         // one outgoing link.
-        tempID = getNode(currentNodeID).OutgoingLinks[0].DestinationDialogID;
+        answersNodeID = getNode(currentNodeID).OutgoingLinks[0].DestinationDialogID;
         
         
-        string[] btnText = loadQuestAnswers(tempID);
-        string[] descriptions = loadQuestDescriptions(tempID);
+        string[] btnText = loadQuestAnswers(answersNodeID);
+        string[] descriptions = loadQuestDescriptions(answersNodeID);
            
         // Reward text is appended once, then cleared so it does not repeat on the next block.
         currentTextBlock.SetTextBlock(text + rewardText, btnText, descriptions);
@@ -312,9 +312,9 @@ public class QuestCanvas : MonoBehaviour
 
         newBlock.SetActive(true);
         {
-            var v = currentTextBlock.Button.gameObject.transform.position;
-            v.y -= 100f;
-            newBlock.transform.position = v;
+            var position = currentTextBlock.Button.gameObject.transform.position;
+            position.y -= 100f;
+            newBlock.transform.position = position;
         }
 
         currentTextBlock = newBlock.GetComponent<QuestTextBlock>();
