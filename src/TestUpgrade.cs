@@ -3,8 +3,8 @@ using UnityEngine;
 
 public class TestUpgrade : MonoBehaviour
 {
-    public int p1;
-    public int p2;
+    public int overheadChance;
+    public int additionalEnergy;
     public float p3;
     void Update()
     {
@@ -31,50 +31,50 @@ public class TestUpgrade : MonoBehaviour
 
 
         // Keys 0 through 9 query levels 0 through 9, and Minus queries level 10; the results show
-        // in p1 and p2 in the Inspector.
+        // in overheadChance and additionalEnergy in the Inspector.
         if (Input.GetKeyDown(KeyCode.Alpha0))
         {
-            PlayerUpgrade.GetGeneratorUpgrade(0, out p1, out p2);
+            PlayerUpgrade.GetGeneratorUpgrade(0, out overheadChance, out additionalEnergy);
         }
         if (Input.GetKeyDown(KeyCode.Alpha1))
         {
-            PlayerUpgrade.GetGeneratorUpgrade(1, out p1, out p2);
+            PlayerUpgrade.GetGeneratorUpgrade(1, out overheadChance, out additionalEnergy);
         }
         if (Input.GetKeyDown(KeyCode.Alpha2))
         {
-            PlayerUpgrade.GetGeneratorUpgrade(2, out p1, out p2);
+            PlayerUpgrade.GetGeneratorUpgrade(2, out overheadChance, out additionalEnergy);
         }
         if (Input.GetKeyDown(KeyCode.Alpha3))
         {
-            PlayerUpgrade.GetGeneratorUpgrade(3, out p1, out p2);
+            PlayerUpgrade.GetGeneratorUpgrade(3, out overheadChance, out additionalEnergy);
         }
         if (Input.GetKeyDown(KeyCode.Alpha4))
         {
-            PlayerUpgrade.GetGeneratorUpgrade(4, out p1, out p2);
+            PlayerUpgrade.GetGeneratorUpgrade(4, out overheadChance, out additionalEnergy);
         }
         if (Input.GetKeyDown(KeyCode.Alpha5))
         {
-            PlayerUpgrade.GetGeneratorUpgrade(5, out p1, out p2);
+            PlayerUpgrade.GetGeneratorUpgrade(5, out overheadChance, out additionalEnergy);
         }
         if (Input.GetKeyDown(KeyCode.Alpha6))
         {
-            PlayerUpgrade.GetGeneratorUpgrade(6, out p1, out p2);
+            PlayerUpgrade.GetGeneratorUpgrade(6, out overheadChance, out additionalEnergy);
         }
         if (Input.GetKeyDown(KeyCode.Alpha7))
         {
-            PlayerUpgrade.GetGeneratorUpgrade(7, out p1, out p2);
+            PlayerUpgrade.GetGeneratorUpgrade(7, out overheadChance, out additionalEnergy);
         }
         if (Input.GetKeyDown(KeyCode.Alpha8))
         {
-            PlayerUpgrade.GetGeneratorUpgrade(8, out p1, out p2);
+            PlayerUpgrade.GetGeneratorUpgrade(8, out overheadChance, out additionalEnergy);
         }
         if (Input.GetKeyDown(KeyCode.Alpha9))
         {
-            PlayerUpgrade.GetGeneratorUpgrade(9, out p1, out p2);
+            PlayerUpgrade.GetGeneratorUpgrade(9, out overheadChance, out additionalEnergy);
         }
         if (Input.GetKeyDown(KeyCode.Minus))
         {
-            PlayerUpgrade.GetGeneratorUpgrade(10, out p1, out p2);
+            PlayerUpgrade.GetGeneratorUpgrade(10, out overheadChance, out additionalEnergy);
         }
     }
 }
